@@ -1,0 +1,10 @@
+namespace FenleVio.Controls.PendingBets.PendingBetsControlObjects
+{
+    /// <summary>
+    /// Gives access to the panel inside the control.
+    /// </summary>
+    public interface PendingBetsControlView
+    {
+        PendingBetsPanel PendingBetsPanel { get; }
+    }
+}

@@ -1,0 +1,19 @@
+using Newtonsoft.Json;
+
+namespace BetfairAPI.ApiNg_Proxy
+{
+    using Account;
+    using TaskBase;
+
+    public class ListCompetitionsRequest : BettingApiRequest
+    {
+        /// <summary>
+        /// Written as "method" and names the operation these params are meant for.
+        /// </summary>
+        [JsonProperty(PropertyName = "method")]
+        public string Method = "SportsAPING/v1.0/listCompetitions";
+
+        [JsonProperty(PropertyName = "params")]
+        public ListCompetitions Params { get; set; }
+    }
+}

@@ -1,0 +1,14 @@
+using Newtonsoft.Json;
+using System.Collections.Generic;
+
+namespace BetfairAPI.ApiNg_Proxy
+{
+    public class ListCountriesResult : BetFairResult
+    {
+        /// <summary>
+        /// Stays null when the response has no result or a null one, so check before iterating.
+        /// </summary>
+        [JsonProperty(PropertyName = "result", NullValueHandling = NullValueHandling.Ignore)]
+        public List<CountryCodeResult> Result { get; set; }
+    }
+}

@@ -1,0 +1,17 @@
+using Newtonsoft.Json;
+using System.Collections.Generic;
+
+namespace BetfairAPI.ApiNg_Proxy
+{
+    using TaskBase;
+    using static TaskBase.BetfairAPIStatic;
+
+    public class ListMarketTypesResult : BetFairResult
+    {
+        /// <summary>
+        /// Stays null when the response has no result or a null one, so check before iterating.
+        /// </summary>
+        [JsonProperty(PropertyName = "result", NullValueHandling = NullValueHandling.Ignore)]
+        public List<MarketTypeResult> Result { get; set; }
+    }
+}

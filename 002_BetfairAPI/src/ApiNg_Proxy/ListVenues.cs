@@ -1,0 +1,25 @@
+using Newtonsoft.Json;
+
+namespace BetfairAPI.ApiNg_Proxy
+{
+    using TaskBase;
+
+    /// <summary>
+    /// Request parameters for listVenues; both members are left out of the JSON when null.
+    /// </summary>
+    public class ListVenues
+    {
+        public ListVenues()
+        {
+            // Copies the shared locale once, so later changes to BetfairAPITask.Locale do not
+            // reach this instance.
+            Locale = BetfairAPITask.Locale;
+        }
+
+        [JsonProperty(PropertyName = "filter", NullValueHandling = NullValueHandling.Ignore)]
+        public MarketFilter filter { get; set; }
+
+        [JsonProperty(PropertyName = "locale", NullValueHandling = NullValueHandling.Ignore)]
+        public string Locale { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+namespace BetfairAPI.Esa.Stream
+{
+    public class GetBet
+    {
+
+    }
+
+
+
+}

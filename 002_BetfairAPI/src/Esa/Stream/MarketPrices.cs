@@ -1,0 +1,10 @@
+namespace BetfairAPI.Esa.Stream
+{
+    /// <summary>
+    /// Holds no members.
+    /// </summary>
+    public class MarketPrices
+    {
+        
+    }
+}

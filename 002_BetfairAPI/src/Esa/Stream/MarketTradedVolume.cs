@@ -1,0 +1,9 @@
+namespace BetfairAPI.Esa.Stream
+{
+    /// <summary>
+    /// Holds no members.
+    /// </summary>
+    public class MarketTradedVolume
+    {
+    }
+}

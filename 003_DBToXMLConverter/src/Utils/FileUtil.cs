@@ -3,6 +3,7 @@ using System.IO;
 using System.Net;
 using System.IO.Compression;
 using Ionic.Zip;
+using ZipFile = Ionic.Zip.ZipFile;
 
 namespace DB_To_XML_Converter.Utils
 {

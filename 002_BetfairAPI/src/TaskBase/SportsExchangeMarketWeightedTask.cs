@@ -1,6 +1,6 @@
 using BetfairAPI.Betfair.Sports.Exchange;
 using BetfairAPI.DataTypes;
-using BetfairAPITask;
+using static BetfairAPI.TaskBase.BetfairAPITask;
 
 namespace BetfairAPI.TaskBase
 {

@@ -1,5 +1,5 @@
 using BetfairAPI.Betfair.Sports.Exchange;
-using BetfairAPITask;
+using static BetfairAPI.TaskBase.BetfairAPITask;
 using System;
 
 namespace BetfairAPI.TaskBase

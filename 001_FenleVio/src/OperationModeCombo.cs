@@ -17,7 +17,7 @@ namespace FenleVio
             // the list empty.
             switch (BetfairAPITask.BetdaqFlag.Value)
             {
-                case BetfairAPITask.ProductExchange.Exchange:
+                case BetfairAPITask.ProductExchange.Betfair:
                     base.Items.Add(ApplicationOptions.OperationModeEnum.Betfair_Live);
                     base.Items.Add(ApplicationOptions.OperationModeEnum.Betfair_Training_Mode);
                     break;

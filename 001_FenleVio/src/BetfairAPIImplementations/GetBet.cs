@@ -12,7 +12,7 @@ namespace BetfairAPIImplementations
         private readonly Bet Bet;
 
         public GetBet(Bet bet) 
-            : base(bet.Selection.Market.MarketKey, bet.BetId, BetfairAPITask.APITaskPriorityEnum.MEDIUM)
+            : base(bet.Selection.Market.MarketKey, bet.BetId, BetfairAPITask.APITaskPriorityEnum.Medium)
         {
             this.Bet = bet;
         }
@@ -21,7 +21,7 @@ namespace BetfairAPIImplementations
         {
             // The cancelled check runs only for these two flag values. A cancelled bet gets a
             // local-time cancelled date and ends the task here, without the normal update path.
-            if (BetdaqFlag.Value == ProductExchange.BetdaqOnly || BetdaqFlag.Value == ProductExchange.BetfairOnly)
+            if (BetdaqFlag.Value == ProductExchange.Betdaq || BetdaqFlag.Value == ProductExchange.Betfair)
             {
                 if (this.Response.bet.betStatus == BetfairAPI.Betfair.Sports.Exchange.BetStatusEnum.C)
                 {

@@ -69,7 +69,7 @@ namespace BetfairAPIImplementations
                 // contain '#' after its last slash, or Substring throws.
                 fileName = FenleVio.frmMain.SilksDir + System.IO.Path.DirectorySeparatorChar + downloadString.Substring(((string)downloadString).LastIndexOf('/') + 1, ((string)downloadString).IndexOf('#') - ((string)downloadString).LastIndexOf('/') - 1);
             }
-            else if (BetdaqFlag.Value == ProductExchange.SingleOperatorMatchbook)
+            else if (BetdaqFlag.Value == ProductExchange.Matchbook)
                 downloadString = silk.silksURL;
 
             System.Drawing.Image image = null;
@@ -144,7 +144,7 @@ namespace BetfairAPIImplementations
                 case ProductExchange.Betdaq:
                     LoadImageBetdaq(silk);
                     break;
-                case ProductExchange.SingleOperatorMatchbook:
+                case ProductExchange.Matchbook:
                     LoadImageMatchbook(silk);
                     break;
                 default:
@@ -241,10 +241,10 @@ namespace BetfairAPIImplementations
                 // Host follows the account's endpoint; anything else uses the world host.
                 switch (BetfairExchangeManager.EndPoint)
                 {
-                    case BetfairEndPoint.Australia:
+                    case BetfairEndPoint.NewZealand:
                         downloadString = "https://content.betfair.com.au/feeds_images/Horses/SilkColours/" + silk.silksURL;
                         break;
-                    case BetfairEndPoint.Brazil:
+                    case BetfairEndPoint.Brasil:
                         downloadString = "https://content.betfair.bet.br/feeds_images/Horses/SilkColours/" + silk.silksURL;
                         break;
                     default: //Should be World

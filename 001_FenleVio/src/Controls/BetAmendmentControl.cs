@@ -471,7 +471,7 @@ namespace FenleVio.Controls
             }
             // The minimum stake-to-profit rule is applied only when trading on the BETFAIR
             // exchange.
-            if (BetfairAPITask.BetdaqFlag.Value == BetfairAPITask.Betting_Exchange.BETFAIR)
+            if (BetfairAPITask.BetdaqFlag.Value == BetfairAPITask.ProductExchange.Betfair)
             {
                 if (!MinBetAbuseManager.ProfitRatioCorrect(OddsControl.Odds, StakeControl.Stake))
                 {

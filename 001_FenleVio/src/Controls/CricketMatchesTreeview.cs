@@ -8,7 +8,7 @@ namespace FenleVio.Controls
         public CricketMatchesTreeview(NavigatorControl.NavigatorMenu menu)
             : base(101, menu)
         {
-            if (BetfairAPI.TaskBase.BetfairAPITask.BetdaqFlag.Value == BetfairAPI.TaskBase.BetfairAPITask.ProductExchange.BetfairGlobal)
+            if (BetfairAPI.TaskBase.BetfairAPITask.BetdaqFlag.Value == BetfairAPI.TaskBase.BetfairAPITask.ProductExchange.Betfair)
             {
                 TreeViewNodeSorter = new MatchesTreeviewNodeSorter(this);
             }

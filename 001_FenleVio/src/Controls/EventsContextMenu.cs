@@ -74,7 +74,7 @@ namespace FenleVio.Controls
 
             // The Refresh item exists only in Betfair mode. In the other mode the field stays null
             // and is left out of the menu.
-            if (BetfairAPI.TaskBase.BetfairAPITask.BetdaqFlag.Value == BetfairAPI.TaskBase.BetfairAPITask.BetdaqFlagIcon.BETFAIR)
+            if (BetfairAPI.TaskBase.BetfairAPITask.BetdaqFlag.Value == BetfairAPI.TaskBase.BetfairAPITask.ProductExchange.Betfair)
                 m_menu_Refresh = new EventsRefreshFromBetfairMenuItem();
             m_expand_events = new EventsExpandMenuItem();
             m_menu_Expand_All = new EventsExpandAllMenuItem();
@@ -82,7 +82,7 @@ namespace FenleVio.Controls
             m_menu_RemoveMyMarket = new RemoveMyMarketMenu();
             m_separator_3 = new ToolStripSeparator();
 
-            if (BetfairAPI.TaskBase.BetfairAPITask.BetdaqFlag.Value != BetfairAPI.TaskBase.BetfairAPITask.BetdaqFlagIcon.BETFAIR)
+            if (BetfairAPI.TaskBase.BetfairAPITask.BetdaqFlag.Value != BetfairAPI.TaskBase.BetfairAPITask.ProductExchange.Betfair)
                 Items.AddRange(new ToolStripItem[]{new OpenMarketMenu(),
                     m_expand_events,m_menu_Expand_All, m_menu_Collapse_All, m_menu_RemoveMyMarket,
                     new EventsIconCategoryMenu(IconManager.IconCategoryTypes.Set_Icon),

@@ -31,7 +31,7 @@ namespace FenleVio.Controls
 			// The refresh only runs against the betfair exchange. RefreshingData and RefreshData
 			// make the same check, so the tree is neither cleared nor reloaded for the other
 			// exchange.
-			if(BetfairAPITask.BetdaqFlag.Value == BetfairAPITask.BetdaqType.betfair) {
+			if(BetfairAPITask.BetdaqFlag.Value == BetfairAPITask.ProductExchange.Betfair) {
 				// This raises the refreshing event before the worker thread starts. Every tree
 				// then swaps to a single "Loading" node before the refreshed event arrives and
 				// LoadData repopulates it.
@@ -336,7 +336,7 @@ namespace FenleVio.Controls
 			// Ranking market types is only available for betfair markets. Node keeps the last
 			// market node shown, so OnClick works on it.
 			if((node is MarketSummaryNode)
-			&& BetfairAPITask.BetdaqFlag.Value == BetfairAPITask.BetdaqType.betfair) {
+			&& BetfairAPITask.BetdaqFlag.Value == BetfairAPITask.ProductExchange.Betfair) {
 				Visible = true;
 				Node = node as MarketSummaryNode;
 			} else Visible = false;
@@ -571,7 +571,7 @@ namespace FenleVio.Controls
 		}
 
 		public void RefreshingData() {
-			if(BetfairAPITask.BetdaqFlag.Value == BetfairAPITask.BetdaqType.betfair) {
+			if(BetfairAPITask.BetdaqFlag.Value == BetfairAPITask.ProductExchange.Betfair) {
 				Nodes.Clear();
 				Nodes.Add(TranslationManager.Translate("Navigator Selection","Loading"));
 				Nodes[0].ImageKey = Nodes[0].SelectedImageKey = "42";
@@ -579,7 +579,7 @@ namespace FenleVio.Controls
 		}
 		
 		public void RefreshData() {
-			if(BetfairAPITask.BetdaqFlag.Value == BetfairAPITask.BetdaqType.betfair) LoadData();
+			if(BetfairAPITask.BetdaqFlag.Value == BetfairAPITask.ProductExchange.Betfair) LoadData();
 		}
 		
 		protected override void OnBeforeExpand(TreeViewCancelEventArgs e)

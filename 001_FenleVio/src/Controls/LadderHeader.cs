@@ -320,7 +320,7 @@ namespace FenleVio.Controls
                 // This second assignment keeps the height from the line above only when the
                 // exchange flag or the market country matches, so the jockey/trainer line shows
                 // only when both tests pass.
-                HorseInfoLine.Height = (BetfairAPITask.BetdaqFlag.Value == BetfairAPITask.ProductExchange.BEATTHESP 
+                HorseInfoLine.Height = (BetfairAPITask.BetdaqFlag.Value == BetfairAPITask.ProductExchange.Betdaq 
                         || Ladder.Selection.Market.CountryISO3 == "GBR" 
                         || Ladder.Selection.Market.CountryISO3 == "IRL"
                         || Ladder.Selection.Market.CountryISO3 == "AUS"

@@ -286,7 +286,7 @@ namespace FenleVio.Controls
             // On BetDAQ every selection is first hidden from the ladder. The
             // BetDaqTradedVolumeSelections(-1) call below runs after the ladders have been
             // reassigned.
-            if (BetfairAPI.TaskBase.BetfairAPITask.BetdaqFlag.Value == BetfairAPI.TaskBase.BetfairAPITask.ProductExchange.BetDAQ)
+            if (BetfairAPI.TaskBase.BetfairAPITask.BetdaqFlag.Value == BetfairAPI.TaskBase.BetfairAPITask.ProductExchange.Betdaq)
             {
                 foreach (Selection selection in selections)
                 {
@@ -305,7 +305,7 @@ namespace FenleVio.Controls
                 ladders[ladders.Count - i - 1].Selection = selections[i];
             }
 
-            if (BetfairAPI.TaskBase.BetfairAPITask.BetdaqFlag.Value == BetfairAPI.TaskBase.BetfairAPITask.ProductExchange.BetDAQ)
+            if (BetfairAPI.TaskBase.BetfairAPITask.BetdaqFlag.Value == BetfairAPI.TaskBase.BetfairAPITask.ProductExchange.Betdaq)
             {
                 MarketManager.BetDaqTradedVolumeSelections(-1);
             }

@@ -179,7 +179,7 @@ namespace FenleVio.Controls
 
         public void BetDaqTradedVolumeSelections()
         {
-            if (BetfairAPITask.BetdaqFlag.Value == BetfairAPITask.ProductExchange.BetDAQ)
+            if (BetfairAPITask.BetdaqFlag.Value == BetfairAPITask.ProductExchange.Betdaq)
             {
                 MarketManager.BetDaqTradedVolumeSelections((LayoutManager.Selection == null || LayoutManager.Market == null) ? -1 : LayoutManager.Selection.SelectionKey.SelectionId);
             }

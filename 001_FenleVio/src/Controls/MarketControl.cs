@@ -738,7 +738,7 @@ namespace FenleVio.Controls
 
 
                 // The next-races menus are added only when the exchange in use is not BETDAQ.
-                if (BetfairAPI.TaskBase.BetfairAPITask.BetdaqFlag.Value != BetfairAPI.TaskBase.BetfairAPITask.ProductExchange.BETDAQ)
+                if (BetfairAPI.TaskBase.BetfairAPITask.BetdaqFlag.Value != BetfairAPI.TaskBase.BetfairAPITask.ProductExchange.Betdaq)
                 {
 
                     Items.AddRange(new ToolStripItem[]{

@@ -161,7 +161,7 @@ namespace FenleVio.Controls
 
 				this.Items.Add(new ToolStripSeparator());
                 // Show Matches is left out when the exchange flag is BETDAQ_UK_US.
-                if (BetfairAPI.TaskBase.BetfairAPITask.BetdaqFlag.Value != BetfairAPI.TaskBase.BetfairAPITask.ProductExchange.BETDAQ_UK_US)
+                if (BetfairAPI.TaskBase.BetfairAPITask.BetdaqFlag.Value != BetfairAPI.TaskBase.BetfairAPITask.ProductExchange.Betdaq)
 				    this.Items.Add(new ToggleMenuItem(ctrl, TranslationManager.Translate("Bet Control", "Show Matches"), ctrl.DisplayOptions.ShowMatches));
 			}
 		}

@@ -28,7 +28,7 @@ namespace FenleVio.Controls
             ImageKey = SelectedImageKey = icon.ToString();
             // The market-type sort menu is offered only on Betfair Global, the same condition
             // under which subclasses install the node sorter.
-            if (BetfairAPI.TaskBase.BetfairAPITask.BetdaqFlag.Value == BetfairAPI.TaskBase.BetfairAPITask.ProductExchange.BetfairGlobal)
+            if (BetfairAPI.TaskBase.BetfairAPITask.BetdaqFlag.Value == BetfairAPI.TaskBase.BetfairAPITask.ProductExchange.Betfair)
             {
                 ContextMenuStrip.Items.Add(new SortMarketMenu(this));
             }

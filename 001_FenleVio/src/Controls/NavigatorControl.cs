@@ -171,7 +171,7 @@ namespace FenleVio.Controls
                 // becomes true.
                 PublishTrigger.OnChanged.EventHandlers += OnPublishIcons;
                 // The search item and its separator are left out for the DataFeeds product.
-                if (BetfairAPITask.BetdaqFlag.Value != BetfairAPITask.ProductExchange.DataFeeds)
+                if (BetfairAPITask.BetdaqFlag.Value != BetfairAPITask.ProductExchange.Betdaq)
                 {
                     Items.Add(new SearchMenu());
                     Items.Add(new ToolStripSeparator());
@@ -198,7 +198,7 @@ namespace FenleVio.Controls
                         TranslationManager.Translate("Navigator Menu", "On Market Close.."), "Navigator Menu",
                         "176"));
 
-                if (BetfairAPITask.BetdaqFlag.Value != BetfairAPITask.ProductExchange.DataFeeds)
+                if (BetfairAPITask.BetdaqFlag.Value != BetfairAPITask.ProductExchange.Betdaq)
                 {
                     Items.Add(
                         new EnhancedTypeEnumSubMenu<ApplicationOptions.NextRacesInclusionEnum>(

@@ -400,7 +400,7 @@ namespace FenleVio.Controls
 
             // Only in Betfair mode, ante-post and special markets on the default icon keep their
             // own market name. Those with more than one winner get the Both icon.
-            if (BetfairAPI.TaskBase.BetfairAPITask.BetdaqFlag.Value == BetfairAPI.TaskBase.BetfairAPITask.BetdaqFlagIcon.BETFAIR)
+            if (BetfairAPI.TaskBase.BetfairAPITask.BetdaqFlag.Value == BetfairAPI.TaskBase.BetfairAPITask.ProductExchange.Betfair)
             {
                 try
                 {

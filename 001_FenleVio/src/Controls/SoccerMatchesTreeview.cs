@@ -12,7 +12,7 @@ namespace FenleVio.Controls
 
             // The market-type sorter is used only on Betfair Global, matching the sort menu added
             // in the base constructor.
-            if (BetfairAPI.TaskBase.BetfairAPITask.BetdaqFlag.Value == BetfairAPI.TaskBase.BetfairAPITask.ProductExchange.BetfairGlobal)
+            if (BetfairAPI.TaskBase.BetfairAPITask.BetdaqFlag.Value == BetfairAPI.TaskBase.BetfairAPITask.ProductExchange.Betfair)
             {
                 TreeViewNodeSorter = new MatchesTreeviewNodeSorter(this);
             }

@@ -9,7 +9,7 @@ namespace FenleVio.Controls
         public TennisMatchesTreeview(NavigatorControl.NavigatorMenu menu)
             : base(93, menu)
         {
-            if (BetfairAPI.TaskBase.BetfairAPITask.BetdaqFlag.Value == BetfairAPI.TaskBase.BetfairAPITask.ProductExchange.BetfairGlobal)
+            if (BetfairAPI.TaskBase.BetfairAPITask.BetdaqFlag.Value == BetfairAPI.TaskBase.BetfairAPITask.ProductExchange.Betfair)
             {
                 TreeViewNodeSorter = new MatchesTreeviewNodeSorter(this);
             }

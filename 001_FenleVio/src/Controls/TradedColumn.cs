@@ -93,7 +93,7 @@ namespace FenleVio.Controls
         public override void DoLayout()
         {
             // Hidden when traded volume is switched off or the exchange flag is Daq.
-            Wrapper.HideMe = !(Wrapper.Visible = Ladder.Options.ShowTraded.Value && (BetfairAPITask.BetdaqFlag.Value != BetfairAPITask.ProductExchange.Daq));
+            Wrapper.HideMe = !(Wrapper.Visible = Ladder.Options.ShowTraded.Value && (BetfairAPITask.BetdaqFlag.Value != BetfairAPITask.ProductExchange.Betdaq));
             base.DoLayout();
         }
 

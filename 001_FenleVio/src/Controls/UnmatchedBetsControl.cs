@@ -131,7 +131,7 @@ namespace FenleVio.Controls
 				this.Items.Add(new ToolStripSeparator());
                 // The persistence submenu is left out entirely when the exchange flag is
                 // BETDAQ_US.
-                if (BetfairAPI.TaskBase.BetfairAPITask.BetdaqFlag.Value != BetfairAPI.TaskBase.BetfairAPITask.ProductExchange.BETDAQ_US)
+                if (BetfairAPI.TaskBase.BetfairAPITask.BetdaqFlag.Value != BetfairAPI.TaskBase.BetfairAPITask.ProductExchange.Betdaq)
                     this.Items.Add(new AllPersistenceMenu(ctrl));
 
                 this.Items.Add(new CancelBets_MenuItem(Market.CancelBetsEnum.Cancel_All_Bets, ctrl));

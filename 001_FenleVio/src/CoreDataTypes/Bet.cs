@@ -217,7 +217,7 @@ namespace FenleVio.CoreDataTypes
 			// On betfair the requested size is rebuilt from the remaining size plus every match
 			// size in the update. Example: 4 remaining with matches of 3 and 3 gives a requested
 			// size of 10.
-			if (BetfairAPITask.BetdaqFlag.Value != BetfairAPITask.ProductExchange.betdaq)// betfair
+			if (BetfairAPITask.BetdaqFlag.Value != BetfairAPITask.ProductExchange.Betdaq)// betfair
 				this.m_requestedSize = this.m_remainingSize;
 
 			// The match count is taken before merging so the sound can tell the first match apart
@@ -231,7 +231,7 @@ namespace FenleVio.CoreDataTypes
 					i < bet.matches.Length;
 					i++)
 				{
-					if (BetfairAPITask.BetdaqFlag.Value != BetfairAPITask.ProductExchange.betdaq) // betfair
+					if (BetfairAPITask.BetdaqFlag.Value != BetfairAPITask.ProductExchange.Betdaq) // betfair
 						this.m_requestedSize += bet.matches[i].sizeMatched;
 
 					if (m_matches.ContainsKey(bet.matches[i].transactionId))
@@ -673,7 +673,7 @@ namespace FenleVio.CoreDataTypes
 					this.m_matchedSize = this.m_requestedSize - result.sizeCancelled;
 				}
 
-				if (BetfairAPITask.BetdaqFlag.Value == BetfairAPITask.ProductExchange.betfair) // betfair
+				if (BetfairAPITask.BetdaqFlag.Value == BetfairAPITask.ProductExchange.Betfair) // betfair
 				{
 					this.m_matchedSize = result.sizeMatched;
 				}
@@ -926,7 +926,7 @@ namespace FenleVio.CoreDataTypes
 
 
 							newAmount = Math.Round(newAmount, 2);
-							if (BetfairAPITask.BetdaqFlag.Value == BetfairAPITask.ProductExchange.betdaq) // betdaq
+							if (BetfairAPITask.BetdaqFlag.Value == BetfairAPITask.ProductExchange.Betdaq) // betdaq
 							{
 								// Below the minimum stake, or when the unoffset part is below the
 								// minimum while the bet is still partly unmatched, OffsetBets is
@@ -934,7 +934,7 @@ namespace FenleVio.CoreDataTypes
 								if (newAmount < 0.01 || RequestedSize - OffsetBets < 0.01 && !FullyMatched)
 									OffsetBets = originalOffsetBets;
 							}
-							if (BetfairAPITask.BetdaqFlag.Value == BetfairAPITask.ProductExchange.betfair) // betfair
+							if (BetfairAPITask.BetdaqFlag.Value == BetfairAPITask.ProductExchange.Betfair) // betfair
 							{
 								//Betfair's minimum bet, excluding account based minimum local bet data
 								if (newAmount < 2 || RequestedSize - OffsetBets < 2 && !FullyMatched)

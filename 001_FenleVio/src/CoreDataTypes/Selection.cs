@@ -1345,10 +1345,10 @@ namespace FenleVio.CoreDataTypes
 			{
 				switch (BetfairExchangeManager.EndPoint)
 				{
-				case BetfairEndPoint.AUS:
+				case BetfairEndPoint.NewZealand:
 					address = "https://xtsd.betfair.com.au/LoadRunnerInfoChartAction/?marketId=<MARKET_ID>&selectionId=<SELECTION_ID>&handicap=<ASIAN_LINE_ID>&logarithmic=true";
 					break;
-				case BetfairEndPoint.BR:
+				case BetfairEndPoint.Brasil:
 					address = "https://xtsd.betfair.bet.br/LoadRunnerInfoChartAction/?marketId=<MARKET_ID>&selectionId=<SELECTION_ID>&handicap=<ASIAN_LINE_ID>&logarithmic=true";
 					break;
 				default:
@@ -1360,10 +1360,10 @@ namespace FenleVio.CoreDataTypes
 			{
 				switch (BetfairExchangeManager.EndPoint)
 				{
-				case BetfairEndPoint.AUS:
+				case BetfairEndPoint.NewZealand:
 					address = "https://xtsd.betfair.com.au/LoadRunnerInfoChartAction/?marketId=<MARKET_ID>&selectionId=<SELECTION_ID>&handicap=<ASIAN_LINE_ID>";
 					break;
-				case BetfairEndPoint.BR:
+				case BetfairEndPoint.Brasil:
 					address = "https://xtsd.betfair.bet.br/LoadRunnerInfoChartAction/?marketId=<MARKET_ID>&selectionId=<SELECTION_ID>&handicap=<ASIAN_LINE_ID>";
 					break;
 				default:

@@ -78,7 +78,7 @@ namespace FenleVio.CoreDataTypes
             String priceText = price.ToString();       
             // On this exchange, odds below 2 get up to three decimals, for example 1.5 becomes
             // "1.500" and 1.05 becomes "1.050".
-            if (BetfairAPI.TaskBase.BetfairAPITask.BetdaqFlag.Value == BetfairAPITask.ProductExchange.EXCHANGE_SE && price < 2 && price > 0)
+            if (BetfairAPI.TaskBase.BetfairAPITask.BetdaqFlag.Value == BetfairAPITask.ProductExchange.Matchbook && price < 2 && price > 0)
             {
                 if (priceText[priceText.Length - 2].ToString() == TranslationManager.DecimalSeparator)
                 {
@@ -210,11 +210,11 @@ namespace FenleVio.CoreDataTypes
                     Boolean UnmtachedMarketBet = UnmatchedBets.ContainsKey(bet.BetId);
                     if (bet.Unmatched && !UnmtachedMarketBet)
                     {
-                        if (BetfairAPI.TaskBase.BetfairAPITask.BetdaqFlag.Value == BetfairAPITask.ProductExchange.BETDAQ_FORMERLY_UK)
+                        if (BetfairAPI.TaskBase.BetfairAPITask.BetdaqFlag.Value == BetfairAPITask.ProductExchange.Betdaq)
                         {
                             bet.Selection.Market.ReloadBetdaqBets = true;
                         }
-                        else if (BetfairAPI.TaskBase.BetfairAPITask.BetdaqFlag.Value == BetfairAPITask.ProductExchange.EXCHANGE_SE || bet.SuccessfullyPlaced.AddSeconds(0.5) < DateTime.Now)
+                        else if (BetfairAPI.TaskBase.BetfairAPITask.BetdaqFlag.Value == BetfairAPITask.ProductExchange.Matchbook || bet.SuccessfullyPlaced.AddSeconds(0.5) < DateTime.Now)
                         {
                             bet.GetBet();
                         }
@@ -745,7 +745,7 @@ namespace FenleVio.CoreDataTypes
                     // this call.
                     return this.CancelBets(price, last_only, false) > 0 ? -1 : 0;                    
                 }
-                else if (BetfairAPI.TaskBase.BetfairAPITask.BetdaqFlag.Value == BetfairAPITask.ProductExchange.EXCHANGE_UK)
+                else if (BetfairAPI.TaskBase.BetfairAPITask.BetdaqFlag.Value == BetfairAPITask.ProductExchange.Betfair)
                 {                    
                     // On this exchange, each bet must pass the minimum-stake check at the new
                     // price. A bet that fails is skipped, and an error event is raised for it.

@@ -58,7 +58,7 @@ namespace FenleVio.Graphs
             ContextMenuStrip.Items.Add(new GraphHorizontalGridSubMenu(this));
             ContextMenuStrip.Items.Add(new PriceLabelsSubMenu(this));
             var DataTypeSubMenu = new EnhancedTypeEnumSubMenu<MarketGraphOptionsBase.PriceDisplayTypeEnum>(Options.dataType, TranslationManager.Translate("MACD Chart", "Chart Data"), "MACD Chart", "13");
-            if (BetfairAPITask.BetdaqFlag.Value == BetfairAPITask.ProductExchange.BDFwithBSP)
+            if (BetfairAPITask.BetdaqFlag.Value == BetfairAPITask.ProductExchange.Betdaq)
             {
                 // Removes the drop-down entry at position 2, so this depends on the item order
                 // built by EnhancedTypeEnumSubMenu. A saved LTP choice is moved to Back for this

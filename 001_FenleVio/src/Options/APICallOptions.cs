@@ -184,7 +184,7 @@ namespace FenleVio.Options
             OnStreamingBetsChanged();
             // When both exchanges are in use, MaxWeightedCost is capped at 15. This comes after
             // subscribing, so the cap also reaches the thread manager.
-            if (BetfairAPITask.BetdaqFlag.Value == BetfairAPITask.ProductExchange.Both && MaxWeightedCost.Value > 15)
+            if (BetfairAPITask.BetdaqFlag.Value == BetfairAPITask.ProductExchange.Betdaq && MaxWeightedCost.Value > 15)
                 MaxWeightedCost.Value = 15;
         }
 

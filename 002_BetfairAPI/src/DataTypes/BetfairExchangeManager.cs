@@ -1,8 +1,5 @@
 using System.Net.Mime;
-using BetfairAPI.Betting_Network;
-using BetfairAPI.Betting_Network.Exchange;
 using BetfairAPI.Betfair.Sports.Exchange;
-using BetfairAPI.Utils;
 
 namespace BetfairAPI.DataTypes
 {

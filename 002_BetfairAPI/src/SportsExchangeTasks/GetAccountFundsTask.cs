@@ -40,7 +40,7 @@ namespace BetfairAPI.SportsExchangeTasks
         /// </summary>
         protected sealed override object MakeAPICall()
         {
-            if (BetfairAPITask.BetdaqFlag.Value == BetfairAPITask.ProductExchange.BetDaq)
+            if (BetfairAPITask.BetdaqFlag.Value == BetfairAPITask.ProductExchange.Betdaq)
             {
                 return new Betdaq.Proxy.Tasks.AccountFundsTask(this.BetfairExchangeType).Execute();
             }
@@ -74,7 +74,7 @@ namespace BetfairAPI.SportsExchangeTasks
         {
             // Betdaq reports a main code plus a minor code. Matchbook and Betfair log ngErrorCode
             // with an empty minor code.
-            if (BetfairAPITask.BetdaqFlag.Value == BetfairAPITask.ProductExchange.BetDaq)
+            if (BetfairAPITask.BetdaqFlag.Value == BetfairAPITask.ProductExchange.Betdaq)
             {
                 LogResponseDataError(Response.errorCode.ToString(), Response.minorErrorCode);
             }

@@ -69,7 +69,7 @@ namespace BetfairAPI.SportsExchangeTasks
 
         protected sealed override object MakeAPICall()
         {
-            if (BetfairAPITask.BetdaqFlag.Value == BetfairAPITask.ProductExchange.BetDaq)
+            if (BetfairAPITask.BetdaqFlag.Value == BetfairAPITask.ProductExchange.Betdaq)
             {
                 // Betdaq bets go through the shared MultiPlaceBetsTask instance rather than a new
                 // task per call.
@@ -100,7 +100,7 @@ namespace BetfairAPI.SportsExchangeTasks
         {
             // Unlike the account-funds task, Matchbook shares this branch with Betdaq and logs
             // errorCode with minorErrorCode. Only Betfair logs ngErrorCode.
-            if (BetfairAPITask.BetdaqFlag != BetfairAPITask.ProductExchange.Betfair)
+            if (BetfairAPITask.BetdaqFlag.Value != BetfairAPITask.ProductExchange.Betfair)
             {
                 LogResponseDataError(Response.errorCode.ToString(), Response.minorErrorCode);
             }

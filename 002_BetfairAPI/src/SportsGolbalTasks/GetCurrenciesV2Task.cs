@@ -58,7 +58,7 @@ namespace BetfairAPI.SportsGolbalTasks
         /// </summary>
         protected sealed override object MakeAPICall()
         {
-            if (BetfairAPITask.BetdaqFlag.Value == BetfairAPITask.ProductExchange.BetDaq)
+            if (BetfairAPITask.BetdaqFlag.Value == BetfairAPITask.ProductExchange.Betdaq)
             {
                 return new CurrenciesTask().Execute();
             }

@@ -774,7 +774,7 @@ namespace FenleVio.Controls.Dutching
                 // BetDaq or below 2.00 otherwise stops the whole placement.
                 if (dutchingControls.FindAll(FiftyPBetDaqSelection).Count > 0)
                 {
-                    new ErrorMessageBox(TranslationManager.Translate("MultiBet Error", BetfairAPITask.BetdaqFlag.Value == BetfairAPITask.ProductExchange.BetDaq ? "BetDaq 0.01 minimum bet error." : "Matchbook 2.00 minimum bet error.")).ShowDialog();
+                    new ErrorMessageBox(TranslationManager.Translate("MultiBet Error", BetfairAPITask.BetdaqFlag.Value == BetfairAPITask.ProductExchange.Betdaq ? "BetDaq 0.01 minimum bet error." : "Matchbook 2.00 minimum bet error.")).ShowDialog();
                     return;
                 }
 
@@ -1049,11 +1049,11 @@ namespace FenleVio.Controls.Dutching
         /// </summary>
         private bool FiftyPBetDaqSelection(DutchingControl dutchingControl)
         {
-            if (BetfairAPITask.BetdaqFlag.Value == BetfairAPITask.ProductExchange.None)
+            if (BetfairAPITask.BetdaqFlag.Value == BetfairAPITask.ProductExchange.Betfair)
             {
                 return false;
             }
-            return dutchingControl.Activated && dutchingControl.Selected && (dutchingControl.Stake < (BetfairAPITask.BetdaqFlag.Value == BetfairAPITask.ProductExchange.BetDaq ? 0.01 : 2.0));
+            return dutchingControl.Activated && dutchingControl.Selected && (dutchingControl.Stake < (BetfairAPITask.BetdaqFlag.Value == BetfairAPITask.ProductExchange.Betdaq ? 0.01 : 2.0));
         }
 
         private bool negativeSelection(DutchingControl dutchingControl)

@@ -72,7 +72,7 @@ namespace FenleVio.Controls.Dutching
             {
                 Text = TranslationManager.Translate("Main Info Bar Menu", "Multi Bet Tool") + " - " + market.DisplayMarketName;
                 // Total matched is appended only when the product flag is not BETDAQ.
-                if (BetfairAPI.TaskBase.BetfairAPITask.BetdaqFlag.Value != BetfairAPI.TaskBase.BetfairAPITask.ProductExchange.BETDAQ)
+                if (BetfairAPI.TaskBase.BetfairAPITask.BetdaqFlag.Value != BetfairAPI.TaskBase.BetfairAPITask.ProductExchange.Betdaq)
                 {
                     Text += "   " + market.DisplayTotalMatched;
                 }

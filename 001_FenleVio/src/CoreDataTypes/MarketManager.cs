@@ -16,7 +16,6 @@ using MatchbookAPI;
 using BetfairAPI.Betdaq.Proxy.Tasks;
 using FenleVio.Controls.Toolbar;
 using BetfairAPI.ApiNg_Proxy.API;
-using DevComponents.AdvTree;
 using FenleVio.CoreDataTypes;
 using FenleVio.Controls.OpenMarkets;
 using FenleVio.Webview;

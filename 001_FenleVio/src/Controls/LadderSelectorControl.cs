@@ -97,8 +97,8 @@ namespace FenleVio.Controls
                 // Prices stop streaming while the panel is rolled up or hidden. OnVisibleChanged
                 // calls PriceTypeChange so that the market picks up the new update type.
                 if (DisplayOptions.RolledUp || !Visible)
-                    return BetfairAPI.DataTypes.MarketPricesInfo.UpdateTypeEnum.NoUpdate;
-                else return BetfairAPI.DataTypes.MarketPricesInfo.UpdateTypeEnum.Watch;
+                    return BetfairAPI.DataTypes.MarketPricesInfo.UpdateTypeEnum.None;
+                else return BetfairAPI.DataTypes.MarketPricesInfo.UpdateTypeEnum.Updated;
             }
         }
 

@@ -170,7 +170,7 @@ namespace FenleVio.Controls
 
 		public BetfairAPI.DataTypes.MarketPricesInfo.UpdateTypeEnum PriceUpdateType
 		{
-			get { return MarketPricesInfo.UpdateTypeEnum.MARKET_PRICE_UPDATE_TIMED; }
+			get { return MarketPricesInfo.UpdateTypeEnum.Updated; }
 		}
  
 		public string HelpFile { get { return "Main Info Bar"; } }

@@ -38,7 +38,7 @@ namespace FenleVio.Controls
                 // ladder's price display option.
                 if (ApplicationOptionsManager.ApplicationOptions.GridPrices.Value <= GridPriceEnum.LTP)
                 {
-                    return MarketPricesInfo.UpdateTypeEnum.LTP_VOL;
+                    return MarketPricesInfo.UpdateTypeEnum.Updated;
                 }
                 else
                 {

@@ -120,8 +120,8 @@ namespace FenleVio.Controls
                 if ((BOOL)DisplayOptions.RolledUp == true || !Visible)
                     return MarketPricesInfo.UpdateTypeEnum.None;
                 if (!DisplayOptions.ShowStakeLiability.Value)
-                    return MarketPricesInfo.UpdateTypeEnum.TradedVolume;
-                return MarketPricesInfo.UpdateTypeEnum.TradedVolumeAndStakeLiability;
+                    return MarketPricesInfo.UpdateTypeEnum.Updated;
+                return MarketPricesInfo.UpdateTypeEnum.Updated;
             }
         }
 

@@ -91,7 +91,7 @@ namespace FenleVio.Controls
         /// </summary>
         public BetfairAPI.DataTypes.MarketPricesInfo.UpdateTypeEnum PriceUpdateType
         {
-            get { return BetfairAPI.DataTypes.MarketPricesInfo.UpdateTypeEnum.NONE; }
+            get { return BetfairAPI.DataTypes.MarketPricesInfo.UpdateTypeEnum.None; }
         }
         #endregion Properties
 

@@ -137,7 +137,7 @@ namespace FenleVio.Controls
                 if (DisplayOptions.RolledUp == true || !this.Visible)
                     return BetfairAPI.DataTypes.MarketPricesInfo.UpdateTypeEnum.None;
 
-                return BetfairAPI.DataTypes.MarketPricesInfo.UpdateTypeEnum.PricesAndVolumes;
+                return BetfairAPI.DataTypes.MarketPricesInfo.UpdateTypeEnum.Updated;
             }
         }
 

@@ -185,11 +185,11 @@ namespace FenleVio.CoreDataTypes
 		{
 			get
 			{
-				if (Market.PriceUpdateType == MarketPricesInfo.UpdateTypeEnum.STANDARD_PRICES)
+				if (Market.PriceUpdateType == MarketPricesInfo.UpdateTypeEnum.Updated)
 				{
 					return standardPrices;
 				}
-				if (Market.PriceUpdateType == MarketPricesInfo.UpdateTypeEnum.HYBRID_PRICES)
+				if (Market.PriceUpdateType == MarketPricesInfo.UpdateTypeEnum.Incomplete)
 				{
 					return hybridPrices;
 				}
@@ -223,13 +223,13 @@ namespace FenleVio.CoreDataTypes
 			}
 			// In hybrid mode each half is combined with the latest copy of the other. The standard
 			// data goes first in both cases.
-			if (Market.PriceUpdateType == MarketPricesInfo.UpdateTypeEnum.HYBRID_PRICES)
+			if (Market.PriceUpdateType == MarketPricesInfo.UpdateTypeEnum.Incomplete)
 			{
-				if (type == MarketPricesInfo.UpdateTypeEnum.COMPLETE_PRICES)
+				if (type == MarketPricesInfo.UpdateTypeEnum.Complete)
 				{
 					hybridPrices = new MarketPricesInfo.SelectionPricesInfo(standardPrices, SelectionPricesInfo);
 				}
-				else if (type == MarketPricesInfo.UpdateTypeEnum.STANDARD_PRICES)
+				else if (type == MarketPricesInfo.UpdateTypeEnum.Updated)
 				{
 					hybridPrices = new MarketPricesInfo.SelectionPricesInfo(SelectionPricesInfo, completePrices);
 				}
@@ -237,14 +237,14 @@ namespace FenleVio.CoreDataTypes
 			// Not set on the first refresh, so there is no spike from zero. In hybrid mode only
 			// standard updates count. Example: total matched goes from 1000 to 1200, which gives
 			// 100.
-			if (NotFirstRefresh && (Market.PriceUpdateType != MarketPricesInfo.UpdateTypeEnum.HYBRID_PRICES || type == MarketPricesInfo.UpdateTypeEnum.STANDARD_PRICES))
+			if (NotFirstRefresh && (Market.PriceUpdateType != MarketPricesInfo.UpdateTypeEnum.Incomplete || type == MarketPricesInfo.UpdateTypeEnum.Updated))
 			{
 				lastTradedAmount = (SelectionPricesInfo.TotalAmountMatched - totalAmountMatched) / 2.0;
 			}
 			NotFirstRefresh = true;
 			// In hybrid mode the scalar fields come only from standard updates. LTP_Direction
 			// stays unchanged when the price is equal or the previous price was 0.
-			if (type == MarketPricesInfo.UpdateTypeEnum.STANDARD_PRICES || Market.PriceUpdateType != MarketPricesInfo.UpdateTypeEnum.HYBRID_PRICES)
+			if (type == MarketPricesInfo.UpdateTypeEnum.Updated || Market.PriceUpdateType != MarketPricesInfo.UpdateTypeEnum.Incomplete)
 			{
 				if (lastPriceMatched != 0.0 && lastPriceMatched > SelectionPricesInfo.LastPriceMatched)
 				{
@@ -266,17 +266,17 @@ namespace FenleVio.CoreDataTypes
 				NearSPPrice = SelectionPricesInfo.NearSPPrice;
 				ActualSPPrice = SelectionPricesInfo.ActualSPPrice;
 			}
-			if (type == MarketPricesInfo.UpdateTypeEnum.STANDARD_PRICES)
+			if (type == MarketPricesInfo.UpdateTypeEnum.Updated)
 			{
 				standardPrices = SelectionPricesInfo;
 			}
-			else if (type == MarketPricesInfo.UpdateTypeEnum.COMPLETE_PRICES)
+			else if (type == MarketPricesInfo.UpdateTypeEnum.Complete)
 			{
 				completePrices = SelectionPricesInfo;
 			}
 			// A complete-prices market that has had no complete update yet falls back to the
 			// standard data, so Prices is not empty.
-			if (Market.PriceUpdateType == MarketPricesInfo.UpdateTypeEnum.COMPLETE_PRICES && type == MarketPricesInfo.UpdateTypeEnum.STANDARD_PRICES && completePrices.Prices.Count == 0)
+			if (Market.PriceUpdateType == MarketPricesInfo.UpdateTypeEnum.Complete && type == MarketPricesInfo.UpdateTypeEnum.Updated && completePrices.Prices.Count == 0)
 			{
 				completePrices = SelectionPricesInfo;
 			}
@@ -301,7 +301,7 @@ namespace FenleVio.CoreDataTypes
 				minPriceMatched = ((minPriceMatched > lastPriceMatched) ? lastPriceMatched : minPriceMatched);
 				maxPriceMatched = ((maxPriceMatched < lastPriceMatched) ? lastPriceMatched : maxPriceMatched);
 			}
-			if (type == MarketPricesInfo.UpdateTypeEnum.STANDARD_PRICES || Market.PriceUpdateType != MarketPricesInfo.UpdateTypeEnum.HYBRID_PRICES)
+			if (type == MarketPricesInfo.UpdateTypeEnum.Updated || Market.PriceUpdateType != MarketPricesInfo.UpdateTypeEnum.Incomplete)
 			{
 				ChartInfoHistory.Update();
 			}

@@ -145,7 +145,7 @@ namespace FenleVio.Options
 
         public void OnLadderPriceDisplayChanged()
         {
-            BetfairAPI.TaskBase.BetfairAPITask.API_Thread_Manager.CompleteAsHybrid = ApplicationOptionsManager.LadderOptions.PriceDisplay.Value == BetfairAPI.DataTypes.MarketPricesInfo.UpdateTypeEnum.Hybrid;
+            BetfairAPI.TaskBase.BetfairAPITask.API_Thread_Manager.CompleteAsHybrid = ApplicationOptionsManager.LadderOptions.PriceDisplay.Value == BetfairAPI.DataTypes.MarketPricesInfo.UpdateTypeEnum.Incomplete;
         }
 
         public void SetHandlers()

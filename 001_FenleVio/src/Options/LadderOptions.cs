@@ -75,7 +75,7 @@ namespace FenleVio.Options
             Left_To_Right, Right_To_Left
         }
         public EnhancedType<ChartDirectionEnum> ChartDirection = new EnhancedType<ChartDirectionEnum>(ChartDirectionEnum.Left_To_Right);
-        public EnhancedType<MarketPricesInfo.UpdateTypeEnum> PriceDisplay = new EnhancedType<MarketPricesInfo.UpdateTypeEnum>(MarketPricesInfo.UpdateTypeEnum.Traded);
+        public EnhancedType<MarketPricesInfo.UpdateTypeEnum> PriceDisplay = new EnhancedType<MarketPricesInfo.UpdateTypeEnum>(MarketPricesInfo.UpdateTypeEnum.Updated);
         public enum BetSubmissionEnum
         {
             Market_Make, Market_Take

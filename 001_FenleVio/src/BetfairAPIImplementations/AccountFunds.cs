@@ -1,10 +1,8 @@
 using BetfairAPI;
 using BetfairAPI.Betfair.Sports.API;
 using BetfairAPI.Betfair.Sports.Exchange;
-using TabControl2000.Extensions;
 using BetfairAPI.SportsExchangeTasks;
 using BetfairAPI.TaskBase;
-using BetfairAPI.Data;
 
 namespace BetfairAPIImplementations
 {

@@ -1,9 +1,7 @@
 using System;
-using FenleVio.CoreDataTypes.Columns;
 using FenleVio.CoreDataTypes;
 using BetfairAPI;
 using BetfairAPI.Betfair.Sports.Exchange;
-using TabControl2000.Extensions;
 using System.Windows.Forms;
 using BetfairAPI.Betfair.Sports.API;
 

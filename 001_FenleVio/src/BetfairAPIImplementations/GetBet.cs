@@ -1,6 +1,5 @@
 using System;
 using FenleVio.CoreDataTypes;
-using TabControl2000.Extensions;
 using System.Windows.Forms;
 using BetfairAPI.TaskBase;
 

@@ -9,7 +9,6 @@ using BetfairAPI;
 using BetfairAPI.Betfair.Sports.Exchange;
 using BetfairAPIImplementations;
 using BetfairAPI.TaskBase;
-using BetfairAPIImplementations.Interfaces;
 using System.Xml.XPath;
 
 namespace FenleVio.Controls

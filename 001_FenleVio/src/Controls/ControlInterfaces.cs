@@ -44,7 +44,7 @@ namespace FenleVio.Controls
 
     public interface iTALLALOR_ToolbarItem
     {
-        FenleVio.CoreDataTypes.FenleVioToolStripMenuItemBase MenuItem { get; }
+        FenleVio.FenleVioToolStripMenuItemBase MenuItem { get; }
         string ImageKey { get; set; }
         string ToolTipText { get; set; }
         Rectangle Bounds { get; }

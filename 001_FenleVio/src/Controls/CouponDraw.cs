@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using System.Collections.Generic;
 using BetfairAPI;
 using BetfairAPI.Betfair.Sports.Exchange;
-using FenleVio.Botting;
 using FenleVio.CoreDataTypes;
 using FenleVio.Options;
 

@@ -9,7 +9,6 @@ using BetfairAPIImplementations;
 using FenleVio.Controls;
 using FenleVio.CoreDataTypes;
 using DB_To_XML_Converter;
-using DB_To_XML_Converter.SQL.MsAccess;
 using BetfairAPI.ApiNg_Proxy;
 using FenleVio.Options;
 

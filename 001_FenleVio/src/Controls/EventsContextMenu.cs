@@ -8,8 +8,7 @@ using BetfairAPI.Betfair.Sports.Global;
 using FenleVio.Controls;
 
 using FenleVio.Options;
-using FenleVio.FormsAndDialogs.ManageMarkets;
-using FenleVio.Controls.RacingTreeView;
+using static FenleVio.Controls.RacingTreeView;
 namespace FenleVio.Controls
 {
     public abstract class EventsContextMenuItem : ToolStripMenuItem

@@ -6,8 +6,8 @@ using System.Threading;
 using System.Windows.Forms;
 using FenleVio.Options;
 using FenleVio.CoreDataTypes;
-using FenleVio.CoreDataTypes.IconManager;
-using FenleVio.CoreDataTypes.MarketManager;
+using static FenleVio.CoreDataTypes.IconManager;
+using static FenleVio.CoreDataTypes.MarketManager;
 
 using BetfairAPI.ApiNg_Proxy;
 using BetfairAPI.Betfair.Sports.Global;

@@ -5,7 +5,7 @@ using System.Xml.Serialization;
 
 using FenleVio.Options;
 using FenleVio.Forms.Floating_Controls;
-using FenleVio.Forms.Floating_Controls.FloatingMarketControlForm;
+using static FenleVio.Forms.Floating_Controls.FloatingMarketControlForm;
 
 namespace FenleVio.Controls
 {

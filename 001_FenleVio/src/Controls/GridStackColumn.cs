@@ -1,6 +1,5 @@
 using FenleVio.CoreDataTypes;
 using FenleVio.Options;
-using FenleVio.Utils.UIUtils;
 using System.Collections.Generic;
 using System.Windows.Forms;
 

@@ -1,11 +1,9 @@
 using System.Drawing; 
 using System.Windows.Forms; 
 using FenleVio.Options; 
-using FenleVio.Forms.SplashScreen; 
 using FenleVio.CoreDataTypes; 
 using FenleVio.Controls; 
 using FenleVio.Forms.Floating_Controls; 
-using FenleVio.Default;
 
 namespace FenleVio.Controls
 {

@@ -1,7 +1,5 @@
 using FenleVio.CoreDataTypes;
 using FenleVio.Options;
-using FenleVio.Utils.UIUtils;
-using FenleVio.Utils.Webpages;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;

@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using FenleVio.Forms.Floating_Controls;
-using FenleVio.CoreControls;
 using DevComponents.DotNetBar;
 using FenleVio.CoreDataTypes;
 using FenleVio.Options;

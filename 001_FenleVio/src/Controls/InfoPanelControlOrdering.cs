@@ -3,10 +3,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using FenleVio.CoreDataTypes;
 using FenleVio.Options;
-using FenleVio.Resources.Graphics;
 using BetfairAPI.Betfair.Sports.Exchange;
-using FenleVio.Forms.MarketControls;
-using FenleVio.Forms.EventControls;
 using FenleVio.Forms;
 using FenleVio.Forms.Floating_Controls;
 

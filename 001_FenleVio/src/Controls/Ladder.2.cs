@@ -11,9 +11,6 @@ using BetfairAPI;
 using FenleVio.Forms;
 using BetfairAPIImplementations;
 using BetfairAPI.TaskBase;
-using FenleVio.Interactivity;
-using FenleVio.IncrementHandling;
-using FenleVio.Forms.Menus.Ladder;
 
 namespace FenleVio.Controls
 {   

@@ -10,11 +10,8 @@ using FenleVio.Options;
 using BetfairAPI.Betfair.Sports.Exchange;
 using BetfairAPI;
 using FenleVio.Forms;
-using FenleVio.IncrementHandling;
 using BetfairAPIImplementations;
 using BetfairAPI.TaskBase;
-using FenleVio.Interactivity;
-using BetfairAPI.Betdaq.NewImplementations;
 
 namespace FenleVio.Controls
 {   

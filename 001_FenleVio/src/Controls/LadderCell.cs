@@ -1,15 +1,6 @@
 using FenleVio.Options;
-using FenleVio.Sound;
 using BetfairAPI.Betfair.Sports;
-using BetFairEventData;
 using DevComponents.DotNetBar;
-using Pages.Charts.Chart;
-using PriceEnd120801.Pages;
-using PriceEnd120801.Pages.AnalysLog;
-using PriceEnd120801.Pages.AnalysLog.Graph;
-using PriceEnd120801.Pages.Ladder;
-using PriceEnd120801.Pages.Ladder.Utils;
-using PriceEnd120801.Pages.MaJAI;
 using System;
 using System.Collections.Generic;
 using System.Drawing;

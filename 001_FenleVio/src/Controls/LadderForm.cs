@@ -2,10 +2,8 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using FenleVio.Forms.Floating_Controls;
-using FenleVio.Definitions.Controls.Forms.FloatingForm;
 using FenleVio.Options;
 using FenleVio.CoreDataTypes;
-using FenleVio.Definitions.Controls.ListViewControls.Grids;
 
 namespace FenleVio.Controls
 {

@@ -5,9 +5,7 @@ using FenleVio.CoreDataTypes;
 using System.Drawing;
 using FenleVio.Options;
 using BetfairAPI.Betfair.Sports.Exchange;
-using BetfairAPI.Helpers;
 using BetfairAPI.TaskBase;
-using FenleVio.App.Shortcuts;
 using BetfairAPI.Betfair;
 using BetfairAPI.Betfair.Sports.Global;
 

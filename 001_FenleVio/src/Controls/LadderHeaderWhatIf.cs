@@ -1,7 +1,6 @@
 using System.Windows.Forms;
 using FenleVio.CoreDataTypes;
 using BetfairAPI.Betfair.Sports.Exchange;
-using PriceEnd120801.Pages.Ladder.Utils;
 
 
 namespace FenleVio.Controls

@@ -1,14 +1,10 @@
 using System.Windows.Forms;
 using FenleVio.Options;
-using FenleVio.Charting;
-using FenleVio.Forms.Menus;
-using FenleVio.Forms.Menus.Ladder;
 using FenleVio.CoreDataTypes;
 using FenleVio.Forms;
 using FenleVio.Graphs;
 using BetfairAPIImplementations;
 using BetfairAPI.TaskBase;
-using FenleVio.Interactivity;
 using BetfairAPI.Betfair.Sports.Exchange;
 namespace FenleVio.Controls
 {

@@ -1,8 +1,6 @@
 using BetfairAPI.Betfair.Sports.Exchange;
 using System.Windows.Forms;
-using FenleVio.Resources.Graphics;
 using FenleVio.Options;
-using FenleVio.Controls.DropDownDialog;
 
 namespace FenleVio.Controls
 {

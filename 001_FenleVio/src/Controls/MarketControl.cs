@@ -10,7 +10,7 @@ using BetfairAPI.TaskBase;
 using BetfairAPIImplementations;
 using FenleVio.CoreDataTypes;
 using FenleVio.Options;
-using FenleVio.Options.SelectionSortOptions;
+using static FenleVio.Options.SelectionSortOptions;
 using FenleVio.Forms.Floating_Controls;
 
 

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 
 using FenleVio.CoreDataTypes;
-using FenleVio.Forms.Floating_Controls.FloatingMarketControlForm;
+using static FenleVio.Forms.Floating_Controls.FloatingMarketControlForm;
 
 namespace FenleVio.Controls
 {

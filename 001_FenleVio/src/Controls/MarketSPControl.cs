@@ -6,10 +6,8 @@ using BetfairAPI.Betfair.Sports.Exchange;
 using System.Windows.Forms;
 using FenleVio.CoreDataTypes;
 using BetfairAPI.DataTypes;
-using BetfairAPI.DataTypes.ListMarketBook;
 using BetfairAPI.TaskBase;
 using FenleVio.Forms.Floating_Controls;
-using Markets;
 using FenleVio.Options;
 
 

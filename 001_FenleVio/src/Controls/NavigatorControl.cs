@@ -3,16 +3,13 @@ using System.Drawing;
 using System.Threading;
 using System.Windows.Forms;
 using FenleVio.CoreDataTypes;
-using FenleVio.CoreDataTypes.MarketManager;
-using FenleVio.Events;
+using static FenleVio.CoreDataTypes.MarketManager;
 using FenleVio.Forms;
 using FenleVio.Forms.Floating_Controls;
 using FenleVio.Options;
-using BetfairAPI.ApiNg_Account;
 using BetfairAPI.ApiNg_Proxy;
 using BetfairAPI.TaskBase;
 using DB_To_XML_Converter;
-using DB_To_XML_Converter.FileTypes.SchemaClasses;
 using DB_To_XML_Converter.Utils;
 
 namespace FenleVio.Controls

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 using FenleVio.CoreDataTypes;
-using FenleVio.CoreDataTypes.MarketHierarchy;
+using static FenleVio.CoreDataTypes.MarketHierarchy;
 using FenleVio.Options;
 using BetfairAPI.TaskBase;
 using BetfairAPIImplementations;

@@ -6,7 +6,7 @@ using BetfairAPI.DataTypes;
 
 using FenleVio.Options;
 using FenleVio.CoreDataTypes;
-using FenleVio.Forms.Floating_Controls.FloatingForm;
+using static FenleVio.Forms.Floating_Controls.FloatingForm;
 
 namespace FenleVio.Controls
 {

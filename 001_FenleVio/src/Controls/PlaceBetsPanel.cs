@@ -6,7 +6,7 @@ using System.Collections.Generic;
 
 using FenleVio;
 using FenleVio.CoreDataTypes;
-using FenleVio.CoreDataTypes.BetDisplayLine;
+using static FenleVio.CoreDataTypes.BetDisplayLine;
 using BetfairAPI.Betfair.Sports.Exchange;
 
 /// <summary>

@@ -7,7 +7,6 @@ using FenleVio;
 using FenleVio.CoreDataTypes;
 using BetfairAPI.DataTypes;
 using BetfairAPI;
-using FenleVio.Controls.SnR;
 
 namespace FenleVio.Controls
 {

@@ -2,7 +2,6 @@
 using System.Windows.Forms;
 using System.Drawing;
 using BetfairAPI.Betfair.Sports.Exchange;
-using FenleVio.Executions;
 using FenleVio.Options;
 using FenleVio.CoreDataTypes;
 

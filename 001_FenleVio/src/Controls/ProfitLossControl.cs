@@ -1,8 +1,6 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
-using FenleVio.Module_Interface;
-using FenleVio.Databases.Debugging;
 using System.Collections.Generic;
 using FenleVio.CoreDataTypes;
 using FenleVio.Options;

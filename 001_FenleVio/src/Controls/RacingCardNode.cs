@@ -9,7 +9,7 @@ using BetfairAPI.Betfair.Sports.Global;
 using FenleVio.Options;
 using FenleVio.CoreDataTypes;
 using BetfairAPIImplementations;
-using FenleVio.Controls.RacingTreeView;
+using static FenleVio.Controls.RacingTreeView;
 
 namespace FenleVio.Controls
 {

@@ -1,7 +1,6 @@
 using System.Drawing;
 using System.Windows.Forms;
 using FenleVio.CoreDataTypes;
-using FenleVio.Signals;
 using FenleVio.Forms.Floating_Controls;
 using FenleVio.Options;
 

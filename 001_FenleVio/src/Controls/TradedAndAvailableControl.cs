@@ -7,7 +7,7 @@ using System.Drawing;
 
 using FenleVio;
 using FenleVio.CoreDataTypes;
-using FenleVio.CoreDataTypes.Selection;
+using static FenleVio.CoreDataTypes.Selection;
 using FenleVio.Options;
 
 namespace FenleVio.Controls

@@ -2,9 +2,6 @@ using System.Drawing;
 using BetfairAPI;
 using BetfairAPI.DataTypes;
 using FenleVio.Controls;
-using FenleVio.Controls.BetControls;
-using FenleVio.Managers;
-using BetDataGrid;
 
 namespace FenleVio.CoreDataTypes
 {

@@ -3,16 +3,14 @@ using System.Threading;
 using System.Drawing;
 using System.Windows.Forms;
 using System.Collections.Generic;
-using FenleVio.CustomObjects;
 using FenleVio.Sounds;
-using FenleVio.Controls.MarketControl;
+using static FenleVio.Controls.MarketControl;
 using FenleVio;
-using FenleVio.Graphs.MarketOverviewGraph;
+using static FenleVio.Graphs.MarketOverviewGraph;
 using FenleVio.Controls;
 using FenleVio.Options;
 using FenleVio.Controls.LiveInfo;
 using FenleVio.Controls.LiveInfo.JsonObjects;
-using FenleVio.Controls.LiveInfo.SoccerForm;
 
 using BetfairAPIImplementations;
 

@@ -4,7 +4,6 @@ using BetfairAPI;
 using BetfairAPI.DataTypes;
 using BetfairAPI.Betfair.Sports;
 using BetfairAPI.Betfair.Sports.Exchange;
-using BetfairAPI.Betfair.ExchangeStreamAPI;
 using FenleVio;
 using FenleVio.Controls;
 using BetfairAPI.TaskBase;
@@ -17,8 +16,6 @@ using BetfairAPI.Betdaq.Proxy.Tasks;
 using FenleVio.Controls.Toolbar;
 using BetfairAPI.ApiNg_Proxy.API;
 using FenleVio.CoreDataTypes;
-using FenleVio.Controls.OpenMarkets;
-using FenleVio.Webview;
 
 namespace FenleVio.CoreDataTypes
 {

@@ -1,8 +1,5 @@
 using FenleVio.Controls;
-using FenleVio.CoreDataTypes.Favorites;
 using FenleVio.Options;
-using FenleVio.Options.ProfileControls;
-using FenleVio.Options.Translation;
 using BetfairAPI;
 using BetfairAPI.DataTypes;
 using System;

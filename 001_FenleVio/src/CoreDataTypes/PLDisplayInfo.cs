@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using FenleVio.Controls.LayoutManagers;
 using FenleVio.Options;
 
 namespace FenleVio.CoreDataTypes

@@ -1,6 +1,5 @@
 using System;
 using BetfairAPI.Betfair.Sports.Global;
-using FenleVio.Utility;
 using BetfairAPI;
 namespace FenleVio.CoreDataTypes
 {

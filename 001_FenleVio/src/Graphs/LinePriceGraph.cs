@@ -1,7 +1,6 @@
 using FenleVio.BetFairCore.DataTypes;
 using FenleVio.BetFairCore.ID;
 using FenleVio.CoreDataTypes;
-using FenleVio.WinControls;
 using System.Drawing;
 using System.Windows.Forms;
 using ZedGraph;

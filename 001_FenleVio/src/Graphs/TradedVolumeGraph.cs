@@ -1,9 +1,7 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
-using FenleVio.OpenExchangeData;
 using FenleVio.CoreDataTypes;
-using TradingOptions;
 using Utilities;
 using ZedGraph;
 

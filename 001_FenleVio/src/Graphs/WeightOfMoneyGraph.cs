@@ -4,7 +4,6 @@ using ZedGraph;
 using FenleVio.CoreDataTypes;
 using System.Drawing;
 using FenleVio.Options;
-using FenleVio.XmlWriters;
 using BetfairAPI;
 using BetfairAPI.DataTypes;
 

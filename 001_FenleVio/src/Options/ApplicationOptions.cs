@@ -1,17 +1,11 @@
 using System;
 using System.Windows.Forms;
-using FenleVio.Forms.Floating_Controls.FloatingForm;
-using FenleVio.Controls.LayoutManager;
-using FenleVio.Xml;
-using FenleVio.Tasks.TaskBase;
+using static FenleVio.Forms.Floating_Controls.FloatingForm;
+using static FenleVio.Controls.LayoutManager;
 using BetfairAPI.Betfair.Sports.Exchange;
 using System.Collections.Generic;
 using FenleVio.CoreDataTypes;
-using FenleVio.Forms.Floating_Controls.__FloatingController;
 using System.Drawing;
-using FenleVio.Dialogs.ServerSettingsDialog;
-using FenleVio.ApplicationData.DatabaseCaches;
-using FenleVio.FloatingForms.Floating_Controls.FloatingGrids.BetfairPriceGrid.PriceGridOptions;
 using BetfairAPI.Betfair_Simulator;
 
 namespace FenleVio.Options

@@ -2,7 +2,7 @@ using System;
 using BetfairAPI.Betfair.Sports.Exchange;
 using System.Windows.Forms;
 using FenleVio.CoreDataTypes;
-using FenleVio.Controls.PlaceBetsControl;
+using static FenleVio.Controls.PlaceBetsControl;
 
 
 

@@ -1,5 +1,5 @@
 using FenleVio.Controls;
-using FenleVio.Controls.MainInfoPanel;
+using static FenleVio.Controls.MainInfoPanel;
 using FenleVio.CoreDataTypes;
 using System.Drawing;
 using System.Windows.Forms;

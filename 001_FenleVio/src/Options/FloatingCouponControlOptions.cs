@@ -1,5 +1,5 @@
 using FenleVio.CoreDataTypes;
-using FenleVio.Forms.Floating_Controls.FloatingForm;
+using static FenleVio.Forms.Floating_Controls.FloatingForm;
 
 namespace FenleVio.Options
 {

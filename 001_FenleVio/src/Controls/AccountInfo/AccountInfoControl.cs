@@ -1,13 +1,10 @@
 using DevComponents.DotNetBar;
-using Forms.Floating_Controls;
 using FenleVio.CoreDataTypes;
 using System.Windows.Forms;
 using FenleVio.Forms.Floating_Controls;
 using BetfairAPI;
 using System.Xml.Serialization;
 using FenleVio.Forms;
-using DB_to_XML_Manager;
-using FenleVio.Forms.Config;
 
 namespace FenleVio.Controls.AccountInfo
 {

@@ -1,6 +1,5 @@
 using FenleVio.CoreDataTypes;
 using FenleVio.Forms.Floating_Controls;
-using FenleVio.Options.Options_Controls;
 using System;
 
 using System.Drawing;

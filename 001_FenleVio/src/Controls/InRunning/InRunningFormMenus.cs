@@ -1,12 +1,8 @@
 using System;
 
 using FenleVio.CoreDataTypes;
-using FenleVio.StringConstants;
-using FenleVio.SportsTypes;
 using FenleVio.Options;
-using FenleVio.FenleVioEvents;
 using FenleVio.Options.Toolbar;
-using FenleVio.Controls.WebCharts;
 
 using static FenleVio.Controls.InRunning.InRunningForm;
 using static FenleVio.Options.ApplicationOptions;

@@ -1,6 +1,5 @@
 namespace FenleVio.Controls.InRunning
 {
-    using FenleVio.Controls.Graphic_Objects;
     using FenleVio.CoreDataTypes;
     using FenleVio.Options;
     using System;

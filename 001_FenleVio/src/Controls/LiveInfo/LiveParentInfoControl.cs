@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Windows.Forms;
-using Ladders;
+using static FenleVio.Controls.Ladders;
 using System.Drawing;
 using FenleVio.CoreDataTypes;
 using BetfairAPI;

@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using FenleVio.Options;
 using FenleVio.Data.Xml;
 using BetfairAPI;
-using BetfairAPI.Configuration;
 
 namespace FenleVio.Controls.MatchedBetting
 {

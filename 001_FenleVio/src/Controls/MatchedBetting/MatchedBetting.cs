@@ -3,15 +3,12 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Threading;
 using System.Windows.Forms;
-using FenleVio.Controls.BetfairPages;
 using FenleVio.CoreDataTypes;
 using FenleVio.DataTypes;
 using FenleVio.Forms;
-using FenleVio.Forms.DesktopFloatingForm;
 using FenleVio.Forms.Floating_Controls;
 using Ionic.Zip;
 using Newtonsoft.Json;
-using XmlLib;
 
 namespace FenleVio.Controls.MatchedBetting
 {

@@ -1,6 +1,4 @@
-using FenleVio.Controls.Graphing;
 using FenleVio.Controls.PendingBets.MarketBets;
-using FenleVio.Controls.ScreenSnippets;
 using FenleVio.CoreDataTypes;
 
 using System;

@@ -2,7 +2,6 @@ using FenleVio.Forms.Floating_Controls;
 using System.Windows.Forms;
 using FenleVio.CoreDataTypes;
 using System.ComponentModel;
-using FenleVio.Common.OS;
 using FenleVio.Options;
 
 namespace FenleVio.Controls.RaceTimer

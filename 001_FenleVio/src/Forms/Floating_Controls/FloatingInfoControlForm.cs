@@ -1,5 +1,5 @@
 using FenleVio.Controls;
-using FenleVio.Controls.LayoutManager;
+using static FenleVio.Controls.LayoutManager;
 using static FenleVio.Controls.MainInfoPanel;
 using FenleVio.CoreDataTypes;
 using System.Windows.Forms;

@@ -1,7 +1,7 @@
 using FenleVio.Controls;
 using FenleVio.CoreDataTypes;
 using FenleVio.Options;
-using FenleVio.Options.ApplicationOptions;
+using static FenleVio.Options.ApplicationOptions;
 using System;
 using System.Drawing;
 using System.Windows.Forms;

@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using FenleVio.CoreDataTypes;
-using FenleVio.Forms.Settings;
 using FenleVio.Options;
 
 namespace FenleVio.Forms.Shortcuts

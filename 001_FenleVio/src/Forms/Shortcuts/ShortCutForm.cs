@@ -4,7 +4,6 @@ namespace FenleVio.Forms.Shortcuts
 	using FenleVio.Controls;
 	using FenleVio.CoreDataTypes;
 	using FenleVio.Options;
-	using FenleVio.Options.Extensions;
 	using System;
 	using System.Windows.Forms;
 	using System.Drawing;

@@ -1,6 +1,5 @@
 using System;
 using FenleVio;
-using FenleVio.Utility;
 using FenleVio.CoreDataTypes;
 using BetfairAPI.TaskBase;
 using BetfairAPI;

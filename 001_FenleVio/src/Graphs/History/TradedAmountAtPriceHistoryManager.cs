@@ -1,6 +1,6 @@
 using FenleVio.CoreDataTypes;
 using FenleVio.Options;
-using BetfairAPI.DataTypes.MarketTradedVolumeInfo.SelectionTradedVolumeInfo;
+using static BetfairAPI.DataTypes.MarketTradedVolumeInfo.SelectionTradedVolumeInfo;
 using System;
 using System.Collections.Generic;
 

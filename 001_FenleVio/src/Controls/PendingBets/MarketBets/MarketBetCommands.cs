@@ -3,8 +3,6 @@ using System.Windows.Forms;
 using FenleVio.Controls.PendingBets.SuspendedMarket;
 using FenleVio.Controls.PendingBets.StopEntry;
 using FenleVio.Controls.PendingBets.TimedBets;
-using FenleVio.Controls.Trading;
-using FenleVio.Controls.Trading.MarketTradingButtons;
 using FenleVio.Controls.PendingBets.TickOffset;
 namespace FenleVio.Controls.PendingBets.MarketBets
 {

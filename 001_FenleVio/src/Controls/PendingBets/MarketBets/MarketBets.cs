@@ -2,9 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using FenleVio.CoreDataTypes;
-using FenleVio.LayoutControls;
 using FenleVio.Controls.PendingBets.PendingBetsControlObjects;
-using FenleVio.OfflineMode;
 using BetfairAPI.DataTypes;
 
 namespace FenleVio.Controls.PendingBets.MarketBets

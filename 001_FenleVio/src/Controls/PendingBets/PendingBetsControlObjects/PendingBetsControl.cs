@@ -2,14 +2,11 @@ using System;
 using System.Collections.Generic;
 using BetfairAPI.Betfair.Sports.Exchange;
 using FenleVio.CoreDataTypes;
-using FenleVio.Controls.ConditionalBets.Entry_Wizards;
 using FenleVio.Controls.PendingBets.StopEntry;
 using FenleVio.Controls.OCO;
 using FenleVio.Controls.PendingBets.PendingBetsControlObjects;
-using FenleVio.Controls.Historical.HistoricalGraph;
 using FenleVio.Controls.PendingBets.TimedBets;
 using FenleVio.Controls.PendingBets.MarketBets;
-using FenleVio.Controls.Betting;
 namespace FenleVio.Controls.PendingBets.PendingBetsControlObjects
 {
 	/// <summary>

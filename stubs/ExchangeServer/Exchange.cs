@@ -210,7 +210,7 @@ namespace ExchangeServer
                     case "getAccountFunds":
                         double exp = Exposure(a);
                         return new JObject { ["availableToBetBalance"] = Math.Round(a.Balance + exp, 2), ["exposure"] = Math.Round(exp, 2),
-                            ["discountRate"] = a.DiscountRate, ["pointsBalance"] = a.PointsBalance, ["wallet"] = "UK" };
+                            ["discountRate"] = a.DiscountRate, ["pointsBalance"] = a.PointsBalance };
                     case "getAccountDetails":
                         return new JObject { ["currencyCode"] = a.Currency, ["firstName"] = a.FirstName, ["lastName"] = a.LastName, ["localeCode"] = a.Locale,
                             ["region"] = a.Region, ["timezone"] = a.Timezone, ["discountRate"] = a.DiscountRate, ["pointsBalance"] = a.PointsBalance, ["countryCode"] = a.CountryCode };
@@ -281,7 +281,7 @@ namespace ExchangeServer
             var result = new JArray();
             foreach (var m in list)
             {
-                var o = new JObject { ["marketId"] = m.Id, ["marketName"] = m.Name, ["totalMatched"] = m.Runners.Sum(r => r.TotalMatched) };
+                var o = new JObject { ["marketId"] = m.Id, ["marketName"] = m.Name };
                 if (proj.Contains("MARKET_START_TIME")) o["marketStartTime"] = m.Start;
                 if (proj.Contains("MARKET_DESCRIPTION"))
                 {

@@ -1,4 +1,3 @@
-using BetfairAPI.Betfair.JsonRpc.Objects;
 using Newtonsoft.Json;
 
 namespace BetfairAPI.ApiNg_Proxy

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using TimeRange = BetfairAPI.SportsBook.TimeRange;
 
 namespace BetfairAPI.ApiNg_Proxy
 {

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using MarketBettingType = BetfairAPI.SportsBook.MarketBettingType;
 
 namespace BetfairAPI.ApiNg_Proxy
 {

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
 using static BetfairAPI.ApiNg_Proxy.ApiNgTask;
+using TimeRange = BetfairAPI.SportsBook.TimeRange;
 
 namespace BetfairAPI.ApiNg_Proxy
 {

@@ -1,4 +1,3 @@
-using BetfairAPI.Betfair.JsonRpc.Objects;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 using System;

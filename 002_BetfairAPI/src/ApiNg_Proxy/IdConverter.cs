@@ -3,6 +3,7 @@ namespace BetfairAPI.ApiNg_Proxy {
     using BetfairAPI.TaskBase;
     using System;
     using System.Collections.Generic;
+    using MarketBettingType = BetfairAPI.SportsBook.MarketBettingType;
 
     public static class IdConverter {
         /// <summary>

@@ -2,7 +2,6 @@ using Newtonsoft.Json;
 
 namespace BetfairAPI.ApiNg_Proxy
 {
-    using Account;
     using TaskBase;
 
     public class ListCountriesRequest : BettingApiRequest

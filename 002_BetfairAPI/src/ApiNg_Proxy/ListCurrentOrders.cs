@@ -1,6 +1,7 @@
 using Newtonsoft.Json;
 using System.Collections.Generic;
 using System.Linq;
+using TimeRange = BetfairAPI.SportsBook.TimeRange;
 
 namespace BetfairAPI.ApiNg_Proxy
 {

@@ -3,7 +3,6 @@ using Newtonsoft.Json;
 namespace BetfairAPI.ApiNg_Proxy
 {
     using TaskBase;
-    using static TaskBase.BetfairAPIStatic;
 
     public class ListCurrentOrdersResult : BetFairResult
     {

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 namespace BetfairAPI.ApiNg_Proxy
 {
     using TaskBase;
-    using static TaskBase.BetfairAPIStatic;
 
     public class ListEventsResult : BetFairResult
     {

@@ -2,6 +2,7 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 using System.Collections.Generic;
 using static BetfairAPI.TaskBase.BetfairAPITask;
+using MarketSort = BetfairAPI.SportsBook.MarketSort;
 
 namespace BetfairAPI.ApiNg_Proxy
 {

@@ -2,6 +2,7 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 using System;
 using System.Linq;
+using MarketBettingType = BetfairAPI.SportsBook.MarketBettingType;
 
 namespace BetfairAPI.ApiNg_Proxy
 {

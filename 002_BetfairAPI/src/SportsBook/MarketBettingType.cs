@@ -16,6 +16,7 @@ namespace BetfairAPI.SportsBook
         RANGE,
         ASIAN_HANDICAP_DOUBLE_LINE,
         ASIAN_HANDICAP_SINGLE_LINE,
-        FIXED_ODDS
+        FIXED_ODDS,
+        ADVANCED
     }
 }

@@ -332,7 +332,7 @@ namespace FenleVio.CoreDataTypes
 
             selectionDisplayManager = new SelectionDisplayManager(this, false);
             if (BetdaqFlag.Value == ProductExchange.Betfair && exchange == BettingExchangeType.Exchange)
-                StreamManager.Instance.AddMarket(MarketKey.EsaKey);
+                BetfairAPI.Esa.Client.StreamManager.Instance.AddMarket(MarketKey.EsaKey);
 
             RecursiveMarketPricesCompressedTask = new RecursiveTask(new GetMarketPricesCompressed(this, BetfairAPITask.BetdaqFlag.Value, BetfairAPITask.APITaskPriorityEnum.High), APICallOptions.CurrentPrices.MinimumDelay.Value, APICallOptions.CurrentPrices.MaxParrallelThreads.Value);
             RecursiveMarketPricesCompressedTask.DefinitionTask.Priority = BetfairAPITask.APITaskPriorityEnum.High;
@@ -786,12 +786,12 @@ namespace FenleVio.CoreDataTypes
         
         public bool EsaRunning
         {
-            get { return BetdaqFlag.Value == ProductExchange.Betfair && StreamManager.Instance.Running; }
+            get { return BetdaqFlag.Value == ProductExchange.Betfair && BetfairAPI.Esa.Client.StreamManager.Instance.Running; }
         }
 
         public bool EsaHealthy
         {
-            get { return BetdaqFlag.Value == ProductExchange.Betfair && StreamManager.Instance.Healthy; }
+            get { return BetdaqFlag.Value == ProductExchange.Betfair && BetfairAPI.Esa.Client.StreamManager.Instance.Healthy; }
         }
 
         public List<BetfairAPI.DataTypes.MarketPricesInfo.SelectionPricesInfo> BaseSelectionPrices

@@ -179,7 +179,7 @@ namespace BetfairAPI.Esa.Processors
                         // exact doubles.
                         if (item.Prices.AvailableToBack != null)
                         {
-                            foreach (PriceSize availableBack2 in item.Prices.AvailableToBack)
+                            foreach (Esa.Cache.PriceSize availableBack2 in item.Prices.AvailableToBack)
                             {
                                 if (availableBack2.Size >= 0.0 && !allBackPrices.Contains(availableBack2.Price))
                                 {
@@ -189,7 +189,7 @@ namespace BetfairAPI.Esa.Processors
                         }
                         if (item.Prices.AvailableToLay != null)
                         {
-                            foreach (PriceSize availableLay2 in item.Prices.AvailableToLay)
+                            foreach (Esa.Cache.PriceSize availableLay2 in item.Prices.AvailableToLay)
                             {
                                 if (availableLay2.Size >= 0.0 && !allLayPrices.Contains(availableLay2.Price))
                                 {
@@ -254,7 +254,7 @@ namespace BetfairAPI.Esa.Processors
         {
             if (runner.Prices.StartingPriceLay != null)
             {
-                foreach (PriceSize price in runner.Prices.StartingPriceLay)
+                foreach (Esa.Cache.PriceSize price in runner.Prices.StartingPriceLay)
                 {
                     if (price.Size > 0.0)
                     {
@@ -286,7 +286,7 @@ namespace BetfairAPI.Esa.Processors
                 return;
             }
 
-            foreach (PriceSize price in runner.Prices.StartingPriceBack)
+            foreach (Esa.Cache.PriceSize price in runner.Prices.StartingPriceBack)
             {
                 if (price.Size > 0.0)
                 {

@@ -55,7 +55,7 @@ namespace BetfairAPI.Esa.Processors
 				tradedVolume.Append( runner.getBspLayMatched());
 				if ((runner.Prices != null) && (runner.Prices.Traded != null))
 				{
-					foreach (PriceSize vol in runner.Prices.Traded)
+					foreach (Esa.Cache.PriceSize vol in runner.Prices.Traded)
 					{
 						// Levels with zero or negative traded size are left out.
 						if (vol.Size <= 0)

@@ -1,5 +1,4 @@
 using BetfairAPI;
-using BetfairAPI.Betfair.Sports.API;
 using BetfairAPI.Betfair.Sports.Exchange;
 using TabControl2000.Extensions;
 using BetfairAPI.SportsExchangeTasks;

@@ -10,6 +10,8 @@ using BetfairAPI.DataTypes;
 using BetfairAPI.Betfair.Sports.Exchange;
 using BetfairAPI.SportsExchangeTasks;
 using BetfairAPI.TaskBase;
+using Market = FenleVio.CoreDataTypes.Market;
+using Bet = FenleVio.CoreDataTypes.Bet;
 
 namespace BetfairAPIImplementations
 {

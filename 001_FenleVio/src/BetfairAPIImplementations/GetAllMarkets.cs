@@ -5,7 +5,6 @@ using BetfairAPI;
 using BetfairAPI.Betfair.Sports.Exchange;
 using TabControl2000.Extensions;
 using System.Windows.Forms;
-using BetfairAPI.Betfair.Sports.API;
 
 namespace BetfairAPIImplementations
 {

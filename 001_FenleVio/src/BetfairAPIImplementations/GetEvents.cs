@@ -6,6 +6,7 @@ using FenleVio.Controls;
 using BetfairAPI;
 using BetfairAPI.TaskBase;
 using BetfairAPI.ApiNg_Proxy;
+using EventType = BetfairAPI.Betfair.Sports.Global.EventType;
 
 namespace BetfairAPIImplementations
 {

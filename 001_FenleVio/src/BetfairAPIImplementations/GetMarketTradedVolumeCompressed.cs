@@ -7,6 +7,7 @@ using BetfairAPI;
 using BetfairAPI.DataTypes;
 using BetfairAPI.Betfair.Sports.Exchange;
 using BetfairAPI.SportsExchangeTasks;
+using Market = FenleVio.CoreDataTypes.Market;
 
 
 namespace BetfairAPIImplementations

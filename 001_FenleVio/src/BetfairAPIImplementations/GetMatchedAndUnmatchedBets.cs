@@ -10,6 +10,7 @@ using BetfairAPI.DataTypes;
 using BetfairAPI.TaskBase;
 using BetfairAPI.SportsExchangeTasks;
 using BetfairAPI.Betfair.Sports.Exchange;
+using Market = FenleVio.CoreDataTypes.Market;
 
 
 namespace BetfairAPIImplementations
@@ -149,7 +150,7 @@ namespace BetfairAPIImplementations
                         {
                             // Only bets whose status is E go into the reconcile set, keyed by bet
                             // id; a repeated id would make Add throw.
-                            if (bet.betStatus == BetStatusEnum.E)
+                            if (bet.betStatus == BetStatusEnum.U)
                                 unmatchedBets.Add(bet.betId, bet);
                         }
                     }

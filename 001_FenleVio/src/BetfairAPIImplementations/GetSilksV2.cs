@@ -10,6 +10,7 @@ using BetfairAPI.DataTypes;
 using BetfairAPI.SportsExchangeTasks;
 using BetfairAPI.TaskBase;
 using BetfairAPI.Betfair.Sports.Exchange;
+using Market = FenleVio.CoreDataTypes.Market;
 
 namespace BetfairAPIImplementations
 {

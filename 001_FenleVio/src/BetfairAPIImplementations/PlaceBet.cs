@@ -119,9 +119,9 @@ namespace BetfairAPIImplementations
                 return true;
             }
 
-            string message = FenleVio.CoreDataTypes.TranslationManager.Translate("Misc Controls", BetType == BetTypeEnum.BACK ? "Back" : "Lay") + " " + Selection.Name + "  ";
+            string message = FenleVio.CoreDataTypes.TranslationManager.Translate("Misc Controls", BetType == BetTypeEnum.B ? "Back" : "Lay") + " " + Selection.Name + "  ";
             message += FenleVio.CoreDataTypes.TranslationManager.CurrencyDisplay(amount) + " @ " + (IsSp ? FenleVio.CoreDataTypes.TranslationManager.Translate("Misc Controls", "SP") : price.ToString()) + "   ";
-            message += FenleVio.CoreDataTypes.TranslationManager.Translate("Misc Controls", "Potential " + (BetType == BetTypeEnum.BACK ? "Profit" : "Liability")) + " ";
+            message += FenleVio.CoreDataTypes.TranslationManager.Translate("Misc Controls", "Potential " + (BetType == BetTypeEnum.B ? "Profit" : "Liability")) + " ";
             // Shown as profit for a back and liability for a lay; e.g. price 3.0 and amount 10
             // give 20.
             message += FenleVio.CoreDataTypes.TranslationManager.CurrencyDisplay((price - 1) * amount);

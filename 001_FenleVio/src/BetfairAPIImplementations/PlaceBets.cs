@@ -9,6 +9,8 @@ using BetfairAPI;
 using BetfairAPI.DataTypes;
 using BetfairAPI.Betfair.Sports.Exchange;
 using BetfairAPI.SportsExchangeTasks;
+using Market = FenleVio.CoreDataTypes.Market;
+using Bet = FenleVio.CoreDataTypes.Bet;
 
 
 namespace BetfairAPIImplementations

@@ -6,6 +6,7 @@ using BetfairAPI.SportsExchangeTasks;
 using BetfairAPI.TaskBase;
 using System;
 using System.Collections.Generic;
+using Bet = FenleVio.CoreDataTypes.Bet;
 
 namespace BetfairAPIImplementations
 {

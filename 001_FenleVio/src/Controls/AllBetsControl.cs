@@ -99,7 +99,7 @@ namespace FenleVio.Controls
 
             this.Height = 25;
 
-            GetMatchedAndUnmatchedBets getAllBets = new GetMatchedAndUnmatchedBets(BettingExchangeType.Main, BetStatusEnum.ALL, BetfairAPITask.APITaskPriorityEnum.High);
+            GetMatchedAndUnmatchedBets getAllBets = new GetMatchedAndUnmatchedBets(BettingExchangeType.UK, BetStatusEnum.MU, BetfairAPITask.APITaskPriorityEnum.High);
             getAllBets.ExecuteTask();
 
             UniqueMarkets.Clear();
@@ -107,9 +107,9 @@ namespace FenleVio.Controls
             {
                 foreach (MUBet bet in getAllBets.Response.bets)
                 {
-                    if (!UniqueMarkets.Contains(new BetfairAPI.DataTypes.MarketKey(BettingExchangeType.Main, bet.marketId)))
+                    if (!UniqueMarkets.Contains(new BetfairAPI.DataTypes.MarketKey(BettingExchangeType.UK, bet.marketId)))
                     {
-                        UniqueMarkets.Add(new BetfairAPI.DataTypes.MarketKey(BettingExchangeType.Main, bet.marketId));
+                        UniqueMarkets.Add(new BetfairAPI.DataTypes.MarketKey(BettingExchangeType.UK, bet.marketId));
                     }
                 }
             }

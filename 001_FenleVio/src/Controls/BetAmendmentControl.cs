@@ -52,7 +52,7 @@ namespace FenleVio.Controls
 
             using (Graphics g = Graphics.FromImage(background_bitmap))
             {
-                if (param.bet_type == BetfairAPI.Betfair.Sports.Exchange.BetTypeEnum.BACK)
+                if (param.bet_type == BetfairAPI.Betfair.Sports.Exchange.BetTypeEnum.B)
                 {
                     g.FillRectangle(Options.Palette.Brush("Back Detail"), 0, 0, Width, Height);
                 }

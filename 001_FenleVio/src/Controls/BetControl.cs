@@ -8,6 +8,7 @@ using System.Windows.Forms;
 using FenleVio;
 using FenleVio.CoreDataTypes;
 using BetfairAPI.Betfair.Sports.Exchange;
+using Market = FenleVio.CoreDataTypes.Market;
 
 using static FenleVio.Controls.BetsControl;
 
@@ -276,7 +277,7 @@ OnPaint( PaintEventArgs e)
         if ( BetPersistenceType == BetPersistenceTypeEnum.IP)
             e.Graphics.DrawImage( IPCN_Image, IP_ImagePoint);
 
-        if ( BetPersistenceType == BetPersistenceTypeEnum.KEEP)
+        if ( BetPersistenceType == BetPersistenceTypeEnum.IP)
             e.Graphics.DrawImage( IPKP_Image, IP_ImagePoint);
 
         if ( BetPersistenceType == BetPersistenceTypeEnum.SP)

@@ -11,6 +11,9 @@ using BetfairAPIImplementations;
 using BetfairAPI.TaskBase;
 using BetfairAPIImplementations.Interfaces;
 using System.Xml.XPath;
+using Market = FenleVio.CoreDataTypes.Market;
+using Bet = FenleVio.CoreDataTypes.Bet;
+using CancelBets = BetfairAPIImplementations.CancelBets;
 
 namespace FenleVio.Controls
 {
@@ -136,11 +139,11 @@ namespace FenleVio.Controls
                 {
                     g.DrawImage(IPCN_Image, IP_ImagePoint);
                 }
-                if (betPersistenceType == BetPersistenceTypeEnum.KEEP)
+                if (betPersistenceType == BetPersistenceTypeEnum.IP)
                 {
                     g.DrawImage(IPKP_Image, IP_ImagePoint);
                 }
-                if (betPersistenceType == BetPersistenceTypeEnum.SPLIT)
+                if (betPersistenceType == BetPersistenceTypeEnum.SP)
                 {
                     g.DrawImage(IPSP_Image, IP_ImagePoint);
                 }
@@ -227,7 +230,7 @@ namespace FenleVio.Controls
         {
             // A market-taking back bet and a resting lay bet both take the best back price. The
             // other two cases take the best lay price.
-            if ((BetType == BetTypeEnum.BACK && market_taker) || (BetType == BetTypeEnum.LAY && !market_taker))
+            if ((BetType == BetTypeEnum.B && market_taker) || (BetType == BetTypeEnum.L && !market_taker))
             {
                 Price = Selection.BestBackPrice;
             }
@@ -317,7 +320,7 @@ namespace FenleVio.Controls
                 {
                     if (PartnerControl == null || PartnerControl.Visible)
                     {
-                        if (BetType != BetTypeEnum.BACK)
+                        if (BetType != BetTypeEnum.B)
                         {
                             return (EnhancedType<bool>)DisplayOptions.ShowSelectionSeparators == false && (EnhancedType<bool>)DisplayOptions.Aggregate_Selections == false;
                         }
@@ -384,7 +387,7 @@ namespace FenleVio.Controls
         {
             // The stake type passed in is the opposite side of this control's bet type, while the
             // stake amount and stake type options are read for the control's own bet type.
-            StakeControl.Stake = StakeControl.GetEnhancedStake(BetType == BetTypeEnum.BACK ? BetTypeEnum.LAY : BetTypeEnum.BACK, LayoutManager.Market, OddsControl.Odds, ApplicationOptionsManager.DefaultStakingOptions.Stake(BetType).Value, ApplicationOptionsManager.DefaultStakingOptions.StakeType(BetType).Value);
+            StakeControl.Stake = StakeControl.GetEnhancedStake(BetType == BetTypeEnum.B ? BetTypeEnum.L : BetTypeEnum.B, LayoutManager.Market, OddsControl.Odds, ApplicationOptionsManager.DefaultStakingOptions.Stake(BetType).Value, ApplicationOptionsManager.DefaultStakingOptions.StakeType(BetType).Value);
             Refresh();
         }
 
@@ -496,7 +499,7 @@ namespace FenleVio.Controls
                 }
                 // Back bets, and lay bets whose base profit/loss is zero (for instance invalid
                 // odds or stake), keep the base value unchanged.
-                if (BetType == BetTypeEnum.BACK || base.ProfitLoss == 0)
+                if (BetType == BetTypeEnum.B || base.ProfitLoss == 0)
                 {                    
                     return base.ProfitLoss;
                 }
@@ -578,7 +581,7 @@ namespace FenleVio.Controls
                 BetDisplayLine = null;
                 return;
             }
-            if (bdl.BetType == BetTypeEnum.BACK)
+            if (bdl.BetType == BetTypeEnum.B)
             {
                 BackColor = Palette.Colour("Back Detail");
             }
@@ -778,7 +781,7 @@ namespace FenleVio.Controls
                 {
                     return false;
                 }
-                if (BetPersistenceType != BetPersistenceTypeEnum.SPLIT)
+                if (BetPersistenceType != BetPersistenceTypeEnum.SP)
                 {
                     return false;
                 }

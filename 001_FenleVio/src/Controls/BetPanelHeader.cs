@@ -5,6 +5,7 @@ using FenleVio.Options;
 using FenleVio.CoreDataTypes;
 using BetfairAPI.Betfair.Sports.Exchange;
 using FenleVio.Forms.Floating_Controls;
+using Market = FenleVio.CoreDataTypes.Market;
 
 namespace FenleVio.Controls
 { 

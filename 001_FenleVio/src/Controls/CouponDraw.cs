@@ -129,7 +129,7 @@ public class PriceButtons:LineControl {
 
       // The shadow is filled one pixel larger than the face, leaving a one-pixel shaded edge on
       // the right and bottom.
-      if (BetType == BetTypeEnum.BACK) {
+      if (BetType == BetTypeEnum.B) {
         g.FillRectangle(Palette.Brush("Back Shadow"), Location.X + 2, Location.Y + 1, Size.Width - 1, Size.Height - 1);
         g.FillRectangle(Palette.Brush("Back Button"), Location.X + 2, Location.Y + 1, Size.Width - 2, Size.Height - 2);
       } else {
@@ -143,13 +143,13 @@ public class PriceButtons:LineControl {
     }
     protected void DrawPrice(Graphics g, string text) {
       g.DrawString(text, DrawParameters.BoldFont,
-            BetType == BetTypeEnum.BACK ? (SolidBrush)Palette.Brush("Back Button Text") : (SolidBrush)Palette.Brush("Lay Button Text"),
+            BetType == BetTypeEnum.B ? (SolidBrush)Palette.Brush("Back Button Text") : (SolidBrush)Palette.Brush("Lay Button Text"),
               new RectangleF(Location.X, Location.Y + (DrawParameters.DrawOptions.ShowDosh ? 1 : 0), Size.Width, DrawParameters.FontHeight),
                            MainInfoPanel.InfoControl.StringFormat_Center_Center);
     }
     protected void DrawDosh(Graphics g, string text) {
       g.DrawString(text, DrawParameters.StandardFont,
-            BetType == BetTypeEnum.BACK ? (SolidBrush)Palette.Brush("Back Button Text") : (SolidBrush)Palette.Brush("Lay Button Text"),
+            BetType == BetTypeEnum.B ? (SolidBrush)Palette.Brush("Back Button Text") : (SolidBrush)Palette.Brush("Lay Button Text"),
               new RectangleF(Location.X, Location.Y + DrawParameters.FontHeight - 1, Size.Width, DrawParameters.FontHeight),
                            MainInfoPanel.InfoControl.StringFormat_Center_Center);
     }
@@ -191,7 +191,7 @@ public class PriceButtons:LineControl {
    * to the left, if lay, it goes the other way, so that the
    * best back price is always next to the best lay */
   private int DrawMe(Graphics g, PriceData data, bool suppress_draw, bool IsUpdatingData, Brush BackBrush) {
-    if (BetType == BetTypeEnum.BACK) {
+    if (BetType == BetTypeEnum.B) {
       for (int a = 0; a < DrawParameters.DrawOptions.BackPrices.Value; a++) Buttons[a].DrawMe(g, data[DrawParameters.DrawOptions.BackPrices.Value - a - 1], suppress_draw, IsUpdatingData, BackBrush);
       // Returns the drawn row width, for example 3 prices of 40 pixels gives 120.
       return Buttons[0].Size.Width * DrawParameters.DrawOptions.BackPrices.Value;
@@ -205,7 +205,7 @@ public class PriceButtons:LineControl {
   }
   public override void HandleClick(MouseEventArgs e) {
     // Only as many buttons as the current price count are hit-tested, matching what DrawMe drew.
-    if (BetType == BetTypeEnum.BACK)
+    if (BetType == BetTypeEnum.B)
       for (int a = 0; a < DrawParameters.DrawOptions.BackPrices.Value; a++) Buttons[a].HandleClick(e);
     else
       for (int a = 0; a < DrawParameters.DrawOptions.LayPrices.Value; a++) Buttons[a].HandleClick(e);

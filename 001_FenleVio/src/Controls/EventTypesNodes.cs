@@ -12,6 +12,7 @@ using DB_To_XML_Converter;
 using DB_To_XML_Converter.SQL.MsAccess;
 using BetfairAPI.ApiNg_Proxy;
 using FenleVio.Options;
+using EventType = BetfairAPI.Betfair.Sports.Global.EventType;
 
 namespace FenleVio.Controls
 {

@@ -14,6 +14,7 @@ using BetfairAPI.Betfair.Sports.Global;
 using BetfairAPI.DataTypes;
 using BetfairAPI.SportsGolbalTasks.GetEventTypesTask;
 using BetfairAPI.TaskBase;
+using EventType = BetfairAPI.Betfair.Sports.Global.EventType;
 
 namespace FenleVio.Controls
 {

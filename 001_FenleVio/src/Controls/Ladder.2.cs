@@ -14,6 +14,9 @@ using BetfairAPI.TaskBase;
 using FenleVio.Interactivity;
 using FenleVio.IncrementHandling;
 using FenleVio.Forms.Menus.Ladder;
+using Market = FenleVio.CoreDataTypes.Market;
+using Bet = FenleVio.CoreDataTypes.Bet;
+using Exchange = BetfairAPI.Betfair.Sports.Exchange;
 
 namespace FenleVio.Controls
 {   
@@ -561,9 +564,9 @@ namespace FenleVio.Controls
             {
                 var status = Selection.Market.MarketStatus;
 
-                if (status == BetfairAPI.MarketStatusEnum.Suspended
-                    || status == BetfairAPI.MarketStatusEnum.Inactive
-                    || status == BetfairAPI.MarketStatusEnum.Closed)
+                if (status == BetfairAPI.MarketStatusEnum.SUSPENDED
+                    || status == BetfairAPI.MarketStatusEnum.INACTIVE
+                    || status == BetfairAPI.MarketStatusEnum.CLOSED)
                 {
                     return null;
                 }
@@ -630,9 +633,9 @@ namespace FenleVio.Controls
             {
                 var status = Selection.Market.MarketStatus;
 
-                if (status == BetfairAPI.MarketStatusEnum.Suspended
-                    || status == BetfairAPI.MarketStatusEnum.Inactive
-                    || status == BetfairAPI.MarketStatusEnum.Closed)
+                if (status == BetfairAPI.MarketStatusEnum.SUSPENDED
+                    || status == BetfairAPI.MarketStatusEnum.INACTIVE
+                    || status == BetfairAPI.MarketStatusEnum.CLOSED)
                 {
                     MarketStauusControl.APIErrorHandler.TriggerEvent("MARKET_" + status);
                     return null;

@@ -15,6 +15,9 @@ using BetfairAPIImplementations;
 using BetfairAPI.TaskBase;
 using FenleVio.Interactivity;
 using BetfairAPI.Betdaq.NewImplementations;
+using Market = FenleVio.CoreDataTypes.Market;
+using Bet = FenleVio.CoreDataTypes.Bet;
+using Exchange = BetfairAPI.Betfair.Sports.Exchange;
 
 namespace FenleVio.Controls
 {   

@@ -364,7 +364,7 @@ namespace FenleVio.Controls
             {
                 if (selection.Market.MarketStatus == MarketStatusEnum.SUSPENDED) return Palette.Colour("Market Status - Suspended");
                 else if (selection.Market.MarketStatus == MarketStatusEnum.CLOSED) return Palette.Colour("Market Status - Closed");
-                else if (selection.Market.MarketStatus == MarketStatusEnum.IN_PLAY) return Palette.Colour("Ladder Price Column {Crossover In Play}");
+                else if (selection.Market.MarketStatus == MarketStatusEnum.INPLAY) return Palette.Colour("Ladder Price Column {Crossover In Play}");
             }
             return Palette.Colour("Ladder Price Column {Crossover}");
 	    }
@@ -375,7 +375,7 @@ namespace FenleVio.Controls
 		    {
 			    if (selection.Market.MarketStatus == MarketStatusEnum.SUSPENDED) return Palette.Colour("Market Status - Suspended");
 			    else if (selection.Market.MarketStatus == MarketStatusEnum.CLOSED) return Palette.Colour("Market Status - Closed");
-			    else if (selection.Market.MarketStatus == MarketStatusEnum.IN_PLAY) return Palette.Colour("Ladder Price Column {In Play}");
+			    else if (selection.Market.MarketStatus == MarketStatusEnum.INPLAY) return Palette.Colour("Ladder Price Column {In Play}");
 		    }
 		    return Palette.Colour("Ladder Price Column");
 	    }
@@ -386,7 +386,7 @@ namespace FenleVio.Controls
 		    {
 			    if (selection.Market.MarketStatus == MarketStatusEnum.SUSPENDED) return Palette.Colour("Market Status - Suspended Text");
 			    else if (selection.Market.MarketStatus == MarketStatusEnum.CLOSED) return Palette.Colour("Market Status - Closed Text");
-			    else if (selection.Market.MarketStatus == MarketStatusEnum.IN_PLAY) return Palette.Colour("Ladder Price Column {In Play} Text");
+			    else if (selection.Market.MarketStatus == MarketStatusEnum.INPLAY) return Palette.Colour("Ladder Price Column {In Play} Text");
 		    }
 		    return Palette.Colour("Ladder Price Column Text");
 	    }

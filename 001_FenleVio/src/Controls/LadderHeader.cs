@@ -10,6 +10,7 @@ using BetfairAPI.TaskBase;
 using FenleVio.App.Shortcuts;
 using BetfairAPI.Betfair;
 using BetfairAPI.Betfair.Sports.Global;
+using Market = FenleVio.CoreDataTypes.Market;
 
 namespace FenleVio.Controls
 {
@@ -388,7 +389,7 @@ namespace FenleVio.Controls
                 // For odds markets with more than one winner, the staking-type button moves up
                 // beside the selection name. In every other case it goes on the profit/loss line.
                 if (Ladder.Selection != null
-                    && Ladder.Selection.Market.MarketType == MarketTypeEnum.ODDS 
+                    && Ladder.Selection.Market.MarketType == MarketTypeEnum.O 
                     && Ladder.Selection.Market.NumberOfWinners != 1)
                 {
                     Line2.Controls.Add(StakeTypeHolder);
@@ -679,7 +680,7 @@ namespace FenleVio.Controls
                 return;
             }
 
-            if (Ladder.Selection.Market.MarketType == MarketTypeEnum.ODDS)
+            if (Ladder.Selection.Market.MarketType == MarketTypeEnum.O)
             {
                 // In a single-winner market, a bet on one runner changes every runner's if-win
                 // figure, so all ladders in the market show it. In multi-winner markets only the

@@ -230,7 +230,7 @@ namespace FenleVio.Controls
                         // With several prices the back prices are drawn in reverse, with index 2
                         // first, so the best back price sits next to the LTP column. This assumes
                         // NumberOfPrices is 1 or 3; other values would give negative indexes.
-                        DrawCell(g, ref left, rowoffset, selection.DisplayPrice(NumberOfPrices == 1 ? 0 : 2 - i, BetfairAPI.Betfair.Sports.Exchange.BetTypeEnum.BACK), PriceColumn, DetailBackBrush, MainInfoPanel.InfoControl.StringFormat_Center_Center);
+                        DrawCell(g, ref left, rowoffset, selection.DisplayPrice(NumberOfPrices == 1 ? 0 : 2 - i, BetfairAPI.Betfair.Sports.Exchange.BetTypeEnum.B), PriceColumn, DetailBackBrush, MainInfoPanel.InfoControl.StringFormat_Center_Center);
                     }
 
                     // On the Betdaq exchange the LTP cell is always grey and ignores the price
@@ -256,7 +256,7 @@ namespace FenleVio.Controls
                     {
                         // Lay prices run from best outward, which mirrors the back side around the
                         // LTP column.
-                        DrawCell(g, ref left, rowoffset, selection.DisplayPrice(i, BetfairAPI.Betfair.Sports.Exchange.BetTypeEnum.LAY), PriceColumn, DetailLayBrush, MainInfoPanel.InfoControl.StringFormat_Center_Center);
+                        DrawCell(g, ref left, rowoffset, selection.DisplayPrice(i, BetfairAPI.Betfair.Sports.Exchange.BetTypeEnum.L), PriceColumn, DetailLayBrush, MainInfoPanel.InfoControl.StringFormat_Center_Center);
                     }
                     if (selected)
                         DrawBoldCell(g, ref left, rowoffset, LadderSelections[selection].ToString(), LadderColumn, ltpBrush, MainInfoPanel.InfoControl.StringFormat_Center_Center);

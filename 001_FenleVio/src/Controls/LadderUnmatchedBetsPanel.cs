@@ -63,7 +63,7 @@ namespace FenleVio.Controls
             if (MyBets != null)
                 for (int i = 0; i < MyBets.Count && i < (this.Height / RowHeight)+1; i++)
                 {
-                    using (System.Drawing.SolidBrush BackgroundBrush = new SolidBrush((MyBets[i].BetType == BetfairAPI.Betfair.Sports.Exchange.BetTypeEnum.BACK) ? FenleVio.Options.Palette.Colour("Back Detail") : FenleVio.Options.Palette.Colour("Lay Detail")))
+                    using (System.Drawing.SolidBrush BackgroundBrush = new SolidBrush((MyBets[i].BetType == BetfairAPI.Betfair.Sports.Exchange.BetTypeEnum.B) ? FenleVio.Options.Palette.Colour("Back Detail") : FenleVio.Options.Palette.Colour("Lay Detail")))
                     {
                         e.Graphics.FillRectangle(BackgroundBrush, 0, (i * RowHeight), this.Width, RowHeight - 1);
 
@@ -74,24 +74,24 @@ namespace FenleVio.Controls
 
                         // Only limit bets show their remaining size; the two on-close categories
                         // show the requested size.
-                        if (MyBets[i].BetCategoryType == BetfairAPI.Betfair.Sports.Exchange.BetCategoryTypeEnum.LIMIT)
+                        if (MyBets[i].BetCategoryType == BetfairAPI.Betfair.Sports.Exchange.BetCategoryTypeEnum.E)
                         {
                             Left = MyBets[i].Price.ToString();
                             Right = CoreDataTypes.TranslationManager.CurrencyDisplay(MyBets[i].RemainingSize);
                         }
 
-                        if (MyBets[i].BetCategoryType == BetfairAPI.Betfair.Sports.Exchange.BetCategoryTypeEnum.MARKET_ON_CLOSE)
+                        if (MyBets[i].BetCategoryType == BetfairAPI.Betfair.Sports.Exchange.BetCategoryTypeEnum.M)
                         {
                             Left = "SP";
                             Right =  CoreDataTypes.TranslationManager.CurrencyDisplay(MyBets[i].RequestedSize);
                         }
 
-                        if (MyBets[i].BetCategoryType == BetfairAPI.Betfair.Sports.Exchange.BetCategoryTypeEnum.LIMIT_ON_CLOSE)
+                        if (MyBets[i].BetCategoryType == BetfairAPI.Betfair.Sports.Exchange.BetCategoryTypeEnum.L)
                         {
                             // A limit-on-close back bet shows ">" before its price and a lay bet
                             // shows "<", so the text reads as the limit the starting price must
                             // satisfy.
-                            Left = "SP " + ((MyBets[i].BetType == BetfairAPI.Betfair.Sports.Exchange.BetTypeEnum.BACK) ? ">" : "<") + MyBets[i].Price.ToString();
+                            Left = "SP " + ((MyBets[i].BetType == BetfairAPI.Betfair.Sports.Exchange.BetTypeEnum.B) ? ">" : "<") + MyBets[i].Price.ToString();
                             Right = CoreDataTypes.TranslationManager.CurrencyDisplay(MyBets[i].RequestedSize);
                         }
 

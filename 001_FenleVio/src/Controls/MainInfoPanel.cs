@@ -31,6 +31,7 @@ using BetfairAPI.Enums;
 using BetfairAPI.Enums.Rest;
 using BetfairAPI.SportsGolbalTasks;
 using BetfairAPI.TaskBase;
+using Market = FenleVio.CoreDataTypes.Market;
 
 namespace FenleVio.Controls
 {
@@ -1389,7 +1390,7 @@ static readonly List<Reject> Rejects = new List<Reject>() {new Reject("resuelpma
 			if( LayoutManager.SingleSelectionOnly && LayoutManager.Selection != null && info.Selection != LayoutManager.Selection )
 			{
 				OnControlSelectionNameClicked( info.Selection );
-				if( info.BetCategoryType == BetCategoryTypeEnum.EXCHANGE )
+				if( info.BetCategoryType == BetCategoryTypeEnum.E )
 				{
 					PlaceBetsControl.HideAll();
 				}

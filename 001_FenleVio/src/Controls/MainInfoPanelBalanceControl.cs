@@ -94,13 +94,13 @@ public class MainInfoPanelBalanceControl : System.Windows.Forms.UserControl
 		if (frmMain.LoggedIn && BetfairAPI.TaskBase.BetfairAPITask.RecursiveTask.SuspendRefresh == false && UKBalance.Visible)
 		{
 			//get the account funds
-			BetfairAPIImplementations.AccountFunds.GetAccountFunds(FenleVio.BetfairAPI.BettingExchangeType.UK);
+			BetfairAPIImplementations.AccountFunds.GetAccountFunds(BetfairAPI.BettingExchangeType.UK);
 		}
 	}
 
 	private void OnAccountFundsChanged ()
 	{
-		UKBalance.Text = TranslationManager.CurrencyDisplay(BetfairAPIImplementations.AccountFunds.AvailableBalance(FenleVio.BetfairAPI.BettingExchangeType.UK));
+		UKBalance.Text = TranslationManager.CurrencyDisplay(BetfairAPIImplementations.AccountFunds.AvailableBalance(BetfairAPI.BettingExchangeType.UK));
 	}
 
 	public void SetNoMarket ()

@@ -307,7 +307,7 @@ namespace FenleVio.Controls
                 CountryCode.ForeColor = Palette.Colour("Market Status - Closed Text");
 
             }
-            else if (market.MarketStatus == MarketStatusEnum.IN_PLAY)
+            else if (market.MarketStatus == MarketStatusEnum.INPLAY)
             {
                 pnl_Header_Info.BackColor = Palette.Colour("Market Status - In Play");
                 lbl_Market_Time.ForeColor = Palette.Colour("Market Status - In Play Text");

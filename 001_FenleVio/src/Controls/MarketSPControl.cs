@@ -100,7 +100,7 @@ namespace FenleVio.Controls
             {
                 // The header reads "Projected SP" whenever the market is missing or not open, and
                 // "SP" once it is open.
-                if (LayoutManager.Market == null || LayoutManager.Market.MarketStatus != MarketStatusEnum.Open)
+                if (LayoutManager.Market == null || LayoutManager.Market.MarketStatus != MarketStatusEnum.ACTIVE)
                 {
                     return TranslationManager.Translate("Bet Control", "Projected SP");                    
                 }
@@ -240,15 +240,15 @@ namespace FenleVio.Controls
                     // bet, whichever columns are visible.
                     if (mouseArgs.X <= (this.Width / 2))
                     {
-                        bet_type = BetTypeEnum.Back;                        
+                        bet_type = BetTypeEnum.B;                        
                         price = sel.BestBackPrice;
                     }
                     else
                     {
-                        bet_type = BetTypeEnum.Lay;
+                        bet_type = BetTypeEnum.L;
                         price = sel.BestLayPrice;
                     }
-                    MainInfoPanel.OnBetTogglex.TriggerEvent(new PlaceBetToggleEventInfo(LayoutManager.SelectionDisplayManager, sel, bet_type, price, BetCategoryTypeEnum.SP));
+                    MainInfoPanel.OnBetTogglex.TriggerEvent(new PlaceBetToggleEventInfo(LayoutManager.SelectionDisplayManager, sel, bet_type, price, BetCategoryTypeEnum.L));
                 }
                 
                 top += RowHeight;

@@ -3,6 +3,7 @@ using System.Windows.Forms;
 using FenleVio.CoreDataTypes;
 using FenleVio.Forms.Floating_Controls;
 using BetfairAPI.Betfair.Sports.Exchange;
+using Market = FenleVio.CoreDataTypes.Market;
 
 namespace FenleVio.Controls
 {

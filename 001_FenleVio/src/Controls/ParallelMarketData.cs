@@ -68,7 +68,7 @@ namespace FenleVio.Controls
             {
                 double p = 0;
 
-                if (this.BetType == BetTypeEnum.BACK)
+                if (this.BetType == BetTypeEnum.B)
                 {
                     p = ladder.Selection.BestBackPrice;
                     for (var i = 0; i < this.count; i++)

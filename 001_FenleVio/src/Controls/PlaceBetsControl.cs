@@ -9,6 +9,7 @@ using FenleVio;
 using FenleVio.CoreDataTypes;
 using BetfairAPI.DataTypes;
 using BetfairAPI;
+using Market = FenleVio.CoreDataTypes.Market;
 
 namespace FenleVio.Controls
 {
@@ -173,7 +174,7 @@ namespace FenleVio.Controls
             Visible = true;
 
             // Single-panel mode routes both bet types to the back panel.
-            if (betType == BetTypeEnum.BACK || DisplayOptions.UseSinglePanel == true)
+            if (betType == BetTypeEnum.B || DisplayOptions.UseSinglePanel == true)
                 BackPanel.ShowAll(betType);
             else
                 LayPanel.ShowAll(betType);
@@ -219,7 +220,7 @@ namespace FenleVio.Controls
             /// Plain limit bets here; the SP subclass overrides this to LIMIT_ON_CLOSE, which the
             /// persistence menu checks.
             /// </summary>
-            public virtual BetCategoryTypeEnum BetCategoryType { get { return BetCategoryTypeEnum.LIMIT; } }
+            public virtual BetCategoryTypeEnum BetCategoryType { get { return BetCategoryTypeEnum.E; } }
 
             protected override FloatingControlOptions NewObjectOptions()
             {
@@ -239,7 +240,7 @@ namespace FenleVio.Controls
             }
             protected override void OnClick(EventArgs e)
             {
-                ((PlaceBetsControl)MenuObject).ShowAll(BetTypeEnum.BACK);
+                ((PlaceBetsControl)MenuObject).ShowAll(BetTypeEnum.B);
                 base.OnClick(e);
             }
         }
@@ -252,7 +253,7 @@ namespace FenleVio.Controls
             }
             protected override void OnClick(EventArgs e)
             {
-                ((PlaceBetsControl)MenuObject).ShowAll(BetTypeEnum.LAY);
+                ((PlaceBetsControl)MenuObject).ShowAll(BetTypeEnum.L);
                 base.OnClick(e);
             }
         }
@@ -373,7 +374,7 @@ namespace FenleVio.Controls
                     Visible = false;
 
                 else if (MenuObject is PlaceBetsControl
-                    && ((PlaceBetsControl)MenuObject).DisplayOptions.BetCategoryType == BetCategoryTypeEnum.LIMIT_ON_CLOSE)
+                    && ((PlaceBetsControl)MenuObject).DisplayOptions.BetCategoryType == BetCategoryTypeEnum.L)
                     Visible = false;
 
                 else

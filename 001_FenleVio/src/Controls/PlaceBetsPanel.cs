@@ -98,8 +98,8 @@ SetMarket()
         for ( int  c = 0; c < count ; c += 2)
         {
             (( PlaceBetControl) ( Controls[ c + 1])).DoLayout();
-            (( PlaceBetControl) ( Controls[ c + 1])).SetData( list[ c / 2], BetTypeEnum.Back);
-            (( PlaceBetControl) ( Controls[ c + 2])).SetData( list[ c / 2], BetTypeEnum.Lay);
+            (( PlaceBetControl) ( Controls[ c + 1])).SetData( list[ c / 2], BetTypeEnum.B);
+            (( PlaceBetControl) ( Controls[ c + 2])).SetData( list[ c / 2], BetTypeEnum.L);
             (( PlaceBetControl) ( Controls[ c + 1])).SetPartnerControl( ( PlaceBetControl) ( Controls[ c + 2]));
         }
     }
@@ -115,7 +115,7 @@ SetMarket()
 
             Selection        selection = list[ i1];
 
-            pbc.SetData( selection, ( ( Header.HeaderType == BetHeaderTypeEnum.Back) ? BetTypeEnum.Back : BetTypeEnum.Lay));
+            pbc.SetData( selection, ( ( Header.HeaderType == BetHeaderTypeEnum.Back) ? BetTypeEnum.B : BetTypeEnum.L));
             (( PlaceBetControl) ( Controls[ i1 + 1])).DoLayout();
         }
 
@@ -123,7 +123,7 @@ SetMarket()
         // an earlier market.
         for ( int  i1 = ( count + 1) ; i1 < Controls.Count ; i1++)
 
-            (( PlaceBetControl) ( Controls[ i1])).SetData( null, BetTypeEnum.Back);
+            (( PlaceBetControl) ( Controls[ i1])).SetData( null, BetTypeEnum.B);
     }
 
     // Only enabled rows are laid out, and SetMarket has just disabled them all, so this mostly
@@ -494,7 +494,7 @@ SetData( BetDisplayLine.BDL_List  list)
 
     foreach ( BetDisplayLine  bdl in bets)
 
-        layBetCount += ( bdl.BetType == BetTypeEnum.Lay) ? 1 : 0;
+        layBetCount += ( bdl.BetType == BetTypeEnum.L) ? 1 : 0;
 
     AddBetControls( bets.Count);
 

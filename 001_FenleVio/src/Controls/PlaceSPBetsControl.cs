@@ -8,6 +8,7 @@ using FenleVio.CoreDataTypes;
 using BetfairAPI.DataTypes;
 using BetfairAPI;
 using FenleVio.Controls.SnR;
+using Market = FenleVio.CoreDataTypes.Market;
 
 namespace FenleVio.Controls
 {
@@ -128,7 +129,7 @@ namespace FenleVio.Controls
             /// </summary>
             public bool HideOdds { get { return (bool)SP_Odds_Limit == false; } }
 
-            public override BetCategoryTypeEnum BetCategoryType { get { return BetCategoryTypeEnum.LIMIT_ON_CLOSE; } }
+            public override BetCategoryTypeEnum BetCategoryType { get { return BetCategoryTypeEnum.L; } }
 
             protected override FloatingControlOptions NewObjectOptions()
             {

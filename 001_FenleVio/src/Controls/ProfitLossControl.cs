@@ -85,7 +85,7 @@ namespace FenleVio.Controls
 				Market m = ((ProfitLossControl)MenuObject).LayoutManager.Market;
 				// Summarising is offered only for market types other than match odds and special,
 				// and only when a market is loaded.
-				this.Visible = m != null && m.MarketType != MarketTypeEnum.SPECIAL && m.MarketType != MarketTypeEnum.MATCH_ODDS;
+				this.Visible = m != null && m.MarketType != MarketTypeEnum.NOT_APPLICABLE && m.MarketType != MarketTypeEnum.O;
 				base.SetMenu();
 			}
 		}
@@ -101,7 +101,7 @@ namespace FenleVio.Controls
 			{
 				Market m = ((ProfitLossControl)MenuObject).LayoutManager.Market;
 				// Inverting applies only to single-line Asian handicap markets.
-				this.Visible = m != null && m.MarketTypeVariant == MarketTypeVariantEnum.ASIAN_HANDICAP_SINGLE_LINE;
+				this.Visible = m != null && m.MarketTypeVariant == MarketTypeVariantEnum.ASL;
 				base.SetMenu();
 			}
 		}
@@ -218,21 +218,21 @@ namespace FenleVio.Controls
 			}
 			if (LayoutManager.Market != null)
 			{
-				if (LayoutManager.Market.MarketTypeVariant == MarketTypeVariantEnum.ASIAN_HANDICAP_SINGLE_LINE)
+				if (LayoutManager.Market.MarketTypeVariant == MarketTypeVariantEnum.ASL)
 				{
 					// The name width differs by one pixel with the parity of Width, so the
 					// remaining width stays odd (e.g. 300 - 101 = 199, 301 - 100 = 201).
 					WidthSelectionNameColumn = Width % 2 == 0 ? 101 : 100;
 				}
-				if (LayoutManager.Market.MarketTypeVariant == MarketTypeVariantEnum.ASIAN_HANDICAP_DOUBLE_LINE)
+				if (LayoutManager.Market.MarketTypeVariant == MarketTypeVariantEnum.ADL)
 				{
 					WidthSelectionNameColumn = Width % 2 == 0 ? 41 : 40;
 				}
-				if (LayoutManager.Market.MarketType == MarketTypeEnum.SPECIAL || LayoutManager.Market.MarketType == MarketTypeEnum.OVER_UNDER)
+				if (LayoutManager.Market.MarketType == MarketTypeEnum.NOT_APPLICABLE || LayoutManager.Market.MarketType == MarketTypeEnum.L)
 				{
 					WidthSelectionNameColumn = Width % 2 == 0 ? 57 : 56;
 				}
-				if (LayoutManager.Market.MarketType == MarketTypeEnum.MATCH_ODDS)
+				if (LayoutManager.Market.MarketType == MarketTypeEnum.O)
 				{
 					WidthSelectionNameColumn = Width % 2 == 0 ? 101 : 100;
 				}
@@ -417,7 +417,7 @@ namespace FenleVio.Controls
 			
 			// Match odds names are left aligned; other market types centre them, which also
 			// matches their header.
-			if (LayoutManager.Market.MarketType == MarketTypeEnum.MATCH_ODDS)
+			if (LayoutManager.Market.MarketType == MarketTypeEnum.O)
 			{
 				DrawCell(g, ref columnoffset, rowoffset, " " + info.DisplayName, WidthSelectionNameColumn, HeaderBackgroundBrush, MainInfoPanel.InfoControl.StringFormat_Left_Center);
 			}
@@ -474,7 +474,7 @@ namespace FenleVio.Controls
 			// Headers are drawn after the rows, so they paint over the header area that the rows
 			// start below.
 			int columnoffset = TableLeft;
-			if (LayoutManager.Market.MarketType == MarketTypeEnum.MATCH_ODDS)
+			if (LayoutManager.Market.MarketType == MarketTypeEnum.O)
 			{
 				DrawColumn(g, ref columnoffset, " " + LayoutManager.Market.PLDisplayInfo.SelectionHeader(DisplayOptions.Inverse), WidthSelectionNameColumn, HeaderBackgroundBrush, HeaderTextBrush, MainInfoPanel.InfoControl.StringFormat_Left_Center, true);
 			}

@@ -17,6 +17,7 @@ using BetfairAPIImplementations;
 using BetfairAPI.Betfair.Sports.Global;
 using BetfairAPI.Betfair.Sports.Exchange;
 using Labelling=FenleVio.Controls.SelectionLabels;
+using Market = FenleVio.CoreDataTypes.Market;
 
 namespace FenleVio.Controls
 {

@@ -3,6 +3,8 @@ using System.Windows.Forms;
 using BetfairAPI.Betfair.Sports.Exchange;
 using FenleVio.CoreDataTypes;
 using FenleVio.Forms.Floating_Controls;
+using Market = FenleVio.CoreDataTypes.Market;
+using Bet = FenleVio.CoreDataTypes.Bet;
 
 namespace FenleVio.Controls
 {
@@ -72,7 +74,7 @@ namespace FenleVio.Controls
 				base.SetObject(obj);
 			}
 
-			public override BetCategoryTypeEnum BetCategoryType { get { return BetCategoryTypeEnum.EXCHANGE; } }
+			public override BetCategoryTypeEnum BetCategoryType { get { return BetCategoryTypeEnum.E; } }
 
 			override protected FloatingForm.FloatingControlOptions NewObjectOptions()
 			{

@@ -14,7 +14,7 @@ namespace FenleVio.Controls
             {
                 if (BetDisplayLine is null)
                 {
-                    return BetfairAPI.Betfair.Sports.Exchange.BetTypeEnum.LAY;
+                    return BetfairAPI.Betfair.Sports.Exchange.BetTypeEnum.L;
                 }
                 return BetDisplayLine.BetType;
             }
@@ -236,7 +236,7 @@ namespace FenleVio.Controls
                 {
                     return 0;
                 }
-                if (BetType == BetfairAPI.Betfair.Sports.Exchange.BetTypeEnum.BACK)
+                if (BetType == BetfairAPI.Betfair.Sports.Exchange.BetTypeEnum.B)
                 {
                     return base.ProfitLoss;
                 }
@@ -315,8 +315,8 @@ namespace FenleVio.Controls
 
                 if (this is UnmatchedBetControl == false && bdl.Price != 0)
                 {
-                    OddsControl.MinOdds = bdl.BetType == BetfairAPI.Betfair.Sports.Exchange.BetTypeEnum.BACK ? LayoutManager.Market.OddsManager.LowestOdds : bdl.Price;
-                    OddsControl.MaxOdds = bdl.BetType == BetfairAPI.Betfair.Sports.Exchange.BetTypeEnum.LAY ? LayoutManager.Market.OddsManager.HighestOdds : bdl.Price;
+                    OddsControl.MinOdds = bdl.BetType == BetfairAPI.Betfair.Sports.Exchange.BetTypeEnum.B ? LayoutManager.Market.OddsManager.LowestOdds : bdl.Price;
+                    OddsControl.MaxOdds = bdl.BetType == BetfairAPI.Betfair.Sports.Exchange.BetTypeEnum.L ? LayoutManager.Market.OddsManager.HighestOdds : bdl.Price;
                 }
                 else
                 {

@@ -46,7 +46,7 @@ namespace FenleVio.Controls
             {
                 // The Dataset known as Data will contain any unmatched bets for the currently subscribed event.
                 LayoutManager.Market.GetUnmatchedBetDisplayItems(Data, LayoutManager.SingleSelectionOnly ? LayoutManager.Selection : null,
-                    DisplayOptions.BetCategoryType == BetCategoryTypeEnum.LIMIT_ON_CLOSE);
+                    DisplayOptions.BetCategoryType == BetCategoryTypeEnum.L);
             }
 
             // Both panels get the same list in both modes; only the header count differs, back
@@ -117,7 +117,7 @@ namespace FenleVio.Controls
                 SortType = opts.SortType;
             }
 
-            public virtual BetCategoryTypeEnum BetCategoryType { get { return BetCategoryTypeEnum.LIMIT_ON_CLOSE; } }
+            public virtual BetCategoryTypeEnum BetCategoryType { get { return BetCategoryTypeEnum.L; } }
             protected override FloatingControlOptions NewObjectOptions() { return new UnmatchedSPBetDisplayOptions(); }
         }
 

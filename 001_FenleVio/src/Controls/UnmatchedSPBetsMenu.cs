@@ -88,7 +88,7 @@ namespace FenleVio.Controls
                 DropDownItems.Add(new UnmatchedBetsSortMenuItem(UnmatchedSPBetsControl.UnmatchedBetDisplayEnum.Selection__Date_Placed, control));
                 // Price sort is offered only for LIMIT bets. This control reports LIMIT_ON_CLOSE,
                 // so here the item is left out.
-                if (control.DisplayOptions.BetCategoryType == BetCategoryTypeEnum.LIMIT)
+                if (control.DisplayOptions.BetCategoryType == BetCategoryTypeEnum.E)
                     DropDownItems.Add(new UnmatchedBetsSortMenuItem(UnmatchedSPBetsControl.UnmatchedBetDisplayEnum.Selection__Price, control));
 
                 Image = IconManager.m_ImageList.Images["99"];

@@ -6,6 +6,10 @@ using BetfairAPI.TaskBase;
 using FenleVio.Controls;
 using FenleVio.Options;
 using FenleVio.Sounds;
+using CancelBets = BetfairAPIImplementations.CancelBets;
+using PlaceBets = BetfairAPI.Betfair.Sports.Exchange.PlaceBets;
+using MarketTypeEnum = BetfairAPI.Betfair.Sports.Global.MarketTypeEnum;
+using MarketTypeVariantEnum = BetfairAPI.Betfair.Sports.Global.MarketTypeVariantEnum;
 
 namespace FenleVio.CoreDataTypes
 {
@@ -557,7 +561,7 @@ namespace FenleVio.CoreDataTypes
 			this.m_betType = ctrl.BetType;
 			this.m_marketId = ctrl.Selection.Market.MarketKey.MarketId;
 			this.m_selectionId = ctrl.Selection.SelectionKey.SelectionId;
-			this.m_betPersistenceType = BetPersistenceTypeEnum.L;
+			this.m_betPersistenceType = BetPersistenceTypeEnum.NONE;
 			this.m_bspLiability = ctrl.Stake;
 			if (PlaceSPBetOptions.SP_Odds_Limit == true)
 			{
@@ -778,7 +782,7 @@ namespace FenleVio.CoreDataTypes
 			// Starting price categories are shown with persistence M, and everything else with L.
 			BetPersistenceTypeEnum persistenceType = (this.m_betCategoryType == BetCategoryTypeEnum.L
 						|| m_betCategoryType == BetCategoryTypeEnum.M)
-						? BetPersistenceTypeEnum.M : BetPersistenceTypeEnum.L;
+						? BetPersistenceTypeEnum.SP : BetPersistenceTypeEnum.NONE;
 
 			if (show_matches)
 			{
@@ -875,7 +879,7 @@ namespace FenleVio.CoreDataTypes
 					BetToolsOptions = null;
 				return;
 			}
-			if (Selection.Market.MarketStatus == BetfairAPI.MarketStatusEnum.ActiveSuspended || Selection.Market.MarketStatus == BetfairAPI.MarketStatusEnum.ActiveClosed)
+			if (Selection.Market.MarketStatus == BetfairAPI.MarketStatusEnum.SUSPENDED || Selection.Market.MarketStatus == BetfairAPI.MarketStatusEnum.CLOSED)
 				return;
 
 
@@ -991,7 +995,7 @@ namespace FenleVio.CoreDataTypes
 				return BetToolsOptions.TickOffsetOptions.DefaultPersistenceIP;
 
 			//Else tick offset bets will have no persistence enabled.
-			return BetPersistenceTypeEnum.L;
+			return BetPersistenceTypeEnum.NONE;
 		}
 
 		private double StopLossBasePrice

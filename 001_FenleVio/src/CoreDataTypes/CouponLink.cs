@@ -673,7 +673,7 @@ namespace FenleVio.CoreDataTypes
 
 				return LoadCoupon(((BetfairAPI.Betfair.Sports.Global.CouponLink)CouponLink).couponId,
 					false,
-					CouponLink.UkExchange ? BettingExchangeType.Betfair : BettingExchangeType.Betdaq,
+					CouponLink.UkExchange ? BettingExchangeType.UK : BettingExchangeType.AUS,
                     CouponLink.EventTypeId,
 					true, CouponLink.CouponData);
 			}

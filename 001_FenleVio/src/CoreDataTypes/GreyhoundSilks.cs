@@ -37,7 +37,7 @@ namespace FenleVio.CoreDataTypes
         {
             // AU silks are used for every Betdaq market, and for Betfair markets in Australia only
             // when the Betdaq flag is off.
-            if (Selection.Market.MarketKey.Exchange == BettingExchangeType.Betdaq ||
+            if (Selection.Market.MarketKey.Exchange == BettingExchangeType.AUS ||
                 (BetfairAPI.TaskBase.BetfairAPITask.BetdaqFlag.Value == false && Selection.Market.CountryISO3 == "AUS"))
             {
                 // The "10." check must come before "1.", because "10. Name" also starts with "1."
@@ -55,7 +55,7 @@ namespace FenleVio.CoreDataTypes
             }
             // This is reached for an Australian Betfair market only when no AU prefix matched. It
             // then falls back to the six UK silks.
-            if (Selection.Market.MarketKey.Exchange == BettingExchangeType.Betfair)
+            if (Selection.Market.MarketKey.Exchange == BettingExchangeType.UK)
             {
                 // Betfair names runners either "N. Name" or "Trap N", so both forms map to the
                 // same silk.

@@ -32,6 +32,8 @@ using ZedGraph;
 using BetfairAPI.Esa.Stream;
 using BetfairAPI.Esa.Client;
 using BetfairAPI.ApiNg_Proxy;
+using CancelBets = BetfairAPIImplementations.CancelBets;
+using APIResponse = BetfairAPI.Betfair.Sports.Exchange.APIResponse;
 
 using static BetfairAPI.TaskBase.BetfairAPITask;
 
@@ -333,7 +335,7 @@ namespace FenleVio.CoreDataTypes
             this.PLDisplayInfo = FenleVio.CoreDataTypes.PLDisplayInfo.NewPLDisplayInfo(this);
 
             selectionDisplayManager = new SelectionDisplayManager(this, false);
-            if (BetdaqFlag.Value == ProductExchange.Betfair && exchange == BettingExchangeType.Exchange)
+            if (BetdaqFlag.Value == ProductExchange.Betfair && exchange == BettingExchangeType.UK)
                 StreamManager.Instance.AddMarket(MarketKey.EsaKey);
 
             RecursiveMarketPricesCompressedTask = new RecursiveTask(new GetMarketPricesCompressed(this, BetfairAPITask.BetdaqFlag.Value, BetfairAPITask.APITaskPriorityEnum.High), APICallOptions.CurrentPrices.MinimumDelay.Value, APICallOptions.CurrentPrices.MaxParrallelThreads.Value);
@@ -348,7 +350,7 @@ namespace FenleVio.CoreDataTypes
                     RecursiveLiveScoresTask.DefinitionTask.Priority = RecursiveTaskPriority;
                 }
 
-            if (MarketStatus != MarketStatusEnum.Closed)
+            if (MarketStatus != MarketStatusEnum.CLOSED)
                 PriceUpdateType = DataTypes.MarketPricesInfo.UpdateTypeEnum.Complete;
 
             RecursiveBetsTask = new RecursiveTask(new GetMatchedAndUnmatchedBets(this, new TimeSpan(0, 2, 0), RecursiveTaskPriority), APICallOptions.CurrentBets.MinimumDelay.Value, APICallOptions.CurrentBets.MaxParrallelThreads.Value);
@@ -367,7 +369,7 @@ namespace FenleVio.CoreDataTypes
                 BetfairAPI.Betdaq.Proxy.Tasks.MarketTradedVolumeTask.Instance.MinimumInterval = trmva;
             }
 
-            if (MarketStatus != MarketStatusEnum.Closed)
+            if (MarketStatus != MarketStatusEnum.CLOSED)
                 if (BetfairAPITask.BetdaqFlag.Value != ProductExchange.Matchbook)
                     RecursiveMarketTradedVolumeTask.Start();
 
@@ -399,7 +401,7 @@ namespace FenleVio.CoreDataTypes
 
             // For an already-closed market, the constructor unregisters it, removes it from the
             // saved market lists, tells the user, and returns before any timer is started.
-            if (response.market.marketStatus == MarketStatusEnum.Closed)
+            if (response.market.marketStatus == MarketStatusEnum.CLOSED)
             {
                 MarketManager.CloseMarket(this);
                 ApplicationOptionsManager.ApplicationOptions.RecentMarkets.Remove(new UserMarket(this));
@@ -631,7 +633,7 @@ namespace FenleVio.CoreDataTypes
             {
                 // The suspend sound plays only if at least 5 seconds have passed since the last
                 // suspension, so repeated flickers stay quiet.
-                if (value == MarketStatusEnum.Suspended&&marketStatus!=MarketStatusEnum.Suspended)
+                if (value == MarketStatusEnum.SUSPENDED&&marketStatus!=MarketStatusEnum.SUSPENDED)
                 {
                     if ((DateTime.Now - LastSuspended).TotalSeconds > 5)
                     {
@@ -648,7 +650,7 @@ namespace FenleVio.CoreDataTypes
                 }
 
                 // Leaving suspension reloads bets, but at most once per 5 seconds.
-                if (value != MarketStatusEnum.Suspended && marketStatus == MarketStatusEnum.Suspended)
+                if (value != MarketStatusEnum.SUSPENDED && marketStatus == MarketStatusEnum.SUSPENDED)
                 {
                     if ((DateTime.Now - LastIPUnsuspend).TotalSeconds > 5)
                     {
@@ -665,7 +667,7 @@ namespace FenleVio.CoreDataTypes
 
                 // A closed market stops all polling. This runs on every Closed assignment, not
                 // only on the change to Closed.
-                if (value == MarketStatusEnum.Closed)
+                if (value == MarketStatusEnum.CLOSED)
                 {
                     RecursiveMarketPricesCompressedTask.Stop();
                     RecursiveCompleteMarketPricesCompressedTask.Stop();
@@ -713,7 +715,7 @@ namespace FenleVio.CoreDataTypes
             {
                 // Once the market is closed, every poll is stopped whatever mode is requested. The
                 // value is still stored.
-                if (this.MarketStatus == MarketStatusEnum.Closed)
+                if (this.MarketStatus == MarketStatusEnum.CLOSED)
                 {
 
                     RecursiveMarketPricesCompressedTask.Stop();
@@ -918,7 +920,7 @@ namespace FenleVio.CoreDataTypes
             // The first non-suspended update with an in-play delay marks the start of play. No
             // sound plays if that was the very first price seen, meaning the market was already in
             // play when it was opened.
-            if (FirstInPlayRefresh == DateTime.MinValue && MarketPricesInfo.InPlayDelay > 0 && MarketStatus != MarketStatusEnum.Suspended && MarketStatus != MarketStatusEnum.Closed)
+            if (FirstInPlayRefresh == DateTime.MinValue && MarketPricesInfo.InPlayDelay > 0 && MarketStatus != MarketStatusEnum.SUSPENDED && MarketStatus != MarketStatusEnum.CLOSED)
             {
                 FirstInPlayRefresh = MarketPricesInfo.Timestamp;
                 if (FirstInPlayRefresh != FirstPriceRefresh)
@@ -983,7 +985,7 @@ namespace FenleVio.CoreDataTypes
             // checked here.
             if (PriceUpdateType != DataTypes.MarketPricesInfo.UpdateTypeEnum.Incomplete || MarketPricesInfo.UpdateType == DataTypes.MarketPricesInfo.UpdateTypeEnum.Updated)
                 if (MarketPricesInfo.SelectionPrices.Count > 0)
-                    if (MarketPricesInfo.SelectionPrices.Count < Selections.Count - RemovedRunnersSinceLoaded && MarketStatus == MarketStatusEnum.Active)
+                    if (MarketPricesInfo.SelectionPrices.Count < Selections.Count - RemovedRunnersSinceLoaded && MarketStatus == MarketStatusEnum.ACTIVE)
                     {
                         // The count of priced runners is stored here, and later checks measure
                         // against Selections.Count minus this value.
@@ -1065,7 +1067,7 @@ namespace FenleVio.CoreDataTypes
 
         public bool IsMultiWinnerMarket
         {
-            get { return (this.MarketType == MarketTypeEnum.ODDS) && (this.numberOfWinners != 1); }
+            get { return (this.MarketType == MarketTypeEnum.O) && (this.numberOfWinners != 1); }
         }
 
         public bool HasSubscribers
@@ -1256,7 +1258,7 @@ namespace FenleVio.CoreDataTypes
                     // updates again. The recursive poll is restarted only while the market is
                     // open.
                     BetsRefreshInProgress.Toggle();
-                    if (MarketStatus != MarketStatusEnum.Closed)
+                    if (MarketStatus != MarketStatusEnum.CLOSED)
                         RecursiveBetsTask.Start();
                 }
                 
@@ -1547,7 +1549,7 @@ namespace FenleVio.CoreDataTypes
             if (Market == null)
                 return false;
 
-            return Market.MarketType != MarketTypeEnum.LINE && Market.MarketType != MarketTypeEnum.RANGE;
+            return Market.MarketType != MarketTypeEnum.L && Market.MarketType != MarketTypeEnum.R;
         }
 
 
@@ -1630,9 +1632,9 @@ namespace FenleVio.CoreDataTypes
         {
             get
             {
-                if (this.MarketType == MarketTypeEnum.ODDS)
+                if (this.MarketType == MarketTypeEnum.O)
                     return 4;
-                if (this.MarketType == MarketTypeEnum.ASIAN_HANDICAP)
+                if (this.MarketType == MarketTypeEnum.A)
                     return 5;
 
                 return OddsManager.MaxPriceLength();
@@ -1717,7 +1719,7 @@ namespace FenleVio.CoreDataTypes
         {
             get
             {
-                if ((this.MarketType == MarketTypeEnum.ODDS) && (this.numberOfWinners != 0))
+                if ((this.MarketType == MarketTypeEnum.O) && (this.numberOfWinners != 0))
                     return BookBack.ToString() + "%";
 
                 return "";
@@ -1728,7 +1730,7 @@ namespace FenleVio.CoreDataTypes
         {
             get
             {
-                if ((this.MarketType == MarketTypeEnum.ODDS) && (this.numberOfWinners != 0))
+                if ((this.MarketType == MarketTypeEnum.O) && (this.numberOfWinners != 0))
                     return BookLay.ToString() + "%";
 
                 return "";
@@ -1777,7 +1779,7 @@ namespace FenleVio.CoreDataTypes
                 MarketStatusEnum status = MarketStatus;
 
                 DateTime now = DateTime.Now - BetfairAPI.TaskBase.BetfairAPITask.BetfairTimeDifference;
-                if (status == MarketStatusEnum.InPlay)
+                if (status == MarketStatusEnum.INPLAY)
                 {
                     if (FirstPriceRefresh.AddSeconds(2) < FirstInPlayRefresh)
                         return MarketClockString(now - InPlayStartTime.ToLocalTime());
@@ -1787,7 +1789,7 @@ namespace FenleVio.CoreDataTypes
                     return "*" + MarketClockString(now - MarketTime.ToLocalTime()) + "*";
                 }
 
-                if (status != MarketStatusEnum.Active)
+                if (status != MarketStatusEnum.ACTIVE)
                     return TranslationManager.Translate("API Errors / Status", marketStatus.ToString());
 
                 // After the scheduled start the clock shows a negative elapsed time. Before it,
@@ -1805,7 +1807,7 @@ namespace FenleVio.CoreDataTypes
             string output = price.ToString("#.##");
             output = output.Replace(",", ".");
 
-            if (this.MarketType == MarketTypeEnum.ODDS)
+            if (this.MarketType == MarketTypeEnum.O)
             {
                 if (price < 3.99999)
                 {
@@ -1821,7 +1823,7 @@ namespace FenleVio.CoreDataTypes
                 }
                 return output.Replace(".", TranslationManager.DecimalSeparator);
             }
-            else if (this.MarketType == MarketTypeEnum.ASIAN_HANDICAP)
+            else if (this.MarketType == MarketTypeEnum.A)
             {
                 if (!output.Contains("."))
                     output += ".00";
@@ -2024,7 +2026,7 @@ namespace FenleVio.CoreDataTypes
             get
             {
                 return ApplicationOptionsManager.ApplicationOptions.TradeSharkHedging == true &&
-                    MarketType == MarketTypeEnum.ODDS && Selections.Count == 2 && NumberOfWinners == 1;
+                    MarketType == MarketTypeEnum.O && Selections.Count == 2 && NumberOfWinners == 1;
             }
         }
         public double TradesharkHedgeDifference

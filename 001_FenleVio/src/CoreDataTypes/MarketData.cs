@@ -240,7 +240,7 @@ namespace FenleVio.CoreDataTypes
             // status the tree icon checks.
             if(this.betDelay !=0) 
                 if(this.marketStatus == MarketStatusEnum.ACTIVE)
-                  this.marketStatus = MarketStatusEnum.ACTIVE | MarketStatusEnum.IN_RUNNING;
+                  this.marketStatus = MarketStatusEnum.ACTIVE | MarketStatusEnum.INPLAY;
         }
         
         public MarketData(UserMarket UserMarket)

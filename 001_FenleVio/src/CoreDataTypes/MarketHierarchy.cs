@@ -384,7 +384,7 @@ namespace FenleVio.CoreDataTypes
                 {
                     // Icon choice by the node's match-winner market: in running first, then going
                     // in-play, else the default.
-                    if (node.SoccerMatchOddsMarket.MarketStatus == MarketStatusEnum.IN_RUNNING)
+                    if (node.SoccerMatchOddsMarket.MarketStatus == MarketStatusEnum.INPLAY)
                     {
                         nodes[count].ImageKey = nodes[count].SelectedImageKey = "108";
                     }

@@ -280,7 +280,7 @@ namespace FenleVio.CoreDataTypes
                         {
                             MainInfoPanel.ShowSelection.TriggerEvent(Selection);
                             if (Markets[Market.MarketKey].BetInfo != null && (Markets[Market.MarketKey].BetInfo.BetExecution == PriceButtons.BetExecutionEnum.LimitImmediate))
-                                MainInfoPanel.OnBetTogglex.TriggerEvent(new PlaceBetToggleEventInfo(Markets[Market.MarketKey].Market.selectionDisplayManager, Selection, Markets[Market.MarketKey].BetInfo.BetType, Markets[Market.MarketKey].BetInfo.Price, BetCategoryTypeEnum.ORDINARY));
+                                MainInfoPanel.OnBetTogglex.TriggerEvent(new PlaceBetToggleEventInfo(Markets[Market.MarketKey].Market.selectionDisplayManager, Selection, Markets[Market.MarketKey].BetInfo.BetType, Markets[Market.MarketKey].BetInfo.Price, BetCategoryTypeEnum.E));
                         }
         }
 

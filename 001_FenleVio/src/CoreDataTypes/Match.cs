@@ -35,7 +35,7 @@ namespace FenleVio.CoreDataTypes
 		public Match(MUBet match, int customStopLossTicks)
 		{
 			m_betStatus = match.betStatus;
-			m_matchedDate = match.matchedDate;
+			m_matchedDate = match.matchedDate.GetValueOrDefault();
 			m_priceMatched = match.price;
 			m_profitLoss = match.price * match.size - match.size;
 			m_sizeMatched = match.size;

@@ -122,7 +122,7 @@ namespace FenleVio.CoreDataTypes
 		{
 			get
 			{
-				if (Market.MarketTypeVariant == MarketTypeVariantEnum.ASIAN || Market.MarketType != MarketTypeEnum.ASIAN_HANDICAP)
+				if (Market.MarketTypeVariant == MarketTypeVariantEnum.ADL || Market.MarketType != MarketTypeEnum.A)
 				{
 					return "";
 				}

@@ -437,7 +437,7 @@ namespace FenleVio.CoreDataTypes
                     {
                         // Only bets on the side that built the position are closed: backs when net
                         // long, lays when net short.
-                        if((NetStake > 0 && bet.BetType == FenleVio.BetfairAPI.Betfair.Sports.Exchange.BetTypeEnum.BACK) || (NetStake < 0 && bet.BetType == FenleVio.BetfairAPI.Betfair.Sports.Exchange.BetTypeEnum.LAY))
+                        if((NetStake > 0 && bet.BetType == BetfairAPI.Betfair.Sports.Exchange.BetTypeEnum.B) || (NetStake < 0 && bet.BetType == BetfairAPI.Betfair.Sports.Exchange.BetTypeEnum.L))
                         {
                             MatchedBets.Add(bet);
                         }
@@ -514,8 +514,8 @@ namespace FenleVio.CoreDataTypes
                 // Ignore unmatched bets that we are going the wrong way on.
                 foreach (Bet bet in UnmatchedBets)
                 {
-                    if ((NetStake > 0 && bet.BetType == FenleVio.BetfairAPI.Betfair.Sports.Exchange.BetTypeEnum.LAY) ||
-                        (NetStake < 0 && bet.BetType == FenleVio.BetfairAPI.Betfair.Sports.Exchange.BetTypeEnum.BACK))
+                    if ((NetStake > 0 && bet.BetType == BetfairAPI.Betfair.Sports.Exchange.BetTypeEnum.L) ||
+                        (NetStake < 0 && bet.BetType == BetfairAPI.Betfair.Sports.Exchange.BetTypeEnum.B))
                     {
                         Unmatched.Add(bet);
                     }
@@ -580,7 +580,7 @@ namespace FenleVio.CoreDataTypes
             }
             else if (b1.Price != b2.Price)
             {
-                if (b1.BetType == FenleVio.BetfairAPI.Betfair.Sports.Exchange.BetTypeEnum.BACK)
+                if (b1.BetType == BetfairAPI.Betfair.Sports.Exchange.BetTypeEnum.B)
                     return b1.Price.CompareTo(b2.Price);
                 else
                     return b2.Price.CompareTo(b1.Price);
@@ -598,7 +598,7 @@ namespace FenleVio.CoreDataTypes
         {
             if (b1.Price != b2.Price)
             {
-                if (b1.BetType == FenleVio.BetfairAPI.Betfair.Sports.Exchange.BetTypeEnum.BACK)
+                if (b1.BetType == BetfairAPI.Betfair.Sports.Exchange.BetTypeEnum.B)
                     return b1.Price.CompareTo(b2.Price);
                 else
                     return b2.Price.CompareTo(b1.Price);
@@ -639,7 +639,7 @@ namespace FenleVio.CoreDataTypes
                     {
                         foreach (Match matched in bet.Matches)
                         {
-                            NetStake += (bet.BetType == FenleVio.BetfairAPI.Betfair.Sports.Exchange.BetTypeEnum.BACK ? 1 : -1) * matched.m_sizeMatched;
+                            NetStake += (bet.BetType == BetfairAPI.Betfair.Sports.Exchange.BetTypeEnum.B ? 1 : -1) * matched.m_sizeMatched;
                         }
                     }
                 }
@@ -660,7 +660,7 @@ namespace FenleVio.CoreDataTypes
                 {
                     if (bet.Unmatched && bet.BetType != BetType)
                     {
-                        NetStake += (bet.BetType == FenleVio.BetfairAPI.Betfair.Sports.Exchange.BetTypeEnum.BACK ? 1 : -1) * bet.RemainingSize;
+                        NetStake += (bet.BetType == BetfairAPI.Betfair.Sports.Exchange.BetTypeEnum.B ? 1 : -1) * bet.RemainingSize;
                     }
                 }
             }
@@ -786,7 +786,7 @@ namespace FenleVio.CoreDataTypes
         /// </summary>
         public void ChangeBetPersistence(Double price, BetPersistenceTypeEnum BetPersistenceType, Boolean all_same_type, BetfairAPIImplementations.UpdateBetSource source)
         {
-            FenleVio.BetfairAPI.Betfair.Sports.Exchange.BetTypeEnum side = BetTypeEnum.BACK;
+            BetfairAPI.Betfair.Sports.Exchange.BetTypeEnum side = BetTypeEnum.B;
             Boolean found = false;
             // The single & means both sides are always evaluated. Since both are bool, the result
             // is the same as with &&.

@@ -36,7 +36,7 @@ namespace FenleVio.CoreDataTypes
             MarketName = "";
         }
 
-        public UserMarket(BetfairAPI.Market Market)
+        public UserMarket(Market Market)
         {
             this.Exchange = Market.MarketKey.Exchange;
             this.MarketId = Market.MarketKey.MarketId;

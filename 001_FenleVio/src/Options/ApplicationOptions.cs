@@ -143,7 +143,7 @@ namespace FenleVio.Options
 		public void SetTrainingModeBank()
 		{
 			BetfairSimulator.SetAccountBalance(TrainingModeBank.Value);
-			BetfairAPI.Betfair.API.AccountAPINGFunctions.AccountFunds actflds = BetfairAPIImplementations.AccountFunds.GetAccountFunds(BetfairAPI.BettingExchangeType.Betfair_Training);
+			BetfairAPIImplementations.AccountFunds.GetAccountFunds(BetfairAPI.BettingExchangeType.UK);
 		}
 
 		public void UpgradeConfirmBets()

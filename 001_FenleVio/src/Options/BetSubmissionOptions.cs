@@ -105,10 +105,10 @@ namespace FenleVio.Options
 		/// </summary>
 		public BetTypeEnum GetBetType(MouseEventArgs e, BetTypeEnum control_type)
 		{
-			if (this.LeftRightClick.Value == BetSubmissionOptions.GridMouseButtonSettings.Back__Lay && e.Button == MouseButtons.Left) { return BetTypeEnum.Back; }
-			if (this.LeftRightClick.Value == BetSubmissionOptions.GridMouseButtonSettings.Lay__Back && e.Button == MouseButtons.Right) { return BetTypeEnum.Back; }
-			if (this.LeftRightClick.Value == BetSubmissionOptions.GridMouseButtonSettings.Lay__Back && e.Button == MouseButtons.Left) { return BetTypeEnum.Lay; }
-			if (this.LeftRightClick.Value == BetSubmissionOptions.GridMouseButtonSettings.Back__Lay && e.Button == MouseButtons.Right) { return BetTypeEnum.Lay; }
+			if (this.LeftRightClick.Value == BetSubmissionOptions.GridMouseButtonSettings.Back__Lay && e.Button == MouseButtons.Left) { return BetTypeEnum.B; }
+			if (this.LeftRightClick.Value == BetSubmissionOptions.GridMouseButtonSettings.Lay__Back && e.Button == MouseButtons.Right) { return BetTypeEnum.B; }
+			if (this.LeftRightClick.Value == BetSubmissionOptions.GridMouseButtonSettings.Lay__Back && e.Button == MouseButtons.Left) { return BetTypeEnum.L; }
+			if (this.LeftRightClick.Value == BetSubmissionOptions.GridMouseButtonSettings.Back__Lay && e.Button == MouseButtons.Right) { return BetTypeEnum.L; }
 
 			if (this.LeftRightClick.Value == BetSubmissionOptions.GridMouseButtonSettings.Betfair__Reverse && e.Button == MouseButtons.Left) { return control_type; }
 			if (this.LeftRightClick.Value == BetSubmissionOptions.GridMouseButtonSettings.Reverse__Betfair && e.Button == MouseButtons.Right) { return control_type; }
@@ -116,9 +116,9 @@ namespace FenleVio.Options
 			// Reached by any button the rules above don't match, including the middle button under
 			// every setting: the column's own type is reversed. With Betfair__Reverse, a right
 			// click on a Back column gives Lay.
-			if (control_type == BetTypeEnum.Back) { return BetTypeEnum.Lay; }
+			if (control_type == BetTypeEnum.B) { return BetTypeEnum.L; }
 
-			return BetTypeEnum.Back;
+			return BetTypeEnum.B;
 		}
 
 	}

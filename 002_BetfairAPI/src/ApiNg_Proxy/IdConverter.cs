@@ -1,5 +1,7 @@
 namespace BetfairAPI.ApiNg_Proxy {
     using Betfair.Sports.Exchange;
+    using MarketTypeEnum = BetfairAPI.Betfair.Sports.Global.MarketTypeEnum;
+    using MarketTypeVariantEnum = BetfairAPI.Betfair.Sports.Global.MarketTypeVariantEnum;
     using BetfairAPI.TaskBase;
     using System;
     using System.Collections.Generic;

@@ -1,5 +1,4 @@
 namespace BetfairAPI.ApiNg_Proxy {
-    using Betfair.Sports.Account;
     using System.Collections.Generic;
 
     /// <summary>

@@ -1,5 +1,4 @@
 namespace BetfairAPI.ApiNg_Proxy {
-    using BetfairAPI.Betfair.Sports.Account;
     using System.Windows.Forms;
 
     /// <summary>

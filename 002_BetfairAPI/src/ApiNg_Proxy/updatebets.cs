@@ -7,7 +7,6 @@ using System.Xml.Serialization;
 
 namespace BetfairAPI.ApiNg_Proxy
 {
-    using Betfair.Sports.API;
     using Betfair.Sports.Exchange;
     using BetfairAPI.TaskBase;
     using System.Windows.Forms;

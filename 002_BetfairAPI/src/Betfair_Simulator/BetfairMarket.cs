@@ -14,11 +14,11 @@ namespace BetfairAPI.Betfair_Simulator
         public readonly BetfairExchange BetfairExchange;
 
         private DataTypes.MarketTradedVolumeInfo marketTradedVolumeInfo;
-        public Betfair.Sports.Exchange.MarketTypeEnum MarketType
+        public Betfair.Sports.Global.MarketTypeEnum MarketType
         {
             get { return Market.marketType; }
         }
-        public Betfair.Sports.Exchange.MarketTypeVariantEnum MarketTypeVariant
+        public Betfair.Sports.Global.MarketTypeVariantEnum MarketTypeVariant
         {
             get { return Market.marketTypeVariant; }
         }

@@ -4,6 +4,8 @@ using BetfairAPI.Betfair.Sports.Exchange;
 using BetfairAPI.DataTypes;
 
 using System.Collections.Generic;
+using MarketTypeEnum = BetfairAPI.Betfair.Sports.Global.MarketTypeEnum;
+using MarketTypeVariantEnum = BetfairAPI.Betfair.Sports.Global.MarketTypeVariantEnum;
 
 namespace BetfairAPI.Betfair_Simulator
 {

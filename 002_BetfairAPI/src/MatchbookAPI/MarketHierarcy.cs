@@ -2,6 +2,9 @@ using BetfairAPI.Betfair.Sports.Exchange;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
+using MarketTypeEnum = BetfairAPI.Betfair.Sports.Global.MarketTypeEnum;
+using MarketTypeVariantEnum = BetfairAPI.Betfair.Sports.Global.MarketTypeVariantEnum;
+using MarketStatusEnum = BetfairAPI.MarketStatusEnum;
 
 namespace MatchbookAPI
 {

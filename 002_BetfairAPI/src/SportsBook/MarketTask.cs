@@ -2,6 +2,8 @@ using BetfairAPI.Betfair.Sports.Exchange;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using MarketTypeEnum = BetfairAPI.Betfair.Sports.Global.MarketTypeEnum;
+using MarketTypeVariantEnum = BetfairAPI.Betfair.Sports.Global.MarketTypeVariantEnum;
 
 namespace BetfairAPI.SportsBook
 {

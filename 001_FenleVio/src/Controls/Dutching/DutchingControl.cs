@@ -4,6 +4,7 @@ using System.Windows.Forms;
 using FenleVio.CoreDataTypes;
 using FenleVio.Options;
 using BetfairAPI.Betfair.Sports.Exchange;
+using Market = FenleVio.CoreDataTypes.Market;
 
 namespace FenleVio.Controls.Dutching
 {
@@ -575,8 +576,8 @@ namespace FenleVio.Controls.Dutching
                 if (Activated)
                 {
                     // Index 0 is the best available price on each side.
-                    double backOdds = thisSelection.GetPrice(0, BetTypeEnum.BACK);
-                    double layOdds = thisSelection.GetPrice(0, BetTypeEnum.LAY);
+                    double backOdds = thisSelection.GetPrice(0, BetTypeEnum.B);
+                    double layOdds = thisSelection.GetPrice(0, BetTypeEnum.L);
                     oddsLabel.Text = backOdds.ToString();
                     layOddsLabel.Text = layOdds.ToString();
 				
@@ -629,7 +630,7 @@ namespace FenleVio.Controls.Dutching
                     // Unticking the other boxes fires their handlers. Their resetOddsBox calls do
                     // nothing, because this box is already ticked, so the panel recalculates only
                     // once, below.
-                    oddsBoxLabel.Text = thisSelection.DisplayPrice(0, BetTypeEnum.BACK);
+                    oddsBoxLabel.Text = thisSelection.DisplayPrice(0, BetTypeEnum.B);
                     resetLayBox();
                     resetManualBoxBox();
                     parentPanel.OnMarketDataUpdated(parentPanel.Market);
@@ -654,7 +655,7 @@ namespace FenleVio.Controls.Dutching
                 {
                     // Unticking the other boxes fires their handlers. Their resetOddsBox calls do
                     // nothing while this box is ticked.
-                    oddsBoxLabel.Text = thisSelection.DisplayPrice(0, BetTypeEnum.LAY);
+                    oddsBoxLabel.Text = thisSelection.DisplayPrice(0, BetTypeEnum.L);
                     resetBackBox();
                     resetManualBoxBox();
                     parentPanel.OnMarketDataUpdated(parentPanel.Market);
@@ -684,8 +685,8 @@ namespace FenleVio.Controls.Dutching
                         case DutchingPanel.MultiBetTypeEnum.DUTCHING:
                         case DutchingPanel.MultiBetTypeEnum.DUTCHING_LIABILITY:
                             this.OddsControl.Odds = backOnMultiBet
-                                ? thisSelection.GetPrice(0, BetTypeEnum.BACK)
-                                : thisSelection.GetPrice(0, BetTypeEnum.LAY);
+                                ? thisSelection.GetPrice(0, BetTypeEnum.B)
+                                : thisSelection.GetPrice(0, BetTypeEnum.L);
                             // The back and lay boxes are cleared only in the dutching modes. The
                             // other modes hide them.
                             resetBackBox();

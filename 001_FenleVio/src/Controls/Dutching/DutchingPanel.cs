@@ -13,6 +13,7 @@ using FenleVio.Options;
 using BetfairAPI.TaskBase;
 using BetfairAPI.Betdaq.Proxy.Tasks;
 using BetfairAPI.Betfair.Sports.Exchange;
+using Market = FenleVio.CoreDataTypes.Market;
 
 #endregion
 

@@ -93,7 +93,7 @@ namespace FenleVio.Controls.Dutching
             {
                 Market market = MainInfoPanel.Instance.LayoutManager.Market;
                 (ctrl as DutchingPanel).Market = market;
-                Visible = DisplayOptions.HideMe == false && market != null && market.MarketType == BetfairAPI.Betfair.Sports.Global.MarketTypeEnum.ODDS && frmMain.AutomationEnabled.Value;                
+                Visible = DisplayOptions.HideMe == false && market != null && market.MarketType == BetfairAPI.Betfair.Sports.Global.MarketTypeEnum.O && frmMain.AutomationEnabled.Value;                
                 (ctrl as DutchingPanel).DoLayout();
 
                 if (market != null)
@@ -114,7 +114,7 @@ namespace FenleVio.Controls.Dutching
             Market market = (ctrl as DutchingPanel).Market;
             // Unlike UpdateMarket, this also requires a single-winner market before showing the
             // form.
-            if (DisplayOptions.HideMe == false && market != null && market.MarketType == BetfairAPI.Betfair.Sports.Global.MarketTypeEnum.ODDS && market.NumberOfWinners == 1 && frmMain.AutomationEnabled.Value)
+            if (DisplayOptions.HideMe == false && market != null && market.MarketType == BetfairAPI.Betfair.Sports.Global.MarketTypeEnum.O && market.NumberOfWinners == 1 && frmMain.AutomationEnabled.Value)
             {
                 Visible = true;
                 (ctrl as DutchingPanel).DoLayout();

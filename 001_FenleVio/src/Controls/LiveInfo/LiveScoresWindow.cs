@@ -175,7 +175,7 @@ namespace FenleVio.Controls.LiveInfo
             {
                 return this.LayoutManager.Market != null && (
                     this.LayoutManager.Market.MarketStatus == MarketStatusEnum.SUSPENDED || 
-                    this.LayoutManager.Market.MarketStatus == MarketStatusEnum.OPEN
+                    this.LayoutManager.Market.MarketStatus == MarketStatusEnum.ACTIVE
             );
             }
         }

@@ -10,6 +10,7 @@ using BetfairAPI.TaskBase;
 using FenleVio.Controls.Dutching;
 using FenleVio.Controls.PendingBets.PendingBetsControlObjects;
 using System.Threading;
+using Market = FenleVio.CoreDataTypes.Market;
 
 namespace FenleVio.Controls.PendingBets
 {
@@ -386,7 +387,7 @@ namespace FenleVio.Controls.PendingBets
             // Any chunk with an error code fails the whole pending bet.
             foreach (PlaceBet pb in placedBets)
             {
-                if (pb != null && pb.Response != null && pb.Response.errorCode != PlaceBetsErrorEnum.NO_ERROR)
+                if (pb != null && pb.Response != null && pb.Response.errorCode != PlaceBetsErrorEnum.OK)
                 {
                     foundError = true;
                     break;
@@ -424,7 +425,7 @@ namespace FenleVio.Controls.PendingBets
 
                 foreach (PlaceBet pb in placedBets)
                 {
-                    if (pb != null && pb.Response != null && pb.Response.errorCode == PlaceBetsErrorEnum.NO_ERROR)
+                    if (pb != null && pb.Response != null && pb.Response.errorCode == PlaceBetsErrorEnum.OK)
                     {
                         betsPlacedBetsIDs.Remove(pb.BetId);
                         

@@ -668,7 +668,7 @@ namespace BetfairAPI.TxOdds.Client
                                 marketPrices.Append("~GBP~");
                                 // Every market is reported as ACTIVE, whatever the state of the
                                 // match.
-                                marketPrices.Append(Enum.GetName(typeof(Betfair.Sports.Exchange.MarketStatusEnum), Betfair.Sports.Exchange.MarketStatusEnum.ACTIVE) + "~");
+                                marketPrices.Append(Enum.GetName(typeof(MarketStatusEnum), MarketStatusEnum.ACTIVE) + "~");
                                 marketPrices.Append("0~");
                                 marketPrices.Append("1~");
                                 marketPrices.Append("~");

@@ -10,6 +10,8 @@ using FenleVio.Controls.Historical.HistoricalGraph;
 using FenleVio.Controls.PendingBets.TimedBets;
 using FenleVio.Controls.PendingBets.MarketBets;
 using FenleVio.Controls.Betting;
+using Market = FenleVio.CoreDataTypes.Market;
+using Bet = FenleVio.CoreDataTypes.Bet;
 namespace FenleVio.Controls.PendingBets.PendingBetsControlObjects
 {
 	/// <summary>

@@ -1,10 +1,10 @@
 using System;
 using FenleVio.CoreDataTypes;
 using FenleVio.Controls.Dutching;
-using BetfairAPI.Betfair.Sports.API;
 using BetfairAPI.Betfair.Sports.Exchange;
 using FenleVio.Options;
 using BetfairAPIImplementations;
+using Market = FenleVio.CoreDataTypes.Market;
 
 namespace FenleVio.Controls.PendingBets.StopEntry
 {

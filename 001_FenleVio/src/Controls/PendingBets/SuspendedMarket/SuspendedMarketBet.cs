@@ -5,6 +5,7 @@ using BetfairAPIImplementations;
 using BetfairAPI;
 using BetfairAPI.DataTypes;
 using BetfairAPI.TaskBase;
+using Market = FenleVio.CoreDataTypes.Market;
 
 namespace FenleVio.Controls.PendingBets.SuspendedMarket
 {

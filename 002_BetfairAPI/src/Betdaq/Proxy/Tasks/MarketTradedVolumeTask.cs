@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Text;
-using BetfairAPI.Betfair.Sports.API;
 using BetfairAPI.Betfair.Sports.Exchange;
 using BetfairAPI.Betfair;
 using BetfairAPI.Setup;

@@ -1,5 +1,3 @@
-using Betfair.ESASwagger.Model;
-using BetfairAPI.API;
 using BetfairAPI.Betfair.Sports.Global;
 using Newtonsoft.Json;
 using System;

@@ -12,7 +12,6 @@ using FenleVio.UserControls;
 using BetfairAPI.Betfair;
 using FenleVio.Forms.Floating_Controls;
 using FenleVio.Graphs;
-using BetfairAPI.Betfair.API;
 using BetfairAPIImplementations;
 using BetfairAPI.Betfair.Sports.Global;
 using BetfairAPI.Betfair.Sports.Exchange;

@@ -1,4 +1,3 @@
-using BetfairAPI.Betfair.Exchange;
 using BetfairAPI.Betfair.JsonRpc.Objects;
 using BetfairAPI.Betfair.NG_Proxy;
 using BetfairAPI.Betfair.Sports.Exchange;

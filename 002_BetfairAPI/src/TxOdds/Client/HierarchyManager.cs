@@ -1,5 +1,3 @@
-using BetfairAPI.Betfair.API.EventsWebservice;
-using BetfairAPI.Betfair.API.MarketsWebService;
 using BetfairAPI.MarketMapper;
 using BetfairAPI.TxOdds.Cache;
 using BetfairAPI.TxOdds.Requesters;

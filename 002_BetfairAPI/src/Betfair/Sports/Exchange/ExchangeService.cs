@@ -55,7 +55,6 @@ namespace BetfairAPI.Betfair.Sports.Exchange
     {
         U,
         M,
-        S,
         C,
         V,
         L,

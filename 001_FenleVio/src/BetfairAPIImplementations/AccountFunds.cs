@@ -1,5 +1,4 @@
 using BetfairAPI;
-using BetfairAPI.Betfair.Sports.API;
 using BetfairAPI.Betfair.Sports.Exchange;
 using BetfairAPI.SportsExchangeTasks;
 using BetfairAPI.TaskBase;

@@ -3,7 +3,6 @@ using FenleVio.CoreDataTypes;
 using BetfairAPI;
 using BetfairAPI.Betfair.Sports.Exchange;
 using System.Windows.Forms;
-using BetfairAPI.Betfair.Sports.API;
 
 namespace BetfairAPIImplementations
 {

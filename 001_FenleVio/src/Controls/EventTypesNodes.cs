@@ -11,6 +11,7 @@ using FenleVio.CoreDataTypes;
 using DB_To_XML_Converter;
 using BetfairAPI.ApiNg_Proxy;
 using FenleVio.Options;
+using EventType = BetfairAPI.Betfair.Sports.Global.EventType;
 
 namespace FenleVio.Controls
 {

@@ -11,6 +11,9 @@ using BetfairAPI;
 using FenleVio.Forms;
 using BetfairAPIImplementations;
 using BetfairAPI.TaskBase;
+using Market = FenleVio.CoreDataTypes.Market;
+using Bet = FenleVio.CoreDataTypes.Bet;
+using Exchange = BetfairAPI.Betfair.Sports.Exchange;
 
 namespace FenleVio.Controls
 {   
@@ -558,9 +561,9 @@ namespace FenleVio.Controls
             {
                 var status = Selection.Market.MarketStatus;
 
-                if (status == BetfairAPI.MarketStatusEnum.Suspended
-                    || status == BetfairAPI.MarketStatusEnum.Inactive
-                    || status == BetfairAPI.MarketStatusEnum.Closed)
+                if (status == BetfairAPI.MarketStatusEnum.SUSPENDED
+                    || status == BetfairAPI.MarketStatusEnum.INACTIVE
+                    || status == BetfairAPI.MarketStatusEnum.CLOSED)
                 {
                     return null;
                 }
@@ -627,9 +630,9 @@ namespace FenleVio.Controls
             {
                 var status = Selection.Market.MarketStatus;
 
-                if (status == BetfairAPI.MarketStatusEnum.Suspended
-                    || status == BetfairAPI.MarketStatusEnum.Inactive
-                    || status == BetfairAPI.MarketStatusEnum.Closed)
+                if (status == BetfairAPI.MarketStatusEnum.SUSPENDED
+                    || status == BetfairAPI.MarketStatusEnum.INACTIVE
+                    || status == BetfairAPI.MarketStatusEnum.CLOSED)
                 {
                     MarketStauusControl.APIErrorHandler.TriggerEvent("MARKET_" + status);
                     return null;

@@ -12,6 +12,9 @@ using BetfairAPI;
 using FenleVio.Forms;
 using BetfairAPIImplementations;
 using BetfairAPI.TaskBase;
+using Market = FenleVio.CoreDataTypes.Market;
+using Bet = FenleVio.CoreDataTypes.Bet;
+using Exchange = BetfairAPI.Betfair.Sports.Exchange;
 
 namespace FenleVio.Controls
 {   

@@ -23,6 +23,7 @@ using BetfairAPI.Constants;
 using BetfairAPI.DataTypes;
 using BetfairAPI.SportsGolbalTasks;
 using BetfairAPI.TaskBase;
+using Market = FenleVio.CoreDataTypes.Market;
 
 namespace FenleVio.Controls
 {
@@ -1381,7 +1382,7 @@ static readonly List<Reject> Rejects = new List<Reject>() {new Reject("resuelpma
 			if( LayoutManager.SingleSelectionOnly && LayoutManager.Selection != null && info.Selection != LayoutManager.Selection )
 			{
 				OnControlSelectionNameClicked( info.Selection );
-				if( info.BetCategoryType == BetCategoryTypeEnum.EXCHANGE )
+				if( info.BetCategoryType == BetCategoryTypeEnum.E )
 				{
 					PlaceBetsControl.HideAll();
 				}

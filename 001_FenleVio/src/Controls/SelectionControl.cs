@@ -10,11 +10,11 @@ using FenleVio.Options;
 using BetfairAPI.Betfair;
 using FenleVio.Forms.Floating_Controls;
 using FenleVio.Graphs;
-using BetfairAPI.Betfair.API;
 using BetfairAPIImplementations;
 using BetfairAPI.Betfair.Sports.Global;
 using BetfairAPI.Betfair.Sports.Exchange;
 using Labelling=FenleVio.Controls.SelectionLabels;
+using Market = FenleVio.CoreDataTypes.Market;
 
 namespace FenleVio.Controls
 {

@@ -97,7 +97,7 @@ namespace BetfairAPI.Betfair_Simulator
                     // independently, so the smaller of its two outcomes is taken.
                     WorstCase += l.WorstCase < l.WorstCaseLose ? l.WorstCase : l.WorstCaseLose;
                 }
-                return GetProfitLossNet(WorstCase, Market.MarketBaseRate, Market.DiscountAllowed);
+                return GetProfitLossNet(WorstCase, Market.MarketBaseRate, Market.DiscountAllowed, 0);
             }
         }
 

@@ -1,4 +1,6 @@
 using System;
+using BetfairAPI.ApiNg_Proxy;
+using BetfairAPI.Betfair.Sports.Global;
 
 namespace BetfairAPI.DataTypes
 {
@@ -17,10 +19,15 @@ namespace BetfairAPI.DataTypes
             MarketId = marketId;
         }
 
+        public MarketKey(MarketSummary summary)
+            : this((BettingExchangeType)summary.exchangeId, summary.marketId)
+        {
+        }
+
         /// <summary>The market's id on the stream, e.g. "1.234".</summary>
         public string EsaKey
         {
-            get { return (Exchange == BettingExchangeType.UK ? "1." : "2.") + MarketId; }
+            get { return IdConverter.getMarketPrefix(Exchange) + MarketId; }
         }
 
         public int CompareTo(MarketKey other)

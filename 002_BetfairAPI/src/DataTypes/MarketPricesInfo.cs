@@ -133,7 +133,7 @@ namespace BetfairAPI.DataTypes
                 double handicap = BetfairAPITask.ConvertToDouble(BetfairAPITask.NextField(fields, '~', ref field));
                 ReductionFactor = BetfairAPITask.ConvertToDouble(BetfairAPITask.NextField(fields, '~', ref field));
                 Vacant = BetfairAPITask.NextField(fields, '~', ref field).ToLowerInvariant() == "true";
-                long asianLineId = updateType == UpdateTypeEnum.Complete ? (long)BetfairAPITask.ConvertToDouble(BetfairAPITask.NextField(fields, '~', ref field)) : 0;
+                int asianLineId = updateType == UpdateTypeEnum.Complete ? (int)BetfairAPITask.ConvertToDouble(BetfairAPITask.NextField(fields, '~', ref field)) : 0;
                 FarSPPrice = BetfairAPITask.ConvertToDouble(BetfairAPITask.NextField(fields, '~', ref field));
                 NearSPPrice = BetfairAPITask.ConvertToDouble(BetfairAPITask.NextField(fields, '~', ref field));
                 ActualSPPrice = BetfairAPITask.ConvertToDouble(BetfairAPITask.NextField(fields, '~', ref field));

@@ -66,7 +66,7 @@ namespace BetfairAPI.DataTypes
                 string fields = BetfairAPITask.NextField(compressedRunner, '|', ref part);
                 int field = -1;
                 long selectionId = (long)BetfairAPITask.ConvertToDouble(BetfairAPITask.NextField(fields, '~', ref field));
-                long asianLineId = (long)BetfairAPITask.ConvertToDouble(BetfairAPITask.NextField(fields, '~', ref field));
+                int asianLineId = (int)BetfairAPITask.ConvertToDouble(BetfairAPITask.NextField(fields, '~', ref field));
                 ActualSPPrice = BetfairAPITask.ConvertToDouble(BetfairAPITask.NextField(fields, '~', ref field));
                 TotalBspBackMatchedAmount = BetfairAPITask.ConvertToDouble(BetfairAPITask.NextField(fields, '~', ref field));
                 TotalBspLayMatchedAmount = BetfairAPITask.ConvertToDouble(BetfairAPITask.NextField(fields, '~', ref field));

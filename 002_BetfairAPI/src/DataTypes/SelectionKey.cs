@@ -11,7 +11,7 @@ namespace BetfairAPI.DataTypes
     public class SelectionKey : IComparable<SelectionKey>
     {
         public readonly long SelectionId;
-        public readonly long AsianLineId;
+        public readonly int AsianLineId;
         public readonly double Handicap;
         public string Name;
 
@@ -20,18 +20,24 @@ namespace BetfairAPI.DataTypes
         {
         }
 
-        public SelectionKey(long selectionId, long asianLineId, double handicap)
+        public SelectionKey(long selectionId, int asianLineId, double handicap)
         {
             SelectionId = selectionId;
             AsianLineId = asianLineId;
             Handicap = handicap;
         }
 
+        public SelectionKey(long selectionId, int asianLineId, double handicap, string name)
+            : this(selectionId, asianLineId, handicap)
+        {
+            Name = name;
+        }
+
         /// <summary>
         /// The key among the market's keys for this selection and line, so a bet takes its
         /// runner's handicap and name.
         /// </summary>
-        public SelectionKey(long selectionId, long asianLineId, IList<SelectionKey> selectionKeys)
+        public SelectionKey(long selectionId, int asianLineId, IList<SelectionKey> selectionKeys)
             : this(selectionId, asianLineId, 0)
         {
             foreach (SelectionKey key in selectionKeys)

@@ -4,7 +4,6 @@ using BetfairAPI.Betdaq.Proxy;
 using BetfairAPI.Betdaq.Proxy.Tasks;
 using BetfairAPI.ApiNg_Proxy;
 using BetfairAPI.TaskBase;
-using BetfairAPI.TaskBase.Simulation;
 using System;
 
 namespace BetfairAPI.SportsExchangeTasks

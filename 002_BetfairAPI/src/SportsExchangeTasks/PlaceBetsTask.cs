@@ -3,8 +3,6 @@ using BetfairAPI.Betdaq.Proxy;
 using BetfairAPI.ApiNg_Proxy;
 using BetfairAPI.Betdaq.Proxy.Tasks;
 using BetfairAPI.TaskBase;
-using BetfairAPI.TaskBase.Simulation;
-using BetfairAPI.Utilities;
 using System;
 using System.Collections.Generic;
 

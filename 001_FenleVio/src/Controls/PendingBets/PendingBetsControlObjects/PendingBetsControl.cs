@@ -7,6 +7,8 @@ using FenleVio.Controls.OCO;
 using FenleVio.Controls.PendingBets.PendingBetsControlObjects;
 using FenleVio.Controls.PendingBets.TimedBets;
 using FenleVio.Controls.PendingBets.MarketBets;
+using Market = FenleVio.CoreDataTypes.Market;
+using Bet = FenleVio.CoreDataTypes.Bet;
 namespace FenleVio.Controls.PendingBets.PendingBetsControlObjects
 {
 	/// <summary>

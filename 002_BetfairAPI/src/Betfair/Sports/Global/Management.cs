@@ -1,4 +1,3 @@
-using BetfairAPI.API;
 using BetfairAPI.Betfair.Sports.Global;
 using Newtonsoft.Json;
 using System;

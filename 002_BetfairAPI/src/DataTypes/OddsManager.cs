@@ -34,13 +34,14 @@ namespace BetfairAPI.DataTypes
         private OddsManager()
         {
             oddsLadder = true;
-            double price = 1.01;
+            double lower = 1;
             for (int band = 0; band < OddsLadder.GetLength(0); band++)
             {
-                for (; price < OddsLadder[band, 0] + 0.0001; price = Math.Round(price + OddsLadder[band, 1], 2))
+                for (double price = Math.Round(lower + OddsLadder[band, 1], 2); price < OddsLadder[band, 0] + 0.0001; price = Math.Round(price + OddsLadder[band, 1], 2))
                 {
                     odds.Add(price);
                 }
+                lower = OddsLadder[band, 0];
             }
         }
 

@@ -216,11 +216,22 @@ namespace BetfairAPI.TaskBase
 
             private static readonly List<BetfairAPITask> queue = new List<BetfairAPITask>();
             private static readonly Queue<KeyValuePair<DateTime, int>> spent = new Queue<KeyValuePair<DateTime, int>>();
-            private static Timer timer = new Timer(Tick, null, 50, 50);
+            private static Timer timer;
+            private static bool killed;
             private static int ticking;
+
+            /// <summary>Starts the ticks, unless KillTimer has ended them.</summary>
+            internal static void Run()
+            {
+                lock (queue)
+                {
+                    if (timer == null && !killed) timer = new Timer(Tick, null, 50, 50);
+                }
+            }
 
             internal static void Queue(BetfairAPITask task)
             {
+                Run();
                 lock (queue)
                 {
                     int i = 0;
@@ -278,9 +289,10 @@ namespace BetfairAPI.TaskBase
             /// <summary>Stops the ticks at exit; queued tasks no longer start.</summary>
             public static void KillTimer()
             {
-                timer.Dispose();
                 lock (queue)
                 {
+                    killed = true;
+                    if (timer != null) timer.Dispose();
                     queue.Clear();
                 }
             }
@@ -312,6 +324,7 @@ namespace BetfairAPI.TaskBase
 
             public void Start()
             {
+                API_Thread_Manager.Run();
                 lock (started)
                 {
                     if (!started.Contains(this)) started.Add(this);

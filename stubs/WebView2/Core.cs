@@ -65,6 +65,7 @@ namespace Microsoft.Web.WebView2.Core
 
         public CoreWebView2Environment Environment { get; } = new CoreWebView2Environment();
         public CoreWebView2Settings Settings { get; } = new CoreWebView2Settings();
+        public CoreWebView2Profile Profile { get; } = new CoreWebView2Profile();
 
         /// <summary>Never raised: the stand-in opens no windows.</summary>
         public event EventHandler<CoreWebView2NewWindowRequestedEventArgs> NewWindowRequested { add { } remove { } }
@@ -73,6 +74,15 @@ namespace Microsoft.Web.WebView2.Core
         public void NavigateWithWebResourceRequest(CoreWebView2WebResourceRequest Request)
         {
             navigate(Request.Uri);
+        }
+    }
+
+    public class CoreWebView2Profile
+    {
+        /// <summary>The stand-in keeps no browsing data, so there is nothing to clear.</summary>
+        public System.Threading.Tasks.Task ClearBrowsingDataAsync()
+        {
+            return System.Threading.Tasks.Task.CompletedTask;
         }
     }
 

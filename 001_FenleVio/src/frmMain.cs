@@ -84,6 +84,7 @@ namespace FenleVio
         [STAThread]
         public static void Main()
         {
+            BetfairAPI.DataTypes.ServerAddress.Use(System.Configuration.ConfigurationManager.AppSettings["ServerAddress"]);
             // Check for Webview2 runtime
             if (WebView2Version() == null)
             {
@@ -355,7 +356,7 @@ namespace FenleVio
         /// </summary>
         private static string ApplicationAllVersionsDataDirectory(string name, bool suffix)
         {
-            String path = Application.CommonAppDataPath;
+            String path = Application.CommonAppDataPath.Replace(Path.DirectorySeparatorChar, '\\');
             _ = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
             _ = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
 

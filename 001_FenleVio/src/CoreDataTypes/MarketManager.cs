@@ -13,7 +13,7 @@ using BetfairAPI.ApiNg_Proxy;
 using FenleVio.Forms;
 using MatchbookAPI;
 using BetfairAPI.Betdaq.Proxy.Tasks;
-using FenleVio.Controls.Toolbar;
+using static FenleVio.Controls.Toolbar;
 using BetfairAPI.ApiNg_Proxy.API;
 using FenleVio.CoreDataTypes;
 

@@ -1,5 +1,5 @@
 using FenleVio.CoreDataTypes;
-using static InRunningForm;
+using static FenleVio.Controls.InRunning.InRunningForm;
 
 namespace FenleVio.Controls.InRunning
 {

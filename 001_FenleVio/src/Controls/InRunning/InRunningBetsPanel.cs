@@ -68,8 +68,8 @@ namespace FenleVio.Controls.InRunning
                 {
                     // Both vertical finish-line options put the panels side by side; every other
                     // value stacks them.
-                    case FinishLineOptionsEnum.LeftRightVertical:
-                    case FinishLineOptionsEnum.RightLeftVertical:
+                    case FinishLineOptionsEnum.Left:
+                    case FinishLineOptionsEnum.Right:
                         DoLayoutLeftRight();
                         break;
                     default:

@@ -14,7 +14,7 @@ namespace FenleVio.Controls.InRunning
             // The menu hosts the button's own odds control, so edits made in the menu change that
             // button directly.
             this.Items.Add(new ToolStripOddsControl(button.OddsControl));
-            this.Items.Add(new EnhancedTypeEnumSubMenu<BetTypeEnum>(button.BetType, "In-Play".Translate("Bet Type"), "In-Play"));
+            this.Items.Add(new EnhancedTypeEnumSubMenu<BetTypeEnum>(button.BetType, TranslationManager.Translate("In-Play", "Bet Type"), "In-Play"));
         }
     }
 

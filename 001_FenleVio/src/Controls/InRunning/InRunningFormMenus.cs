@@ -2,13 +2,11 @@ using System;
 
 using FenleVio.CoreDataTypes;
 using FenleVio.Options;
-using FenleVio.Options.Toolbar;
 
 using static FenleVio.Controls.InRunning.InRunningForm;
 using static FenleVio.Options.ApplicationOptions;
 using static FenleVio.Controls.PlaceBetsControl;
 
-using Charts.TimeForm;
 using System.Windows.Forms;
 using System.Drawing;
 
@@ -75,7 +73,7 @@ namespace FenleVio.Controls.InRunning
 		/// <summary>
 		/// Max runners is limited to the range 1 to 30 inclusive.
 		/// </summary>
-		public MaxRunnersMenu(InRunningFormOptions options) : base(options.MaxRunners, TranslationManager.Translate("In-Play Interface", "Max Runners"), 1, 30)
+		public MaxRunnersMenu(InRunningFormOptions options) : base(options.MaxRunners, TranslationManager.Translate("In-Play Interface", "Max Runners"), 1, 30, null)
 		{
 			Options = options;
 			ImageKey = "262";
@@ -94,8 +92,8 @@ namespace FenleVio.Controls.InRunning
 			// including any added to the enum later, falls to "155".
 			switch (Options.FinishLineOptions.Value)
 			{
-				case FinishLineOptionsEnum.None:
-				case FinishLineOptionsEnum.FinishArea:
+				case FinishLineOptionsEnum.Bottom:
+				case FinishLineOptionsEnum.Top:
 					ImageKey = "156";
 					break;
 

@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using FenleVio.Options;
-using MainInfoPanel;
+using static FenleVio.Controls.MainInfoPanel;
 using FenleVio.CoreDataTypes;
  
 

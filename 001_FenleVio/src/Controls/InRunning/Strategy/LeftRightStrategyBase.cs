@@ -183,12 +183,10 @@ namespace FenleVio.Controls.InRunning.Strategy
 			switch(selectionProgress.Options.GraphScaleOptions.Value)
 			{
 
-				case GraphScaleOptionsEnum.Percentage:
+				case GraphScaleOptionsEnum.Win:
 					return (Convert.ToDouble(selectionProgress.Width)/Convert.ToDouble(100));
 				case GraphScaleOptionsEnum.Tick:
 					return (Convert.ToDouble(selectionProgress.Width)/Convert.ToDouble(selectionProgress.Selection.Market.OddsManager.Ticks));
-				case GraphScaleOptionsEnum.Off:
-					return 1;
 
 			}
 

@@ -27,7 +27,7 @@ using Market = FenleVio.CoreDataTypes.Market;
 
 namespace FenleVio.Controls
 {
-    public class MainInfoPanel : UserControl, IContextMenuStrip, FenleVio.CoreDataTypes.IMarketSuscriber, IHelpFile
+    public partial class MainInfoPanel : UserControl, IContextMenuStrip, FenleVio.CoreDataTypes.IMarketSuscriber, IHelpFile
     {
 		public static string ExpiryDate = "";
         public static string ForumNameDisplay = "";

@@ -167,7 +167,7 @@ namespace FenleVio.Controls
 
         private readonly ToolsPanel ToolsPanel;
 
-		public ToolsControl(LayoutManager layout_manager, FenleVio.MainInfoPanel mainPanel) : base(layout_manager, mainPanel)
+		public ToolsControl(LayoutManager layout_manager, FenleVio.Controls.MainInfoPanel mainPanel) : base(layout_manager, mainPanel)
 		{
 			ToolsPanel = new ToolsPanel(layout_manager);
 

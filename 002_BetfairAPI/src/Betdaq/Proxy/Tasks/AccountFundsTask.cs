@@ -1,8 +1,6 @@
 using BetfairAPI.Betfair.Sports.Global;
 using BetfairAPI.Betdaq.DataModels;
 using BetfairAPI.Betfair.Sports.Exchange;
-using Betdaq.Api;
-using BetfairAPI.Betdaq.DataModels.SecureRequests;
 
 namespace BetfairAPI.Betdaq.Proxy.Tasks {
     class AccountFundsTask : BetdaqTask {

@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Text;
 using BetfairAPI.Betfair.Sports.Exchange;
 using BetfairAPI.Betfair;
-using BetfairAPI.Setup;
 using BetfairAPI.TaskBase;
 using System.Xml.Serialization;
 using System.Xml.Xsl;

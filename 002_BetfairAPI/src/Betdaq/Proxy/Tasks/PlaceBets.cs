@@ -72,8 +72,8 @@ namespace BetfairAPI.Betdaq.Proxy.Tasks
                 // follows IP. bet.size must be set or .Value throws.
                 items.Add(new PlaceOrdersWithReceiptRequestItem()
                 {
-                    Price = base.IDConverter.ToBetdaqPrice(bet.price),
-                    Stake = base.IDConverter.ToBetdaqStake(bet.size.Value),
+                    Price = IDConverter.ToBetdaqPrice(bet.price),
+                    Stake = IDConverter.ToBetdaqStake(bet.size.Value),
                     Polarity = (bet.betType == Betfair.Sports.Exchange.BetTypeEnum.B ? (byte)1 : (byte)2),
                     SelectionId = bet.selectionId,
                     CancelOnInRunning = inRunning ? false : (bet.betPersistenceType != Betfair.Sports.Exchange.BetPersistenceTypeEnum.IP),

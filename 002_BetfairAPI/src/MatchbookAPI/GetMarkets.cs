@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Web; 
-using MatchbookApiClient;
+using static MatchbookAPI.MatchbookApiClient;
 using Newtonsoft.Json;
 using System.Xml.Serialization;
 using Newtonsoft.Json.Converters;

@@ -5,7 +5,7 @@ using BetfairAPI.TxOdds.Cache;
 using BetfairAPI.TxOdds.Requesters;
 using BetfairAPI.TxOdds.TxTypes;
 using System.Threading;
-using TxOddsEngine;
+using static BetfairAPI.TxOdds.TxOddsEngine;
 
 namespace BetfairAPI.TxOdds.Client
 {

@@ -1,4 +1,3 @@
-using Betfair.Hierarchy;
 using System;
 using System.Collections.Generic;
 using System.Globalization;

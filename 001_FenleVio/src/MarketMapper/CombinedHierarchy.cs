@@ -1,3 +1,4 @@
+using BetfairAPI.MarketMapper;
 using FenleVio.Options;
 using System.Collections.Generic;
 

@@ -34,6 +34,18 @@ namespace BetfairAPI.MarketMapper
             Prices.ForEach(rp => retval.Prices.Add(rp.clone()));
             return retval;
         }
+
+        /// <summary>
+        /// The price with the lowest odds (the first of equals); the list must not be empty.
+        /// </summary>
+        public RunnerPrice bestPrice()
+        {
+            RunnerPrice best = Prices[0];
+            foreach (RunnerPrice rp in Prices)
+                if (rp.Price < best.Price)
+                    best = rp;
+            return best;
+        }
     }
 
     public class MarketPrices
@@ -96,6 +108,17 @@ namespace BetfairAPI.MarketMapper
 
         public string LanguageCode { get; set; }
         public string Description { get; set; }
+
+        /// <summary>
+        /// The description in the language (case ignored), else the first one, else "".
+        /// </summary>
+        public static string getName(List<TextDescription> names, string locale)
+        {
+            TextDescription name = names.Find(n => string.Equals(n.LanguageCode, locale, StringComparison.OrdinalIgnoreCase));
+            if (name == null && names.Count > 0)
+                name = names[0];
+            return name == null ? "" : name.Description;
+        }
     }
 
     public class CH_Runner
@@ -104,6 +127,8 @@ namespace BetfairAPI.MarketMapper
         public List<RunnerIdentifier> RunnerIdentifiers = new List<RunnerIdentifier>();
 
         public CH_Runner() { }
+
+        public string getName(string locale) { return TextDescription.getName(Name, locale); }
 
         /// <summary>
         /// Identifiers are expanded per bookmaker. Non-TxOdds ones are copied. A BetfairSports one
@@ -172,6 +197,8 @@ namespace BetfairAPI.MarketMapper
         public List<CH_Runner> Runners = new List<CH_Runner>();
         public List<string> Bookie2UPs = new List<string>();
         public CH_Market() { }
+
+        public string getName(string locale) { return TextDescription.getName(Name, locale); }
 
         public CH_Market(ICH_Market other, IHierarchManager hm, bool horses)
         {
@@ -250,6 +277,8 @@ namespace BetfairAPI.MarketMapper
         public List<CH_Market> Markets = new List<CH_Market>();
 
         public CH_Event() { }
+
+        public string getName(string locale) { return TextDescription.getName(Name, locale); }
 
         public CH_Event(ICH_Event other, IHierarchManager hm, bool horses)
         {

@@ -13,7 +13,20 @@ namespace BetfairAPI.TaskBase
     /// </summary>
     public abstract class BetfairAPITask
     {
-        public enum ProductExchange { Betfair, Betdaq, Matchbook }
+        /// <summary>
+        /// The exchanges, then the bookmakers the odds matcher can compare with (named by the odds-feed mapping).
+        /// Betfair, Betdaq and Matchbook keep the values 0, 1 and 2.
+        /// </summary>
+        public enum ProductExchange { Betfair, Betdaq, Matchbook, Smarkets, BetfairSports, TxOdds }
+
+        /// <summary>
+        /// True for the exchanges (back and lay), false for the bookmakers.
+        /// </summary>
+        public static bool isExchange(ProductExchange exchange)
+        {
+            return exchange == ProductExchange.Betfair || exchange == ProductExchange.Betdaq
+                || exchange == ProductExchange.Matchbook || exchange == ProductExchange.Smarkets;
+        }
 
         public enum APITaskPriorityEnum { Low, Normal, Medium, High }
 

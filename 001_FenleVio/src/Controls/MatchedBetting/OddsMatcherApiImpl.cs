@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Text;
+using BetfairAPI.MarketMapper;
 using BetfairAPI.TaskBase;
 using MarketMapper;
 using Newtonsoft.Json;
@@ -116,7 +117,7 @@ namespace FenleVio.Controls.MatchedBetting
             {
                 foreach (KeyValuePair<BetfairAPITask.ProductExchange, BookmakerPrices> item in BookmakerPrices.Prices)
                 {
-                    if (item.Key == BetfairAPITask.ProductExchange.BETFAIR)
+                    if (item.Key == BetfairAPITask.ProductExchange.Betfair)
                     {
                         foreach (MarketPrices mp in item.Value.MarketPrices)
                         {
@@ -167,7 +168,7 @@ namespace FenleVio.Controls.MatchedBetting
             {
                 foreach (KeyValuePair<BetfairAPITask.ProductExchange, BookmakerPrices> item in BookmakerPrices.Prices)
                 {
-                    if (item.Key == BetfairAPITask.ProductExchange.BETFAIR)
+                    if (item.Key == BetfairAPITask.ProductExchange.Betfair)
                     {
                         foreach (MarketPrices mp in item.Value.MarketPrices)
                         {
@@ -593,26 +594,26 @@ namespace FenleVio.Controls.MatchedBetting
 
             foreach (CH_Market chMarket in chEvent.Markets)
             {
-                CH_Market.MarketIdentifier betfair = chMarket.MarketIdentifiers.Find(p => p.Bookmaker == BetfairAPITask.ProductExchange.BETFAIR);
+                CH_Market.MarketIdentifier betfair = chMarket.MarketIdentifiers.Find(p => p.Bookmaker == BetfairAPITask.ProductExchange.Betfair.ToString());
 
                 // A duplicate identifier for any of these four exchanges returns from the method.
                 // That also skips the remaining markets of this event, not just the current one.
-                if (chMarket.MarketIdentifiers.FindAll(p => p.Bookmaker == BetfairAPITask.ProductExchange.BETFAIR).Count > 1)
+                if (chMarket.MarketIdentifiers.FindAll(p => p.Bookmaker == BetfairAPITask.ProductExchange.Betfair.ToString()).Count > 1)
                 {
                     return;
                 }
 
-                if (chMarket.MarketIdentifiers.FindAll(p => p.Bookmaker == BetfairAPITask.ProductExchange.SMARKETS).Count > 1)
+                if (chMarket.MarketIdentifiers.FindAll(p => p.Bookmaker == BetfairAPITask.ProductExchange.Smarkets.ToString()).Count > 1)
                 {
                     return;
                 }
 
-                if (chMarket.MarketIdentifiers.FindAll(p => p.Bookmaker == BetfairAPITask.ProductExchange.MATCHBOOK).Count > 1)
+                if (chMarket.MarketIdentifiers.FindAll(p => p.Bookmaker == BetfairAPITask.ProductExchange.Matchbook.ToString()).Count > 1)
                 {
                     return;
                 }
 
-                if (chMarket.MarketIdentifiers.FindAll(p => p.Bookmaker == BetfairAPITask.ProductExchange.BETDAQ).Count > 1)
+                if (chMarket.MarketIdentifiers.FindAll(p => p.Bookmaker == BetfairAPITask.ProductExchange.Betdaq.ToString()).Count > 1)
                 {
                     return;
                 }
@@ -625,7 +626,7 @@ namespace FenleVio.Controls.MatchedBetting
                     {
                         foreach (CH_Runner chRunner in chMarket.Runners)
                         {
-                            CH_Runner.RunnerIdentifier betfirRunnerIdentifier = chRunner.RunnerIdentifiers.Find(p => p.Bookmaker == BetfairAPITask.ProductExchange.BETFAIR);
+                            CH_Runner.RunnerIdentifier betfirRunnerIdentifier = chRunner.RunnerIdentifiers.Find(p => p.Bookmaker == BetfairAPITask.ProductExchange.Betfair.ToString());
 
                             // Runners with no Betfair runner id are skipped for the same reason.
                             if (betfirRunnerIdentifier == null)

@@ -95,7 +95,7 @@ namespace FenleVio.CoreDataTypes
                     Markets[marketKey] = info;
 
                     {
-                        var getmarket = new GetMarket(marketKey, BetfairAPITask.BetdaqFlag.Value);
+                        var getmarket = new BetfairAPIImplementations.GetMarket(marketKey, BetfairAPITask.BetdaqFlag.Value);
                         getmarket.ExecuteTaskAsync();
                     }
                     return;

@@ -9,8 +9,9 @@ namespace MatchbookAPI
     {
         public static readonly Dictionary<long, MarketCacheData> MarketCache = new Dictionary<long, MarketCacheData>();
         public static readonly Dictionary<long, SelectionCacheData> SelectionCache = new Dictionary<long, SelectionCacheData>();
-        /// <summary>Offers placed on each market since its bets were last refreshed.</summary>
-        public static readonly Dictionary<long, MarketBetPlacedData> MarketBetsPlaced = new Dictionary<long, MarketBetPlacedData>();
+        /// <summary>Offers placed on each market since its bets were last refreshed (a sorted list: callers test
+        /// Keys.Contains).</summary>
+        public static readonly SortedList<long, MarketBetPlacedData> MarketBetsPlaced = new SortedList<long, MarketBetPlacedData>();
         /// <summary>Markets with more than 250 offers, whose offers need more than one call.</summary>
         public static readonly List<long> DualCallMarkets = new List<long>();
 

@@ -43,6 +43,14 @@ public class EnhancedType<T>
     {
         return value == null ? "" : value.ToString();
     }
+
+    /// <summary>
+    /// A setting reads as its value wherever one is expected (comparisons, arguments).
+    /// </summary>
+    public static implicit operator T(EnhancedType<T> data)
+    {
+        return data.Value;
+    }
 }
 
 /// <summary>

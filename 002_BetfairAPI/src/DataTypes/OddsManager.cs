@@ -45,7 +45,7 @@ namespace BetfairAPI.DataTypes
             }
         }
 
-        public static OddsManager GetOddsRangeManager(int eventTypeId, MarketTypeEnum marketType, double minUnitValue, double maxUnitValue, double interval)
+        public static OddsManager GetOddsRangeManager(long eventTypeId, MarketTypeEnum marketType, double minUnitValue, double maxUnitValue, double interval)
         {
             bool units = (marketType == MarketTypeEnum.L || marketType == MarketTypeEnum.R) && interval > 0 && maxUnitValue > minUnitValue;
             string key = units ? minUnitValue + "|" + maxUnitValue + "|" + interval : "odds";

@@ -15,6 +15,7 @@ using FenleVio.Forms.Floating_Controls;
 using FenleVio.CoreDataTypes;
 using FenleVio.Forms;
 using FenleVio.CoreDataTypes.Managers;
+using FenleVioUpdate;
 
 namespace FenleVio
 {

@@ -3,7 +3,7 @@ using System.Windows.Forms;
 
 using FenleVio.CoreDataTypes;
 using FenleVio.CoreDataTypes.Managers;
-using FenleVio.Controls.Toolbar;
+using static FenleVio.Controls.Toolbar;
 
 using BetfairAPI;
 using BetfairAPI.DataTypes;

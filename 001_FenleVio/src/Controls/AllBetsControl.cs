@@ -233,7 +233,7 @@ namespace FenleVio.Controls
             }
             public class FontSizeMenu : EnhancedTypeSubMenu<float>
             {
-                public FontSizeMenu(EnhancedTypes.EnhancedType<float> data)
+                public FontSizeMenu(EnhancedType<float> data)
                     : base(data, new float[] { 5.0f,5.5f,6.0f,6.5f,7.0f,7.5f, 8.0f, 8.5f, 9.0f, 9.5f, 10.0f, 10.5f, 11.0f, 11.5f, 12.0f, 12.5f, 13.0f,13.5f,14.0f,14.5f,15.0f }, CoreDataTypes.TranslationManager.Translate("Coupon Menus", "Font Size"))
                 {
                     ImageKey = "157";

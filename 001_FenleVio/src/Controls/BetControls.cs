@@ -273,7 +273,7 @@ namespace FenleVio.Controls
         { 
             get 
             {
-                return (PlaceBetsControl.PlaceBetDisplayOptions)BetOptions;
+                return (PlaceBetsControl.PlaceBetDisplayOptions)br;
             }
         }
 
@@ -766,7 +766,7 @@ namespace FenleVio.Controls
         {
             get
             {
-                return (MatchedBetsControl.MatchedBetDisplayOptions)BetOptions;
+                return (MatchedBetsControl.MatchedBetDisplayOptions)br;
             }
         }
 

@@ -155,7 +155,7 @@ namespace FenleVio.Controls
           }
 
 
-          if (LadderFormOptions.OperationMode.Value == LadderOptions.LadderOperationModeEnum.AutoMove)
+          if (LadderFormOptions.OperationMode.Value == LadderOptions.LadderOperationModeEnum.Single)
           {
  
               if(Market==MainInfoPanel.Instance.Market)
@@ -406,7 +406,7 @@ namespace FenleVio.Controls
           LadderFormOptions.OperationMode.Value = ApplicationOptionsManager.LadderOptions.LadderOperationMode.Value;
           // In AutoMove, a ladder whose market is not the selected one is taken out of the tabbed
           // view.
-          if (ApplicationOptionsManager.LadderOptions.LadderOperationMode.Value == LadderOptions.LadderOperationModeEnum.AutoMove && Market != MainInfoPanel.Instance.Market)
+          if (ApplicationOptionsManager.LadderOptions.LadderOperationMode.Value == LadderOptions.LadderOperationModeEnum.Single && Market != MainInfoPanel.Instance.Market)
           {
               {
                   MainInfoPanel.Instance.TabbedLadderForm.MyControl.RemoveLadders(MyControl);

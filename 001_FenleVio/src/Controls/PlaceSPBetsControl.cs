@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using BetfairAPI.Betfair.Sports.Exchange;
 using FenleVio;
 using FenleVio.CoreDataTypes;
+using static FenleVio.Forms.Floating_Controls.FloatingForm;
 using BetfairAPI.DataTypes;
 using BetfairAPI;
 using Market = FenleVio.CoreDataTypes.Market;

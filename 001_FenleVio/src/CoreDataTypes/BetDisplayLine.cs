@@ -362,7 +362,7 @@ namespace FenleVio.CoreDataTypes
 	/// <summary>
 	/// A line of display information for the Matched and Unmatched Bets Controls.
 	/// </summary>
-	public class BetDisplayLine
+	public partial class BetDisplayLine
 	{
 		#region Dependants
 		/// <summary>
@@ -444,7 +444,7 @@ namespace FenleVio.CoreDataTypes
 			return PlacedDate.ToLocalTime().ToString("HH:mm  dd-MMM-yy");
 		}
 
-        public class BDL_List : List<BetDisplayLine>
+        public partial class BDL_List : List<BetDisplayLine>
         {
             /// <summary>
             /// Read by the unmatched comparison methods, so it must be set before Sort uses them.

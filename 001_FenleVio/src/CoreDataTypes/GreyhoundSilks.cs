@@ -35,7 +35,7 @@ namespace FenleVio.CoreDataTypes
             // AU silks are used for every Betdaq market, and for Betfair markets in Australia only
             // when the Betdaq flag is off.
             if (Selection.Market.MarketKey.Exchange == BettingExchangeType.AUS ||
-                (BetfairAPI.TaskBase.BetfairAPITask.BetdaqFlag.Value == false && Selection.Market.CountryISO3 == "AUS"))
+                (BetfairAPI.TaskBase.BetfairAPITask.BetdaqFlag.Value == BetfairAPI.TaskBase.BetfairAPITask.ProductExchange.Betfair && Selection.Market.CountryISO3 == "AUS"))
             {
                 // The "10." check must come before "1.", because "10. Name" also starts with "1."
                 // and would otherwise get trap 1's silk.

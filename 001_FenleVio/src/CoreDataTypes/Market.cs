@@ -990,7 +990,7 @@ namespace FenleVio.CoreDataTypes
                         RemovedRunnersSinceLoaded = MarketPricesInfo.SelectionPrices.Count;
                         RunnersChanged.TriggerEvent(this);
 
-                        if (ApplicationOptionsManager.ApplicationOptions.OnRunnersRemoved.Value == APPLICATION_OPTIONS.OnRunnersRemovedEnum.Close_and_reopen_market)
+                        if (ApplicationOptionsManager.ApplicationOptions.OnRunnersRemoved.Value == ApplicationOptions.OnRunnersRemovedEnum.Close_and_Open_Market)
                         {
                             MarketManager.OpenMarketViewEnum view = MarketControlManager.CurrentView(this);
                             MarketManager.CloseMarket(this);
@@ -1992,17 +1992,17 @@ namespace FenleVio.CoreDataTypes
 
             SortMarketOverviewSelections();
 
-            if (ApplicationOptionsManager.GraphOptions.SortDirection.Value == APPLICATION_OPTIONS.GraphSortDirectionEnum.Descending)
+            if (ApplicationOptionsManager.GraphOptions.SortDirection.Value == GraphOptions.SortDirectionEnum.Descending)
             {
                 // When sorted descending, everything after the first ShowTop entries is hidden.
                 // When ascending, everything before the last ShowTop entries is hidden.
-                for (uint index = ApplicationOptionsManager.GraphOptions.MarketOverviewShowTop.Value; index < marketOverviewSelections.Count; index++)
+                for (uint index = (uint)ApplicationOptionsManager.GraphOptions.MarketOverviewShowTop.Value; index < marketOverviewSelections.Count; index++)
                     marketOverviewSelections[(int)index].LineItem.IsVisible = false;
             }
             else
             {
                 // The unsigned subtraction assumes there are at least ShowTop entries.
-                for (uint index = 0; index < marketOverviewSelections.Count - ApplicationOptionsManager.GraphOptions.MarketOverviewShowTop.Value; index++)
+                for (uint index = 0; index < marketOverviewSelections.Count - (uint)ApplicationOptionsManager.GraphOptions.MarketOverviewShowTop.Value; index++)
                     marketOverviewSelections[(int)index].LineItem.IsVisible = false;
             }
         }
@@ -2100,7 +2100,7 @@ namespace FenleVio.CoreDataTypes
 
     #region Inplay variables
 
-    public Event InPlayResult { get; set; }
+    public FenleVio.Controls.LiveInfo.JsonObjects.Event InPlayResult { get; set; }
 
     public List<UpdateDetail> UpdateDetails
     {

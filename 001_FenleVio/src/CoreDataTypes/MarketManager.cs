@@ -13,7 +13,7 @@ using BetfairAPI.ApiNg_Proxy;
 using FenleVio.Forms;
 using MatchbookAPI;
 using BetfairAPI.Betdaq.Proxy.Tasks;
-using FenleVio.Controls.Toolbar;
+using static FenleVio.Controls.Toolbar;
 using BetfairAPI.ApiNg_Proxy.API;
 using FenleVio.CoreDataTypes;
 
@@ -124,7 +124,7 @@ namespace FenleVio.CoreDataTypes
         {
             if (market == null)
                 return true;
-            if (FenleVio.Options.ApplicationOptionsManager.ApplicationOptions.WarnOnMarketClose.Value == Options.ApplicationOptions.WarnOnMarketCloseEnum.None)
+            if (FenleVio.Options.ApplicationOptionsManager.ApplicationOptions.WarnOnMarketClose.Value == Options.ApplicationOptions.WarnOnMarketCloseEnum.Neither)
                 return true;
 
             bool unmatchedBets = false;

@@ -112,7 +112,7 @@ namespace FenleVio.CoreDataTypes
                 // Meetings are judged by their first market; started races are skipped only when
                 // the option asks for unstarted races.
                 if (((BetfairAPI.Betfair.Sports.Global.MarketSummary)((tn is MarketSummaryNode) ? tn.Tag : tn.Nodes[0].Tag)).startTime.ToLocalTime() <= DateTime.Now
-                        && ApplicationOptionsManager.ApplicationOptions.NextRacesInclusion.Value == ApplicationOptions.NextRacesOptions.Unstarted)
+                        && ApplicationOptionsManager.ApplicationOptions.NextRacesInclusion.Value == ApplicationOptions.NextRacesInclusionEnum.Future_Races_Only)
                     continue;
 
                 // Counted before the open-market check, so already open markets still use up menu
@@ -403,7 +403,7 @@ namespace FenleVio.CoreDataTypes
 
         bool menuSet; public override void SetMenu()
         {
-            if (ApplicationOptionsManager.LadderOptions.LadderOperationMode.Value == ApplicationOptions.LadderOptions.LadderOperationModeEnum.Tabbed)
+            if (ApplicationOptionsManager.LadderOptions.LadderOperationMode.Value == FenleVio.Options.LadderOptions.LadderOperationModeEnum.Tabbed)
                 Visible = !MainInfoPanel.Instance.TabbedLadderForm.Visible && MenuObject.Market != null;
             else
                 Visible = MenuObject.Market != null && !MarketControlManager.LadderIsOpen(MenuObject.Market);

@@ -40,7 +40,7 @@ namespace FenleVio.CoreDataTypes
         public static bool ProfitRatioCorrect(double Price, double size)
         {
             //Always true for Betdaq because we get very close to the limit and min value sizing is different.
-            if (BetfairAPITask.BetdaqFlag.Value == true) return true;
+            if (BetfairAPITask.BetdaqFlag.Value == BetfairAPITask.ProductExchange.Betdaq) return true;
 
             // At 1.60 or above the stake is treated as large enough that rounding never matters.
             if (size >= 1.60) return true;

@@ -385,12 +385,12 @@ namespace FenleVio.CoreDataTypes
 		public void SetCorePrices(SortedList<double, MarketPricesInfo.SelectionPricesInfo.OddsAvailablePriceInfo> list)
 		{
 			int value = ApplicationOptionsManager.ApplicationOptions.GridPrices.Value;
-			List<MarketPricesInfo.SelectionPricesInfo.OddsAvailablePriceInfo> list2 = Prices.BestPricesToBack(value, match: true);
+			List<MarketPricesInfo.SelectionPricesInfo.OddsAvailablePriceInfo> list2 = Prices.BestPricesToBack(value, true);
 			for (int i = 0; i < value; i++)
 			{
 				corePriceChange += bestPricesToBack[i].SetPrice(list2[i].Odds, list2[i].BackAmountAvailable);
 			}
-			list2 = Prices.BestPricesToLay(value, match: true);
+			list2 = Prices.BestPricesToLay(value, true);
 			for (int j = 0; j < value; j++)
 			{
 				corePriceChange += bestPricesToLay[j].SetPrice(list2[j].Odds, list2[j].LayAmountAvailable);

@@ -10,7 +10,7 @@ using FenleVio.CoreDataTypes;
 using Selection = FenleVio.CoreDataTypes.Selection;
 using static FenleVio.Controls.Ladders;
 using FenleVio.Options;
-using FenleVio.Options.GraphOptions;
+using static FenleVio.Options.GraphOptions;
 using FenleVio.Graphs.Odds;
 using BetfairAPI.TaskBase;
 

@@ -67,10 +67,10 @@ namespace FenleVio.Options
                 Items.Add(new EnhancedTypeEnumSubMenu<FontStyle>(ColumnDynamics.LadderColumnOptions.FontStyle, TranslationManager.Translate("Ladder Menu", "Font Style"), "Ladder Menu"));
                 // The Margin item is left out when the margin is suppressed, because ColumnMargin
                 // is then always 0.
-                if (!ColumnDynamics.SuppressMargin) Items.Add(new EnhancedTypeIntSubMenu(ColumnDynamics.LadderColumnOptions.ColumnPadding, TranslationManager.Translate("Ladder Menu", "Margin"), 1, 20));
+                if (!ColumnDynamics.SuppressMargin) Items.Add(new EnhancedTypeIntSubMenu(ColumnDynamics.LadderColumnOptions.ColumnPadding, TranslationManager.Translate("Ladder Menu", "Margin"), 1, 20, null));
                 // Positions chosen here feed ColumnOrder, whose change handler reorders the shared
                 // column list.
-                Items.Add(new EnhancedTypeIntSubMenu(ColumnDynamics.LadderColumnOptions.ColumnOrder, TranslationManager.Translate("Ladder Menu", "Column Position"), 1, LadderColumns));
+                Items.Add(new EnhancedTypeIntSubMenu(ColumnDynamics.LadderColumnOptions.ColumnOrder, TranslationManager.Translate("Ladder Menu", "Column Position"), 1, LadderColumns, null));
             }
         }
 

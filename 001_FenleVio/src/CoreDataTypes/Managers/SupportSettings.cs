@@ -9,6 +9,7 @@ using FenleVio.CoreDataTypes.Managers;
 using DB_To_XML_Converter.Utils;
 using Ionic.Zip;
 using FenleVio.Forms;
+using FenleVioUpdate;
 
 namespace FenleVio.CoreDataTypes.Managers
 {

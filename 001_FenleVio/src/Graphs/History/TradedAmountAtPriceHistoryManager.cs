@@ -28,7 +28,7 @@ namespace FenleVio.Graphs.History
             if (ApplicationOptionsManager.LadderOptions.TradedBarTimespan.Value <= 0)
                 return;
 
-            if (ApplicationOptionsManager.LadderOptions.TradedVolumeDisplay.Value == TradedAmountDisplay.TOTAL_TRADE_AMOUNT)
+            if (ApplicationOptionsManager.LadderOptions.TradedVolumeDisplay.Value == LadderOptions.TradedVolumeDisplayEnum.Shading)
                 return;
 
             try

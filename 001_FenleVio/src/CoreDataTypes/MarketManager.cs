@@ -124,7 +124,7 @@ namespace FenleVio.CoreDataTypes
         {
             if (market == null)
                 return true;
-            if (FenleVio.Options.ApplicationOptionsManager.ApplicationOptions.WarnOnMarketClose.Value == Options.ApplicationOptions.WarnOnMarketCloseEnum.None)
+            if (FenleVio.Options.ApplicationOptionsManager.ApplicationOptions.WarnOnMarketClose.Value == Options.ApplicationOptions.WarnOnMarketCloseEnum.Neither)
                 return true;
 
             bool unmatchedBets = false;

@@ -1,8 +1,5 @@
-using BetfairAPI.Betfair.JsonRpc.Objects;
-using BetfairAPI.Betfair.NG_Proxy;
 using BetfairAPI.Betfair.Sports.Exchange;
 using BetfairAPI.DataTypes;
-using BetfairAPI.Logger;
 using BetfairAPI.TaskBase;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;

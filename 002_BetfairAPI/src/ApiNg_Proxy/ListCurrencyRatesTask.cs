@@ -1,6 +1,5 @@
 using System;
 using System.Web;
-using BetfairAPI.Betfair.Sports.APING;
 
 namespace BetfairAPI.ApiNg_Proxy {
     /// <summary>

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Web;
-using BetfairAPI.Betfair.Sports.APING;
 
 namespace BetfairAPI.ApiNg_Proxy {
     public class ListScoresTask : ApiNgTask {

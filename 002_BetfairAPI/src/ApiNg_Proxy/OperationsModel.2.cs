@@ -107,6 +107,12 @@ namespace BetfairAPI.ApiNg_Proxy
         [JsonProperty(PropertyName = "price")]
         public double Price { get; set; }
 
+        [JsonProperty(PropertyName = "size", NullValueHandling = NullValueHandling.Ignore)]
+        public double? Size { get; set; }
+
+        [JsonProperty(PropertyName = "avgPriceMatched", NullValueHandling = NullValueHandling.Ignore)]
+        public double? AvgPriceMatched { get; set; }
+
         [JsonProperty(PropertyName = "bspLiability")]
         public double BspLiability { get; set; }
 
@@ -214,6 +220,10 @@ namespace BetfairAPI.ApiNg_Proxy
 
         [JsonProperty(PropertyName = "exBestOffersOverrides", NullValueHandling = NullValueHandling.Ignore)]
         public ExBestOfferOverRides ExBestOffersOverrides { get; set; }
+
+        /// <summary>True adds the virtual (cross matched) offers to the best offers.</summary>
+        [JsonProperty(PropertyName = "virtualise", NullValueHandling = NullValueHandling.Ignore)]
+        public bool? Virtualise { get; set; }
     }
 
     public class PriceSize
@@ -299,6 +309,26 @@ namespace BetfairAPI.ApiNg_Proxy
         [JsonProperty(PropertyName = "handicap")]
         public double Handicap { get; set; }
 
+        /// <summary>ACTIVE, REMOVED, WINNER, LOSER, ...</summary>
+        [JsonProperty(PropertyName = "status", NullValueHandling = NullValueHandling.Ignore)]
+        public string Status { get; set; }
+
+        [JsonProperty(PropertyName = "adjustmentFactor", NullValueHandling = NullValueHandling.Ignore)]
+        public double? AdjustmentFactor { get; set; }
+
+        [JsonProperty(PropertyName = "lastPriceTraded", NullValueHandling = NullValueHandling.Ignore)]
+        public double? LastPriceTraded { get; set; }
+
+        [JsonProperty(PropertyName = "totalMatched", NullValueHandling = NullValueHandling.Ignore)]
+        public double? TotalMatched { get; set; }
+
+        [JsonProperty(PropertyName = "removalDate", NullValueHandling = NullValueHandling.Ignore)]
+        [JsonConverter(typeof(IsoDateTimeConverter))]
+        public DateTime? RemovalDate { get; set; }
+
+        [JsonProperty(PropertyName = "sp", NullValueHandling = NullValueHandling.Ignore)]
+        public StartingPrices Sp { get; set; }
+
         [JsonProperty(PropertyName = "ex", NullValueHandling = NullValueHandling.Ignore)]
         public ExchangePrices Ex { get; set; }
 
@@ -322,6 +352,32 @@ namespace BetfairAPI.ApiNg_Proxy
 
         [JsonProperty(PropertyName = "sortPriority")]
         public int SortPriority { get; set; }
+
+        /// <summary>Racing details by name (COLOURS_FILENAME, CLOTH_NUMBER, JOCKEY_NAME, ...), with RUNNER_METADATA.</summary>
+        [JsonProperty(PropertyName = "metadata", NullValueHandling = NullValueHandling.Ignore)]
+        public Dictionary<string, string> Metadata { get; set; }
+    }
+
+    /// <summary>
+    /// A runner's starting price: the projected near and far prices, the money waiting for it
+    /// (backers' stakes, layers' liabilities) and, once reconciled, the actual price.
+    /// </summary>
+    public class StartingPrices
+    {
+        [JsonProperty(PropertyName = "nearPrice", NullValueHandling = NullValueHandling.Ignore)]
+        public double? NearPrice { get; set; }
+
+        [JsonProperty(PropertyName = "farPrice", NullValueHandling = NullValueHandling.Ignore)]
+        public double? FarPrice { get; set; }
+
+        [JsonProperty(PropertyName = "backStakeTaken", NullValueHandling = NullValueHandling.Ignore)]
+        public List<PriceSize> BackStakeTaken { get; set; }
+
+        [JsonProperty(PropertyName = "layLiabilityTaken", NullValueHandling = NullValueHandling.Ignore)]
+        public List<PriceSize> LayLiabilityTaken { get; set; }
+
+        [JsonProperty(PropertyName = "actualSP", NullValueHandling = NullValueHandling.Ignore)]
+        public double? ActualSP { get; set; }
     }
 
     public class UpdateExecutionReport

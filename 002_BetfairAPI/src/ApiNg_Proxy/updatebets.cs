@@ -10,8 +10,6 @@ namespace BetfairAPI.ApiNg_Proxy
     using Betfair.Sports.Exchange;
     using BetfairAPI.TaskBase;
     using System.Windows.Forms;
-    using XmlSigning;
-    using static ProxyBase;
     using UpdateBets = Betfair.Sports.Exchange.UpdateBets;
     using UpdateBetsErrorEnum = Betfair.Sports.Exchange.UpdateBetsErrorEnum;
     using UpdateBetsRequest = Betfair.Sports.Exchange.UpdateBetsReq;

@@ -25,6 +25,16 @@ namespace BetfairAPI.TaskBase
         {
             BetfairExchangeType = exch;
         }
+
+        /// <summary>
+        /// The request goes out with the exchange's session token; the simulator and the other
+        /// exchanges' stand-ins echo it in the answer's header.
+        /// </summary>
+        protected override void PrepareHeader()
+        {
+            if (Request is APIRequest request)
+                request.header = new APIRequestHeader { sessionToken = GetSession(productExchange) };
+        }
     }
 
     /// <summary>
@@ -39,6 +49,13 @@ namespace BetfairAPI.TaskBase
         protected SportsGlobalTask(Betfair.Sports.Global.APIRequest request, ProductExchange exchange)
             : base(request, exchange)
         {
+        }
+
+        /// <summary>As SportsExchangeTask.PrepareHeader, for the global service's requests.</summary>
+        protected override void PrepareHeader()
+        {
+            if (Request is Betfair.Sports.Global.APIRequest request)
+                request.header = new Betfair.Sports.Global.APIRequestHeader { sessionToken = GetSession(productExchange) };
         }
     }
 

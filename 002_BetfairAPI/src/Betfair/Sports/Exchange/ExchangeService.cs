@@ -584,4 +584,12 @@ namespace BetfairAPI.Betfair.Sports.Exchange
         public CancelBetsErrorEnum errorCode { get; set; }
         public string minorErrorCode { get; set; }
     }
+
+    /// <summary>
+    /// The scores service's answer carried in this service's response shape.
+    /// </summary>
+    public class ListScoresResp : APIResponse
+    {
+        public BetfairAPI.ApiNg_Proxy.ListScoresResult retval { get; set; }
+    }
 }

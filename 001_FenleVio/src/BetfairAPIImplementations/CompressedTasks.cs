@@ -1,5 +1,6 @@
 using FenleVio.CoreDataTypes;
 using BetfairAPI.SportsExchangeTasks;
+using BetfairAPI.TaskBase;
 using BetfairAPI.SportsGolbalTasks;
 using static BetfairAPI.TaskBase.BetfairAPITask;
 

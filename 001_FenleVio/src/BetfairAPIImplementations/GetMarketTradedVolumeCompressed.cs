@@ -7,6 +7,7 @@ using BetfairAPI;
 using BetfairAPI.DataTypes;
 using BetfairAPI.Betfair.Sports.Exchange;
 using BetfairAPI.SportsExchangeTasks;
+using BetfairAPI.TaskBase;
 using Market = FenleVio.CoreDataTypes.Market;
 
 

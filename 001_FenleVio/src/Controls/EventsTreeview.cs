@@ -12,7 +12,7 @@ using static FenleVio.CoreDataTypes.MarketManager;
 using BetfairAPI.ApiNg_Proxy;
 using BetfairAPI.Betfair.Sports.Global;
 using BetfairAPI.DataTypes;
-using BetfairAPI.SportsGolbalTasks.GetEventTypesTask;
+using BetfairAPI.SportsGolbalTasks;
 using BetfairAPI.TaskBase;
 using EventType = BetfairAPI.Betfair.Sports.Global.EventType;
 

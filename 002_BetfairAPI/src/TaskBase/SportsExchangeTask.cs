@@ -7,6 +7,7 @@ namespace BetfairAPI.TaskBase
     /// <summary>
     /// The exchange's old SOAP service; tasks keep its call settings (Timeout).
     /// </summary>
+    [System.Web.Services.WebServiceBinding]
     public class BFExchangeService : SoapHttpClientProtocol
     {
     }

@@ -28,8 +28,8 @@ namespace BetfairAPI.TaskBase
         }
 
         /// <summary>
-        /// The request goes out with the exchange's session token; the simulator and the other
-        /// exchanges' stand-ins echo it in the answer's header.
+        /// The request goes out with the exchange's session token; the simulator and the Matchbook
+        /// emulation echo it in the answer's header.
         /// </summary>
         protected override void PrepareHeader()
         {

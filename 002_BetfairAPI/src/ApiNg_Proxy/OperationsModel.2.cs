@@ -177,6 +177,12 @@ namespace BetfairAPI.ApiNg_Proxy
 
         [JsonProperty(PropertyName = "betId", NullValueHandling = NullValueHandling.Ignore)]
         public string BetId { get; set; }
+
+        [JsonProperty(PropertyName = "averagePriceMatched", NullValueHandling = NullValueHandling.Ignore)]
+        public double? AveragePriceMatched { get; set; }
+
+        [JsonProperty(PropertyName = "sizeMatched", NullValueHandling = NullValueHandling.Ignore)]
+        public double? SizeMatched { get; set; }
     }
 
     public class PlaceOrders

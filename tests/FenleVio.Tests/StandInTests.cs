@@ -1,9 +1,14 @@
 using System;
 using System.Net;
 using System.Net.Sockets;
+using BetfairAPI;
 using BetfairAPI.ApiNg_Proxy;
+using BetfairAPI.Betfair.Sports.Exchange;
 using BetfairAPI.Betfair.Sports.Global;
 using BetfairAPI.DataTypes;
+using CancelBetsTask = BetfairAPI.SportsExchangeTasks.CancelBetsTask;
+using GetAccountFundsTask = BetfairAPI.SportsExchangeTasks.GetAccountFundsTask;
+using PlaceBetsTask = BetfairAPI.SportsExchangeTasks.PlaceBetsTask;
 using Xunit;
 
 namespace FenleVio.Tests
@@ -35,6 +40,50 @@ namespace FenleVio.Tests
 
     public class StandInTests : IClassFixture<StandInFixture>
     {
+        private static void LogIn()
+        {
+            Assert.Equal(LoginErrorEnum.OK, new LoginTask("app-key").execute(new LoginReq { username = "tester", password = "tester-pass" }).errorCode);
+        }
+
+        [Fact]
+        public void ListMarketBookGivesTheLadder()
+        {
+            LogIn();
+            GetMarketPricesCompressedResp answer = new BetfairAPI.ApiNg_Proxy.GetMarketPricesCompressedTask(BettingExchangeType.UK, false).Execute(new GetMarketPricesCompressedReq { marketId = 240000002 });
+            Assert.Equal(GetMarketPricesErrorEnum.OK, answer.errorCode);
+
+            MarketPricesInfo prices = new MarketPricesInfo(new MarketKey(BettingExchangeType.UK, 240000002), answer.marketPrices, MarketPricesInfo.UpdateTypeEnum.Updated, answer.header.timestamp, answer.crossMatching);
+
+            Assert.Equal(3, prices.SelectionPrices.Count);
+            Assert.True(prices.SelectionPrices.TrueForAll(runner => runner.BestPricesToBack(1, false).Count == 1 && runner.BestPricesToLay(1, false).Count == 1));
+            Assert.True(prices.SelectionPrices[0].BestPricesToBack(1, false)[0].Odds < prices.SelectionPrices[0].BestPricesToLay(1, false)[0].Odds);
+        }
+
+        [Fact]
+        public void BetsMatchOrWaitAndFundsFollowTheExposure()
+        {
+            LogIn();
+            GetAccountFundsTask before = new GetAccountFundsTask(BettingExchangeType.UK);
+            before.ExecuteTask();
+
+            PlaceBetsTask crossing = new PlaceBetsTask(BettingExchangeType.UK, new PlaceBets { marketId = 240000001, selectionId = 46000001, betType = BetTypeEnum.B, price = 2.2, size = 10, betCategoryType = BetCategoryTypeEnum.E, betPersistenceType = BetPersistenceTypeEnum.NONE });
+            crossing.ExecuteTask();
+            Assert.True(crossing.Response.betResults[0].success);
+            Assert.Equal(10, crossing.Response.betResults[0].sizeMatched);
+            GetAccountFundsTask after = new GetAccountFundsTask(BettingExchangeType.UK);
+            after.ExecuteTask();
+            Assert.Equal(before.AccountFunds.availBalance - 10, after.AccountFunds.availBalance, 2);
+
+            PlaceBetsTask waiting = new PlaceBetsTask(BettingExchangeType.UK, new PlaceBets { marketId = 240000001, selectionId = 46000001, betType = BetTypeEnum.L, price = 1.5, size = 4, betCategoryType = BetCategoryTypeEnum.E, betPersistenceType = BetPersistenceTypeEnum.IP });
+            waiting.ExecuteTask();
+            Assert.True(waiting.Response.betResults[0].success);
+            Assert.Equal(0, waiting.Response.betResults[0].sizeMatched);
+
+            CancelBetsTask cancel = new CancelBetsTask(BettingExchangeType.UK, waiting.Response.betResults[0].betId, 240000001);
+            cancel.ExecuteTask();
+            Assert.Equal(4, cancel.Response.betResults[0].sizeCancelled);
+        }
+
         [Fact]
         public void LoginTaskLogsInAndRefusesAWrongPassword()
         {

@@ -60,6 +60,48 @@ namespace FenleVio.Tests
         }
 
         [Fact]
+        public void TrainingModeMatchesBetsInTheSimulator()
+        {
+            LogIn();
+            MarketKey key = new MarketKey(BettingExchangeType.UK, 240000002);
+            try
+            {
+                BetfairAPI.TaskBase.BetfairAPITask.TrainingMode.Value = true;
+                BetfairAPI.Betfair_Simulator.BetfairSimulator.SetAccountBalance(1000);
+                new BetfairAPI.SportsExchangeTasks.GetMarketTask(key, BetfairAPI.TaskBase.BetfairAPITask.ProductExchange.Betfair).ExecuteTask();
+                GetMarketPricesCompressedResp answer = new BetfairAPI.ApiNg_Proxy.GetMarketPricesCompressedTask(BettingExchangeType.UK, false).Execute(new GetMarketPricesCompressedReq { marketId = key.MarketId });
+                MarketPricesInfo prices = new MarketPricesInfo(key, answer.marketPrices, MarketPricesInfo.UpdateTypeEnum.Updated, answer.header.timestamp, false);
+                foreach (MarketPricesInfo.SelectionPricesInfo runner in prices.SelectionPrices)
+                {
+                    BetfairAPI.Betfair_Simulator.BetfairSimulator.GetExchange(BettingExchangeType.UK).ProcessPrices(runner, key, MarketPricesInfo.UpdateTypeEnum.Complete, MarketStatusEnum.ACTIVE, 0, "");
+                }
+                MarketPricesInfo.SelectionPricesInfo first = prices.SelectionPrices[0];
+                double bestBack = first.BestPricesToBack(1, false)[0].Odds;
+
+                PlaceBetsTask matched = new PlaceBetsTask(BettingExchangeType.UK, new PlaceBets { marketId = key.MarketId, selectionId = first.SelectionKey.SelectionId, betType = BetTypeEnum.B, price = bestBack, size = 10, betCategoryType = BetCategoryTypeEnum.E, betPersistenceType = BetPersistenceTypeEnum.NONE });
+                matched.ExecuteTask();
+                Assert.Equal(10, matched.Response.betResults[0].sizeMatched);
+
+                PlaceBetsTask waiting = new PlaceBetsTask(BettingExchangeType.UK, new PlaceBets { marketId = key.MarketId, selectionId = first.SelectionKey.SelectionId, betType = BetTypeEnum.L, price = 1.2, size = 5, betCategoryType = BetCategoryTypeEnum.E, betPersistenceType = BetPersistenceTypeEnum.NONE });
+                waiting.ExecuteTask();
+                Assert.True(waiting.Response.betResults[0].success);
+                Assert.Equal(0, waiting.Response.betResults[0].sizeMatched);
+
+                GetAccountFundsTask funds = new GetAccountFundsTask(BettingExchangeType.UK);
+                funds.ExecuteTask();
+                Assert.True(funds.AccountFunds.availBalance < 1000 - 9.99);
+
+                CancelBetsTask cancel = new CancelBetsTask(BettingExchangeType.UK, waiting.Response.betResults[0].betId, key.MarketId);
+                cancel.ExecuteTask();
+                Assert.True(cancel.Response.betResults[0].success);
+            }
+            finally
+            {
+                BetfairAPI.TaskBase.BetfairAPITask.TrainingMode.Value = false;
+            }
+        }
+
+        [Fact]
         public void BetsMatchOrWaitAndFundsFollowTheExposure()
         {
             LogIn();

@@ -127,6 +127,19 @@ namespace FenleVio.Tests
         }
 
         [Fact]
+        public void AnExchangeErrorTakesTheFailurePath()
+        {
+            LogIn();
+            PlaceBetsTask tooBig = new PlaceBetsTask(BettingExchangeType.UK, new PlaceBets { marketId = 240000001, selectionId = 46000002, betType = BetTypeEnum.L, price = 1.5, size = 1000000, betCategoryType = BetCategoryTypeEnum.E, betPersistenceType = BetPersistenceTypeEnum.NONE });
+            int failures = 0;
+            tooBig.NotifyFailure.EventHandlers += task => failures++;
+            tooBig.ExecuteTask();
+            Assert.Equal(1, failures);
+            Assert.False(tooBig.Response.betResults[0].success);
+            Assert.Equal("INSUFFICIENT_FUNDS", tooBig.Response.betResults[0].ngResultCode);
+        }
+
+        [Fact]
         public void LoginTaskLogsInAndRefusesAWrongPassword()
         {
             LoginResp good = new LoginTask("app-key").execute(new LoginReq { username = "tester", password = "tester-pass" });

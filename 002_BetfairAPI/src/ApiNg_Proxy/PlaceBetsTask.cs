@@ -7,7 +7,8 @@ namespace BetfairAPI.ApiNg_Proxy
     /// <summary>
     /// Places the bets of a PlaceBetsReq with placeOrders: one call per market, in the order the
     /// bets come. Each bet's result reports its bet id and what was matched at once; a bet the
-    /// exchange refused has success false and the exchange's reason in ngResultCode.
+    /// exchange refused has success false and the exchange's reason in ngResultCode, and the
+    /// answer as a whole is then an API_ERROR with the first reason in ngErrorCode.
     /// </summary>
     public class PlaceBetsTask : ApiNgTask
     {
@@ -22,6 +23,7 @@ namespace BetfairAPI.ApiNg_Proxy
         {
             List<PlaceBetsResult> results = new List<PlaceBetsResult>();
             PlaceOrdersResult answer = null;
+            string ngErrorCode = null;
             foreach (IGrouping<long, PlaceBets> market in request.bets.GroupBy(bet => bet.marketId))
             {
                 PlaceOrdersRequest call = new PlaceOrdersRequest
@@ -38,6 +40,10 @@ namespace BetfairAPI.ApiNg_Proxy
                         header = answer == null ? GetExchangeError() : ExchangeHeader(answer)
                     };
                 }
+                if (answer.Result.Status != ExecutionReportStatus.SUCCESS && ngErrorCode == null)
+                {
+                    ngErrorCode = answer.Result.ErrorCode == null ? answer.Result.Status.ToString() : answer.Result.ErrorCode.ToString();
+                }
                 foreach (PlaceInstructionReport report in answer.Result.InstructionReports)
                 {
                     results.Add(new PlaceBetsResult
@@ -51,7 +57,13 @@ namespace BetfairAPI.ApiNg_Proxy
                     });
                 }
             }
-            return new PlaceBetsResp { errorCode = PlaceBetsErrorEnum.OK, header = answer == null ? GetExchangeError() : ExchangeHeader(answer), betResults = results.ToArray() };
+            return new PlaceBetsResp
+            {
+                errorCode = ngErrorCode == null ? PlaceBetsErrorEnum.OK : PlaceBetsErrorEnum.API_ERROR,
+                ngErrorCode = ngErrorCode,
+                header = answer == null ? GetExchangeError() : ExchangeHeader(answer),
+                betResults = results.ToArray()
+            };
         }
 
         /// <summary>An exchange bet is a limit order; SP bets are on-close orders with their liability.</summary>

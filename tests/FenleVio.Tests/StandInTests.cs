@@ -127,6 +127,31 @@ namespace FenleVio.Tests
         }
 
         [Fact]
+        public void StreamChangesBecomeTheLadder()
+        {
+            LogIn();
+            string image = "{\"op\":\"mcm\",\"id\":2,\"clk\":\"A\",\"pt\":1700000000000,\"ct\":\"SUB_IMAGE\",\"mc\":[{\"id\":\"1.500\",\"img\":true," +
+                "\"marketDefinition\":{\"status\":\"OPEN\",\"betDelay\":0,\"numberOfWinners\":1,\"bspMarket\":false,\"runners\":[{\"id\":11,\"sortPriority\":1,\"status\":\"ACTIVE\"},{\"id\":12,\"sortPriority\":2,\"status\":\"ACTIVE\"}]}," +
+                "\"rc\":[{\"id\":11,\"batb\":[[0,2.5,100],[1,2.48,40]],\"batl\":[[0,2.52,80]],\"ltp\":2.5,\"tv\":250},{\"id\":12,\"batb\":[[0,3.05,10]],\"batl\":[[0,3.1,20]]}]}]}";
+            string delta = "{\"op\":\"mcm\",\"id\":2,\"clk\":\"B\",\"pt\":1700000001000,\"mc\":[{\"id\":\"1.500\",\"rc\":[{\"id\":11,\"batb\":[[0,2.5,0],[1,2.48,60]]}]}]}";
+            foreach (string line in new[] { image, delta })
+            {
+                BetfairAPI.Esa.types.MarketChangeMessage message = Newtonsoft.Json.JsonConvert.DeserializeObject<BetfairAPI.Esa.types.MarketChangeMessage>(line);
+                BetfairAPI.Esa.Client.StreamManager.Instance.MarketCache.OnMarketChange(BetfairAPI.Esa.Protocal.ChangeMessageFactory.ToChangeMessage(message));
+            }
+
+            GetMarketPricesCompressedResp answer = new BetfairAPI.Esa.Processors.MarketPrices(BettingExchangeType.UK, false).Execute(new GetMarketPricesCompressedReq { marketId = 500 });
+            MarketPricesInfo prices = new MarketPricesInfo(new MarketKey(BettingExchangeType.UK, 500), answer.marketPrices, MarketPricesInfo.UpdateTypeEnum.Updated, answer.header.timestamp, false);
+
+            MarketPricesInfo.SelectionPricesInfo first = prices.SelectionPrices[0];
+            Assert.Equal(11, first.SelectionKey.SelectionId);
+            Assert.Equal(2.48, first.BestPricesToBack(1, false)[0].Odds);
+            Assert.Equal(60, first.BestPricesToBack(1, false)[0].BackAmountAvailable);
+            Assert.Equal(2.52, first.BestPricesToLay(1, false)[0].Odds);
+            Assert.Equal(2.5, first.LastPriceMatched);
+        }
+
+        [Fact]
         public void AnExchangeErrorTakesTheFailurePath()
         {
             LogIn();

@@ -393,7 +393,7 @@ namespace FenleVio
         {
             get
             {
-                return myControl as MainInfoPanel;
+                return bm as MainInfoPanel;
             }
         }
 

@@ -37,7 +37,7 @@ namespace BetfairAPIImplementations
             {
                 // Profit and loss is recomputed and listeners are told only when the update
                 // reports at least one changed bet.
-                if (this.Bet.Selection.BetManager.UpdateExchangeBet(this.Response.bet) > 0)
+                if (this.Bet.Selection.BetManager.UpdateExchangeBet(this.Response.bet, false) > 0)
                 {
                     this.Bet.Selection.Market.SetProfitLoss();
                     Market.BetsChanged.TriggerEvent(this.Bet.Selection.Market);                  

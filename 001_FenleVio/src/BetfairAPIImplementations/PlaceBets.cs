@@ -3,7 +3,7 @@ using System.Windows.Forms;
 
 using FenleVio.CoreDataTypes;
 using FenleVio.CoreDataTypes.Managers;
-using FenleVio.Controls.MarketStauusControl;
+using static FenleVio.Controls.MarketStauusControl;
 
 using BetfairAPI;
 using BetfairAPI.DataTypes;

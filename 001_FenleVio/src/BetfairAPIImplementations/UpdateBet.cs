@@ -1,4 +1,4 @@
-using FenleVio.Controls.MarketStauusControl;
+using static FenleVio.Controls.MarketStauusControl;
 using FenleVio.CoreDataTypes;
 using BetfairAPI;
 using BetfairAPI.Betfair.Sports.Exchange;

@@ -102,7 +102,7 @@ namespace FenleVio.Controls
                 {
                     using (Pen p3 = new Pen(BarColour, LineWidth))
                     {
-                        if (LadderColumn.Ladder.Options.ChartDirection.Value == LadderOptions.ChartDirectionEnum.LeftToRight)
+                        if (LadderColumn.Ladder.Options.ChartDirection.Value == LadderOptions.ChartDirectionEnum.Left_To_Right)
                         {
                             foreach (ChartBar cb in Bars)
                             {

@@ -573,7 +573,7 @@ namespace FenleVio.Controls
             public class StakingTypeMenuItem : EnhancedTypeSubMenu<StakingTypeEnum>.EnhancedTypeMenuItem<StakingTypeEnum>
             {
                 Ladder Ladder;
-                public StakingTypeMenuItem(Ladder ladder, EnhancedType<StakingTypeEnum> Data, MenuItem<StakingTypeEnum> menuItem) : base(Data, menuItem)
+                public StakingTypeMenuItem(Ladder ladder, EnhancedType<StakingTypeEnum> Data, EnhancedTypeSubMenu<StakingTypeEnum>.MenuItem<StakingTypeEnum> menuItem) : base(Data, menuItem)
                 {
                     this.Ladder = ladder;
                     Padding = new Padding(0);

@@ -1,4 +1,5 @@
 using System;
+using FenleVio.Options;
 using System.Windows.Forms;
 using FenleVio.CoreDataTypes;
 using System.Drawing;

@@ -1,4 +1,5 @@
 using System;
+using FenleVio.Options;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using FenleVio.CoreDataTypes;

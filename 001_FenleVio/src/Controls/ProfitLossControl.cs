@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using System.Collections.Generic;
 using FenleVio.CoreDataTypes;
 using FenleVio.Options;
-using FenleVio.Enums;
 using BetfairAPI.Betfair.Sports.Global;
 
 

@@ -1,4 +1,5 @@
 using System;
+using static FenleVio.Controls.MainInfoPanel;
 using System.Collections.Generic;
 using System.Collections;
 using System.Linq;

@@ -22,7 +22,6 @@ using BetfairAPI.Betfair.Sports.Global;
 using BetfairAPI.Betdaq;
 using BetfairAPI.Betfair.Sports.Exchange;
 using BetfairAPI.Betfair_Simulator;
-using BetfairExchange = BetfairAPI.Betfair.Sports.Exchange.BetfairExchangeBetfairExchangePortType;
 using DataTypes = BetfairAPI.DataTypes;
 using MarketStatusEnum = BetfairAPI.MarketStatusEnum;
 using ZedGraph;

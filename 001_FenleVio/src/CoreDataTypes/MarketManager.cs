@@ -14,7 +14,6 @@ using FenleVio.Forms;
 using MatchbookAPI;
 using BetfairAPI.Betdaq.Proxy.Tasks;
 using static FenleVio.Controls.Toolbar;
-using BetfairAPI.ApiNg_Proxy.API;
 using FenleVio.CoreDataTypes;
 
 namespace FenleVio.CoreDataTypes

@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using FenleVio.Controls;
 using FenleVio.CoreDataTypes;
-using FenleVio.Core;
 using FenleVio.Forms.Floating_Controls;
 
 namespace FenleVio.Forms
@@ -30,8 +29,8 @@ namespace FenleVio.Forms
             // up.
             this.CreateHandle();
 
-            this.Header.RefreshClick.EventHandlers+=new FenleVio.Core.VoidEvent.VoidDelegate(((AllBetsControl)bm).RefreshData);
-			Options.ProfileSchemeManager.SchemeLoaded1.EventHandlers += new FenleVio.Core.VoidEvent.VoidDelegate(OnSchemeLoaded);
+            this.Header.RefreshClick.EventHandlers+=new VoidEvent.VoidDelegate(((AllBetsControl)bm).RefreshData);
+			Options.ProfileSchemeManager.SchemeLoaded1.EventHandlers += new VoidEvent.VoidDelegate(OnSchemeLoaded);
 
 			// Runs after the other setup so the header spans the final form width.
 			Header.Width = Width;

@@ -7,7 +7,6 @@ using System.Windows.Forms;
 
 using System.Threading;
 using FenleVio.Options;
-using FenleVio.Core;
 
 namespace FenleVio.Forms
 {

@@ -65,6 +65,15 @@ namespace BetfairAPI.TaskBase
 
         public bool Finished { get; private set; }
 
+        /// <summary>True from the moment the task is started or queued until it has ended.</summary>
+        public bool Executing { get; private set; }
+
+        /// <summary>The last error the task logged.</summary>
+        public string Error
+        {
+            get { return APILogEntry.ErrorMessage; }
+        }
+
         protected BetfairAPITask(object request, ProductExchange exchange)
         {
             Request = request;
@@ -141,6 +150,7 @@ namespace BetfairAPI.TaskBase
 
         public void ExecuteTask()
         {
+            Executing = true;
             try
             {
                 Execute();
@@ -154,11 +164,13 @@ namespace BetfairAPI.TaskBase
             finally
             {
                 MarkFinished();
+                Executing = false;
             }
         }
 
         public void ExecuteTaskAsync()
         {
+            Executing = true;
             API_Thread_Manager.Queue(this);
         }
 

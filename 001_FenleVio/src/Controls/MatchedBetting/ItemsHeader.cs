@@ -3,7 +3,6 @@ using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
 using FenleVio.Options;
-using FenleVio.Data.Xml;
 using BetfairAPI;
 
 namespace FenleVio.Controls.MatchedBetting

@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Threading;
 using System.Windows.Forms;
 using FenleVio.CoreDataTypes;
-using FenleVio.DataTypes;
 using FenleVio.Forms;
 using FenleVio.Forms.Floating_Controls;
 using Ionic.Zip;

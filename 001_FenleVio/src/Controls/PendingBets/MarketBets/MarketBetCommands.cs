@@ -53,7 +53,7 @@ namespace FenleVio.Controls.PendingBets.MarketBets
 		}
 		private bool TimedBetControls(BetControlView bet) 
 		{
-			return bet.PendingBetType == PendingBetTypeEnum.TIMED_BET ||
+			return bet.PendingBetType == PendingBetTypeEnum.NOW_TIME ||
 					bet.PendingBetType == PendingBetTypeEnum.PRE_OFF_TIME ||
 					bet.PendingBetType == PendingBetTypeEnum.POST_OFF_TIME ||
 					bet.PendingBetType == PendingBetTypeEnum.TODAY_TIME ||
@@ -61,7 +61,7 @@ namespace FenleVio.Controls.PendingBets.MarketBets
 		}
 		private bool NotTimedBetControls(BetControlView bet)
 		{
-			return bet.PendingBetType != PendingBetTypeEnum.TIMED_BET &&
+			return bet.PendingBetType != PendingBetTypeEnum.NOW_TIME &&
 					bet.PendingBetType != PendingBetTypeEnum.PRE_OFF_TIME &&
 					bet.PendingBetType != PendingBetTypeEnum.POST_OFF_TIME &&
 					bet.PendingBetType != PendingBetTypeEnum.TODAY_TIME &&

@@ -1,6 +1,7 @@
 using System;
 using System.Windows.Forms;
 using FenleVio.CoreDataTypes;
+using FenleVio.Options;
 using System.Drawing;
 
 namespace FenleVio.Controls

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using FenleVio.CoreDataTypes;
+using FenleVio.Options;
 using System.Drawing;
 
 namespace FenleVio.Controls

@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using FenleVio.Options;
 using FenleVio.Controls;
 using FenleVio.CoreDataTypes;
-using Charts;
 
 namespace FenleVio.Forms.Floating_Controls
 {

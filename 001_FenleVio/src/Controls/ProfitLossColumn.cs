@@ -3,6 +3,7 @@ using FenleVio.Options;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using FenleVio.CoreDataTypes;
+using FenleVio.Options;
 using System.Drawing;
 
 namespace FenleVio.Controls

@@ -46,6 +46,19 @@ namespace FenleVio.Tests
         }
 
         [Fact]
+        public void CancelOrdersNamesTheBet()
+        {
+            CancelOrdersRequest request = new CancelOrdersRequest
+            {
+                Params = new CancelOrders { MarketId = "1.170000001", Instructions = new List<CancelInstruction> { new CancelInstruction { BetId = "31242604945" } } }
+            };
+
+            JObject expected = JObject.Parse(@"{""jsonrpc"":""2.0"",""id"":1,""method"":""SportsAPING/v1.0/cancelOrders"",
+                ""params"":{""marketId"":""1.170000001"",""instructions"":[{""betId"":""31242604945""}]}}");
+            Assert.True(JToken.DeepEquals(expected, Wire(request)), request.SerializeObject());
+        }
+
+        [Fact]
         public void ListMarketBookAsksForBestOffers()
         {
             ListMarketBookRequest request = new ListMarketBookRequest

@@ -95,6 +95,39 @@ namespace FenleVio.Tests
             Assert.Equal(rounds, Poll.Rounds);
         }
 
+        /// <summary>A weighted call that notes the order the calls ran in.</summary>
+        private class Weighted : SportsExchangeMarketWeightedRecursiveTask
+        {
+            public static readonly List<string> Ran = new List<string>();
+            private readonly string name;
+
+            public Weighted(string name, APITaskPriorityEnum priority) : base(new MarketKey(BettingExchangeType.UK, 2), new GetAccountFundsReq(), priority, ProductExchange.Betfair) { this.name = name; }
+
+            public override BetfairAPITask NewTask { get { return this; } }
+            protected override object MakeAPICall() { lock (Ran) Ran.Add(name); return new object(); }
+        }
+
+        [Fact]
+        public void QueuedCallsRunByPriorityWithinTheCostLimit()
+        {
+            int limit = BetfairAPITask.API_Thread_Manager.MaxCostPerSecond;
+            try
+            {
+                BetfairAPITask.API_Thread_Manager.MaxCostPerSecond = 1;
+                new Weighted("first", BetfairAPITask.APITaskPriorityEnum.Low).ExecuteTaskAsync();
+                new Weighted("low", BetfairAPITask.APITaskPriorityEnum.Low).ExecuteTaskAsync();
+                new Weighted("high", BetfairAPITask.APITaskPriorityEnum.High).ExecuteTaskAsync();
+                Thread.Sleep(3500);
+            }
+            finally
+            {
+                BetfairAPITask.API_Thread_Manager.MaxCostPerSecond = limit;
+            }
+            // The first call takes the second's cost; of the two left waiting the high one goes first.
+            Assert.Equal(3, Weighted.Ran.Count);
+            Assert.True(Weighted.Ran.IndexOf("high") < Weighted.Ran.IndexOf("low"));
+        }
+
         [Fact]
         public void NextFieldReadsEscapedFieldsInTurn()
         {

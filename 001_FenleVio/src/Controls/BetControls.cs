@@ -751,7 +751,7 @@ namespace FenleVio.Controls
             get 
             {
                 // In list layout the matched date is shown without the "Bet matched" prefix.
-                String s = DisplayOptions.LayoutType != FenleVio.Controls.LayoutManager.LayoutTypeEnum.List ? TranslationManager.Translate("Bet Control", "Bet matched") + ": " : "";
+                String s = DisplayOptions.LayoutType != FenleVio.Controls.LayoutManager.BetLayoutTypeEnum.List ? TranslationManager.Translate("Bet Control", "Bet matched") + ": " : "";
                 return s + BetDisplayLine.MatchedDateDisplay();
             }
         }
@@ -776,7 +776,7 @@ namespace FenleVio.Controls
             {
                 // Consolidated and Bookmaker displays never show the toggle icon. Other displays
                 // show it only for SPLIT bets.
-                if (DisplayOptions.MatchedBetDisplay == MatchedBetsControl.MatchedBetDisplayEnum.Consolidated || DisplayOptions.MatchedBetDisplay == MatchedBetsControl.MatchedBetDisplayEnum.Bookmaker)
+                if (DisplayOptions.MatchedBetDisplay == MatchedBetsControl.MatchedBetDisplayEnum.Consolidated || DisplayOptions.MatchedBetDisplay == MatchedBetsControl.MatchedBetDisplayEnum.Average_Odds)
                 {
                     return false;
                 }

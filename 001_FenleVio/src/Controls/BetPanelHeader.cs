@@ -194,7 +194,7 @@ namespace FenleVio.Controls
         {
             // Bet ref and date headers appear only in Normal layout with ShowBetInfo on. They
             // occupy x=430 to 587.
-            if (DisplayOptions.LayoutType == LayoutManager.BetLayoutTypeEnum.Normal && DisplayOptions.ShowBetInfo)
+            if (DisplayOptions.LayoutType == LayoutManager.BetLayoutTypeEnum.List && DisplayOptions.ShowBetInfo)
             {
                 Graphics.DrawString(TranslationManager.Translate("Bet Control", "Bet Ref"), LayoutManager.BoldFont, Brush, new Rectangle(430, LINE_TOP, 100, TEXT_BOX_HEIGHT), LayoutManager.LeftAlignStringFormat);
                 Graphics.DrawString(DateColumnName, LayoutManager.BoldFont, Brush, new Rectangle(487, LINE_TOP, 100, TEXT_BOX_HEIGHT), LayoutManager.RightAlignStringFormat);

@@ -9,6 +9,8 @@ namespace FenleVio.Controls
 	{
 		protected readonly BetsSubPanel bn;
 		protected readonly BetsSubPanel bo;
+		public BetsSubPanel BackPanel { get { return bn; } }
+		public BetsSubPanel LayPanel { get { return bo; } }
 
 		protected abstract BetsSubPanel NewPanel(BetTypeEnum type);
 
@@ -83,7 +85,7 @@ namespace FenleVio.Controls
 			// Standard and Default layouts show headers with no grouping or separators; every
 			// other layout hides headers and groups selections with separators. These values
 			// overwrite whatever the menus had set.
-			if (DisplayOptions.LayoutType == LayoutManager.BetLayoutTypeEnum.Standard || DisplayOptions.LayoutType == LayoutManager.BetLayoutTypeEnum.Default)
+			if (DisplayOptions.LayoutType == LayoutManager.BetLayoutTypeEnum.Standard || DisplayOptions.LayoutType == LayoutManager.BetLayoutTypeEnum.List)
 			{
 				DisplayOptions.ShowHeaders.Value = true;
 				DisplayOptions.Aggregate_Selections.Value = false;

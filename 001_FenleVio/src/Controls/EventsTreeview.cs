@@ -206,7 +206,7 @@ namespace FenleVio.Controls
 			if (row != null) {
 				// Each category reads its own column of the icon row. Event icon, L1, L2 and L3
 				// defaults map to Icon and Default1st, 2nd and 3rd ChildIcon.
-				if (m_icon_category_type == IconManager.IconCategoryTypes.Set_Event_Icon) {
+				if (m_icon_category_type == IconManager.IconCategoryTypes.Set_Icon) {
 					ImageKey = row.Icon.ToString();
 				}
 				if (m_icon_category_type == IconManager.IconCategoryTypes.Set_L1_Default_Icon) {
@@ -222,7 +222,7 @@ namespace FenleVio.Controls
 			// This menu is offered only on event and event-type nodes, and only when icons are
 			// shown and the tree allows refresh. The checks after it can only hide it further.
 			Visible = (node is EventTypeNode || node is EventNode) && node.TreeView.ImageList != null && ((EventsTreeview)node.TreeView).AllowNodeRefresh;
-			if (node is RacingCardNode && m_icon_category_type != IconManager.IconCategoryTypes.Set_Event_Icon)
+			if (node is RacingCardNode && m_icon_category_type != IconManager.IconCategoryTypes.Set_Icon)
 				Visible = false;
 			// Non-admin users never see icon settings, whatever the node.
 			if (!frmMain.AdminUser) {
@@ -266,7 +266,7 @@ namespace FenleVio.Controls
 			
 			if(node is EventsTreeNode) {
 				EventsTreeNode eventNode = (EventsTreeNode)node;
-				if (m_icon_category_type == IconManager.IconCategoryTypes.Set_Event_Icon) {
+				if (m_icon_category_type == IconManager.IconCategoryTypes.Set_Icon) {
 					eventNode.iconID = (int) Tag;
 				}
 				if (m_icon_category_type == IconManager.IconCategoryTypes.Set_L1_Default_Icon) {

@@ -95,7 +95,7 @@ namespace FenleVio.Controls
 
             // Tabs are shown only when the grid mode is not Docked. The same rule is applied again
             // on add and on mode change.
-            superTabControl1.TabsVisible = (ApplicationOptions.GridOperationModeEnum)ApplicationOptionsManager.ApplicationOptions.GridOperationMode.Value != ApplicationOptions.GridOperationModeEnum.Docked;
+            superTabControl1.TabsVisible = (ApplicationOptions.GridOperationModeEnum)ApplicationOptionsManager.ApplicationOptions.GridOperationMode.Value != ApplicationOptions.GridOperationModeEnum.Single;
 
             superTabControl1.TabStrip.ContextMenuStrip = new GridTabsContextMenuStrip(this);
 		}
@@ -234,7 +234,7 @@ namespace FenleVio.Controls
 
         public void OnGridOperationModeChanged()
         {
-            superTabControl1.TabsVisible = (ApplicationOptions.GridOperationModeEnum)ApplicationOptionsManager.ApplicationOptions.GridOperationMode.Value != ApplicationOptions.GridOperationModeEnum.Docked;
+            superTabControl1.TabsVisible = (ApplicationOptions.GridOperationModeEnum)ApplicationOptionsManager.ApplicationOptions.GridOperationMode.Value != ApplicationOptions.GridOperationModeEnum.Single;
             superTabControl1.PerformLayout();
             DoLayout();
         }
@@ -246,7 +246,7 @@ namespace FenleVio.Controls
         {
             // Docked mode keeps exactly one tab, the one for the main info panel's market. Every
             // other tab is closed and removed. If that market is null, all tabs are removed.
-            if (ApplicationOptionsManager.ApplicationOptions.GridOperationMode.Value == ApplicationOptions.GridOperationModeEnum.Docked && Visible)
+            if (ApplicationOptionsManager.ApplicationOptions.GridOperationMode.Value == ApplicationOptions.GridOperationModeEnum.Single && Visible)
             {
                 Market M = MainInfoPanel.Instance.LayoutManager.Market;
 
@@ -391,7 +391,7 @@ namespace FenleVio.Controls
 
             Options.HideMe.Value = false;
             // Tabs are hidden in docked mode, where only one grid is ever kept.
-            superTabControl1.TabsVisible = (ApplicationOptions.GridOperationModeEnum)ApplicationOptionsManager.ApplicationOptions.GridOperationMode.Value != ApplicationOptions.GridOperationModeEnum.Docked;
+            superTabControl1.TabsVisible = (ApplicationOptions.GridOperationModeEnum)ApplicationOptionsManager.ApplicationOptions.GridOperationMode.Value != ApplicationOptions.GridOperationModeEnum.Single;
 
             Width = MarketControl.Width;
             GridTab.DoLayout();
@@ -417,7 +417,7 @@ namespace FenleVio.Controls
             // Fixed strip height. The non-docked height below adds these 22 px.
             superTabControl1.TabStrip.Height = 22; // Always at 22
             BackColor = (ApplicationOptions.GridOperationModeEnum)ApplicationOptionsManager.ApplicationOptions.GridOperationMode.Value == 
-                ApplicationOptions.GridOperationModeEnum.Docked ? Palette.Colour("Header Dark Shade") : Palette.Colour("Control Back Color");
+                ApplicationOptions.GridOperationModeEnum.Single ? Palette.Colour("Header Dark Shade") : Palette.Colour("Control Back Color");
             // Index 0 of the single-colour array set up in the constructor.
             superTabControl1.TabStripColor.Background.Colors[0] = BackColor;
 
@@ -425,7 +425,7 @@ namespace FenleVio.Controls
             {
                 GridTab gridTab = superTabControl1.SelectedPanel.Controls[0] as GridTab;
                 Width = gridTab.MarketControl.Width;
-                if ((ApplicationOptions.GridOperationModeEnum)ApplicationOptionsManager.ApplicationOptions.GridOperationMode.Value == ApplicationOptions.GridOperationModeEnum.Docked)
+                if ((ApplicationOptions.GridOperationModeEnum)ApplicationOptionsManager.ApplicationOptions.GridOperationMode.Value == ApplicationOptions.GridOperationModeEnum.Single)
                 {
                     // Docked mode hides the strip, so no strip height is added. For example, an
                     // ideal grid height of 400 gives 400 when docked and 422 otherwise.

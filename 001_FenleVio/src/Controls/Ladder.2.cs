@@ -215,7 +215,7 @@ namespace FenleVio.Controls
                 ErrorManager.LogException(this, "DoLayout()", e);
             }
 
-            MultiGraphSplitContainer.Visible = Options.StreamingCharts.Value != LadderOptions.StreamingChartsEnum.None;
+            MultiGraphSplitContainer.Visible = Options.StreamingCharts.Value != LadderOptions.StreamingChartsEnum.Off;
             LadderBottomPanel.DoLayout();
             Header.DoLayout();
 

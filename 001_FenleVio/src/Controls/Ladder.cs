@@ -121,7 +121,7 @@ namespace FenleVio.Controls
                 {
                     // In Joint display every pending bet at the price is shown; otherwise only
                     // bets of the requested side.
-                    if (displayType == LadderOptions.BetDisplayEnum.Joint || betType == bet.BetType)
+                    if (displayType == LadderOptions.BetDisplayEnum.Single_Column || betType == bet.BetType)
                     {
                         ret += bet.SecondsRemaining + "-";
                     }
@@ -368,7 +368,7 @@ namespace FenleVio.Controls
             }
             else
             {
-                if (Options.LTPFlash.Value == LadderOptions.LTPFlashEnum.None)
+                if (Options.LTPFlash.Value == LadderOptions.LTPFlashEnum.Off)
                 {
                     return DefaultColor;
                 }
@@ -406,7 +406,7 @@ namespace FenleVio.Controls
             }
             else
             {
-                if (Options.LTPFlash.Value == LadderOptions.LTPFlashEnum.None)
+                if (Options.LTPFlash.Value == LadderOptions.LTPFlashEnum.Off)
                 {
                     return DefaultColor;
                 }

@@ -457,7 +457,7 @@ namespace FenleVio.Controls
                 Ladder.CurrentColumn = null;
             }
 
-            LadderHeader.WhatIf.TriggerEvent(new LadderHeaderWhatIf(Ladder));
+            LadderHeader.WhatIf.TriggerEvent(new LadderHeaderWhatIf(Ladder, 0, 0));
         }
 
         protected override void OnMouseLeave(EventArgs e)

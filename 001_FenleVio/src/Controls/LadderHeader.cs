@@ -1140,7 +1140,7 @@ namespace FenleVio.Controls
 
             if (Ladder.Selection != null 
                 && Ladder.Selection.Market == market
-                && Options.ApplicationOptionsManager.ApplicationOptions.OnSelectionChange.Value == LadderOptions.OnSelectionChangeEnum.Use_Last_Stake_and_Type)
+                && Options.ApplicationOptionsManager.ApplicationOptions.OnSelectionChange.Value == ApplicationOptions.OnSelectionChangeEnum.Use_Selection_Staking)
             {
                 // The stake, type and box text are stored on the outgoing selection only when its
                 // market is the one switching and the option asks to keep the last stake and type.
@@ -1153,7 +1153,7 @@ namespace FenleVio.Controls
             if (Ladder.Selection != null  
                 && Ladder.Selection.Market == market 
                 && Ladder.Selection.currentLadderProperties != null
-                && Options.ApplicationOptionsManager.ApplicationOptions.OnSelectionChange.Value == LadderOptions.OnSelectionChangeEnum.Use_Last_Stake_and_Type)
+                && Options.ApplicationOptionsManager.ApplicationOptions.OnSelectionChange.Value == ApplicationOptions.OnSelectionChangeEnum.Use_Selection_Staking)
             {
                 // The stake values are restored only if the incoming selection saved some earlier.
                 // A runner never shown before keeps whatever the box already holds.

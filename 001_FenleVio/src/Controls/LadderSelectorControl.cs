@@ -131,7 +131,7 @@ namespace FenleVio.Controls
             // Layout types not named in these two checks keep the previous NumberOfPrices. That
             // starts at 1.
             if (DisplayOptions.LayoutType == LayoutManager.BetLayoutTypeEnum.Slim || DisplayOptions.LayoutType == LayoutManager.BetLayoutTypeEnum.Ultra_Slim) NumberOfPrices = 1;
-            if (DisplayOptions.LayoutType == LayoutManager.BetLayoutTypeEnum.Standard || DisplayOptions.LayoutType == LayoutManager.BetLayoutTypeEnum.Image_Only) NumberOfPrices = 3;
+            if (DisplayOptions.LayoutType == LayoutManager.BetLayoutTypeEnum.Standard || DisplayOptions.LayoutType == LayoutManager.BetLayoutTypeEnum.List) NumberOfPrices = 3;
             ColumnNameHeight = 20;
             RowHeight = 17;
             DoTableLayout();
@@ -239,7 +239,7 @@ namespace FenleVio.Controls
                     {
                         DrawCell(g, ref left, rowoffset, selection.DisplayLastTradedPrice, PriceColumn, ltpSPSBrush, MainInfoPanel.InfoControl.StringFormat_Center_Center);
                     }
-                    else if (selection.LTP_Direction == Selection.LTP_DirectionEnum.Steady)
+                    else if (selection.LTP_Direction == Selection.LTP_DirectionEnum.Unknown)
                     {
                         DrawCell(g, ref left, rowoffset, selection.DisplayLastTradedPrice, PriceColumn, ltpBrush, MainInfoPanel.InfoControl.StringFormat_Center_Center);
                     }
@@ -286,18 +286,18 @@ namespace FenleVio.Controls
             SolidBrush headerBrush = HeaderBackgroundBrush;
             SolidBrush textBrush = HeaderTextBrush;
             left = TableLeft;
-            this.DrawColumn(g, ref left, " " +TranslationManager.Translate("Table Column Header", "Selection"), WidthSelectionNameColumn, headerBrush, textBrush, MainInfoPanel.InfoControl.StringFormat_Left_Center);
+            this.DrawColumn(g, ref left, " " +TranslationManager.Translate("Table Column Header", "Selection"), WidthSelectionNameColumn, headerBrush, textBrush, MainInfoPanel.InfoControl.StringFormat_Left_Center, true);
 
             // Extra price columns get blank headers so that the Back label lands on the innermost
             // back column, next to LTP.
             for (int i = 0; i < (NumberOfPrices - 1); i++)
-                this.DrawColumn(g, ref left, "", PriceColumn, headerBrush, textBrush, MainInfoPanel.InfoControl.StringFormat_Center_Center);
+                this.DrawColumn(g, ref left, "", PriceColumn, headerBrush, textBrush, MainInfoPanel.InfoControl.StringFormat_Center_Center, true);
 
-            DrawColumn(g, ref left, TranslationManager.Translate("Table Column Header", "Back"), PriceColumn, headerBrush, textBrush, MainInfoPanel.InfoControl.StringFormat_Center_Center);
-            DrawColumn(g, ref left, TranslationManager.Translate("Table Column Header", "LTP"), PriceColumn, headerBrush, textBrush, MainInfoPanel.InfoControl.StringFormat_Center_Center);
-            DrawColumn(g, ref left, TranslationManager.Translate("Table Column Header", "Lay"), PriceColumn, headerBrush, textBrush, MainInfoPanel.InfoControl.StringFormat_Center_Center);
+            DrawColumn(g, ref left, TranslationManager.Translate("Table Column Header", "Back"), PriceColumn, headerBrush, textBrush, MainInfoPanel.InfoControl.StringFormat_Center_Center, true);
+            DrawColumn(g, ref left, TranslationManager.Translate("Table Column Header", "LTP"), PriceColumn, headerBrush, textBrush, MainInfoPanel.InfoControl.StringFormat_Center_Center, true);
+            DrawColumn(g, ref left, TranslationManager.Translate("Table Column Header", "Lay"), PriceColumn, headerBrush, textBrush, MainInfoPanel.InfoControl.StringFormat_Center_Center, true);
             for (int i = 0; i < (NumberOfPrices - 1); i++)
-                DrawColumn(g, ref left, TranslationManager.Translate("Table Column Header", ""), PriceColumn, headerBrush, textBrush, MainInfoPanel.InfoControl.StringFormat_Center_Center);
+                DrawColumn(g, ref left, TranslationManager.Translate("Table Column Header", ""), PriceColumn, headerBrush, textBrush, MainInfoPanel.InfoControl.StringFormat_Center_Center, true);
 
             DrawColumn(g, ref left, "", LadderColumn, headerBrush, new SolidBrush(Color.White), MainInfoPanel.InfoControl.StringFormat_Center_Center, false);
             // The icon is placed inside the ladder column header, which has just been drawn, by

@@ -155,7 +155,7 @@ namespace FenleVio.Controls
                 LadderTab.Ladders.ContextMenuChange.TriggerEvent();
                 (FindForm() as TabbedLadderForm).ToolbarHolder.ToolBar = LadderTab.Ladders.MyLadderForm.Toolbar;
                 (FindForm() as TabbedLadderForm).ToolbarHolder.ToolBar.Active = true;
-                (FindForm() as TabbedLadderForm).ToolbarHolder.ToolBar.DrawBottomBorder = ApplicationOptionsManager.LadderOptions.LadderOperationMode.Value != LadderOptions.LadderOperationModeEnum.FullScreen;
+                (FindForm() as TabbedLadderForm).ToolbarHolder.ToolBar.DrawBottomBorder = ApplicationOptionsManager.LadderOptions.LadderOperationMode.Value != LadderOptions.LadderOperationModeEnum.Single;
                 (FindForm() as TabbedLadderForm).ToolbarHolder.ToolBar.DrawSideBorder = false;
                 (FindForm() as TabbedLadderForm).ToolbarHolder.Options.SuppressToolBar = LadderTab.Ladders.MyLadderForm.ToolbarHolder.Options.SuppressToolBar;
                 (FindForm() as TabbedLadderForm).ToolbarHolder.Options.SetObject(LadderTab.Ladders.MyLadderForm.ToolbarHolder.Options);
@@ -208,7 +208,7 @@ namespace FenleVio.Controls
         public void OnLadderOperationModeChanged()
         {
             // Full-screen mode shows one market at a time, so the tab strip is hidden.
-            superTabControl1.TabsVisible = ApplicationOptionsManager.LadderOptions.LadderOperationMode.Value != LadderOptions.LadderOperationModeEnum.FullScreen;
+            superTabControl1.TabsVisible = ApplicationOptionsManager.LadderOptions.LadderOperationMode.Value != LadderOptions.LadderOperationModeEnum.Single;
             superTabControl1.PerformLayout();
             DoLayout();
         }
@@ -217,7 +217,7 @@ namespace FenleVio.Controls
         {
             // In full-screen mode the panel follows the main info bar. The existing tab for the
             // market is selected, or a ladder is added for it. Every other ladder is then closed.
-            if (ApplicationOptionsManager.LadderOptions.LadderOperationMode.Value == LadderOptions.LadderOperationModeEnum.FullScreen && Visible)
+            if (ApplicationOptionsManager.LadderOptions.LadderOperationMode.Value == LadderOptions.LadderOperationModeEnum.Single && Visible)
             {
                 Market Market = MainInfoPanel.Instance.LayoutManager.Market;
                 SuperTabItem FocusTab = null;
@@ -326,7 +326,7 @@ namespace FenleVio.Controls
             // MouseUp is attached only after EndInit, and RemoveTab detaches it again.
             SuperTabItem.MouseUp += superTabItem_MouseUp;
             Options.HideMe.Value = false;
-            superTabControl1.TabsVisible = ApplicationOptionsManager.LadderOptions.LadderOperationMode.Value != LadderOptions.LadderOperationModeEnum.FullScreen;
+            superTabControl1.TabsVisible = ApplicationOptionsManager.LadderOptions.LadderOperationMode.Value != LadderOptions.LadderOperationModeEnum.Single;
             Width = Ladders.Width;
             LadderTab.DoLayout();
             Ladders.AutoCentreAll.TriggerEvent();
@@ -349,7 +349,7 @@ namespace FenleVio.Controls
         {
             // In full-screen mode the background uses the header shade; otherwise it uses the
             // normal control colour.
-            BackColor = ApplicationOptionsManager.LadderOptions.LadderOperationMode.Value == LadderOptions.LadderOperationModeEnum.FullScreen ? Palette.Colour("Header Dark Shade") : Palette.Colour("Control Back Color");
+            BackColor = ApplicationOptionsManager.LadderOptions.LadderOperationMode.Value == LadderOptions.LadderOperationModeEnum.Single ? Palette.Colour("Header Dark Shade") : Palette.Colour("Control Back Color");
             // This writes index 0 of the single-colour array that the constructor assigns.
             superTabControl1.TabStripColor.Background.Colors[0] = BackColor;
             foreach (Control Control in superTabControl1.Controls)

@@ -143,7 +143,7 @@ namespace FenleVio.Controls
                     {
                         // The cancel request is started without being awaited, and the list is not
                         // changed here.
-                        new FenleVio.BetfairAPIImplementations.CancelBets(Ladder.Selection.Market, MyBets[i]).ExecuteTaskAsync();
+                        new BetfairAPIImplementations.CancelBets(Ladder.Selection.Market, MyBets[i]).ExecuteTaskAsync();
                     }
                 }
 

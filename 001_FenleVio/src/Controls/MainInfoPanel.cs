@@ -897,6 +897,8 @@ static readonly List<Reject> Rejects = new List<Reject>() {new Reject("resuelpma
 			protected int TableHeight = 0;
 			protected int ColumnNameHeight = 0;
 			protected int RowHeight = 0;
+			// Top of a table that shows no column-name band, where its single row starts.
+			protected int RowOffset { get { return TableTop; } }
 
 			protected readonly SolidBrush HeaderBackgroundBrush = new SolidBrush( Color.White );
 			protected readonly SolidBrush HeaderTextBrush = new SolidBrush( Color.White );
@@ -1015,7 +1017,7 @@ static readonly List<Reject> Rejects = new List<Reject>() {new Reject("resuelpma
 
                 // In ListView layout, when forced, the side borders are drawn even if vertical
                 // lines are switched off.
-                if (this.DisplayOptions.ShowVerticalLines == true || (ForceListViewDraw && this.DisplayOptions.LayoutType == LayoutManager.BetLayoutTypeEnum.ListView))
+                if (this.DisplayOptions.ShowVerticalLines == true || (ForceListViewDraw && this.DisplayOptions.LayoutType == LayoutManager.BetLayoutTypeEnum.List))
 				{
 					g.DrawLine(this.GridPen, this.TableLeft, this.TableTop, this.TableLeft, this.TableBottom);
 					g.DrawLine(this.GridPen, this.TableRight, this.TableTop, this.TableRight, this.TableBottom);
@@ -1323,7 +1325,7 @@ static readonly List<Reject> Rejects = new List<Reject>() {new Reject("resuelpma
 
 		public static string DefaultCaptionText()
 		{
-			if (ApplicationOptionsManager.ApplicationOptions.CaptionDisplay.Value == ApplicationOptions.CaptionDisplayEnum.Default) return "DalleVel " + VersionConstant.Version + " - " + BetfairAPI.TaskBase.BetfairAPITask.BetdaqFlag.Value.ToString();
+			if (ApplicationOptionsManager.ApplicationOptions.CaptionDisplay.Value == ApplicationOptions.CaptionDisplayEnum.The_Toy) return "DalleVel " + VersionConstant.Version + " - " + BetfairAPI.TaskBase.BetfairAPITask.BetdaqFlag.Value.ToString();
 		
 
 			if( ApplicationOptionsManager.ApplicationOptions.CaptionDisplay.Value == ApplicationOptions.CaptionDisplayEnum.The_Time ) return DateTime.Now.ToShortTimeString() + "  " + DateTime.Now.ToLongDateString();

@@ -134,13 +134,13 @@ namespace FenleVio.Controls
         public MarketSPControl(LayoutManager layout_manager, MainInfoPanel mainPanel) : base(layout_manager, mainPanel)
         {
             Name = "SP";            
-            Market.PricesChanged.EventHandlers += OnMarketDataUpdated;
+            CoreDataTypes.Market.PricesChanged.EventHandlers += OnMarketDataUpdated;
             // Each option that changes PriceUpdateType tells the market to re-read its
             // subscribers.
             DisplayOptions.RolledUp.OnChanged.EventHandlers += PriceTypeChange;
             DisplayOptions.HideMe.OnChanged.EventHandlers += PriceTypeChange;
             DisplayOptions.ShowStakeLiability.OnChanged.EventHandlers += PriceTypeChange;
-            Market.Subscribe(this);
+            CoreDataTypes.Market.Subscribe(this);
         }
 
         protected override void DoLayout()
@@ -373,11 +373,11 @@ namespace FenleVio.Controls
             string overround = (!sps_available || !LayoutManager.SingleSelectionOnly) ? Math.Round(inverse_book_pc, 2).ToString() + "%" : "";         
 
             xpos = TableLeft;
-            DrawColumn(g, ref xpos, TranslationManager.Translate("Table Column Header", "Selection"), WidthSelectionNameColumn, HeaderBackground, headertextbrush, StringFormat_Left_Center);
+            DrawColumn(g, ref xpos, TranslationManager.Translate("Table Column Header", "Selection"), WidthSelectionNameColumn, HeaderBackground, headertextbrush, StringFormat_Left_Center, true);
             if (WidthBackersStakeColumn != 0)
-                DrawColumn(g, ref xpos, TranslationManager.Translate("Table Column Header", "Stake"), WidthBackersStakeColumn, HeaderBackground, headertextbrush, StringFormat_Right_Center);
+                DrawColumn(g, ref xpos, TranslationManager.Translate("Table Column Header", "Stake"), WidthBackersStakeColumn, HeaderBackground, headertextbrush, StringFormat_Right_Center, true);
             if (WidthLayersLiabilityColumn != 0)
-                DrawColumn(g, ref xpos, TranslationManager.Translate("Table Column Header", "Liability"), WidthLayersLiabilityColumn, HeaderBackground, headertextbrush, StringFormat_Right_Center);
+                DrawColumn(g, ref xpos, TranslationManager.Translate("Table Column Header", "Liability"), WidthLayersLiabilityColumn, HeaderBackground, headertextbrush, StringFormat_Right_Center, true);
             if (WidthSPColumn != 0)
                 DrawColumn(g, ref xpos, overround, WidthSPColumn, HeaderBackground, headertextbrush, StringFormat_Right_Center, false);            
             DrawTableBorder(g, true);

@@ -3,13 +3,10 @@ namespace FenleVio.Controls
     using global::BetfairAPI;
 
     using global::FenleVio;
-    using global::FenleVio.Charts;
     using global::FenleVio.Controls;
+    using static global::FenleVio.Controls.MainInfoPanel;
     using global::FenleVio.CoreDataTypes;
-    using global::FenleVio.CoreFunctions;
-    using global::FenleVio.FeedLayer;
     using global::FenleVio.Forms.Floating_Controls;
-    using global::FenleVio.Managers;
 
     using System;
     using System.Windows.Forms;

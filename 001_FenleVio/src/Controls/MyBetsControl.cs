@@ -39,8 +39,8 @@ namespace FenleVio.Controls
 
     public abstract class MyBetsControlBase : Label
     {
-        protected static readonly Cursor ExpandCursor = new Cursor(CoreDataTypes.frmMain.CursorsDir + @"Down.cur");
-        protected static readonly Cursor CollapseCursor = new Cursor(CoreDataTypes.frmMain.CursorsDir + @"Up.cur");
+        protected static readonly Cursor ExpandCursor = new Cursor(frmMain.CursorsDir + @"Down.cur");
+        protected static readonly Cursor CollapseCursor = new Cursor(frmMain.CursorsDir + @"Up.cur");
 
         protected Icon Icon;
         protected bool IsExpanded;

@@ -367,7 +367,7 @@ namespace FenleVio.Controls
             // A market opened from the command line with Do_Nothing selected leaves the navigator
             // as it is.
             if (DisplayOptions.AfterMarketOpen == AfterMarketOpenEnum.Do_Nothing &&
-                info.OpenMarketSource == FenleVio.CoreDataTypes.MarketManager.OpenMarketSourceEnum.CommandLine)
+                info.OpenMarketSource == FenleVio.CoreDataTypes.MarketManager.OpenMarketSourceEnum.Navigator)
             {
                 return;
             }
@@ -384,7 +384,7 @@ namespace FenleVio.Controls
 
             // Any market opened from somewhere other than the command line rolls the navigator up,
             // even with Do_Nothing or Hide chosen.
-            if (info.OpenMarketSource != FenleVio.CoreDataTypes.MarketManager.OpenMarketSourceEnum.CommandLine)
+            if (info.OpenMarketSource != FenleVio.CoreDataTypes.MarketManager.OpenMarketSourceEnum.Navigator)
             {
                 DisplayOptions.RolledUp.Value = true;
             }

@@ -272,7 +272,7 @@ namespace FenleVio.Controls {
             }
 
             if (SwitchCombo.SelectedItem is HorseRacingTreeView) {
-                if (DisplayOptions.LayoutType == LayoutManager.BetLayoutTypeEnum.Exterminator
+                if (DisplayOptions.LayoutType == LayoutManager.BetLayoutTypeEnum.List
                     || DisplayOptions.LayoutType == LayoutManager.BetLayoutTypeEnum.Standard) {
                     RacingFilterCombo.Dock = DockStyle.Left;
                     // Standard and Exterminator layouts keep the meeting filter inside the

@@ -63,8 +63,8 @@ namespace FenleVio.Controls
             get { return "Place Bets"; }
         }
 
-        public new PlaceBetsPanel BackPanel           { get { return (PlaceBetsPanel)m_BackPanel;     } }
-        public new PlaceBetsPanel LayPanel            { get { return (PlaceBetsPanel)m_LayPanel;      } }
+        public new PlaceBetsPanel BackPanel           { get { return (PlaceBetsPanel)bn;     } }
+        public new PlaceBetsPanel LayPanel            { get { return (PlaceBetsPanel)bo;      } }
 
         /// <summary>
         /// Factory for both sub-panels; subclasses override it to supply their own panel type.
@@ -129,7 +129,7 @@ namespace FenleVio.Controls
                 // BetDisplayLine's constructor.
                 foreach (PlaceBetControl pbc in ActivePlaceBetControls(true))
                     bdl.Add(new BetDisplayLine(pbc.Selection, "", pbc.Price, pbc.Stake, pbc.BetType,
-                                                DateTime.Now, 0, DateTime.Now));
+                                                DateTime.Now, 0, DateTime.Now, BetPersistenceTypeEnum.NONE, null));
 
                 // Must flip before SetMarket so the partner wiring and the re-add below follow the
                 // new layout.
@@ -281,7 +281,7 @@ namespace FenleVio.Controls
             BetPersistenceTypeEnum Type;
 
             public DefaultBetPersistenceMenuItem(IMarketSuscriber mktSubscriber, BetPersistenceTypeEnum type)
-                : base(mktSubscriber)
+                : base(mktSubscriber, "")
             {
                 Type = type;
 

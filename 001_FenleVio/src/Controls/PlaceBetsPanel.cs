@@ -47,7 +47,7 @@ new
 public
 PlaceBetsControl.PlaceBetDisplayOptions DisplayOptions
 {
-    get { return ( PlaceBetsControl.PlaceBetDisplayOptions) bq; }
+    get { return ( PlaceBetsControl.PlaceBetDisplayOptions) base.DisplayOptions; }
 } // DisplayOptions
 
 /// <summary>
@@ -425,7 +425,7 @@ new
 public
 UnmatchedSPBetsControl.UnmatchedSPBetDisplayOptions DisplayOptions
 {
-    get { return ( UnmatchedSPBetsControl.UnmatchedSPBetDisplayOptions) bq; }
+    get { return ( UnmatchedSPBetsControl.UnmatchedSPBetDisplayOptions) base.DisplayOptions; }
 } // DisplayOptions
 
 /// <summary>
@@ -602,7 +602,7 @@ new
 public
 MatchedBetsControl.MatchedBetDisplayOptions DisplayOptions
 {
-    get { return ( MatchedBetsControl.MatchedBetDisplayOptions) bq; }
+    get { return ( MatchedBetsControl.MatchedBetDisplayOptions) base.DisplayOptions; }
 } // DisplayOptions
 
 /// <summary>

@@ -118,7 +118,7 @@ namespace FenleVio.Controls
                             ownerSelectionControl.SubmitOneClickBet(MouseEventArgs, buttonLabel.m_betType, buttonLabel.m_position);
                         }
 
-                        if (ApplicationOptionsManager.BetSubmissionOptions.PriceClickExecution.Value == global::FenleVio.Options.BetSubmissionOptions.BetExecution.Popup)
+                        if (ApplicationOptionsManager.BetSubmissionOptions.PriceClickExecution.Value == global::FenleVio.Options.BetSubmissionOptions.BetExecution.Bet_Control)
                         {
                             MainInfoPanel.OnBetTogglex.TriggerEvent(new PlaceBetToggleEventInfo(
                                 ownerSelectionControl.SelectionDisplayManager,
@@ -143,7 +143,7 @@ namespace FenleVio.Controls
                             ownerSelectionControl.SubmitOneClickBet(MouseEventArgs, updownLabel.m_betType, updownLabel.m_position);
                         }
 
-                        if (ApplicationOptionsManager.BetSubmissionOptions.StakeClickExecution.Value == global::FenleVio.Options.BetSubmissionOptions.BetExecution.Popup)
+                        if (ApplicationOptionsManager.BetSubmissionOptions.StakeClickExecution.Value == global::FenleVio.Options.BetSubmissionOptions.BetExecution.Bet_Control)
                         {
                             MainInfoPanel.OnBetTogglex.TriggerEvent(new PlaceBetToggleEventInfo(
                                 ownerSelectionControl.SelectionDisplayManager,

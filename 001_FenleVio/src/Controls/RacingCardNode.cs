@@ -57,11 +57,11 @@ namespace FenleVio.Controls
             // Event type 13 registers itself as the tree's horse racing card and 15 as the
             // greyhound card. If a second node with the same id is created, it replaces the
             // earlier one.
-            if(Tag.id == 13)
+            if(((EventType)Tag).id == 13)
             {
                 EventsTreeview.HorseRacingCardNode = this;
             }
-            if(Tag.id == 15)
+            if(((EventType)Tag).id == 15)
             {
                 EventsTreeview.GreyhoundRacingCardNode =  this;
             }
@@ -115,7 +115,7 @@ namespace FenleVio.Controls
                 // The meeting title is the first 5 characters of the first market's text followed
                 // by the venue name.
                 RaceMeetingNode venueEvent = new RaceMeetingNode(((MarketSummaryNode)newNodes[startIndex]).Text.Substring(0, 5) + " " + venue_man.Venue,
-                    ((MarketSummaryNode)newNodes[startIndex]).Tag.startTime);
+                    ((MarketSummary)((MarketSummaryNode)newNodes[startIndex]).Tag).startTime);
                 venueEvent.iconID = venue_man.Icon;
                 {
                     SortedList<int, MarketSummaryNode> Sorted = new SortedList<int,MarketSummaryNode>();
@@ -404,13 +404,13 @@ namespace FenleVio.Controls
             {
                 try
                 {
-                    string MarketType = node.Tag.marketTypeNg;
+                    string MarketType = ((MarketSummary)node.Tag).marketTypeNg;
                     if (node.iconID == (int)CoreDataTypes.IconManager.IconTypes.Matched)
                     {
                         if (MarketType == "ANTEPOST_WIN" || MarketType == "SPECIAL")
                         {
-                            txt = node.Tag.marketName;
-                            if (node.Tag.numberOfWinners > 1)
+                            txt = ((MarketSummary)node.Tag).marketName;
+                            if (((MarketSummary)node.Tag).numberOfWinners > 1)
                                 node.iconID = (int)CoreDataTypes.IconManager.IconTypes.Both;
                         }
                     }

@@ -485,7 +485,7 @@ namespace FenleVio.Controls
             MouseEventArgs m = (MouseEventArgs)e;
 
             // check that Double click is enabled
-            if (ApplicationOptionsManager.BetSubmissionOptions.PlaceBetDoubleClick.Value == BetSubmissionOptions.PlaceBetMethodEnum.BetSubmittedToMarket)
+            if (ApplicationOptionsManager.BetSubmissionOptions.PlaceBetDoubleClick.Value == BetSubmissionOptions.PlaceBetDoubleClickEnum.Submit_Second_Bet)
             {
                 // Double clicks act only when this option submits to the market. They then repeat
                 // the click handling if they land inside either price box set.

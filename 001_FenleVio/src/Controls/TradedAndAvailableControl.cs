@@ -218,7 +218,7 @@ namespace FenleVio.Controls
             // The base widths are set first, then view-specific blocks overwrite only the columns
             // that view draws. The order of these blocks matters. Widths not reassigned keep the
             // value from an earlier layout, but they are not drawn in that view.
-            if (DisplayOptions.LayoutType == LayoutManager.BetLayoutTypeEnum.Widescreen)
+            if (DisplayOptions.LayoutType == LayoutManager.BetLayoutTypeEnum.List)
             {
                 if (LayoutManager.Market != null && !LayoutManager.Market.BSPMarket)
                 {
@@ -609,7 +609,7 @@ namespace FenleVio.Controls
 
              }
 
-            DrawTableBorder(g);
+            DrawTableBorder(g, true);
         }
 
         private void DrawRow(System.Drawing.Graphics g, ref int rowoffset, TradedAndAvailableInfo info)

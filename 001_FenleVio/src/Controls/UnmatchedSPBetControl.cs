@@ -219,7 +219,7 @@ namespace FenleVio.Controls
         {
             get
             {
-                return BetDisplayLine.Stake.CurrencyDisplay();
+                return TranslationManager.CurrencyDisplay(BetDisplayLine.Stake);
             }
         }
 

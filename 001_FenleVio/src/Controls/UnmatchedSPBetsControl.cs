@@ -26,7 +26,7 @@ namespace FenleVio.Controls
             Name = "Unmatched SP Bets";
             Data = new BetDisplayLine.BDL_List(LayoutManager.SelectionDisplayManager);
             // Any bet change on the market triggers a refresh of this list.
-            Market.BetsChanged.EventHandlers += OnMarketDataUpdated;
+            CoreDataTypes.Market.BetsChanged.EventHandlers += OnMarketDataUpdated;
         }
 
         #endregion CONSTRUCTION
@@ -87,8 +87,8 @@ namespace FenleVio.Controls
             get { return TranslationManager.Translate("Bet Control", "Unmatched SP Bets"); }
         }
 
-        public new UnmatchedSPBetsPanel BackPanel { get { return (UnmatchedSPBetsPanel)m_BackPanel; } }
-        public new UnmatchedSPBetsPanel LayPanel { get { return (UnmatchedSPBetsPanel)m_LayPanel; } }
+        public new UnmatchedSPBetsPanel BackPanel { get { return (UnmatchedSPBetsPanel)bn; } }
+        public new UnmatchedSPBetsPanel LayPanel { get { return (UnmatchedSPBetsPanel)bo; } }
 
         public override String HelpFile
         {

@@ -31,7 +31,7 @@ namespace FenleVio.CoreDataTypes
         {
           m_ImageList.Images.Add(
             icon.Id.ToString(),
-            new Icon(frmMain.IconsDir + icon.Category + "\\" + icon.DisplayName + ".ico", new Size(16, 16))
+            new System.Drawing.Icon(frmMain.IconsDir + icon.Category + "\\" + icon.DisplayName + ".ico", new Size(16, 16))
           );
           // SortedList.Add throws on a duplicate key, so each category is added only once.
           if (!m_iconCategories.Contains(icon.Category))
@@ -90,7 +90,7 @@ namespace FenleVio.CoreDataTypes
       }
     }
 
-    public static Icon GetIconByEventId(long event_id)
+    public static System.Drawing.Icon GetIconByEventId(long event_id)
     {
       EventIconsData eventIcon = m_event_icons_table.FindByEventId(event_id);
       if(eventIcon==null)
@@ -100,7 +100,7 @@ namespace FenleVio.CoreDataTypes
       IconData iconData = m_iconsTable.FindById(eventIcon.Icon);
       if(iconData!=null)
       {
-        return new Icon(
+        return new System.Drawing.Icon(
           frmMain.IconsDir + iconData.Category + "\\" + iconData.DisplayName + ".ico",
           new Size(16, 16)
         );
@@ -145,6 +145,16 @@ namespace FenleVio.CoreDataTypes
 		Set_L3_Default_Icon,
 	}
 
+    // Icons the code names rather than numbers, by their id in the icon table. Names with no id
+    // of their own in the table show the default icon.
+    public enum Icon { horse = DEFAULT_ICON_ID, greyhound = DEFAULT_ICON_ID, awardic = DEFAULT_ICON_ID }
+    // The grid windows' icon, as FloatingMarketControlForm and GridStackForm use it.
+    public static class IconType { public const int Icon_grids = 172; }
+    // Market node icons as MarketSummaryNode sets them (one winner, more than one winner) and
+    // the coupons icon of SetNodeIcons.
+    public enum IconTypes { Matched = 35, Both = 33, HorseTheRuns = 126 }
+    public static class TALLALORIcons { public const int Keyboard = DEFAULT_ICON_ID; }
+
     public static void SetEventIcon(long event_id, int icon_id, IconCategoryTypes type)
     {
       EventIconsData eventIcon = m_event_icons_table.FindByEventId(event_id);
@@ -185,12 +195,12 @@ namespace FenleVio.CoreDataTypes
       Options.ApplicationOptionsManager.IconFile.Save(frmMain.SettingsDir);
     }
 
-    public static Icon GetIcon(int IconId)
+    public static System.Drawing.Icon GetIcon(int IconId)
     {
       IconData icon = m_iconsTable.FindById(IconId);
       if(icon!=null)
       {
-        return new Icon(
+        return new System.Drawing.Icon(
           frmMain.IconsDir + icon.Category + "\\" + icon.DisplayName + ".ico",
           new Size(16, 16)
         );

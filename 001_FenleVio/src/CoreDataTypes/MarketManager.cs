@@ -274,7 +274,7 @@ namespace FenleVio.CoreDataTypes
                         if (Selection.SelectionKey.SelectionId == Markets[Market.MarketKey].ShowSelectionId)
                         {
                             MainInfoPanel.ShowSelection.TriggerEvent(Selection);
-                            if (Markets[Market.MarketKey].BetInfo != null && (Markets[Market.MarketKey].BetInfo.BetExecution == PriceButtons.BetExecutionEnum.LimitImmediate))
+                            if (Markets[Market.MarketKey].BetInfo != null && (Markets[Market.MarketKey].BetInfo.BetExecution == FenleVio.Options.BetSubmissionOptions.BetExecution.Bet_Control))
                                 MainInfoPanel.OnBetTogglex.TriggerEvent(new PlaceBetToggleEventInfo(Markets[Market.MarketKey].Market.selectionDisplayManager, Selection, Markets[Market.MarketKey].BetInfo.BetType, Markets[Market.MarketKey].BetInfo.Price, BetCategoryTypeEnum.E));
                         }
         }

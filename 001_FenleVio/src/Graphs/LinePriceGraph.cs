@@ -1,5 +1,3 @@
-using FenleVio.BetFairCore.DataTypes;
-using FenleVio.BetFairCore.ID;
 using FenleVio.CoreDataTypes;
 using System.Drawing;
 using System.Windows.Forms;
@@ -180,7 +178,7 @@ namespace FenleVio.Graphs
                     // With no ladder options, or BackLay submission, the back line takes the back
                     // header colour. Otherwise the two header colours are swapped between the back
                     // and lay lines.
-                    if (FenleVio.Options.ApplicationOptionsManager.LadderOptions == null || FenleVio.Options.ApplicationOptionsManager.LadderOptions.BetSubmission.Value == BetFairCore.Common.BetSubmissionEnum.BackLay)
+                    if (FenleVio.Options.ApplicationOptionsManager.LadderOptions == null || FenleVio.Options.ApplicationOptionsManager.LadderOptions.BetSubmission.Value == FenleVio.Options.LadderOptions.BetSubmissionEnum.Market_Make)
                     {
                         BackLineOptions.lineColor.Value = FenleVio.Options.Palette.Colour("Back Header");
                         LayLineOptions.lineColor.Value = FenleVio.Options.Palette.Colour("Lay Header");

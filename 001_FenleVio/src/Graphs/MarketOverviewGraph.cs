@@ -11,7 +11,6 @@ using Selection = FenleVio.CoreDataTypes.Selection;
 using static FenleVio.Controls.Ladders;
 using FenleVio.Options;
 using static FenleVio.Options.GraphOptions;
-using FenleVio.Graphs.Odds;
 using BetfairAPI.TaskBase;
 
 namespace FenleVio.Graphs
@@ -317,7 +316,7 @@ namespace FenleVio.Graphs
           {
             // Only visible lines are refreshed; hidden lines keep their old points until shown.
             // Betdaq uses back/lay prices, any other exchange uses traded prices.
-            OverviewSelection.Selection.ChartInfoHistory.GetPointPairListGraphData(DataPoints, SampleRate, OverviewSelection.PointPairList, (BetfairAPITask.BetdaqFlag.Value == BetfairAPITask.ProductExchange.Betdaq ? MarketGraphOptionsBase.PriceDisplayTypeEnum.BackLay : MarketGraphOptionsBase.PriceDisplayTypeEnum.Trade));
+            OverviewSelection.Selection.ChartInfoHistory.GetPointPairListGraphData(DataPoints, SampleRate, OverviewSelection.PointPairList, (BetfairAPITask.BetdaqFlag.Value == BetfairAPITask.ProductExchange.Betdaq ? MarketGraphOptionsBase.PriceDisplayTypeEnum.Back : MarketGraphOptionsBase.PriceDisplayTypeEnum.LTP));
           }
         }
       }

@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using FenleVio.CoreDataTypes;
-using Utilities;
 using ZedGraph;
 
 namespace FenleVio.Graphs

@@ -293,7 +293,7 @@ namespace FenleVio.Graphs
                     // palette; any other mode swaps the back and lay palettes between the two
                     // fills.
                     if (ApplicationOptionsManager.LadderOptions == null ||
-                        ApplicationOptionsManager.LadderOptions.BetSubmission.Value == LadderGraph.LadderOptions.BetSubmissionEnum.Standard)
+                        ApplicationOptionsManager.LadderOptions.BetSubmission.Value == LadderOptions.BetSubmissionEnum.Market_Make)
                     {
                         BackFillOptions.fillColour1.Value = Palette.Colour("Back Detail");
                         BackFillOptions.fillColour2.Value = Palette.Colour("Back Header");

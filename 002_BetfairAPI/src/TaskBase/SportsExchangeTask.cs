@@ -27,6 +27,12 @@ namespace BetfairAPI.TaskBase
             BetfairExchangeType = exch;
         }
 
+        /// <summary>The exchanges' numeric ids, as market summaries carry them (UK 1, Australia 2).</summary>
+        public static class SportsExchange
+        {
+            public static int ExchangeId(BettingExchangeType exchange) { return (int)exchange; }
+        }
+
         /// <summary>
         /// The request goes out with the exchange's session token; the simulator and the Matchbook
         /// emulation echo it in the answer's header.

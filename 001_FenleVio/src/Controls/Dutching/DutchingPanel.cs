@@ -807,12 +807,12 @@ namespace FenleVio.Controls.Dutching
 
                 switch (dutchStakingMethodControl.PendingBetType)
                 {
-                    case PendingBetTypeEnum.INSTANT:
+                    case PendingBetTypeEnum.NOW_TIME:
                         placeBetNow();
                         break;
 
-                    case PendingBetTypeEnum.STOP_ENTRY:
-                    case PendingBetTypeEnum.STOP_ENTRY_OR_BET:
+                    case PendingBetTypeEnum.GREATER_THAN_OR_EQUAL_CONDITION:
+                    case PendingBetTypeEnum.LESS_THAN_OR_EQUAL_CONDITION:
                         PlaceConditionalBet();
                         break;
 

@@ -91,9 +91,9 @@ namespace FenleVio.Controls.Dutching
             try
             {
                 Market market = MainInfoPanel.Instance.LayoutManager.Market;
-                (ctrl as DutchingPanel).Market = market;
+                (bm as DutchingPanel).Market = market;
                 Visible = DisplayOptions.HideMe == false && market != null && market.MarketType == BetfairAPI.Betfair.Sports.Global.MarketTypeEnum.O && frmMain.AutomationEnabled.Value;                
-                (ctrl as DutchingPanel).DoLayout();
+                (bm as DutchingPanel).DoLayout();
 
                 if (market != null)
                 {
@@ -110,13 +110,13 @@ namespace FenleVio.Controls.Dutching
 
         public void OnFirstPricesRetrieved(Market Market)
         {
-            Market market = (ctrl as DutchingPanel).Market;
+            Market market = (bm as DutchingPanel).Market;
             // Unlike UpdateMarket, this also requires a single-winner market before showing the
             // form.
             if (DisplayOptions.HideMe == false && market != null && market.MarketType == BetfairAPI.Betfair.Sports.Global.MarketTypeEnum.O && market.NumberOfWinners == 1 && frmMain.AutomationEnabled.Value)
             {
                 Visible = true;
-                (ctrl as DutchingPanel).DoLayout();
+                (bm as DutchingPanel).DoLayout();
             }
 
             if (market != null)

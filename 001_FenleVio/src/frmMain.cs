@@ -408,10 +408,10 @@ namespace FenleVio
         #region Constructor for creating the form      
         /// <summary>
         /// appInstance is set first so AppInstance is available while the rest of the constructor
-        /// runs. MyControl is the shared MainInfoPanel.Instance passed to the base class.
+        /// runs. MyControl is the shared MainInfoPanel.Instance, made here, passed to the base class.
         /// </summary>
         public frmMain()
-            : base(ApplicationOptionsManager.ApplicationOptions, FenleVio.Controls.MainInfoPanel.Instance, false)
+            : base(ApplicationOptionsManager.ApplicationOptions, FenleVio.Controls.MainInfoPanel.Instance ?? new FenleVio.Controls.MainInfoPanel(), false)
         {
             appInstance = this;
             Text = MainInfoPanel.DefaultCaptionText();

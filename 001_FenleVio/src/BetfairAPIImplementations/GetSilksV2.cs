@@ -76,7 +76,7 @@ namespace BetfairAPIImplementations
             System.Drawing.Image image = null;
             try
             {
-                image = System.Drawing.Image.FromFile(fileName);
+                image = System.Drawing.Image.FromFile(fileName.Replace('\\', System.IO.Path.DirectorySeparatorChar));
             }
             catch
             {
@@ -97,7 +97,7 @@ namespace BetfairAPIImplementations
 
             try
             {
-                image = System.Drawing.Image.FromFile(fileName);
+                image = System.Drawing.Image.FromFile(fileName.Replace('\\', System.IO.Path.DirectorySeparatorChar));
             }
             catch
             {
@@ -177,7 +177,7 @@ namespace BetfairAPIImplementations
                 System.Drawing.Image image = null;
                 try
                 {
-                    image = System.Drawing.Image.FromFile(fileName);
+                    image = System.Drawing.Image.FromFile(fileName.Replace('\\', System.IO.Path.DirectorySeparatorChar));
                 }
                 catch
                 {
@@ -186,7 +186,7 @@ namespace BetfairAPIImplementations
                         System.Net.WebClient myclient = new System.Net.WebClient();
                         myclient.DownloadFile(downloadString, fileName);
                         myclient.Dispose();//we dont need the client anymore so dispose it
-                        image = System.Drawing.Image.FromFile(fileName);
+                        image = System.Drawing.Image.FromFile(fileName.Replace('\\', System.IO.Path.DirectorySeparatorChar));
                     }
                     catch (Exception)
                     {
@@ -258,7 +258,7 @@ namespace BetfairAPIImplementations
                 myclient.DownloadFile(downloadString, fileName);
                 myclient.Dispose();//we dont need the client anymore so dispose it
 
-                System.Drawing.Image image = System.Drawing.Image.FromFile(fileName);
+                System.Drawing.Image image = System.Drawing.Image.FromFile(fileName.Replace('\\', System.IO.Path.DirectorySeparatorChar));
 
                 if (image != null)
                 {
@@ -292,7 +292,7 @@ namespace BetfairAPIImplementations
                 myclient.DownloadFile(downloadString, fileName);
                 myclient.Dispose();//we dont need the client anymore so dispose it
 
-                System.Drawing.Image image = System.Drawing.Image.FromFile(fileName);
+                System.Drawing.Image image = System.Drawing.Image.FromFile(fileName.Replace('\\', System.IO.Path.DirectorySeparatorChar));
 
                 if (image != null)
                 {

@@ -205,7 +205,7 @@ Image
 LoadImage( String name)
 {
     Image
-        image1 = Image.FromFile( frmMain.ImageDir + name),
+        image1 = Image.FromFile(( frmMain.ImageDir + name).Replace('\\', System.IO.Path.DirectorySeparatorChar)),
         image2 = new Bitmap( image1);
 
     image1.Dispose();

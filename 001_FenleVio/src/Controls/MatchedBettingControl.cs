@@ -74,7 +74,7 @@ namespace FenleVio.Controls
 
             // Image.FromFile throws if the file is missing and keeps the file open while the image
             // is alive.
-            pictureBox1.Image = Image.FromFile(frmMain.ImageDir + "MBetting\\Poweredby.png");
+            pictureBox1.Image = Image.FromFile((frmMain.ImageDir + "MBetting\\Poweredby.png").Replace('\\', System.IO.Path.DirectorySeparatorChar));
         }
 
         private void valueChanged(object sender, EventArgs e)

@@ -44,8 +44,8 @@ namespace FenleVio.Controls
 		private Labelling.BookProfitLossLabel label_book_value;
 		private SelectionDisplayManager m_selectionDisplayManager;
 
-		public static System.Drawing.Image Chart1 = System.Drawing.Image.FromFile(frmMain.ImageDir+@"Scroll Buttons\" +@"CHART1.bmp");
-		public static System.Drawing.Image Chart2 = System.Drawing.Image.FromFile(frmMain.ImageDir+@"Scroll Buttons\" +@"CHART2.bmp");
+		public static System.Drawing.Image Chart1 = System.Drawing.Image.FromFile((frmMain.ImageDir+@"Scroll Buttons\" +@"CHART1.bmp").Replace('\\', System.IO.Path.DirectorySeparatorChar));
+		public static System.Drawing.Image Chart2 = System.Drawing.Image.FromFile((frmMain.ImageDir+@"Scroll Buttons\" +@"CHART2.bmp").Replace('\\', System.IO.Path.DirectorySeparatorChar));
 		
 		public Selection Selection
 		{

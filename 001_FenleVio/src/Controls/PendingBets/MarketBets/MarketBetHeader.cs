@@ -36,7 +36,7 @@ namespace FenleVio.Controls.PendingBets.MarketBets
 
             // Copying into a new Bitmap and disposing the loaded image releases the file, which
             // Image.FromFile otherwise keeps locked until disposal.
-            Image im = Image.FromFile(frmMain.ImageDir + "Bet Control\\Cancel_X.bmp");
+            Image im = Image.FromFile((frmMain.ImageDir + "Bet Control\\Cancel_X.bmp").Replace('\\', System.IO.Path.DirectorySeparatorChar));
 
             this.pictureBox1.Image = new Bitmap(im);
             im.Dispose();

@@ -111,7 +111,7 @@ public class ConditionalBetControl : UserControl, ConditionalBetView, BetControl
 		base.DoubleBuffered = true;
 		// Image.FromFile keeps the file locked until the image is disposed, so a copy is kept and
 		// the original is released at once.
-		Image image = Image.FromFile(frmMain.ImageDir + "Bet Control\\Cancel_X.bmp");
+		Image image = Image.FromFile((frmMain.ImageDir + "Bet Control\\Cancel_X.bmp").Replace('\\', System.IO.Path.DirectorySeparatorChar));
 		pictureBox1.Image = new Bitmap(image);
 		image.Dispose();
 	}

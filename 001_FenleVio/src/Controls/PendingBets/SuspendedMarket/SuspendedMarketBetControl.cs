@@ -57,7 +57,7 @@ namespace FenleVio.Controls.PendingBets.SuspendedMarket
 
             // Image.FromFile keeps the file locked until the image is disposed, so a copy is shown
             // and the loaded image is released at once.
-            Image image = Image.FromFile(frmMain.ImageDir + "Bet Control\\Cancel_X.bmp");
+            Image image = Image.FromFile((frmMain.ImageDir + "Bet Control\\Cancel_X.bmp").Replace('\\', System.IO.Path.DirectorySeparatorChar));
             pictureBox1.Image = new Bitmap(image);
             image.Dispose();
         }

@@ -64,7 +64,7 @@ namespace FenleVio.Controls.PendingBets.TickOffset
 
             // Image.FromFile locks the file until disposed, so the copy lets the loaded image be
             // released at once. A missing file makes the constructor throw.
-            var cancelBtnImg = Image.FromFile($"{frmMain.ImageDir}Bet Control\\Cancel_X.bmp");
+            var cancelBtnImg = Image.FromFile(($"{frmMain.ImageDir}Bet Control\\Cancel_X.bmp").Replace('\\', System.IO.Path.DirectorySeparatorChar));
             pictureBox1.Image = new System.Drawing.Bitmap(cancelBtnImg);
             cancelBtnImg.Dispose();
         }

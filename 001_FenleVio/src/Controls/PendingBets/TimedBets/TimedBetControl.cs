@@ -73,7 +73,7 @@ namespace FenleVio.Controls.PendingBets.TimedBets
             // Image.FromFile keeps the bitmap file locked until that image is disposed. Copying it
             // into a new Bitmap and disposing the loaded one frees the file. A missing file throws
             // here, out of the constructor.
-            var cancelBtnImg = Image.FromFile($"{frmMain.ImageDir}Bet Control\\Cancel_X.bmp");
+            var cancelBtnImg = Image.FromFile(($"{frmMain.ImageDir}Bet Control\\Cancel_X.bmp").Replace('\\', System.IO.Path.DirectorySeparatorChar));
             pictureBox1.Image = new System.Drawing.Bitmap(cancelBtnImg);
             cancelBtnImg.Dispose();
         }

@@ -60,6 +60,19 @@ namespace BetfairAPI.ApiNg_Proxy
 
         public virtual ApiNgService ApiNg => ApiNgService.Instance;
 
+        /// <summary>listMarketBook for one market of the given exchange, with the given price data.</summary>
+        protected static ListMarketBookRequest MarketBookRequest(BettingExchangeType exchange, long marketId, bool? virtualise, params PriceData[] priceData)
+        {
+            return new ListMarketBookRequest
+            {
+                Params = new ListMarketBook
+                {
+                    MarketIds = new List<string> { IdConverter.getMarketPrefix(exchange) + marketId.ToString(TaskBase.BetfairAPITask.DecompressionCulture) },
+                    PriceProjection = new PriceProjection { PriceData = new List<PriceData>(priceData), Virtualise = virtualise }
+                }
+            };
+        }
+
         public static BetfairAPI.Betfair.Sports.Global.APIResponseHeader GlobalHeader(BetFairResult response)
         {
             // Global

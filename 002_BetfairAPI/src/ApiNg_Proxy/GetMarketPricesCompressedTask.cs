@@ -27,18 +27,7 @@ namespace BetfairAPI.ApiNg_Proxy
 
         public GetMarketPricesCompressedResp Execute(GetMarketPricesCompressedReq Request)
         {
-            ListMarketBookRequest request = new ListMarketBookRequest
-            {
-                Params = new ListMarketBook
-                {
-                    MarketIds = new List<string> { IdConverter.getMarketPrefix(Exchange) + Request.marketId.ToString(BetfairAPITask.DecompressionCulture) },
-                    PriceProjection = new PriceProjection
-                    {
-                        PriceData = new List<PriceData> { PriceData.EX_BEST_OFFERS, PriceData.SP_AVAILABLE },
-                        Virtualise = showVirtual
-                    }
-                }
-            };
+            ListMarketBookRequest request = MarketBookRequest(Exchange, Request.marketId, showVirtual, PriceData.EX_BEST_OFFERS, PriceData.SP_AVAILABLE);
             try
             {
                 ListMarketBookResult result = ApiNg.MakeCall<ListMarketBookResult>(request);

@@ -24,17 +24,7 @@ namespace BetfairAPI.ApiNg_Proxy
 
         public GetMarketTradedVolumeCompressedResp Execute(GetMarketTradedVolumeCompressedReq Request)
         {
-            ListMarketBookRequest request = new ListMarketBookRequest
-            {
-                Params = new ListMarketBook
-                {
-                    MarketIds = new List<string> { IdConverter.getMarketPrefix(Exchange) + Request.marketId.ToString(BetfairAPITask.DecompressionCulture) },
-                    PriceProjection = new PriceProjection
-                    {
-                        PriceData = new List<PriceData> { PriceData.EX_TRADED, PriceData.SP_AVAILABLE, PriceData.SP_TRADED }
-                    }
-                }
-            };
+            ListMarketBookRequest request = MarketBookRequest(Exchange, Request.marketId, null, PriceData.EX_TRADED, PriceData.SP_AVAILABLE, PriceData.SP_TRADED);
             try
             {
                 ListMarketBookResult result = ApiNg.MakeCall<ListMarketBookResult>(request);

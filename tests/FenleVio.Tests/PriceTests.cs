@@ -52,6 +52,22 @@ namespace FenleVio.Tests
         }
 
         [Fact]
+        public void AStreamStatusErrorFailsTheRequest()
+        {
+            bool succeeded = false;
+            BetfairAPI.Esa.Protocal.RequestResponse request = new BetfairAPI.Esa.Protocal.RequestResponse(1, null, r => succeeded = true);
+            BetfairAPI.Esa.types.StatusMessage status = Newtonsoft.Json.JsonConvert.DeserializeObject<BetfairAPI.Esa.types.StatusMessage>(
+                "{\"op\":\"status\",\"id\":1,\"statusCode\":\"FAILURE\",\"errorCode\":\"INVALID_SESSION_INFORMATION\",\"errorMessage\":\"session expired\",\"connectionClosed\":true}");
+
+            request.ProcesStatusMessage(status);
+
+            Assert.False(succeeded);
+            BetfairAPI.Esa.Protocal.StatusException error = new BetfairAPI.Esa.Protocal.StatusException(request.Result);
+            Assert.Equal(BetfairAPI.Esa.types.StatusMessage.ErrorCodeEnum.INVALIDSESSIONINFORMATION, error.ErrorCode);
+            Assert.Equal("session expired", error.ErrorMessage);
+        }
+
+        [Fact]
         public void TheOddsLadderStepsByBand()
         {
             OddsManager odds = OddsManager.GetOddsRangeManager(7, MarketTypeEnum.O, 0, 0, 0);

@@ -152,6 +152,32 @@ namespace FenleVio.Tests
         }
 
         [Fact]
+        public void TheLoginWindowLogsInThroughItsSteps()
+        {
+            // The forum link that the registration dialog makes once for a new account.
+            new WebClient().UploadValues("https://www.toolsupport.example/app/LinkNg.php",
+                new System.Collections.Specialized.NameValueCollection { { "id", frmLogin.GetDoubleMD5Hash("tester") }, { "firstname", "Test" } });
+
+            using (frmLogin wrong = new frmLogin("tester", "wrong", "app-key"))
+            {
+                wrong.Show();
+                System.Windows.Forms.Application.DoEvents();
+                Assert.False(frmMain.LoggedIn);
+                Assert.Null(wrong.SubscriptionHistoryList);
+            }
+            using (frmLogin good = new frmLogin("tester", "tester-pass", "app-key"))
+            {
+                good.Show();
+                System.Windows.Forms.Application.DoEvents();
+                Assert.True(frmMain.LoggedIn);
+                // The stand-in answers unpaid: no subscription, so no token was activated.
+                Assert.Empty(good.SubscriptionHistoryList);
+                Assert.Null(good.NewSubscriptionToken);
+                Assert.False(good.Terminate);
+            }
+        }
+
+        [Fact]
         public void AnExchangeErrorTakesTheFailurePath()
         {
             LogIn();

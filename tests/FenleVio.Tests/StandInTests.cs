@@ -27,7 +27,13 @@ namespace FenleVio.Tests
             probe.Start();
             int port = ((IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
-            Server = new ExchangeServer.StandIn(port, null, System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "exchange.json"));
+            // The update server's files: a release level above this build's (309).
+            string files = System.IO.Path.Combine(System.IO.Path.GetTempPath(), System.IO.Path.GetRandomFileName()) + System.IO.Path.DirectorySeparatorChar;
+            System.IO.Directory.CreateDirectory(files);
+            DB_To_XML_Converter.VersionsFile versions = new DB_To_XML_Converter.VersionsFile();
+            versions.versionsTable.Rows.Add(new DB_To_XML_Converter.VersionsData("BetfairCompatabilityLevel", 310));
+            versions.Save(files);
+            Server = new ExchangeServer.StandIn(port, files, System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "exchange.json"));
             Server.Start();
             ServerAddress.Use("http://127.0.0.1:" + port + "/");
         }
@@ -175,6 +181,17 @@ namespace FenleVio.Tests
                 Assert.Null(good.NewSubscriptionToken);
                 Assert.False(good.Terminate);
             }
+        }
+
+        [Fact]
+        public void TheUpdateReadsTheReleaseLevelThatStopsTheStart()
+        {
+            using (FenleVio.Forms.UpdatingData update = new FenleVio.Forms.UpdatingData())
+            {
+                update.ShowDialog();
+            }
+            // frmMain.Main stops the start for a Betfair level above 309.
+            Assert.Equal(310, frmMain.BetfairCompatabiliityLevel);
         }
 
         [Fact]

@@ -7,6 +7,7 @@ using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Threading;
 using BetfairAPI.ApiNg_Proxy;
+using BetfairAPI.DataTypes;
 using BetfairAPI.Esa.Listeners;
 using BetfairAPI.Esa.Protocal;
 using BetfairAPI.Esa.types;
@@ -30,6 +31,25 @@ namespace BetfairAPI.Esa.Client
         private int lastRequestId;
         private readonly ConcurrentDictionary<int, RequestResponse> requests = new ConcurrentDictionary<int, RequestResponse>();
         private volatile ConnectionStatus status = ConnectionStatus.STOPPED;
+
+        /// <summary>The stream's host for the exchange's endpoint.</summary>
+        internal static string Host
+        {
+            get
+            {
+                // Only NewZealand and Brasil get their own hosts; every other endpoint uses the
+                // default host.
+                switch (BetfairExchangeManager.EndPoint)
+                {
+                    case BetfairEndPoint.NewZealand:
+                        return "stream-api.betfair.com.au";
+                    case BetfairEndPoint.Brasil:
+                        return "stream-api.betfair.bet.br";
+                    default:
+                        return "stream-api.betfair.com";
+                }
+            }
+        }
 
         public Client(string host, int port)
         {

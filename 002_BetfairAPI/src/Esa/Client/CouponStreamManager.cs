@@ -30,22 +30,7 @@ namespace BetfairAPI.Esa.Client
 
         CouponStreamManager()
         {
-            string host;
-            // Only NewZealand and Brasil get their own hosts; every other endpoint uses the
-            // default host.
-            switch (BetfairExchangeManager.EndPoint)
-            {
-                case BetfairEndPoint.NewZealand:
-                    host = "stream-api.betfair.com.au";
-                    break;
-                case BetfairEndPoint.Brasil:
-                    host = "stream-api.betfair.bet.br";
-                    break;
-                default:
-                    host = "stream-api.betfair.com";
-                    break;
-            }
-            clientCache = new ClientCache(new Client(host, 443));
+            clientCache = new ClientCache(new Client(Client.Host, 443));
             clientCache.MarketDataFilter = GetMarketDataFilter();
 			clientCache.HeartbeatMs = 500;
 

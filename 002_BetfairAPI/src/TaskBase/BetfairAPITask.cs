@@ -205,15 +205,15 @@ namespace BetfairAPI.TaskBase
 
         /// <summary>
         /// Returns the text from after index up to the next separator, and leaves index on that
-        /// separator (or past the end). Start with index -1. A backslash takes the next character
-        /// as it is.
+        /// separator (or past the end). Start with index -1. A backslash before the separator keeps
+        /// it in the field; any other backslash (a menu path's "\Soccer\...") stays as it is.
         /// </summary>
         public static string NextField(string data, char separator, ref int index)
         {
             System.Text.StringBuilder field = new System.Text.StringBuilder();
             for (index++; index < data.Length && data[index] != separator; index++)
             {
-                if (data[index] == '\\' && index + 1 < data.Length)
+                if (data[index] == '\\' && index + 1 < data.Length && data[index + 1] == separator)
                 {
                     index++;
                 }

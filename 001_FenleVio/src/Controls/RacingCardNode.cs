@@ -202,9 +202,7 @@ namespace FenleVio.Controls
                 do
                 {
                     end = GetEndIndex(NewNodes, start);
-                    // A group ending at index 0 is skipped, so a single-node group at the start of
-                    // the array is never added.
-                    if (end != 0)
+                    if (NewNodes.Length != 0)
                         AddRaceNode(NewNodes, start, end, Nodes, options);
                     start = end + 1;
                 } while (end < NewNodes.Length - 1);

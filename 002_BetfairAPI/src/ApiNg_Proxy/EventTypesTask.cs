@@ -34,6 +34,12 @@ namespace BetfairAPI.ApiNg_Proxy
                     eventType.exchangeId = 1;
 
                     events.Add(eventType);
+
+                    // Horse and greyhound racing also get their today's card (13, 15), named in the request's locale.
+                    if (rootChild.Id == HORSE_EVENT_TYPE_ID)
+                        events.Add(new Betfair.Sports.Global.EventType { id = 13, name = todaysHorsesTranslator[TaskBase.BetfairAPITask.Locale], exchangeId = 1 });
+                    if (rootChild.Id == GREYHOUND_EVENT_TYPE_ID)
+                        events.Add(new Betfair.Sports.Global.EventType { id = 15, name = todaysDogsTranslator[TaskBase.BetfairAPITask.Locale], exchangeId = 1 });
                 }
             }
 

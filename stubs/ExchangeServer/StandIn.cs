@@ -26,7 +26,7 @@ namespace ExchangeServer
         readonly ConcurrentDictionary<string, string> forumLinked = new ConcurrentDictionary<string, string>();   // forum id -> name
         readonly ConcurrentDictionary<string, string> forumSessions = new ConcurrentDictionary<string, string>(); // session id -> forum id
         readonly ConcurrentDictionary<string, byte[]> supportUploads = new ConcurrentDictionary<string, byte[]>(); // clientId -> zip
-        readonly ConcurrentDictionary<string, byte[]> cloud = new ConcurrentDictionary<string, byte[]>();          // vendorClientId -> zip
+        readonly ConcurrentDictionary<string, byte[]> cloud = new ConcurrentDictionary<string, byte[]>();          // vendorClientId or share code -> zip
         long forumSessionId = 1000;
 
         public Exchange Exchange { get; }
@@ -150,8 +150,9 @@ namespace ExchangeServer
                 case "/app/SettingsUploadNg.php":
                     supportUploads[req.Headers["clientId"] ?? ""] = FilePart(req, body);
                     return Text("OK");
-                case "/app/CloudUploadNg.php":
-                    cloud[HttpUtility.UrlDecode(req.Headers["vendorClientId"] ?? "")] = FilePart(req, body);
+                case "/app/CloudUploadNg.php":     // a shared profile is also found by its code: the double MD5 of the upper-cased client id
+                    var sharer = HttpUtility.UrlDecode(req.Headers["vendorClientId"] ?? "");
+                    cloud[sharer] = cloud[DoubleMD5(sharer.ToUpperInvariant())] = FilePart(req, body);
                     return Text("OK");
                 case "/app/CloudDownloadNg.php":   // empty body: nothing stored for this client
                     type = "application/zip";
@@ -170,6 +171,13 @@ namespace ExchangeServer
             }
             status = 404;
             return Text("Not found");
+        }
+
+        static string DoubleMD5(string text)
+        {
+            using (var md5 = System.Security.Cryptography.MD5.Create())
+                for (int i = 0; i < 2; i++) text = string.Concat(md5.ComputeHash(Encoding.UTF8.GetBytes(text)).Select(b => b.ToString("x2")));
+            return text;
         }
 
         string NewForumSession(string id)

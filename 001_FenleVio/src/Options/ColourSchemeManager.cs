@@ -149,6 +149,16 @@ namespace FenleVio.Options
                     ToolTipText = TranslationManager.Translate("Colour Scheme Manager", "Save Colour Scheme");
                 }
 
+                /// <summary>
+                /// Mono's menus take Enter as a dialog key before the box sees it: it saves too.
+                /// </summary>
+                protected override bool ProcessDialogKey(Keys keyData)
+                {
+                    if (keyData != Keys.Enter) return base.ProcessDialogKey(keyData);
+                    OnKeyPress(new KeyPressEventArgs('\r'));
+                    return true;
+                }
+
                 protected override void OnKeyPress(KeyPressEventArgs e)
                 {
                     if (e.KeyChar == '\r')

@@ -210,6 +210,16 @@ namespace FenleVio.Options
                 }
 
                 /// <summary>
+                /// Mono's menus take Enter as a dialog key before the box sees it: it saves too.
+                /// </summary>
+                protected override bool ProcessDialogKey(Keys keyData)
+                {
+                    if (keyData != Keys.Enter) return base.ProcessDialogKey(keyData);
+                    OnKeyPress(new KeyPressEventArgs('\r'));
+                    return true;
+                }
+
+                /// <summary>
                 /// Characters that cannot be in a folder name are not taken.
                 /// </summary>
                 protected override void OnKeyPress(KeyPressEventArgs e)

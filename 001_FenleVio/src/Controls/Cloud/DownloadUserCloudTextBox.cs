@@ -14,6 +14,16 @@ namespace FenleVio.Controls.Cloud
         }
 
         /// <summary>
+        /// Mono's menus take Enter as a dialog key before the box sees it: it starts the download too.
+        /// </summary>
+        protected override bool ProcessDialogKey(Keys keyData)
+        {
+            if (keyData != Keys.Enter) return base.ProcessDialogKey(keyData);
+            OnKeyPress(new KeyPressEventArgs('\r'));
+            return true;
+        }
+
+        /// <summary>
         /// Enter starts the download; characters that are invalid in Windows file names are
         /// swallowed before they reach the text.
         /// </summary>

@@ -31,7 +31,7 @@ namespace FenleVio.CoreDataTypes.Managers
         /// </summary>
         public static bool CheckSupportSettings(string md5UserName)
         {           
-            return false;
+            return Directory.Exists(supportDirectory) && getSettings(supportDirectory + @"\").Length > 0;
         }
 
         /// <summary>
@@ -39,6 +39,13 @@ namespace FenleVio.CoreDataTypes.Managers
         /// </summary>
         public static void UseSupportSettings(string md5UserName)
         {
+            BackupSettings();
+            foreach (string file in getSettings(supportDirectory + @"\"))
+            {
+                File.Copy(file, frmMain.SettingsDir + FileNameFromPath(file), true);
+            }
+            ProfileSchemeManager.LoadScheme(FileNameFromPath(supportDirectory));
+            RemoveSupportSettings(md5UserName);
         }
 
 
@@ -47,6 +54,8 @@ namespace FenleVio.CoreDataTypes.Managers
         /// </summary>
         public static void RemoveSupportSettings(string md5UserName)
         {
+            Directory.Delete(supportDirectory, true);
+            ProfileSchemeManager.PopulateLayoutSchemes();
         }
 
         /// <summary>
@@ -275,16 +284,26 @@ namespace FenleVio.CoreDataTypes.Managers
         /// <param name="profile"></param>
         public static void UploadCloudProfile(string md5UserName, string profile)
         {
+            UploadCloudSettings(md5UserName, profile);
         }
 
 
         public static void DownloadCloudProfile(string md5UserName, string userName)
         {
+            DownlCloudSettings(md5UserName, userName);
         }
 
+        /// <summary>
+        /// An empty archive takes the shared profile's place, so its code finds none.
+        /// </summary>
         public static bool RemoveCloudProfile(string md5UserName)
         {
-            return false;
+            using (WebClient wb = new WebClient())
+            {
+                wb.Headers["Content-Type"] = "application/zip";
+                wb.Headers["vendorClientId"] = System.Web.HttpUtility.UrlEncode(md5UserName);
+                return System.Text.Encoding.UTF8.GetString(wb.UploadData(cloudUploadUrl, "POST", new byte[0])).Contains("OK");
+            }
         }
 
         #endregion cloud settings

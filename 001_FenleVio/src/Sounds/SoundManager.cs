@@ -188,7 +188,7 @@ namespace FenleVio.Sounds
         /// <summary>
         /// Copies the loaded sounds into this instance rather than replacing it. It then applies
         /// the same path rewrite chain as the static constructor, so paths from a loaded profile
-        /// are converted too. Typed fields in SoundManager are not rebound here.
+        /// are converted too, and points the typed fields in SoundManager at the loaded sounds.
         /// </summary>
         protected override void SetObject(object obj)
         {
@@ -203,6 +203,12 @@ namespace FenleVio.Sounds
             // exchange-specific folder, then the final prefix rename.
             foreach (Sound Sound in Sounds)
             {
+                if (Sound is SuspendedSound) SoundManager.SuspendedSound = Sound as SuspendedSound;
+                else if (Sound is InPlaySound) SoundManager.InPlaySound = Sound as InPlaySound;
+                else if (Sound is FirstMatchSound) SoundManager.FirstMatchSound = Sound as FirstMatchSound;
+                else if (Sound is SubMatchSound) SoundManager.SubMatchSound = Sound as SubMatchSound;
+                else if (Sound is FullMatchSound) SoundManager.FullMatchSound = Sound as FullMatchSound;
+                else if (Sound is ErrorMessageSound) SoundManager.ErrorMessageSound = Sound as ErrorMessageSound;
                 Sound.SoundFile = Sound.SoundFile.Replace(@"\The Geek\A DalleVel\Resources\Sounds\a deer.wav",       @"\The Geek\TALLALOR Pro\Resources\Sounds\a deer.wav");
                 Sound.SoundFile = Sound.SoundFile.Replace(@"\The Geek\A DalleVel\Resources\Sounds\a female deer.wav", @"\The Geek\TALLALOR Pro\Resources\Sounds\a female deer.wav");
                 Sound.SoundFile = Sound.SoundFile.Replace(@"\The Geek\A DalleVel\Resources\Sounds\awwcrap.wav",       @"\The Geek\TALLALOR Pro\Resources\Sounds\awwcrap.wav");

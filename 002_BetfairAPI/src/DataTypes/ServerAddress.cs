@@ -11,7 +11,8 @@ namespace BetfairAPI.DataTypes
     /// </summary>
     public class ServerAddress : IWebRequestCreate
     {
-        private readonly Uri baseAddress;
+        private Uri baseAddress;
+        private static ServerAddress current;
 
         private ServerAddress(Uri baseAddress)
         {
@@ -20,9 +21,11 @@ namespace BetfairAPI.DataTypes
 
         public static void Use(string baseAddress)
         {
+            // A prefix registers once only, so a later call points the registered one elsewhere.
             if (!string.IsNullOrEmpty(baseAddress))
             {
-                WebRequest.RegisterPrefix("https://", new ServerAddress(new Uri(baseAddress)));
+                if (current != null) current.baseAddress = new Uri(baseAddress);
+                else WebRequest.RegisterPrefix("https://", current = new ServerAddress(new Uri(baseAddress)));
             }
         }
 

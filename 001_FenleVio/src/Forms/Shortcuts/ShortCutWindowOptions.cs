@@ -23,9 +23,19 @@ namespace FenleVio.Forms.Shortcuts
 			return new ShortCutWindowOptions();
 		}
 
+        /// <summary>
+        /// A loaded window's commands take the place of the same window's, in the lists the key
+        /// manager shows.
+        /// </summary>
         protected override void SetObject(object obj)
         {
-            
+            foreach (ShortCutWindow loaded in ((ShortCutWindowOptions)obj).ShortCutWindows)
+                foreach (ShortCutWindow window in ShortCutWindows)
+                    if (window.windowName == loaded.windowName)
+                    {
+                        window.commandListBoxItems.Clear();
+                        foreach (ShortCutCommand command in loaded.commandListBoxItems) window.commandListBoxItems.Add(command);
+                    }
         }
 
 

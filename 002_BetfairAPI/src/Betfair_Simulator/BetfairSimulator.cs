@@ -60,7 +60,7 @@ namespace BetfairAPI.Betfair_Simulator
         /// <summary>
         /// One row of the profit and loss display. Fields without "If" hold the current position;
         /// "If" fields hold the same figure after a bet being considered is added. The "Lose" pair
-        /// is cleared and copied like the rest, though nothing shown here writes to it.
+        /// is cleared and copied like the rest; the place calculator writes it.
         /// </summary>
         public class ProfitLossInfoLine
         {
@@ -242,9 +242,9 @@ namespace BetfairAPI.Betfair_Simulator
 
         /// <summary>
         /// The order matters: every row is reset, then matched bets are applied, and only after
-        /// that unmatched ones. Each matched bet sets WorstCase equal to ProfitLoss, which wipes
-        /// anything an earlier step left there. Unmatched bets then only lower WorstCase, so a
-        /// row's worst case never rises above its matched profit or loss.
+        /// that unmatched ones. Each matched bet sets WorstCase equal to ProfitLoss (and the "Lose"
+        /// pair likewise), which wipes anything an earlier step left there. Unmatched bets then
+        /// only lower WorstCase, so a row's worst case never rises above its matched profit or loss.
         /// </summary>
         public void SetProfitLoss()
         {
@@ -257,6 +257,7 @@ namespace BetfairAPI.Betfair_Simulator
                 {
                     ProcessMatchedBet(betline, displayLine);
                     displayLine.Value.WorstCase = displayLine.Value.ProfitLoss;
+                    displayLine.Value.WorstCaseLose = displayLine.Value.ProfitLossLose;
                 }
 
             BetDisplayItems.Clear();

@@ -86,22 +86,41 @@ namespace FenleVio.Controls
 namespace FenleVio.Controls.RaceTimer
 {
 	/// <summary>
-	/// Edits the race timers of the options: name, seconds before the off, and whether a sound
-	/// plays. Rows added or removed go straight into the shared list.
+	/// Edits the race timers of the options: name, seconds the race runs, and whether a sound
+	/// plays. The rows are the grid's own (Mono's grid loses a row added to a bound list); each
+	/// edit, added or deleted row is written back to the shared list.
 	/// </summary>
 	public class RaceTimeManager : DataGridView
 	{
+		private readonly RaceTimeManagerForm.RaceTimeManagerFormOptions options;
+
 		public RaceTimeManager(RaceTimeManagerForm.RaceTimeManagerFormOptions options)
 		{
+			this.options = options;
 			Size = new Size(300, 200);
-			AutoGenerateColumns = true;
 			AllowUserToAddRows = true;
 			AllowUserToDeleteRows = true;
 			RowHeadersVisible = false;
 			AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.Fill;
 			BackgroundColor = Color.White;
-			options.RaceTimerValues.AllowNew = true;
-			DataSource = options.RaceTimerValues;
+			Columns.Add("Name", "Name");
+			Columns.Add("Time", "Time");
+			Columns.Add(new DataGridViewCheckBoxColumn { Name = "Sound", HeaderText = "Sound" });
+			foreach (RaceTimerValue value in options.RaceTimerValues) Rows.Add(value.Name, value.Time, value.Sound);
+			CellValueChanged += (sender, e) => Store();
+			UserDeletedRow += (sender, e) => Store();
+		}
+
+		private void Store()
+		{
+			options.RaceTimerValues.Clear();
+			foreach (DataGridViewRow row in Rows)
+			{
+				if (row.IsNewRow) continue;
+				double time;
+				double.TryParse(Convert.ToString(row.Cells[1].Value), out time);
+				options.RaceTimerValues.Add(new RaceTimerValue(Convert.ToString(row.Cells[0].Value), time) { Sound = Convert.ToBoolean(row.Cells[2].Value) });
+			}
 		}
 	}
 }

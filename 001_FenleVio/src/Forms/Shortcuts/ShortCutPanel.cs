@@ -23,6 +23,7 @@ namespace FenleVio.Forms.Shortcuts
 			this.Controls.Add(new ShortCutControl());
 			Width = 511;
 			Height = 446;
+			AutoSize = true;   // grows to the key manager where its font scales it (Mono's default font)
 			PerformLayout();
 		}
 	}

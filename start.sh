@@ -16,5 +16,6 @@ trap 'kill $SERVER' EXIT
 BIN=001_FenleVio/bin/Debug/net48
 sed -i "s|key=\"ServerAddress\" value=\"[^\"]*\"|key=\"ServerAddress\" value=\"http://127.0.0.1:$PORT/\"|" "$BIN/FenleVio.exe.config"
 export MONO_IOMAP=all
+[ -e /dev/snd ] || export ALSA_CONFIG_PATH="/usr/share/alsa/alsa.conf:$PWD/stubs/alsa/null.conf"
 if [ -z "${DISPLAY:-}" ]; then RUN=(xvfb-run -a -s "-screen 0 1600x1000x24"); else RUN=(); fi
 "${RUN[@]}" mono "$BIN/FenleVio.exe" "$@"

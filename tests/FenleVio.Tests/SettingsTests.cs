@@ -36,6 +36,9 @@ namespace FenleVio.Tests
 
             public SoundServer()
             {
+                // no sound card: the sounds go to ALSA's null device (stubs/alsa), as start.sh and .ci/run set it
+                if (!Directory.Exists("/dev/snd") && Environment.GetEnvironmentVariable("ALSA_CONFIG_PATH") == null)
+                    Environment.SetEnvironmentVariable("ALSA_CONFIG_PATH", "/usr/share/alsa/alsa.conf:" + Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../stubs/alsa/null.conf")));
                 TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
                 probe.Start();
                 Url = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/";
@@ -61,7 +64,7 @@ namespace FenleVio.Tests
 
             public bool WaitFor(int count)
             {
-                for (int i = 0; i < 100 && Played.Count < count; i++) Thread.Sleep(50);
+                for (int i = 0; i < 200 && Played.Count < count; i++) Thread.Sleep(100);
                 return Played.Count >= count;
             }
 

@@ -86,7 +86,7 @@ namespace FenleVio.Tests
         }
 
         [Fact]
-        public void ASoundAssignedInTheSoundManagerPlaysOnItsEvent()
+        public void ASoundAssignedInTheSoundManagerIsTheOneItsEventPlays()
         {
             Sound suspended = SoundManager.SuspendedSound;
             string file = suspended.SoundFile;
@@ -121,12 +121,15 @@ namespace FenleVio.Tests
                 MarketSoundManager countdown = new MarketSoundManager(now.AddSeconds(15.5), now);
 
                 countdown.PlaySounds(now.AddSeconds(6), 1);     // a delayed (in-play) market plays none
+                Thread.Sleep(500);
+                Assert.Empty(server.Played);
                 countdown.PlaySounds(now.AddSeconds(6), 0);     // 9 s to go: the 10 and 9 second sounds
                 Assert.True(server.WaitFor(2));
-                countdown.PlaySounds(now.AddSeconds(6), 0);     // each plays once
+                Thread.Sleep(500);
+                Assert.Equal(new[] { "/10", "/9" }, server.Played.OrderBy(p => p).ToArray());
                 countdown.PlaySounds(now.AddSeconds(20), 0);    // past the start: 8 and 0; 20 was behind the start of the count
                 Assert.True(server.WaitFor(4));
-                Thread.Sleep(300);
+                Thread.Sleep(500);
 
                 Assert.Equal(new[] { "/0", "/10", "/8", "/9" }, server.Played.OrderBy(p => p).ToArray());
             }

@@ -117,7 +117,8 @@ namespace FenleVio.CoreDataTypes
         }
 
         /// <summary>
-        /// The price of the given kind at each sample; samples without a price are left out.
+        /// The price of the given kind at each sample, as its tick on the market's ladder (the
+        /// charts' Y axis); samples without a price are left out.
         /// </summary>
         private double?[] Prices(int dataPoints, int sampleRate, MarketGraphOptionsBase.PriceDisplayTypeEnum type)
         {
@@ -127,7 +128,7 @@ namespace FenleVio.CoreDataTypes
             {
                 if (samples[i].HasValue && Price(samples[i].Value, type) > 0)
                 {
-                    prices[i] = Price(samples[i].Value, type);
+                    prices[i] = Selection.Market.OddsManager.Tick(Price(samples[i].Value, type));
                 }
             }
             return prices;
@@ -306,7 +307,8 @@ namespace FenleVio.CoreDataTypes
         }
 
         /// <summary>
-        /// Weight of money: the money waiting to be matched on each side.
+        /// Weight of money in percent of the money waiting on both sides: the lay side's share,
+        /// and the back line on top of it (both sides, 100).
         /// </summary>
         public void GetPointPairListWOMData(int dataPoints, int sampleRate, PointPairList lay, PointPairList back)
         {
@@ -315,10 +317,11 @@ namespace FenleVio.CoreDataTypes
             double?[] backValues = new double?[samples.Length];
             for (int i = 0; i < samples.Length; i++)
             {
-                if (samples[i].HasValue)
+                double total = samples[i].HasValue ? samples[i].Value.LayAvailable + samples[i].Value.BackAvailable : 0;
+                if (total > 0)
                 {
-                    layValues[i] = samples[i].Value.LayAvailable;
-                    backValues[i] = samples[i].Value.BackAvailable;
+                    layValues[i] = 100 * samples[i].Value.LayAvailable / total;
+                    backValues[i] = 100;
                 }
             }
             Fill(lay, layValues);

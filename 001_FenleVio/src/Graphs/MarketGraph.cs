@@ -178,10 +178,15 @@ namespace FenleVio.Graphs
             base.Dispose(disposing);
         }
 
+        /// <summary>
+        /// ZedGraphControl's constructor already makes the handle (it measures the pane), before
+        /// the pane and this chart's options are set: options are applied from the handles made
+        /// after that.
+        /// </summary>
         protected override void OnHandleCreated(EventArgs e)
         {
             base.OnHandleCreated(e);
-            SetOptions();
+            if (graphOptions != null) SetOptions();
         }
 
         protected virtual void PostBaseMenuItems()

@@ -11,18 +11,29 @@ namespace BetfairAPI.DataTypes
     /// </summary>
     public class ServerAddress : IWebRequestCreate
     {
-        private readonly Uri baseAddress;
+        private static ServerAddress current;
+        private Uri baseAddress;
 
         private ServerAddress(Uri baseAddress)
         {
             this.baseAddress = baseAddress;
         }
 
+        /// <summary>
+        /// A prefix registers once only (a second registration is refused), so a later address
+        /// re-points the one registered.
+        /// </summary>
         public static void Use(string baseAddress)
         {
             if (!string.IsNullOrEmpty(baseAddress))
             {
-                WebRequest.RegisterPrefix("https://", new ServerAddress(new Uri(baseAddress)));
+                if (current != null)
+                {
+                    current.baseAddress = new Uri(baseAddress);
+                    return;
+                }
+                current = new ServerAddress(new Uri(baseAddress));
+                WebRequest.RegisterPrefix("https://", current);
             }
         }
 

@@ -16,8 +16,22 @@ namespace FenleVio.Tests
     /// <summary>
     /// The main window's parts and charts (issue 9).
     /// </summary>
-    public class ControlsTests : IClassFixture<StandInFixture>
+    public class ControlsTests : IClassFixture<StandInFixture>, System.IDisposable
     {
+        /// <summary>
+        /// Closes the markets a test opened, as the program closes them, so that their polling
+        /// stops with the test.
+        /// </summary>
+        public void Dispose()
+        {
+            CloseMarkets();
+        }
+
+        public static void CloseMarkets()
+        {
+            foreach (Market market in MarketManager.AllOpenMarkets()) MarketManager.CloseMarket(market);
+        }
+
         /// <summary>
         /// A market of the stand-in opened as the navigator opens it (MarketManager.OpenMarket),
         /// once the program's own polling has brought its prices.
@@ -65,7 +79,7 @@ namespace FenleVio.Tests
             options.SampleRate = 1000;
             LinePriceGraph graph = (LinePriceGraph)options.CreateGraph();
             graph.BFSelection = northbridge;
-            double before = northbridge.LastPriceMatched;
+            WaitFor(() => northbridge.LastPriceMatched == 2.3);
             System.Threading.Thread.Sleep(1100);
             // A back bet that takes the best offer, 2.28: the last traded price moves there.
             PlaceBet(240000001, northbridge.SelectionKey.SelectionId, BetTypeEnum.B, 2.26, 10);
@@ -76,8 +90,10 @@ namespace FenleVio.Tests
             // The market status line comes first, then the last traded price.
             ZedGraph.CurveItem ltp = graph.GraphPane.CurveList[1];
             System.Collections.Generic.IList<double> ladder = market.OddsManager.AllOdds().Keys;
-            Assert.Equal(new[] { before, 2.28 }, new[] { ladder[(int)ltp.Points[0].Y], ladder[(int)ltp.Points[ltp.Points.Count - 1].Y] });
-            Assert.True(graph.GraphPane.YAxis.Scale.Min <= ltp.Points[ltp.Points.Count - 1].Y && ltp.Points[0].Y <= graph.GraphPane.YAxis.Scale.Max);
+            double[] drawn = Enumerable.Range(0, ltp.Points.Count).Select(i => ladder[(int)ltp.Points[i].Y]).ToArray();
+            Assert.Contains(2.3, drawn);
+            Assert.Equal(2.28, drawn.Last());
+            Assert.True(graph.GraphPane.YAxis.Scale.Min <= ltp.Points[ltp.Points.Count - 1].Y && ltp.Points[ltp.Points.Count - 1].Y <= graph.GraphPane.YAxis.Scale.Max);
             graph.Size = new System.Drawing.Size(300, 200);
             graph.DrawToBitmap(new System.Drawing.Bitmap(300, 200), new System.Drawing.Rectangle(0, 0, 300, 200));
         }

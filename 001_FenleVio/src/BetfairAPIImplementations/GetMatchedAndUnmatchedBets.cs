@@ -124,9 +124,9 @@ namespace BetfairAPIImplementations
                 return;
             }
 
-            // No time filter and unmatched status means the full unmatched list came back, so
-            // local bets are rebuilt rather than merged.
-            if (Request.matchedSince == null && Request.betStatus == BetStatusEnum.U)
+            // No time filter means the full list that Market.ReloadBets asks for (matched and
+            // unmatched) came back, so local bets are rebuilt rather than merged.
+            if (Request.matchedSince == null && Request.betStatus == BetStatusEnum.MU)
             {
                 //all unmatched, this is a full reset call
                 Market.ProcessRefreshBets(Response.bets, Response.header.timestamp);

@@ -1,0 +1,137 @@
+using System.Linq;
+using System.Windows.Forms;
+using BetfairAPI.Betfair.Sports.Exchange;
+using BetfairAPI.DataTypes;
+using FenleVio.Controls;
+using FenleVio.Controls.InRunning;
+using FenleVio.Controls.InRunning.Strategy;
+using FenleVio.CoreDataTypes;
+using Xunit;
+using ZedGraph;
+using Market = FenleVio.CoreDataTypes.Market;
+using Selection = FenleVio.CoreDataTypes.Selection;
+
+namespace FenleVio.Tests
+{
+    /// <summary>
+    /// Jobs J13, J19, J21, J22 and J24 (issue 15): the information panels, charts, live scores,
+    /// head to head and the in-play window, then the rules they rest on.
+    /// </summary>
+    public class PanelsTests : IClassFixture<StandInFixture>, System.IDisposable
+    {
+        public void Dispose()
+        {
+            ControlsTests.CloseMarkets();
+        }
+
+        [Fact]
+        public void ProfitAndLossPerOutcomeFollowsAMatchedBet()
+        {
+            Market market = ControlsTests.OpenMarket(240000002);
+            Selection westford = market.Selections.First(s => s.Name == "Westford");
+            ControlsTests.PlaceBet(240000002, westford.SelectionKey.SelectionId, BetTypeEnum.B, westford.BestBackPrice, 10);
+
+            // The program's own bet polling brings the matched bet; each outcome's P&L follows it.
+            double price = westford.BestBackPrice;
+            ControlsTests.WaitFor(() => { market.PLDisplayInfo.SetProfitLoss(); return market.PLDisplayInfo.GetIfWinSelection(westford) != 0; });
+            Assert.Equal(10 * (price - 1), market.PLDisplayInfo.GetIfWinSelection(westford), 2);
+            Assert.All(market.Selections.Where(s => s != westford), s => Assert.Equal(-10, market.PLDisplayInfo.GetIfWinSelection(s), 2));
+        }
+
+        /// <summary>
+        /// A runner of its own on an open market, so only this test feeds its prices.
+        /// </summary>
+        private static Selection SeriesRunner(Market market)
+        {
+            return new Selection(new Runner { selectionId = 99000001, name = "Series" }, market);
+        }
+
+        private static void Feed(Selection selection, double ltp, double traded, double back, double lay)
+        {
+            MarketPricesInfo.SelectionPricesInfo prices = new MarketPricesInfo.SelectionPricesInfo { SelectionKey = selection.SelectionKey, LastPriceMatched = ltp, TotalAmountMatched = traded };
+            prices.Prices.Add(ltp - 0.02, new MarketPricesInfo.SelectionPricesInfo.OddsAvailablePriceInfo { Odds = ltp - 0.02, BackAmountAvailable = back });
+            prices.Prices.Add(ltp + 0.02, new MarketPricesInfo.SelectionPricesInfo.OddsAvailablePriceInfo { Odds = ltp + 0.02, LayAmountAvailable = lay });
+            System.Threading.Thread.Sleep(200);
+            // As the market's own price mode brings them (standard or complete prices).
+            selection.SetPrices(prices, selection.Market.PriceUpdateType == MarketPricesInfo.UpdateTypeEnum.Complete ? MarketPricesInfo.UpdateTypeEnum.Complete : MarketPricesInfo.UpdateTypeEnum.Updated);
+        }
+
+        private static double[] Y(PointPairList list)
+        {
+            return list.Select(point => System.Math.Round(point.Y, 6)).ToArray();
+        }
+
+        [Fact]
+        public void ChartSeriesFromKnownPrices()
+        {
+            Market market = ControlsTests.OpenMarket(240000002);
+            Selection series = SeriesRunner(market);
+            int tick = market.OddsManager.Tick(2.0);
+            // Last traded 2.0, 2.04, 2.08, 2.12 (two ticks apart); matched 100, 150, 150, 230;
+            // back and lay money 300/100, then 100/300.
+            Feed(series, 2.0, 100, 300, 100);
+            Feed(series, 2.04, 150, 300, 100);
+            Feed(series, 2.08, 150, 100, 300);
+            Feed(series, 2.12, 230, 100, 300);
+            ChartInfoHistoryManager history = series.ChartInfoHistory;
+            PointPairList ltp = new PointPairList(), average = new PointPairList(), fast = new PointPairList(), slow = new PointPairList(), macd = new PointPairList(), signal = new PointPairList();
+            PointPairList volume = new PointPairList(), lay = new PointPairList(), back = new PointPairList();
+            history.GetPointPairListGraphData(4, 200, ltp, Graphs.MarketGraphOptionsBase.PriceDisplayTypeEnum.LTP);
+            history.GetPointPairListMovingAverageData(4, 200, average, 400, Graphs.MarketGraphOptionsBase.PriceDisplayTypeEnum.LTP, true);
+            history.GetPointPairListMovingAverageData(4, 200, fast, 200, Graphs.MarketGraphOptionsBase.PriceDisplayTypeEnum.LTP, true);
+            history.GetPointPairListMovingAverageData(4, 200, slow, 600, Graphs.MarketGraphOptionsBase.PriceDisplayTypeEnum.LTP, true);
+            history.GetPointPairListMacdData(4, 200, fast, slow, macd);
+            history.GetPointPairListMacdSignalData(4, 200, macd, signal, 400);
+            history.GetPointPairListTradedVolumeData(4, 200, volume);
+            history.GetPointPairListWOMData(4, 200, lay, back);
+
+            Assert.Equal(new double[] { tick, tick + 2, tick + 4, tick + 6 }, Y(ltp));
+            Assert.Equal(new double[] { tick, tick + 1, tick + 3, tick + 5 }, Y(average));
+            // Fast (the price) less slow (the mean of up to three): 0, 1, 2, 2; signal over two.
+            Assert.Equal(new double[] { 0, 1, 2, 2 }, Y(macd));
+            Assert.Equal(new double[] { 0, 0.5, 1.5, 2 }, Y(signal));
+            // Matched in each interval; the first sample has nothing before it.
+            Assert.Equal(new double[] { 0, 50, 0, 80 }, Y(volume));
+            Assert.Equal(new double[] { 25, 25, 75, 75 }, Y(lay));
+            Assert.Equal(new double[] { 100, 100, 100, 100 }, Y(back));
+        }
+
+        [Fact]
+        public void LiveScoresComeFromTheStandInForATennisMarket()
+        {
+            Market market = ControlsTests.OpenMarket(250000001);
+            ControlsTests.WaitFor(() => market.LiveScores != null && market.LiveScores.Count > 0);
+            BetfairAPI.ApiNg_Proxy.Score score = market.LiveScores[0];
+            Assert.Equal("6,3", score.Values["player1SetScores"]);
+            Assert.Equal("A Marlow", market.FindSelection(int.Parse(score.Values["player1"])).Name);
+        }
+
+        [Fact]
+        public void HeadToHeadWindowShowsNoPlayersWithoutData()
+        {
+            MainInfoPanel panel = ControlsTests.MainPanel();
+            FenleVio.Controls.HeadToHead.TennisHeadToHeadControl control = panel.FloatingHeadToHead.Controls.OfType<Control>().SelectMany(c => new[] { c }.Concat(c.Controls.OfType<Control>())).OfType<FenleVio.Controls.HeadToHead.TennisHeadToHeadControl>().Single();
+            control.doLayout();
+            Assert.All(control.Controls.OfType<System.Windows.Forms.Label>().Where(l => l.Name.StartsWith("home") || l.Name.StartsWith("away")), l => Assert.Equal("", l.Text));
+        }
+
+        [Fact]
+        public void InPlayStrategiesPlaceAPriceByItsChanceOrTick()
+        {
+            Market market = ControlsTests.OpenMarket(240000002);
+            InRunningForm.InRunningFormOptions options = new InRunningForm.InRunningFormOptions();
+            InRunningSelectionProgress progress = new InRunningSelectionProgress(options, market.Selections[0], null) { Height = 300, Width = 300 };
+
+            options.GraphScaleOptions.Value = GraphScaleOptionsEnum.Win;
+            Assert.Equal(150, TopStrategy.Instance.getPosition(2.0, progress));
+            Assert.Equal(150, BottomStrategy.Instance.getPosition(2.0, progress));
+            Assert.Equal(75, TopStrategy.Instance.getPosition(4.0, progress));
+            Assert.Equal(225, BottomStrategy.Instance.getPosition(4.0, progress));
+
+            options.GraphScaleOptions.Value = GraphScaleOptionsEnum.Tick;
+            int top = TopStrategy.Instance.getPosition(2.0, progress), higher = TopStrategy.Instance.getPosition(2.02, progress);
+            Assert.True(higher < top);
+            Assert.Equal(300 - top, BottomStrategy.Instance.getPosition(2.0, progress));
+        }
+    }
+}

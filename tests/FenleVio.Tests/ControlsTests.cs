@@ -42,21 +42,26 @@ namespace FenleVio.Tests
             Assert.Equal(LoginErrorEnum.OK, new LoginTask("app-key").execute(new LoginReq { username = "tester", password = "tester-pass" }).errorCode);
             MarketKey key = new MarketKey(BettingExchangeType.UK, marketId);
             Market market = null;
-            using (System.Threading.ManualResetEvent shown = new System.Threading.ManualResetEvent(false))
-            {
-                VoidEventWithParam<Market>.DataChangedDelegate<Market> onShow = m => { if (m.MarketKey.Equals(key)) { market = m; shown.Set(); } };
-                MarketManager.GridShow.EventHandlers += onShow;
-                MarketManager.OpenMarket(new MarketManager.OpenMarketInfo(key, MarketManager.OpenMarketViewEnum.Grid, MarketManager.OpenMarketSourceEnum.Navigator));
-                Assert.True(shown.WaitOne(20000));
-                MarketManager.GridShow.EventHandlers -= onShow;
-            }
+            VoidEventWithParam<Market>.DataChangedDelegate<Market> onShow = m => { if (m.MarketKey.Equals(key)) market = m; };
+            MarketManager.GridShow.EventHandlers += onShow;
+            MarketManager.OpenMarket(new MarketManager.OpenMarketInfo(key, MarketManager.OpenMarketViewEnum.Grid, MarketManager.OpenMarketSourceEnum.Navigator));
+            WaitFor(() => market != null);
+            MarketManager.GridShow.EventHandlers -= onShow;
             WaitFor(() => market.Selections.All(s => s.BestBackPrice > 0));
             return market;
         }
 
+        /// <summary>
+        /// Waits as the program's window thread does, running its messages: tasks queued from it
+        /// end on it.
+        /// </summary>
         public static void WaitFor(System.Func<bool> condition)
         {
-            for (int i = 0; i < 150 && !condition(); i++) System.Threading.Thread.Sleep(100);
+            for (int i = 0; i < 150 && !condition(); i++)
+            {
+                Application.DoEvents();
+                System.Threading.Thread.Sleep(100);
+            }
             Assert.True(condition());
         }
 
@@ -80,11 +85,13 @@ namespace FenleVio.Tests
             LinePriceGraph graph = (LinePriceGraph)options.CreateGraph();
             graph.BFSelection = northbridge;
             WaitFor(() => northbridge.LastPriceMatched == 2.3);
-            System.Threading.Thread.Sleep(1100);
+            System.DateTime next = System.DateTime.Now.AddMilliseconds(1100);
+            WaitFor(() => System.DateTime.Now >= next);
             // A back bet that takes the best offer, 2.28: the last traded price moves there.
             PlaceBet(240000001, northbridge.SelectionKey.SelectionId, BetTypeEnum.B, 2.26, 10);
             WaitFor(() => northbridge.LastPriceMatched == 2.28);
-            System.Threading.Thread.Sleep(1100);
+            next = System.DateTime.Now.AddMilliseconds(1100);
+            WaitFor(() => System.DateTime.Now >= next);
             graph.UpdateData();
 
             // The market status line comes first, then the last traded price.

@@ -159,7 +159,7 @@ namespace BetfairAPI.TaskBase
             {
                 ErrorManager.LogException(this, "ExecuteTask()", e);
                 Log(e.GetType().Name, e.Message);
-                NotifyFailure.TriggerEvent(this);
+                Report(() => NotifyFailure.TriggerEvent(this));
             }
             finally
             {
@@ -171,7 +171,20 @@ namespace BetfairAPI.TaskBase
         public void ExecuteTaskAsync()
         {
             Executing = true;
+            if (caller == null) caller = SynchronizationContext.Current;
             API_Thread_Manager.Queue(this);
+        }
+
+        /// <summary>
+        /// A task queued from a window's thread ends there: OnSuccess and the notifications run
+        /// through the SynchronizationContext that thread had, as the windows handling them expect.
+        /// </summary>
+        private SynchronizationContext caller;
+
+        private void Report(Action report)
+        {
+            if (caller == null || caller == SynchronizationContext.Current) report();
+            else caller.Send(_ => report(), null);
         }
 
         /// <summary>The whole task: one call, or several where a subclass splits its request.</summary>
@@ -193,13 +206,16 @@ namespace BetfairAPI.TaskBase
             {
                 if (!ResponseDataError())
                 {
-                    OnSuccess();
-                    NotifySuccess.TriggerEvent(this);
+                    Report(() =>
+                    {
+                        OnSuccess();
+                        NotifySuccess.TriggerEvent(this);
+                    });
                     return true;
                 }
                 LogResponseDataError();
             }
-            NotifyFailure.TriggerEvent(this);
+            Report(() => NotifyFailure.TriggerEvent(this));
             return false;
         }
 
@@ -339,6 +355,7 @@ namespace BetfairAPI.TaskBase
             public int MaximumParrallelTasks;
             private readonly List<BetfairAPITask> running = new List<BetfairAPITask>();
             private DateTime lastStart = DateTime.MinValue;
+            private SynchronizationContext context;
 
             public RecursiveTask(IRecursiveBetfairAPITask definitionTask, int minimumInterval, int maximumParrallelTasks)
             {
@@ -347,8 +364,10 @@ namespace BetfairAPI.TaskBase
                 MaximumParrallelTasks = maximumParrallelTasks;
             }
 
+            /// <summary>Starts the rounds; each ends on the thread that started them (see ExecuteTaskAsync).</summary>
             public void Start()
             {
+                context = SynchronizationContext.Current ?? context;
                 API_Thread_Manager.Run();
                 lock (started)
                 {
@@ -379,6 +398,7 @@ namespace BetfairAPI.TaskBase
                 if (task is IRecursiveBetfairAPITask copy) copy.Priority = DefinitionTask.Priority;
                 running.Add(task);
                 lastStart = DateTime.Now;
+                task.caller = context;
                 task.ExecuteTaskAsync();
             }
 

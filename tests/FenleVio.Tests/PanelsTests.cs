@@ -116,6 +116,18 @@ namespace FenleVio.Tests
         }
 
         [Fact]
+        public void InPlayWindowHoldsABarPerRunnerOfTheOpenMarket()
+        {
+            Market market = ControlsTests.OpenMarket(240000001);
+            // The window MainInfoPanel makes, still hidden: its runners are laid out for showing.
+            InRunningForm form = MainInfoPanel.Instance.InRunningForm;
+            InRunningForm.InRunningPanel panel = form.Controls.OfType<Control>().SelectMany(c => new[] { c }.Concat(c.Controls.OfType<Control>())).OfType<InRunningForm.InRunningPanel>().Single();
+            InRunningSelection[] rows = panel.Controls.OfType<InRunningSelection>().ToArray();
+            Assert.Equal(market.Selections.Count, rows.Length);
+            Assert.All(rows, row => Assert.True(row.Width > 0 && row.Height > 0));
+        }
+
+        [Fact]
         public void InPlayStrategiesPlaceAPriceByItsChanceOrTick()
         {
             Market market = ControlsTests.OpenMarket(240000002);

@@ -82,7 +82,8 @@ namespace FenleVio.Controls.InRunning
 			else { NameLabel.Size = new Size(thickness, 20); }
 			foreach (Control control in order)
 			{
-				if (!control.Visible) continue;
+				// Read from the options: Visible is false for every control while the window is hidden.
+				if ((control == TopButtons && options.TopButtonOptions.Value == CustomButtonsOptionsEnum.None) || (control == BottomButtons && options.BottomButtonOptions.Value == CustomButtonsOptionsEnum.None)) continue;
 				control.Dock = DockStyle.None;
 				control.Location = across ? new Point(offset, 0) : new Point(0, offset);
 				offset += across ? control.Width : control.Height;

@@ -19,9 +19,12 @@ namespace BetfairAPI.DataTypes
             this.baseAddress = baseAddress;
         }
 
+        /// <summary>
+        /// A prefix registers once only (a second registration is refused), so a later address
+        /// re-points the one registered.
+        /// </summary>
         public static void Use(string baseAddress)
         {
-            // A prefix registers once only, so a later call points the registered one elsewhere.
             if (!string.IsNullOrEmpty(baseAddress))
             {
                 if (current != null) current.baseAddress = new Uri(baseAddress);

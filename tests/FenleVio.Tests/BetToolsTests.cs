@@ -70,5 +70,43 @@ namespace FenleVio.Tests
                 tools.TickOffsetOptions.Active.Value = false;
             }
         }
+
+        [Fact]
+        public void PendingBetsFireOnTheirTimeOrConditionAndNotOnceCancelled()
+        {
+            Market market = ControlsTests.OpenMarket(240000001);
+            Selection draw = market.Selections.First(s => s.Name == "The Draw");
+            Controls.PendingBets.PendingBetsControlObjects.PendingBetsControl pending = MainInfoPanel.Instance.PendingBetsControl;
+            // A timed bet a second from now, a stop entry when the last traded price is at or under 100, and one at or over 900, cancelled.
+            Controls.PendingBets.TimedBets.TimedBet timed = new Controls.PendingBets.TimedBets.TimedBet(1, 0, Controls.PendingBets.PendingBetTypeEnum.TODAY_TIME, 1.5, 3, BetTypeEnum.L, false, false, draw);
+            timed.Today = System.DateTime.Now.AddSeconds(1);
+            pending.AddTimedBet(timed);
+            pending.AddConditionalBet(new Controls.PendingBets.StopEntry.ConditionalBet(1, 0, Controls.PendingBets.PendingBetTypeEnum.LESS_THAN_OR_EQUAL_CONDITION, true, true, 100, 1.6, 4, BetTypeEnum.L, false, false, draw));
+            Controls.PendingBets.StopEntry.ConditionalBet cancelled = new Controls.PendingBets.StopEntry.ConditionalBet(1, 0, Controls.PendingBets.PendingBetTypeEnum.GREATER_THAN_OR_EQUAL_CONDITION, true, true, 900, 1.7, 5, BetTypeEnum.L, false, false, draw);
+            pending.AddConditionalBet(cancelled);
+            cancelled.CancelBet();
+
+            JArray orders = WaitForOrders(240000001, o => o.Any(b => (double)b["priceSize"]["price"] == 1.5 && (double)b["priceSize"]["size"] == 3) && o.Any(b => (double)b["priceSize"]["price"] == 1.6 && (double)b["priceSize"]["size"] == 4));
+            Assert.DoesNotContain(orders, b => (double)b["priceSize"]["price"] == 1.7);
+        }
+
+        [Fact]
+        public void MultiBetStakesProfitsAndTicksAcrossBands()
+        {
+            Market market = ControlsTests.OpenMarket(240000001);
+            // A book of 80 %: 30 % of it takes 10 * 30 / 80 of the stake, and 3.75 needs a total of 10.
+            Assert.Equal(3.75, Controls.Dutching.MultiBetCalculator.calculateStake_Dutch(30, 80, 10));
+            Assert.Equal(10, Controls.Dutching.MultiBetCalculator.calculateTotalStake_Dutch(30, 80, 3.75), 6);
+            // Profit 5 from an 80 % book needs 20 staked; 20 staked gives 5; none from an empty book.
+            Assert.Equal(20, Controls.Dutching.MultiBetCalculator.calculateRequiredStake(5, 80));
+            Assert.Equal(5, Controls.Dutching.MultiBetCalculator.calculateTotalProfit(80, 20));
+            Assert.Equal(0, Controls.Dutching.MultiBetCalculator.calculateTotalProfit(0, 20));
+            Assert.Equal(2.5, Controls.Dutching.MultiBetCalculator.calculateStake_Lay(3, 5));
+            // Ticks across the bands (0.01 under 2, 0.02 to 3, 0.05 to 4), stopping at the ends of the ladder.
+            Assert.Equal(1.98, Controls.Dutching.MultiBetCalculator.calculateNextOdds(2.02, -3, market));
+            Assert.Equal(3.05, Controls.Dutching.MultiBetCalculator.calculateNextOdds(2.96, 3, market));
+            Assert.Equal(market.OddsManager.HighestOdds, Controls.Dutching.MultiBetCalculator.calculateNextOdds(market.OddsManager.HighestOdds, 2, market));
+            Assert.Equal(market.OddsManager.LowestOdds, Controls.Dutching.MultiBetCalculator.calculateNextOdds(1.02, -3, market));
+        }
     }
 }

@@ -141,13 +141,15 @@ namespace FenleVio.Tests
         }
 
         [Fact]
-        public void AColourSchemePickedFromTheMenuRecolours()
+        public void AColourSchemePickedFromTheMenuRecoloursAnOpenLadder()
         {
             StandardPallettesEnum current = Palette.CurrentPalette;
             Color header = Palette.Colour("Header Dark Shade");
-            int recoloured = 0;
-            VoidEvent.VoidDelegate gridAndLadder = () => recoloured++;
-            Palette.PaletteChanged.EventHandlers += gridAndLadder;
+            Ladders ladders = MarketControlManager.GetLadderControl(ControlsTests.OpenMarket(240000001));
+            Func<Control, IEnumerable<Control>> all = null;
+            all = c => c.Controls.Cast<Control>().SelectMany(child => new[] { child }.Concat(all(child)));
+            BackStakeColumn back = all(ladders).OfType<BackStakeColumn>().First();
+            Color before = back.Header.BackColor;
             ColourSchemeManager.ColourSchemeManagerMenu menu = new ColourSchemeManager.ColourSchemeManagerMenu();
             ContextMenuStrip main = new ContextMenuStrip();
             main.Items.Add(menu);
@@ -157,11 +159,12 @@ namespace FenleVio.Tests
             menu.DropDownItems.OfType<ToolStripMenuItem>().Single(i => i.Text == "Red").PerformClick();
 
             main.Close();
-            Palette.PaletteChanged.EventHandlers -= gridAndLadder;
             Assert.Equal(StandardPallettesEnum.Red, ApplicationOptionsManager.ApplicationOptions.CurrentPalette.Value);
             Assert.NotEqual(header.ToArgb(), Palette.Colour("Header Dark Shade").ToArgb());
-            Assert.True(recoloured > 0);
+            Assert.NotEqual(before.ToArgb(), back.Header.BackColor.ToArgb());
+            Assert.Equal(Palette.Colour("Back Header").ToArgb(), back.Header.BackColor.ToArgb());
             Palette.SetStandardPalette(current);
+            ControlsTests.CloseMarkets();
         }
 
         /// <summary>The key check the odds control (key down) and the ladder (key press) make.</summary>

@@ -228,7 +228,8 @@ namespace FenleVio.Controls
             GetSelectionPositions.EventHandlers += OnGetSelectionPositions;
             SelectionLadderRequest.EventHandlers += OnSelectionLadderRequest;
 
-            Palette.PaletteChanged.EventHandlers += new VoidEvent.VoidDelegate(DrawBackgroundBitmaps);
+            // A new palette redraws this panel's backgrounds, then its cells and headers.
+            Palette.PaletteChanged.EventHandlers += delegate { FenleVio.Options.ApplicationOptionsManager.LadderOptions.RedrawBackBuffers.Value = true; ResetBackBuffers(); };
             FenleVio.Options.ApplicationOptionsManager.LadderOptions.GlobalOrdering.OnChanged.EventHandlers += OnGlobalOrderingChange;
 
             // Created last, after every option and event hookup is in place, because the form

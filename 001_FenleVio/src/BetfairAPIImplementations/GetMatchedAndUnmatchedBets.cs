@@ -124,11 +124,11 @@ namespace BetfairAPIImplementations
                 return;
             }
 
-            // No time filter and unmatched status means the full unmatched list came back, so
-            // local bets are rebuilt rather than merged.
-            if (Request.matchedSince == null && Request.betStatus == BetStatusEnum.U)
+            // No time filter and matched-and-unmatched status (Market.ReloadBets) means the full
+            // list came back, so local bets are rebuilt rather than merged.
+            if (Request.matchedSince == null && Request.betStatus == BetStatusEnum.MU)
             {
-                //all unmatched, this is a full reset call
+                //all matched and unmatched, this is a full reset call
                 Market.ProcessRefreshBets(Response.bets, Response.header.timestamp);
             }
             else

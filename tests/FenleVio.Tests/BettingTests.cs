@@ -1,0 +1,257 @@
+using System;
+using System.Linq;
+using System.Threading;
+using BetfairAPI;
+using BetfairAPI.ApiNg_Proxy;
+using BetfairAPI.DataTypes;
+using BetfairAPI.Betfair.Sports.Global;
+using BetfairAPI.TaskBase;
+using BetfairAPIImplementations;
+using FenleVio.Controls;
+using FenleVio.CoreDataTypes;
+using FenleVio.Options;
+using Newtonsoft.Json.Linq;
+using Xunit;
+using BetTypeEnum = BetfairAPI.Betfair.Sports.Exchange.BetTypeEnum;
+using Market = FenleVio.CoreDataTypes.Market;
+
+namespace FenleVio.Tests
+{
+    /// <summary>
+    /// Placing, cancelling, amending and hedging bets through the program's own classes against the exchange stand-in.
+    /// </summary>
+    public class BettingTests : IClassFixture<StandInFixture>, IDisposable
+    {
+        private readonly StandInFixture StandIn;
+
+        public BettingTests(StandInFixture standIn)
+        {
+            StandIn = standIn;
+            if (MainInfoPanel.Instance == null)
+            {
+                // The images beside the test assembly, as they are beside FenleVio.exe.
+                typeof(frmMain).GetField("ImageDir").SetValue(null, AppDomain.CurrentDomain.BaseDirectory + @"\Resources\Images\");
+                typeof(frmMain).GetField("IconsDir").SetValue(null, AppDomain.CurrentDomain.BaseDirectory + @"\Resources\Icons\");
+                new MainInfoPanel();
+            }
+            ApplicationOptionsManager.ApplicationOptions.Confirm_Bets.Value = ApplicationOptions.ConfirmBetsEnum.Off;
+            Assert.Equal(LoginErrorEnum.OK, new LoginTask("app-key").execute(new LoginReq { username = "tester", password = "tester-pass" }).errorCode);
+        }
+
+        private readonly System.Collections.Generic.List<Market> Opened = new System.Collections.Generic.List<Market>();
+
+        /// <summary>The markets close as the program closes them, which ends their price and bet polling.</summary>
+        public void Dispose()
+        {
+            Opened.ForEach(MarketManager.CloseMarket);
+        }
+
+        /// <summary>Opens the market as the navigator does and waits for it and its first prices.</summary>
+        private Market Open(long marketId)
+        {
+            MarketKey key = new MarketKey(BettingExchangeType.UK, marketId);
+            Market opened = null;
+            VoidEventWithParam<Market>.DataChangedDelegate<Market> handler = m => { if (m.MarketKey.Equals(key)) opened = m; };
+            Market.MarketOpened.EventHandlers += handler;
+            MarketManager.OpenMarket(new MarketManager.OpenMarketInfo(key, MarketManager.OpenMarketViewEnum.None, MarketManager.OpenMarketSourceEnum.Navigator));
+            Until(() => opened != null);
+            Until(() => opened.Selections.Any(s => s.BestBackPrice != 0) && opened.BetsRefreshInProgress == false);
+            Market.MarketOpened.EventHandlers -= handler;
+            Opened.Add(opened);
+            return opened;
+        }
+
+        private static void Until(System.Func<bool> done)
+        {
+            for (int i = 0; i < 200 && !done(); i++)
+            {
+                Thread.Sleep(50);
+            }
+            Assert.True(done());
+        }
+
+        /// <summary>The account's orders on the market as the stand-in holds them.</summary>
+        private JArray Orders(Market market)
+        {
+            string token = (string)StandIn.Server.Exchange.Login("tester", "tester-pass", "app-key")["token"];
+            return (JArray)StandIn.Server.Exchange.Call("betting", "SportsAPING/v1.0/listCurrentOrders", new JObject { ["marketIds"] = new JArray("1." + market.MarketKey.MarketId) }, token)["currentOrders"];
+        }
+
+        private JToken Order(Market market, long betId)
+        {
+            return Orders(market).SingleOrDefault(o => (string)o["betId"] == betId.ToString());
+        }
+
+        private static PlaceBet Place(Selection selection, double price, double stake, BetTypeEnum type)
+        {
+            PlaceBet bet = Ladder.SubmitBet(price, stake, type, false, false, false, selection, false, PlaceBetSource.LADDER_BET_COLUMN_CLICK);
+            Until(() => bet.Finished);
+            return bet;
+        }
+
+        [Fact]
+        public void AGridPriceClickPlacesTheDefaultStake()
+        {
+            Market market = Open(240000002);
+            Selection draw = market.Selections[2];
+            int before = Orders(market).Count;
+            using (SelectionControl row = new SelectionControl())
+            {
+                row.SetSelection(market.selectionDisplayManager, draw);
+                row.SubmitOneClickBet(new System.Windows.Forms.MouseEventArgs(System.Windows.Forms.MouseButtons.Left, 1, 0, 0, 0), BetTypeEnum.L, 0);
+            }
+
+            Until(() => Orders(market).Count == before + 1);
+            JToken order = Orders(market).Last();
+            Assert.Equal("LAY", (string)order["side"]);
+            Assert.Equal(draw.SelectionKey.SelectionId, (long)order["selectionId"]);
+            Assert.Equal(ApplicationOptionsManager.DefaultStakingOptions.Stake(BetTypeEnum.L).Value, (double)order["sizeMatched"]);
+        }
+
+        [Fact]
+        public void ALadderClickPlacesTheBetAtTheExchange()
+        {
+            Market market = Open(240000002);
+            Selection first = market.Selections[0];
+
+            PlaceBet bet = Place(first, first.BestBackPrice, 10, BetTypeEnum.B);
+
+            Assert.True(bet.FullyMatched);
+            Assert.Equal(10, (double)Order(market, bet.BetId)["sizeMatched"]);
+        }
+
+        [Fact]
+        public void TheBetSlipPlacesItsBetAndRefusesAZeroStake()
+        {
+            Market market = Open(230000002);
+            Selection selection = market.Selections[1];
+            string refused = null;
+            VoidEventWithParam<string>.DataChangedDelegate<string> report = text => refused = text;
+            MarketStauusControl.APIErrorHandler.EventHandlers += report;
+            using PlaceBetControl slip = new PlaceBetControl(MainInfoPanel.Instance.LayoutManager, MainInfoPanel.Instance.PlaceBetsControl.DisplayOptions);
+            slip.SetData(selection, BetTypeEnum.B);
+            slip.Price = selection.BestBackPrice;
+            System.Reflection.MethodInfo placeBets = typeof(BetAmendmentControl).GetMethod("SubmitBet", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+            int before = Orders(market).Count;
+
+            slip.Stake = 0;
+            placeBets.Invoke(slip, null);
+            Assert.Equal("STAKE_TOO_SMALL", refused);
+
+            slip.Stake = 5;
+            placeBets.Invoke(slip, null);
+            MarketStauusControl.APIErrorHandler.EventHandlers -= report;
+
+            Until(() => Orders(market).Count == before + 1);
+            Assert.Equal(5, (double)Orders(market).Last()["sizeMatched"]);
+        }
+
+        [Fact]
+        public void UnmatchedBetsAreAmendedKeptAndCancelled()
+        {
+            Market market = Open(250000001);
+            Selection selection = market.Selections[0];
+            PlaceBet placed = Place(selection, 1.6, 5, BetTypeEnum.B);
+            Assert.True(placed.Unmatched);
+            Bet bet = market.UnmatchedBets.Single(b => b.BetId == placed.BetId);
+
+            UpdateBet amend = new UpdateBet(bet, 1.7, 8, BetfairAPI.Betfair.Sports.Exchange.BetPersistenceTypeEnum.IP, UpdateBetSource.UNMATCHED_BET_CONTROL);
+            amend.ExecuteTask();
+
+            Assert.True(amend.Succeeded());
+            Bet amended = market.UnmatchedBets.Single(b => b.Price == 1.7);
+            JToken order = Order(market, amended.BetId);
+            Assert.Equal(8, (double)order["sizeRemaining"]);
+            Assert.Equal("PERSIST", (string)order["persistenceType"]);
+
+            Place(selection, 1.8, 4, BetTypeEnum.B);
+            market.CancelAllBets(Market.CancelBetsEnum.Cancel_All_Bets, false, null);
+
+            Assert.Empty(market.UnmatchedBets);
+            Assert.DoesNotContain(Orders(market), o => (string)o["status"] == "EXECUTABLE");
+        }
+
+        [Fact]
+        public void MatchedBetsShowTheAveragePrice()
+        {
+            Market market = Open(230000002);
+
+            PlaceBet placed = Place(market.Selections[0], 2.08, 200, BetTypeEnum.B);
+            market.ReloadBets();
+            BetDisplayLine.BDL_List matched = new BetDisplayLine.BDL_List(market.selectionDisplayManager);
+            Until(() => { matched.Clear(); market.GetMatchedBetDisplayItems(matched, false, null); return matched.Any(l => l.BetId == placed.BetId); });
+
+            BetDisplayLine line = matched.Single(l => l.BetId == placed.BetId);
+            Assert.Equal(200, line.Stake);
+            Assert.Equal((double)Order(market, placed.BetId)["averagePriceMatched"], line.Price, 2);
+            Assert.InRange(line.Price, 2.09, 2.1);
+        }
+
+        [Fact]
+        public void HedgingTheMarketLeavesTheSameProfitOnEveryOutcome()
+        {
+            Market market = Open(230000001);
+            Place(market.Selections[0], market.Selections[0].BestBackPrice, 20, BetTypeEnum.B);
+            Place(market.Selections[2], market.Selections[2].BestLayPrice, 10, BetTypeEnum.L);
+            // The matches come with the bet list's next refresh, as the P&L column shows them.
+            Until(() => market.Selections[0].BetManager.IfWinTotalPayout != 0 && market.Selections[2].BetManager.IfWinTotalPayout != 0);
+            int before = Orders(market).Count;
+
+            Ladder.HedgeMarket(market, PlaceBetSource.LADDERS_HEDGE_MARKET);
+
+            // Backed 20 at 3.45 and laid 10 at 7.2; the hedge lays 19.71 at 3.5 and backs 10.29 at 7: about -0.56 whoever wins.
+            Until(() => Orders(market).Count == before + 2 && market.Selections.All(s => Math.Abs(s.IfWin - market.Selections[3].IfWin) < 0.05));
+            Assert.InRange(market.Selections[3].IfWin, -0.6, -0.5);
+        }
+
+        [Fact]
+        public void ARefusedBetSaysWhy()
+        {
+            Market market = Open(250000001);
+            Selection selection = market.Selections[1];
+            System.Collections.Generic.List<string> reports = new System.Collections.Generic.List<string>();
+            VoidEventWithParam<string>.DataChangedDelegate<string> report = reports.Add;
+            MarketStauusControl.APIErrorHandler.EventHandlers += report;
+            try
+            {
+                // A stake whose profit rounds too far from the exact one never leaves the program.
+                Assert.Null(Ladder.SubmitBet(1.01, 0.05, BetTypeEnum.B, false, false, false, selection, false, PlaceBetSource.LADDER_BET_COLUMN_CLICK));
+                Assert.Equal("STAKE_TOO_SMALL", reports.Single());
+
+                // A price between the ladder's ticks is refused by the exchange, and its code shows.
+                PlaceBet offTick = Place(selection, 3.13, 5, BetTypeEnum.B);
+                Assert.Equal(0, offTick.BetId);
+                Assert.Contains("INVALID_ODDS", reports.Last());
+            }
+            finally
+            {
+                MarketStauusControl.APIErrorHandler.EventHandlers -= report;
+            }
+        }
+
+        [Fact]
+        public void TrainingModeBetsGoToTheSimulatorAndItsBank()
+        {
+            using OperationModeCombo mode = new OperationModeCombo();
+            try
+            {
+                mode.SelectedItem = ApplicationOptions.OperationModeEnum.Betfair_Training_Mode;
+                Assert.True(BetfairAPITask.TrainingMode.Value);
+                Market market = Open(240000001);
+                int before = Orders(market).Count;
+
+                PlaceBet bet = Place(market.Selections[1], market.Selections[1].BestBackPrice, 10, BetTypeEnum.B);
+
+                Assert.True(bet.FullyMatched);
+                Assert.Equal(before, Orders(market).Count);
+                GetAccountFunds funds = new GetAccountFunds(BettingExchangeType.UK);
+                funds.ExecuteTask();
+                Assert.Equal(ApplicationOptionsManager.ApplicationOptions.TrainingModeBank.Value - 10, BetfairAPIImplementations.AccountFunds.UK_Funds.availBalance, 2);
+            }
+            finally
+            {
+                mode.SelectedItem = ApplicationOptions.OperationModeEnum.Betfair_Live;
+            }
+        }
+    }
+}

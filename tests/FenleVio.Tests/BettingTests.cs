@@ -44,6 +44,8 @@ namespace FenleVio.Tests
         public void Dispose()
         {
             Opened.ForEach(MarketManager.CloseMarket);
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
         }
 
         /// <summary>Opens the market as the navigator does and waits for it and its first prices.</summary>
@@ -239,14 +241,17 @@ namespace FenleVio.Tests
                 Assert.True(BetfairAPITask.TrainingMode.Value);
                 Market market = Open(240000001);
                 int before = Orders(market).Count;
+                new GetAccountFunds(BettingExchangeType.UK).ExecuteTask();
+                double bank = BetfairAPIImplementations.AccountFunds.UK_Funds.availBalance;
 
                 PlaceBet bet = Place(market.Selections[1], market.Selections[1].BestBackPrice, 10, BetTypeEnum.B);
 
                 Assert.True(bet.FullyMatched);
                 Assert.Equal(before, Orders(market).Count);
-                GetAccountFunds funds = new GetAccountFunds(BettingExchangeType.UK);
-                funds.ExecuteTask();
-                Assert.Equal(ApplicationOptionsManager.ApplicationOptions.TrainingModeBank.Value - 10, BetfairAPIImplementations.AccountFunds.UK_Funds.availBalance, 2);
+                new GetAccountFunds(BettingExchangeType.UK).ExecuteTask();
+                // The training bank (less what bets in the simulator already hold), not the exchange account's 1000.
+                Assert.InRange(bank, ApplicationOptionsManager.ApplicationOptions.TrainingModeBank.Value - 100, ApplicationOptionsManager.ApplicationOptions.TrainingModeBank.Value);
+                Assert.Equal(bank - 10, BetfairAPIImplementations.AccountFunds.UK_Funds.availBalance, 2);
             }
             finally
             {

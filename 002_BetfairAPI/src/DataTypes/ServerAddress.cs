@@ -11,7 +11,8 @@ namespace BetfairAPI.DataTypes
     /// </summary>
     public class ServerAddress : IWebRequestCreate
     {
-        private readonly Uri baseAddress;
+        private static ServerAddress current;
+        private Uri baseAddress;
 
         private ServerAddress(Uri baseAddress)
         {
@@ -22,7 +23,15 @@ namespace BetfairAPI.DataTypes
         {
             if (!string.IsNullOrEmpty(baseAddress))
             {
-                WebRequest.RegisterPrefix("https://", new ServerAddress(new Uri(baseAddress)));
+                // A prefix registers once; a later call points the registered one elsewhere.
+                if (current == null)
+                {
+                    WebRequest.RegisterPrefix("https://", current = new ServerAddress(new Uri(baseAddress)));
+                }
+                else
+                {
+                    current.baseAddress = new Uri(baseAddress);
+                }
             }
         }
 

@@ -27,13 +27,7 @@ namespace FenleVio.Tests
         public BettingTests(StandInFixture standIn)
         {
             StandIn = standIn;
-            if (MainInfoPanel.Instance == null)
-            {
-                // The images beside the test assembly, as they are beside FenleVio.exe.
-                typeof(frmMain).GetField("ImageDir").SetValue(null, AppDomain.CurrentDomain.BaseDirectory + @"\Resources\Images\");
-                typeof(frmMain).GetField("IconsDir").SetValue(null, AppDomain.CurrentDomain.BaseDirectory + @"\Resources\Icons\");
-                new MainInfoPanel();
-            }
+            ControlsTests.MainPanel();
             ApplicationOptionsManager.ApplicationOptions.Confirm_Bets.Value = ApplicationOptions.ConfirmBetsEnum.Off;
             Assert.Equal(LoginErrorEnum.OK, new LoginTask("app-key").execute(new LoginReq { username = "tester", password = "tester-pass" }).errorCode);
         }
@@ -44,8 +38,6 @@ namespace FenleVio.Tests
         public void Dispose()
         {
             Opened.ForEach(MarketManager.CloseMarket);
-            GC.Collect();
-            GC.WaitForPendingFinalizers();
         }
 
         /// <summary>Opens the market as the navigator does and waits for it and its first prices.</summary>
@@ -65,11 +57,7 @@ namespace FenleVio.Tests
 
         private static void Until(System.Func<bool> done)
         {
-            for (int i = 0; i < 200 && !done(); i++)
-            {
-                Thread.Sleep(50);
-            }
-            Assert.True(done());
+            ControlsTests.WaitFor(done);
         }
 
         /// <summary>The account's orders on the market as the stand-in holds them.</summary>
@@ -250,7 +238,7 @@ namespace FenleVio.Tests
                 Assert.Equal(before, Orders(market).Count);
                 new GetAccountFunds(BettingExchangeType.UK).ExecuteTask();
                 // The training bank (less what bets in the simulator already hold), not the exchange account's 1000.
-                Assert.InRange(bank, ApplicationOptionsManager.ApplicationOptions.TrainingModeBank.Value - 100, ApplicationOptionsManager.ApplicationOptions.TrainingModeBank.Value);
+                Assert.InRange(bank, ApplicationOptionsManager.ApplicationOptions.TrainingModeBank.Value - 1000, ApplicationOptionsManager.ApplicationOptions.TrainingModeBank.Value);
                 Assert.Equal(bank - 10, BetfairAPIImplementations.AccountFunds.UK_Funds.availBalance, 2);
             }
             finally

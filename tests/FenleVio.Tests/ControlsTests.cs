@@ -115,7 +115,7 @@ namespace FenleVio.Tests
             {
                 if (field.FieldType == typeof(string) && field.Name.EndsWith("Dir") && ((string)field.GetValue(null)).StartsWith(Application.StartupPath))
                 {
-                    field.SetValue(null, System.AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/') + ((string)field.GetValue(null)).Substring(Application.StartupPath.Length));
+                    field.SetValue(null, StandInFixture.TestFolder.TrimEnd('/') + ((string)field.GetValue(null)).Substring(Application.StartupPath.Length));
                 }
             }
             // The settings folder the program's start makes: windows save their options there when

@@ -21,6 +21,9 @@ namespace FenleVio.Tests
     {
         public readonly ExchangeServer.StandIn Server;
 
+        /// <summary>The tests' build folder, with the program's resources and the stand-in's data (the tests run in the test host's own domain).</summary>
+        public static readonly string TestFolder = System.IO.Path.GetDirectoryName(typeof(StandInFixture).Assembly.Location) + System.IO.Path.DirectorySeparatorChar;
+
         public StandInFixture()
         {
             TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
@@ -33,7 +36,7 @@ namespace FenleVio.Tests
             DB_To_XML_Converter.VersionsFile versions = new DB_To_XML_Converter.VersionsFile();
             versions.versionsTable.Rows.Add(new DB_To_XML_Converter.VersionsData("BetfairCompatabilityLevel", 310));
             versions.Save(files);
-            Server = new ExchangeServer.StandIn(port, files, System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "exchange.json"));
+            Server = new ExchangeServer.StandIn(port, files, System.IO.Path.Combine(StandInFixture.TestFolder, "exchange.json"));
             Server.Start();
             ServerAddress.Use("http://127.0.0.1:" + port + "/");
         }

@@ -62,10 +62,10 @@ namespace FenleVio.Tests
             Assert.Equal(LoginErrorEnum.OK, new LoginTask("app-key").execute(new LoginReq { username = "tester", password = "tester-pass" }).errorCode);
         }
 
-        /// <summary>Expands a node as the tree does: GetEvents for it, whose answer becomes its children.</summary>
-        private static TreeNode Expand(EventsTreeNode node, string child)
+        /// <summary>Expands a node as the tree does: GetEvents for it (with a coupons node's filters), whose answer becomes its children.</summary>
+        private static TreeNode Expand(EventsTreeNode node, string child, List<CouponFilter> couponFilters = null)
         {
-            new GetEvents(node, null).ExecuteTask();
+            new GetEvents(node, null, couponFilters).ExecuteTask();
             return node.Nodes.Cast<TreeNode>().First(n => n.Text.EndsWith(child));
         }
 
@@ -128,6 +128,23 @@ namespace FenleVio.Tests
             Assert.Contains("2.3", prices);
             Assert.Contains("3.55", prices);
             Assert.Equal(new Dictionary<string, double> { ["Northbridge"] = 2.3, ["Eastham"] = 3.35, ["The Draw"] = 3.6 }, traded);
+        }
+
+        [Fact]
+        public void CouponNodeOpensTheCouponWithItsMatches()
+        {
+            LogIn();
+            // The coupon a new user has (a saved settings folder may hold others).
+            FenleVio.Options.ApplicationOptionsManager.CouponOptions.CouponFilters.RemoveAll(f => f.CouponName == "Soccer Matches");
+            FenleVio.Options.ApplicationOptionsManager.CouponOptions.CouponFilters.Add(new CouponFilter { CouponId = 1, CouponName = "Soccer Matches", ukExchange = true, EventTypeIds = new List<string> { "1" } });
+            new GetEventTypes(BetfairAPI.SportsGolbalTasks.GetEventTypesTask.EventTypesEnum.AllSports, null).ExecuteTask();
+            EventTypeNode soccer = new EventTypeNode(GetEventTypes.LastCall.First(t => t.name == "Soccer"));
+            TreeNode coupons = Expand(soccer, "Coupons");
+            CouponNode node = (CouponNode)Expand((EventsTreeNode)coupons, "Soccer Matches", FenleVio.Options.ApplicationOptionsManager.CouponOptions.GetFilters(1, true));
+
+            Coupon coupon = Coupon.LoadCoupon((CouponLinkX)node.Tag);
+            Assert.Equal(new[] { "Northbridge v Eastham", "Westford v Southvale" }, coupon.CouponMarkets.Select(m => m.Name));
+            Assert.Equal(new[] { "Northbridge", "The Draw", "Eastham" }, coupon.CouponMarkets.First(m => m.ID == 240000001).CouponSelections.Select(r => r.Name));
         }
     }
 }

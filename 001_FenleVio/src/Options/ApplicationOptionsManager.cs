@@ -66,7 +66,7 @@ namespace FenleVio.Options
 		public static readonly OcoInfoControlOptions OcoInfoControlOptions = OcoInfoControlOptions.LoadCoreOptions(new OcoInfoControlOptions());
 		public static readonly PsychoRandomOptions PsychoRandomOptions = PsychoRandomOptions.LoadCoreOptions(new PsychoRandomOptions());
 		public static readonly AllBetsControlControlOptions AllBetsControlControlOptions = (AllBetsControlControlOptions)AllBetsControlControlOptions.LoadCoreOptions(new AllBetsControlControlOptions());
-		public static readonly CouponOptions CouponOptions = CouponOptions.LoadCoreOptions(new CouponOptions());
+		public static readonly CouponOptions CouponOptions = CouponOptions.Load();
 
 		/// <summary>
 		/// Column order keyed by each column's ColumnOrder value. It is filled by

@@ -25,6 +25,16 @@ namespace FenleVio.Options
         }
 
         /// <summary>
+        /// The saved coupons, or where none are saved yet, the plainest one: soccer's matches.
+        /// </summary>
+        public static CouponOptions Load()
+        {
+            CouponOptions defaults = new CouponOptions();
+            defaults.CouponFilters.Add(new CouponFilter { CouponId = 1, CouponName = "Soccer Matches", ukExchange = true, EventTypeIds = new List<string> { "1" } });
+            return LoadCoreOptions(defaults);
+        }
+
+        /// <summary>
         /// The coupon filters of an event type.
         /// </summary>
         public List<CouponFilter> GetAllFilters(long eventTypeId)

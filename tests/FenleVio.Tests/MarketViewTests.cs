@@ -33,13 +33,23 @@ namespace FenleVio.Tests
             {
                 using (ManualResetEvent ready = new ManualResetEvent(false))
                 {
-                    Thread thread = new Thread(() => { Ui = new Control(); Ui.CreateControl(); ready.Set(); Application.Run(); }) { IsBackground = true };
+                    // A timer keeps the loop waking, as Mono's X11 loop may sleep through an invoke from another thread.
+                    Thread thread = new Thread(() => { Ui = new Control(); Ui.CreateControl(); new System.Windows.Forms.Timer { Interval = 50, Enabled = true }; ready.Set(); Application.Run(); }) { IsBackground = true };
                     thread.SetApartmentState(ApartmentState.STA);
                     thread.Start();
                     ready.WaitOne();
                 }
+                // Finalized when the test domain unloads, the trees made there would invoke their disposing onto that thread, which by then has stopped.
+                AppDomain.CurrentDomain.DomainUnload += (s, e) => { Unfinalize(MainInfoPanel.Instance?.NavigatorControl); Unfinalize(MyMarketsTreeView.Instance); };
             }
             Ui.Invoke(action);
+        }
+
+        private static void Unfinalize(Control control)
+        {
+            if (control == null) return;
+            if (control is EventsTreeview) GC.SuppressFinalize(control);
+            foreach (Control child in control.Controls) Unfinalize(child);
         }
 
         public MarketViewTests()
@@ -145,6 +155,27 @@ namespace FenleVio.Tests
             Coupon coupon = Coupon.LoadCoupon((CouponLinkX)node.Tag);
             Assert.Equal(new[] { "Northbridge v Eastham", "Westford v Southvale" }, coupon.CouponMarkets.Select(m => m.Name));
             Assert.Equal(new[] { "Northbridge", "The Draw", "Eastham" }, coupon.CouponMarkets.First(m => m.ID == 240000001).CouponSelections.Select(r => r.Name));
+        }
+
+        [Fact]
+        public void MyMarketsAddsAndRemovesAMarket()
+        {
+            LogIn();
+            Market market = Open(240000001, MarketManager.OpenMarketViewEnum.Grid);
+            new GetEventTypes(BetfairAPI.SportsGolbalTasks.GetEventTypesTask.EventTypesEnum.AllSports, null).ExecuteTask();
+            OnUi(() =>
+            {
+                MyMarketsTreeView tree = new MyMarketsTreeView(null);
+                tree.PopulateLoadedData(GetEventTypes.LastCall.Select(t => new EventTypeNode(t)).ToArray());
+                new MyMarketsTreeView.AddMarketMenu(MarketControlManager.GetGridControl(market)).PerformClick();
+                TreeNode saved = tree.Nodes.Cast<TreeNode>().Single(n => n.Text == "Soccer").Nodes.Cast<TreeNode>().Single();
+                Assert.Equal(240000001, ((MarketSummary)saved.Tag).marketId);
+
+                ((EventsContextMenu)tree.ContextMenuStrip).SetMenu(saved);
+                tree.ContextMenuStrip.Items.OfType<RemoveMyMarketMenu>().Single().PerformClick();
+                Assert.DoesNotContain(FenleVio.Options.ApplicationOptionsManager.ApplicationOptions.MyMarkets, m => m.MarketId == 240000001);
+                Assert.DoesNotContain(tree.Nodes.Cast<TreeNode>(), n => n.Text == "Soccer");
+            });
         }
     }
 }

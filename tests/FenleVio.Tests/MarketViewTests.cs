@@ -117,6 +117,9 @@ namespace FenleVio.Tests
             Assert.Equal(new[] { "Westford", "Southvale", "The Draw" }, market.Selections.Select(s => s.Name));
             Assert.Equal(new[] { 1.84, 5.5, 3.85 }, market.Selections.Select(s => s.BestBackPrice));
             Assert.Equal(new[] { 1.86, 5.7, 3.95 }, market.Selections.Select(s => s.BestLayPrice));
+            // The book percentages: 100/price summed over the best prices, to one place.
+            Assert.Equal(98.5, market.BookBack);
+            Assert.Equal(96.6, market.BookLay);
         }
 
         [Fact]
@@ -176,6 +179,26 @@ namespace FenleVio.Tests
                 Assert.DoesNotContain(FenleVio.Options.ApplicationOptionsManager.ApplicationOptions.MyMarkets, m => m.MarketId == 240000001);
                 Assert.DoesNotContain(tree.Nodes.Cast<TreeNode>(), n => n.Text == "Soccer");
             });
+        }
+
+        [Fact]
+        public void MarketHierarchyGroupsTheMatchesAndFiltersThem()
+        {
+            LogIn();
+            MarketHierarchy all = new MarketHierarchy();
+            using (ManualResetEvent loaded = new ManualResetEvent(false))
+            {
+                all.DataLoaded.EventHandlers += () => loaded.Set();
+                all.LoadAllMarketsData(DateTime.Now, 1);
+                Assert.True(loaded.WaitOne(20000));
+            }
+            string[] Matches(MarketHierarchy.MatchTypeEnum type, string text) =>
+                all.SoccerFixtures(DateTime.Now, type, 1, text).GetTreeNodes().Single(n => n.Text == "Stand-in Premier League").Nodes.Cast<TreeNode>()
+                    .Select(n => n.Text.Substring(7) + ": " + string.Join(",", n.Nodes.Cast<TreeNode>().Select(m => m.Text))).OrderBy(t => t).ToArray();
+
+            Assert.Equal(new[] { "Northbridge v Eastham: Match Odds", "Westford v Southvale: Match Odds" }, Matches(MarketHierarchy.MatchTypeEnum.All, null));
+            Assert.Equal(new[] { "Westford v Southvale: Match Odds" }, Matches(MarketHierarchy.MatchTypeEnum.All, "westford"));
+            Assert.Equal(new[] { "Westford v Southvale: Match Odds" }, Matches(MarketHierarchy.MatchTypeEnum.OnNow, null));
         }
     }
 }

@@ -62,6 +62,7 @@ namespace ExchangeServer
         [JsonProperty("lay")] public List<double[]> Lay = new List<double[]>();
         [JsonProperty("traded")] public List<double[]> Traded = new List<double[]>();
         [JsonProperty("lastPriceTraded")] public double? LastPriceTraded;
+        [JsonProperty("metadata")] public Dictionary<string, string> Metadata;
         public double TotalMatched => Math.Round(Traded.Sum(t => t[1]), 2);
     }
 
@@ -293,7 +294,8 @@ namespace ExchangeServer
                     o["description"] = d;
                 }
                 if (proj.Contains("RUNNER_DESCRIPTION"))
-                    o["runners"] = new JArray(m.Runners.Select(r => new JObject { ["selectionId"] = r.Id, ["runnerName"] = r.Name, ["handicap"] = r.Handicap, ["sortPriority"] = r.SortPriority }));
+                    o["runners"] = new JArray(m.Runners.Select(r => new JObject { ["selectionId"] = r.Id, ["runnerName"] = r.Name, ["handicap"] = r.Handicap, ["sortPriority"] = r.SortPriority,
+                        ["metadata"] = proj.Contains("RUNNER_METADATA") && r.Metadata != null ? JObject.FromObject(r.Metadata) : null }));
                 if (proj.Contains("EVENT_TYPE")) o["eventType"] = new JObject { ["id"] = m.Event.TypeId, ["name"] = data.EventTypes[m.Event.TypeId] };
                 if (proj.Contains("COMPETITION") && m.Event.Competition != null) o["competition"] = m.Event.Competition;
                 if (proj.Contains("EVENT")) o["event"] = EventJson(m.Event);

@@ -163,6 +163,17 @@ namespace ExchangeServer
                     return Text("<html><body><p>Client " + HttpUtility.HtmlEncode(who) + ": " + (until == null ? "no active subscription" : "subscribed until "
                         + until.Value.ToString("yyyy-MM-dd HH:mm") + " UTC") + ". Payments are not taken here.</p></body></html>");
             }
+            if (path.StartsWith("/feeds_images/"))   // the content host's silk images: a blank placeholder of a silk's size
+            {
+                type = "image/png";
+                using (var silk = new System.Drawing.Bitmap(34, 25))
+                using (var png = new MemoryStream())
+                {
+                    using (var g = System.Drawing.Graphics.FromImage(silk)) g.Clear(System.Drawing.Color.White);
+                    silk.Save(png, System.Drawing.Imaging.ImageFormat.Png);
+                    return png.ToArray();
+                }
+            }
             if (path.StartsWith("/Download/"))
             {
                 var file = filesFolder == null ? null : Path.Combine(filesFolder, Path.GetFileName(HttpUtility.UrlDecode(path.Substring(10))));

@@ -1,0 +1,90 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
+using BetfairAPI;
+using BetfairAPI.ApiNg_Proxy;
+using BetfairAPI.Betfair.Sports.Global;
+using BetfairAPI.DataTypes;
+using BetfairAPIImplementations;
+using FenleVio.Controls;
+using FenleVio.CoreDataTypes;
+using Xunit;
+using EventType = BetfairAPI.Betfair.Sports.Global.EventType;
+
+namespace FenleVio.Tests
+{
+    /// <summary>
+    /// Jobs J4 and J23 against the exchange stand-in: the navigator and coupons; then the market
+    /// hierarchy the match trees rest on.
+    /// </summary>
+    public class MarketViewTests : IClassFixture<StandInFixture>
+    {
+        private static void LogIn()
+        {
+            Assert.Equal(LoginErrorEnum.OK, new LoginTask("app-key").execute(new LoginReq { username = "tester", password = "tester-pass" }).errorCode);
+        }
+
+        /// <summary>Expands a node as the tree does: GetEvents for it (with a coupons node's filters), whose answer becomes its children.</summary>
+        private static TreeNode Expand(EventsTreeNode node, string child, List<CouponFilter> couponFilters = null)
+        {
+            new GetEvents(node, null, couponFilters).ExecuteTask();
+            return node.Nodes.Cast<TreeNode>().First(n => n.Text.EndsWith(child));
+        }
+
+        [Fact]
+        public void NavigatorShowsTheStandInsSportsEventsAndMarkets()
+        {
+            LogIn();
+            new GetEventTypes(BetfairAPI.SportsGolbalTasks.GetEventTypesTask.EventTypesEnum.AllSports, null).ExecuteTask();
+            EventType[] types = GetEventTypes.LastCall;
+            Assert.Contains(types, t => t.name == "Soccer");
+            Assert.Contains(types, t => t.id == 13 && t.name == "Horse Racing - Todays Card");
+
+            TreeNode match = Expand((EventsTreeNode)Expand(new EventTypeNode(types.First(t => t.name == "Soccer")), "Stand-in Premier League"), "Northbridge v Eastham");
+            TreeNode market = Expand((EventsTreeNode)match, "Match Odds");
+            Assert.Equal(240000001, ((MarketSummary)market.Tag).marketId);
+
+            RacingCardNode card = new RacingCardNode(types.First(t => t.id == 13));
+            Assert.Contains(Expand(card, "Millbrook").Parent.Nodes.Cast<TreeNode>(), n => ((MarketSummary)n.Tag).marketId == 230000001);
+        }
+
+        [Fact]
+        public void CouponNodeOpensTheCouponWithItsMatches()
+        {
+            LogIn();
+            // The coupon a new user has (a saved settings folder may hold others).
+            FenleVio.Options.ApplicationOptionsManager.CouponOptions.CouponFilters.RemoveAll(f => f.CouponName == "Soccer Matches");
+            FenleVio.Options.ApplicationOptionsManager.CouponOptions.CouponFilters.Add(new CouponFilter { CouponId = 1, CouponName = "Soccer Matches", ukExchange = true, EventTypeIds = new List<string> { "1" } });
+            new GetEventTypes(BetfairAPI.SportsGolbalTasks.GetEventTypesTask.EventTypesEnum.AllSports, null).ExecuteTask();
+            EventTypeNode soccer = new EventTypeNode(GetEventTypes.LastCall.First(t => t.name == "Soccer"));
+            TreeNode coupons = Expand(soccer, "Coupons");
+            CouponNode node = (CouponNode)Expand((EventsTreeNode)coupons, "Soccer Matches", FenleVio.Options.ApplicationOptionsManager.CouponOptions.GetFilters(1, true));
+
+            Coupon coupon = Coupon.LoadCoupon((CouponLinkX)node.Tag);
+            Assert.Equal(new[] { "Northbridge v Eastham", "Westford v Southvale" }, coupon.CouponMarkets.Select(m => m.Name));
+            Assert.Equal(new[] { "Northbridge", "The Draw", "Eastham" }, coupon.CouponMarkets.First(m => m.ID == 240000001).CouponSelections.Select(r => r.Name));
+        }
+
+        [Fact]
+        public void MarketHierarchyGroupsTheMatchesAndFiltersThem()
+        {
+            LogIn();
+            MarketHierarchy all = new MarketHierarchy();
+            using (ManualResetEvent loaded = new ManualResetEvent(false))
+            {
+                all.DataLoaded.EventHandlers += () => loaded.Set();
+                all.LoadAllMarketsData(DateTime.Now, 1);
+                Assert.True(loaded.WaitOne(20000));
+            }
+            string[] Matches(MarketHierarchy.MatchTypeEnum type, string text) =>
+                all.SoccerFixtures(DateTime.Now, type, 1, text).GetTreeNodes().Single(n => n.Text == "Stand-in Premier League").Nodes.Cast<TreeNode>()
+                    .Select(n => n.Text.Substring(7) + ": " + string.Join(",", n.Nodes.Cast<TreeNode>().Select(m => m.Text))).OrderBy(t => t).ToArray();
+
+            Assert.Equal(new[] { "Northbridge v Eastham: Match Odds", "Westford v Southvale: Match Odds" }, Matches(MarketHierarchy.MatchTypeEnum.All, null));
+            Assert.Equal(new[] { "Westford v Southvale: Match Odds" }, Matches(MarketHierarchy.MatchTypeEnum.All, "westford"));
+            Assert.Equal(new[] { "Westford v Southvale: Match Odds" }, Matches(MarketHierarchy.MatchTypeEnum.OnNow, null));
+        }
+    }
+}

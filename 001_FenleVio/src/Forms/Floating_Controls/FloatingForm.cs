@@ -68,6 +68,10 @@ namespace FenleVio.Forms.Floating_Controls
 			Toolbar = new Toolbar(true, false);
 			DoubleBuffered = true;
 			InitializeComponent();
+			// Where the screen font is wider than the designer's (Mono: 7x14 against 6x13), the form's
+			// scaling widens its client area past the header, and the header's anchors keep that gap as
+			// its right margin: the header falls short of the window and its buttons cover the caption.
+			header.Width = ClientSize.Width;
 			ControlContainer.MyForm = this;
 			AutoScroll = false;
 			ControlContainer.AutoScroll = UseAutoScroll;

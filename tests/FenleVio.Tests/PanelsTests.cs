@@ -145,5 +145,22 @@ namespace FenleVio.Tests
             Assert.True(higher < top);
             Assert.Equal(300 - top, BottomStrategy.Instance.getPosition(2.0, progress));
         }
+
+        [Fact]
+        public void NonRunnersPanelNamesTheRemovedRunner()
+        {
+            // Without the removed-runner message box (its menu option), which waits for a click.
+            FenleVio.Options.ApplicationOptionsManager.ApplicationOptions.RemovedRunnerNotification.Value = false;
+            // Opened as ControlsTests.OpenMarket opens it; the removed runner gets no prices.
+            ControlsTests.MainPanel();
+            new BetfairAPI.ApiNg_Proxy.LoginTask("app-key").execute(new BetfairAPI.Betfair.Sports.Global.LoginReq { username = "tester", password = "tester-pass" });
+            MarketKey key = new MarketKey(BetfairAPI.BettingExchangeType.UK, 230000001);
+            MarketManager.OpenMarket(new MarketManager.OpenMarketInfo(key, MarketManager.OpenMarketViewEnum.Grid, MarketManager.OpenMarketSourceEnum.Navigator));
+            Market market = null;
+            ControlsTests.WaitFor(() => (market = MarketManager.AllOpenMarkets().FirstOrDefault(m => m.MarketKey.Equals(key))) != null && !string.IsNullOrEmpty(market.NonRunners));
+            // By name, as pending bets look their runner up in the market's non-runners.
+            Assert.Equal("Broken Compass", BetfairAPI.DataTypes.RemovedRunner.RemovedRunnerList(market.NonRunners).Single().RunnerName);
+            FenleVio.Options.ApplicationOptionsManager.ApplicationOptions.RemovedRunnerNotification.Value = true;
+        }
     }
 }

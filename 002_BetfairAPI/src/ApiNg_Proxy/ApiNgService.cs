@@ -26,6 +26,16 @@ namespace BetfairAPI.ApiNg_Proxy
         }
 
         /// <summary>
+        /// A runner's name from its market's catalogue (TheNonRunners, by market id without its
+        /// prefix), else its selection id.
+        /// </summary>
+        public string RunnerName(string marketId, long selectionId)
+        {
+            lock (TheNonRunnersLock)
+                return TheNonRunners.TryGetValue(marketId, out Dictionary<long, string> names) && names.TryGetValue(selectionId, out string name) ? name : selectionId.ToString();
+        }
+
+        /// <summary>
         /// Sends the request, deserializes the body into TResult and stamps local send and receive
         /// times plus the server timestamp.
         /// </summary>

@@ -112,7 +112,7 @@ namespace BetfairAPI.ApiNg_Proxy
             ret.Append("~");
             ret.Append(book.BetDelay ?? 0);
             ret.Append("~");
-            ret.Append(GetMarketPricesCompressedTask.RemovedRunners(book));
+            ret.Append(GetMarketPricesCompressedTask.RemovedRunners(Request.marketId.ToString(), book));
             if (book.Runners == null)
             {
                 return ret.ToString();

@@ -86,7 +86,7 @@ namespace BetfairAPI.ApiNg_Proxy
             ret.Append("~");
             ret.Append((long)(time.ToUniversalTime() - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalMilliseconds);
             ret.Append("~");
-            ret.Append(RemovedRunners(book));
+            ret.Append(RemovedRunners(Request.marketId.ToString(), book));
             ret.Append("~");
             ret.Append(BspMarket(book));
             if (book.Runners == null)
@@ -174,10 +174,10 @@ namespace BetfairAPI.ApiNg_Proxy
         }
 
         /// <summary>
-        /// "selectionId,HH.mm,adjustmentFactor;" for each removed runner, the time in UTC; the book
-        /// carries no names, so the selection id stands for the name as on the stream.
+        /// "name,HH.mm,adjustmentFactor;" for each removed runner, the time in UTC; the book
+        /// carries no names: they come from the market's catalogue, else the selection id stands.
         /// </summary>
-        internal static string RemovedRunners(MarketBook book)
+        internal static string RemovedRunners(string marketId, MarketBook book)
         {
             StringBuilder removed = new StringBuilder();
             if (book.Runners != null)
@@ -186,7 +186,7 @@ namespace BetfairAPI.ApiNg_Proxy
                 {
                     if (runner.Status == "REMOVED")
                     {
-                        removed.Append(runner.SelectionId);
+                        removed.Append(ApiNgService.Instance.RunnerName(marketId, runner.SelectionId));
                         removed.Append(",");
                         removed.Append((runner.RemovalDate ?? DateTime.UtcNow).ToUniversalTime().ToString("HH'.'mm", System.Globalization.CultureInfo.InvariantCulture));
                         removed.Append(",");

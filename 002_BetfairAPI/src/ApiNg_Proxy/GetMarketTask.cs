@@ -59,13 +59,18 @@ namespace BetfairAPI.ApiNg_Proxy
                 }
                 ListMarketBookResult book = ApiNg.MakeCall<ListMarketBookResult>(bookRequest);
                 MarketBook marketBook = book != null && book.Result != null && book.Result.Count > 0 ? book.Result[0] : new MarketBook();
+                Market market = convertMarket(Request.marketId, catalogue.Result[0], marketBook, catalogue.BetfairTime);
+                // The runners' names, for the prices' removed runners (the book carries only ids).
+                Dictionary<long, string> names = new Dictionary<long, string>();
+                foreach (Betfair.Sports.Exchange.Runner runner in market.runners) names[runner.selectionId] = runner.name;
+                lock (ApiNg.TheNonRunnersLock) ApiNg.TheNonRunners[Request.marketId.ToString()] = names;
                 return new GetMarketResp
                 {
                     errorCode = GetMarketErrorEnum.OK,
                     minorErrorCode = "",
                     ngErrorCode = "",
                     header = ExchangeHeader(catalogue),
-                    market = convertMarket(Request.marketId, catalogue.Result[0], marketBook, catalogue.BetfairTime)
+                    market = market
                 };
             }
             catch (WebException we)

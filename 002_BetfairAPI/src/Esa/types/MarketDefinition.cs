@@ -119,8 +119,8 @@ namespace BetfairAPI.Esa.types
 
         /// <summary>
         /// "name,HH.mm,adjustmentFactor;" for each runner with a removal date, the time in UTC as
-        /// RemovedRunner reads it. The stream carries no runner names, so the selection id stands
-        /// for the name; marketId is not needed for that.
+        /// RemovedRunner reads it. The stream carries no runner names: they come from the market's
+        /// catalogue (market id without its prefix), else the selection id stands.
         /// </summary>
         public string getRemovedRunners(string marketId)
         {
@@ -131,7 +131,7 @@ namespace BetfairAPI.Esa.types
                 {
                     if (runner.RemovalDate.HasValue)
                     {
-                        removed.Append(runner.Id);
+                        removed.Append(ApiNg_Proxy.ApiNgService.Instance.RunnerName(marketId, runner.Id.GetValueOrDefault()));
                         removed.Append(",");
                         removed.Append(runner.RemovalDate.Value.ToUniversalTime().ToString("HH'.'mm", CultureInfo.InvariantCulture));
                         removed.Append(",");

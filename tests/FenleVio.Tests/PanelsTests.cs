@@ -165,19 +165,24 @@ namespace FenleVio.Tests
         }
 
         [Fact]
-        public void FloatingChartReopensFromASavedLayout()
+        public void FloatingChartsReopenFromASavedLayout()
         {
             ControlsTests.OpenMarket(240000001);
             // Opened as a runner's chart icon opens it, saved in a layout, closed as its header's close
             // button hides it, then the layout loaded again.
             FloatingGraphForm.OpenFloatingGraphForm(0, true, Graphs.MultiGraphSplitContainer.ChartTypeEnum.Floating1);
             FloatingGraphForm form = Application.OpenForms.OfType<FloatingGraphForm>().Single();
+            FloatingMarketOverviewForm overview = MainInfoPanel.Instance.FloatingMarketOverviewForm;
+            overview.DisplayOptions.HideMe.Value = false;
             FenleVio.Options.ProfileSchemeManager.SaveScheme("PanelsTestsCharts");
             form.DisplayOptions.HideMe.Value = true;
             form.Visible = false;
+            overview.DisplayOptions.HideMe.Value = true;
             FenleVio.Options.ProfileSchemeManager.LoadScheme("PanelsTestsCharts");
             FenleVio.Options.ProfileSchemeManager.DeleteScheme("PanelsTestsCharts");
             Assert.True(form.Visible);
+            Assert.True(overview.Visible);
+            overview.DisplayOptions.HideMe.Value = true;
         }
     }
 }

@@ -58,6 +58,9 @@ namespace FenleVio.Forms.Floating_Controls
       JustHideOnClose = true;
       Header.ShowRefreshLabel = false;
       DisplayOptions.FloatingMaxHeight = 5000;
+      // Saved with a layout and loaded back before SchemeLoaded1 lays the form out from them.
+      ProfileSchemeManager.SaveSettingsScheme.EventHandlers += DisplayOptions.SaveCustomProfile;
+      ProfileSchemeManager.LoadSettingsScheme.EventHandlers += DisplayOptions.LoadCustomProfile;
       ProfileSchemeManager.SchemeLoaded1.EventHandlers += new VoidEvent.VoidDelegate(OnSchemeLoaded);
       MainInfoPanel.MarketChanged.EventHandlers += new VoidEvent.VoidDelegate(this.UpdateMarket);
       MarketGraph.GraphRefresher.Tick += new EventHandler(GraphRefresher_Tick);

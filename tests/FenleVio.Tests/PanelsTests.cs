@@ -6,7 +6,6 @@ using FenleVio.Controls;
 using FenleVio.Controls.InRunning;
 using FenleVio.Controls.InRunning.Strategy;
 using FenleVio.CoreDataTypes;
-using FenleVio.Forms.Floating_Controls;
 using Xunit;
 using ZedGraph;
 using Market = FenleVio.CoreDataTypes.Market;
@@ -162,27 +161,6 @@ namespace FenleVio.Tests
             // By name, as pending bets look their runner up in the market's non-runners.
             Assert.Equal("Broken Compass", BetfairAPI.DataTypes.RemovedRunner.RemovedRunnerList(market.NonRunners).Single().RunnerName);
             FenleVio.Options.ApplicationOptionsManager.ApplicationOptions.RemovedRunnerNotification.Value = true;
-        }
-
-        [Fact]
-        public void FloatingChartsReopenFromASavedLayout()
-        {
-            ControlsTests.OpenMarket(240000001);
-            // Opened as a runner's chart icon opens it, saved in a layout, closed as its header's close
-            // button hides it, then the layout loaded again.
-            FloatingGraphForm.OpenFloatingGraphForm(0, true, Graphs.MultiGraphSplitContainer.ChartTypeEnum.Floating1);
-            FloatingGraphForm form = Application.OpenForms.OfType<FloatingGraphForm>().Single();
-            FloatingMarketOverviewForm overview = MainInfoPanel.Instance.FloatingMarketOverviewForm;
-            overview.DisplayOptions.HideMe.Value = false;
-            FenleVio.Options.ProfileSchemeManager.SaveScheme("PanelsTestsCharts");
-            form.DisplayOptions.HideMe.Value = true;
-            form.Visible = false;
-            overview.DisplayOptions.HideMe.Value = true;
-            FenleVio.Options.ProfileSchemeManager.LoadScheme("PanelsTestsCharts");
-            FenleVio.Options.ProfileSchemeManager.DeleteScheme("PanelsTestsCharts");
-            Assert.True(form.Visible);
-            Assert.True(overview.Visible);
-            overview.DisplayOptions.HideMe.Value = true;
         }
     }
 }

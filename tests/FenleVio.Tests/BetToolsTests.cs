@@ -108,5 +108,75 @@ namespace FenleVio.Tests
             Assert.Equal(market.OddsManager.HighestOdds, Controls.Dutching.MultiBetCalculator.calculateNextOdds(market.OddsManager.HighestOdds, 2, market));
             Assert.Equal(market.OddsManager.LowestOdds, Controls.Dutching.MultiBetCalculator.calculateNextOdds(1.02, -3, market));
         }
+            /// <summary>The main panel's Matched Betting control for the clicked runner, shown in a form as the panel shows it, with a bookmaker back bet of 10 at 3.0 and no commission.</summary>
+        private MatchedBettingControl ShowMatchedBetting(Selection selection, System.Windows.Forms.Form form)
+        {
+            MainInfoPanel.Instance.OnControlSelectionNameClicked(selection);
+            MatchedBettingControl control = new MatchedBettingControl(MainInfoPanel.Instance.LayoutManager, MainInfoPanel.Instance.MatchedBettingInfoControl.DisplayOptions);
+            form.Controls.Add(control);
+            form.Show();
+            ((System.Windows.Forms.NumericUpDown)control.Controls["txtBookieStake"]).Value = 10;
+            ((System.Windows.Forms.NumericUpDown)control.Controls["txtBookieOdds"]).Value = 3;
+            ((System.Windows.Forms.NumericUpDown)control.Controls["txtLayComm"]).Value = 0;
+            ((System.Windows.Forms.NumericUpDown)control.Controls["txtBookieComm"]).Value = 0;
+            control.SetData();
+            control.DoLayout();
+            return control;
+        }
+
+        [Fact]
+        public void MatchedBettingLaysTheQualifyingStakeAtTheStandIn()
+        {
+            Market market = ControlsTests.OpenMarket(240000001);
+            Selection first = market.Selections[0];
+            using (System.Windows.Forms.Form form = new System.Windows.Forms.Form())
+            {
+                MatchedBettingControl control = ShowMatchedBetting(first, form);
+                // Odds locked to the best lay price: (3 - 1) * 10 + 10 covered at those odds.
+                double stake = System.Math.Round(30 / first.BestLayPrice, 2);
+                // Bets confirmed in a dialog by default; the Confirm Bets menu turned off.
+                ApplicationOptionsManager.ApplicationOptions.Confirm_Bets.Value = ApplicationOptions.ConfirmBetsEnum.Off;
+                try
+                {
+                    ((System.Windows.Forms.Button)control.Controls["betButton"]).PerformClick();
+                }
+                finally
+                {
+                    ApplicationOptionsManager.ApplicationOptions.Confirm_Bets.Value = ApplicationOptions.ConfirmBetsEnum.On;
+                }
+                WaitForOrders(240000001, o => o.Any(b => (string)b["side"] == "LAY" && (long)b["selectionId"] == first.SelectionKey.SelectionId && (double)b["priceSize"]["price"] == first.BestLayPrice && (double)b["priceSize"]["size"] == stake));
+            }
+        }
+
+        [Fact]
+        public void MatchedBettingLayStakesForQualifyingAndFreeBets()
+        {
+            Market market = ControlsTests.OpenMarket(240000002);
+            MatchedBettingInfoControl.MatchedBettingInfoControlDisplayOptions options = MainInfoPanel.Instance.MatchedBettingInfoControl.DisplayOptions;
+            using (System.Windows.Forms.Form form = new System.Windows.Forms.Form())
+            {
+                // Southvale, laid at its best lay price 5.7, the bookmaker taking 5 % of the winnings.
+                MatchedBettingControl control = ShowMatchedBetting(market.Selections.First(s => s.Name == "Southvale"), form);
+                ((System.Windows.Forms.NumericUpDown)control.Controls["txtBookieComm"]).Value = 5;
+                System.Func<string, decimal[]> figures = type =>
+                {
+                    options.matchedBettingType.Value = (MatchedBettingInfoControl.MatchedBettingType)System.Enum.Parse(typeof(MatchedBettingInfoControl.MatchedBettingType), type);
+                    return new[] { "standardLay", "standardLiability", "standardBookieWin", "standardExchangeWin" }.Select(n => decimal.Parse(control.Controls[n].Text.Split(' ').Last())).ToArray();
+                };
+                try
+                {
+                    // Qualifying: (2 * 10 * 0.95 + 10) / 5.7 = 5.09, liability 5.09 * 4.7, both outcomes a small loss.
+                    Assert.Equal(new[] { 5.09m, 23.92m, -4.92m, -4.91m }, figures("NORMAL"));
+                    // Free bet, stake returned: the same lay, the stake not counted as an outlay.
+                    Assert.Equal(new[] { 5.09m, 23.92m, 5.08m, 5.09m }, figures("FREE_BET_STAKE_RETURNED"));
+                    // Free bet, stake not returned: only the winnings 19 are covered, 19 / 5.7 = 3.33.
+                    Assert.Equal(new[] { 3.33m, 15.65m, 3.35m, 3.33m }, figures("FREE_BET_STAKE_NOT_RETURNED"));
+                }
+                finally
+                {
+                    options.matchedBettingType.Value = MatchedBettingInfoControl.MatchedBettingType.NORMAL;
+                }
+            }
+        }
     }
 }

@@ -229,17 +229,25 @@ namespace FenleVio.Tests
                 Assert.True(BetfairAPITask.TrainingMode.Value);
                 Market market = Open(240000001);
                 int before = Orders(market).Count;
-                new GetAccountFunds(BettingExchangeType.UK).ExecuteTask();
-                double bank = BetfairAPIImplementations.AccountFunds.UK_Funds.availBalance;
+                // The training bank (less what bets in the simulator already hold), not the exchange
+                // account's 1000 (a live funds round started before the switch may still end after it).
+                double bank = 0;
+                Until(() =>
+                {
+                    new GetAccountFunds(BettingExchangeType.UK).ExecuteTask();
+                    bank = BetfairAPIImplementations.AccountFunds.UK_Funds.availBalance;
+                    return bank > ApplicationOptionsManager.ApplicationOptions.TrainingModeBank.Value - 1000;
+                });
 
                 PlaceBet bet = Place(market.Selections[1], market.Selections[1].BestBackPrice, 10, BetTypeEnum.B);
 
                 Assert.True(bet.FullyMatched);
                 Assert.Equal(before, Orders(market).Count);
-                new GetAccountFunds(BettingExchangeType.UK).ExecuteTask();
-                // The training bank (less what bets in the simulator already hold), not the exchange account's 1000.
-                Assert.InRange(bank, ApplicationOptionsManager.ApplicationOptions.TrainingModeBank.Value - 1000, ApplicationOptionsManager.ApplicationOptions.TrainingModeBank.Value);
-                Assert.Equal(bank - 10, BetfairAPIImplementations.AccountFunds.UK_Funds.availBalance, 2);
+                Until(() =>
+                {
+                    new GetAccountFunds(BettingExchangeType.UK).ExecuteTask();
+                    return System.Math.Abs(bank - 10 - BetfairAPIImplementations.AccountFunds.UK_Funds.availBalance) < 0.005;
+                });
             }
             finally
             {

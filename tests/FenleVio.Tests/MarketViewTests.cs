@@ -12,15 +12,21 @@ using FenleVio.Controls;
 using FenleVio.CoreDataTypes;
 using Xunit;
 using EventType = BetfairAPI.Betfair.Sports.Global.EventType;
+using Market = FenleVio.CoreDataTypes.Market;
 
 namespace FenleVio.Tests
 {
     /// <summary>
-    /// Jobs J4 and J23 against the exchange stand-in: the navigator and coupons; then the market
-    /// hierarchy the match trees rest on.
+    /// Jobs J4, J5, J6, J23 and J26 against the exchange stand-in: the navigator, opening a market,
+    /// the grid and ladder, coupons and My Markets; then the market hierarchy the match trees rest on.
     /// </summary>
-    public class MarketViewTests : IClassFixture<StandInFixture>
+    public class MarketViewTests : IClassFixture<StandInFixture>, IDisposable
     {
+        public void Dispose()
+        {
+            ControlsTests.CloseMarkets();
+        }
+
         private static void LogIn()
         {
             Assert.Equal(LoginErrorEnum.OK, new LoginTask("app-key").execute(new LoginReq { username = "tester", password = "tester-pass" }).errorCode);
@@ -65,6 +71,50 @@ namespace FenleVio.Tests
             Coupon coupon = Coupon.LoadCoupon((CouponLinkX)node.Tag);
             Assert.Equal(new[] { "Northbridge v Eastham", "Westford v Southvale" }, coupon.CouponMarkets.Select(m => m.Name).Distinct());
             Assert.Equal(new[] { "Northbridge", "The Draw", "Eastham" }, coupon.CouponMarkets.First(m => m.ID == 240000001).CouponSelections.Select(r => r.Name));
+        }
+
+        [Fact]
+        public void OpenMarketGivesTheStandInsRunnersAndPrices()
+        {
+            Market market = ControlsTests.OpenMarket(240000002);
+            Assert.Equal(new[] { "Westford", "Southvale", "The Draw" }, market.Selections.Select(s => s.Name));
+            Assert.Equal(new[] { 1.84, 5.5, 3.85 }, market.Selections.Select(s => s.BestBackPrice));
+            Assert.Equal(new[] { 1.86, 5.7, 3.95 }, market.Selections.Select(s => s.BestLayPrice));
+            // The book percentages: 100/price summed over the best prices, to one place.
+            Assert.Equal(98.5, market.BookBack);
+            Assert.Equal(96.6, market.BookLay);
+        }
+
+        [Fact]
+        public void GridAndLadderShowTheRunnersAndPrices()
+        {
+            Market market = ControlsTests.OpenMarket(240000001);
+            ControlsTests.WaitFor(() => market.Selections[0].LastPriceMatched != 0);
+            List<string> prices = new List<string>();
+            void Walk(Control c) { if (c is FenleVio.Controls.SelectionLabels.PriceLabel) prices.Add(c.Text); foreach (Control k in c.Controls) Walk(k); }
+            ControlsTests.WaitFor(() => { prices.Clear(); Walk(MarketControlManager.GetGridControl(market)); return prices.Contains("2.28"); });
+            Assert.Contains("2.3", prices);
+            Assert.Contains("3.55", prices);
+            Dictionary<string, double> traded = MarketControlManager.GetLadderControl(market).AllLadders().ToDictionary(l => l.Selection.Name, l => l.LastTradedPrice);
+            Assert.Equal(new Dictionary<string, double> { ["Northbridge"] = 2.3, ["Eastham"] = 3.35, ["The Draw"] = 3.6 }, traded);
+        }
+
+        [Fact]
+        public void MyMarketsAddsAndRemovesAMarket()
+        {
+            Market market = ControlsTests.OpenMarket(240000001);
+            new GetEventTypes(BetfairAPI.SportsGolbalTasks.GetEventTypesTask.EventTypesEnum.AllSports, null).ExecuteTask();
+            MyMarketsTreeView tree = new MyMarketsTreeView(null);
+            tree.PopulateLoadedData(GetEventTypes.LastCall.Select(t => new EventTypeNode(t)).ToArray());
+            new MyMarketsTreeView.AddMarketMenu(MarketControlManager.GetGridControl(market)).PerformClick();
+            TreeNode saved = tree.Nodes.Cast<TreeNode>().Single(n => n.Text == "Soccer").Nodes.Cast<TreeNode>().Single();
+            Assert.Equal(240000001, ((MarketSummary)saved.Tag).marketId);
+
+            ((EventsContextMenu)tree.ContextMenuStrip).SetMenu(saved);
+            tree.ContextMenuStrip.Items.OfType<RemoveMyMarketMenu>().Single().PerformClick();
+            Assert.DoesNotContain(FenleVio.Options.ApplicationOptionsManager.ApplicationOptions.MyMarkets, m => m.MarketId == 240000001);
+            Assert.DoesNotContain(tree.Nodes.Cast<TreeNode>(), n => n.Text == "Soccer");
+            System.GC.SuppressFinalize(tree);
         }
 
         [Fact]

@@ -149,7 +149,8 @@ namespace FenleVio.Tests
         [Fact]
         public void NonRunnersPanelNamesTheRemovedRunner()
         {
-            // Without the removed-runner message box (its menu option), which waits for a click.
+            // Without the removed-runner message box (its menu option), which waits for a click; it stays
+            // off for the tests after, as the market's last price rounds may still bring it.
             FenleVio.Options.ApplicationOptionsManager.ApplicationOptions.RemovedRunnerNotification.Value = false;
             // Opened as ControlsTests.OpenMarket opens it; the removed runner gets no prices.
             ControlsTests.MainPanel();
@@ -160,7 +161,6 @@ namespace FenleVio.Tests
             ControlsTests.WaitFor(() => (market = MarketManager.AllOpenMarkets().FirstOrDefault(m => m.MarketKey.Equals(key))) != null && !string.IsNullOrEmpty(market.NonRunners));
             // By name, as pending bets look their runner up in the market's non-runners.
             Assert.Equal("Broken Compass", BetfairAPI.DataTypes.RemovedRunner.RemovedRunnerList(market.NonRunners).Single().RunnerName);
-            FenleVio.Options.ApplicationOptionsManager.ApplicationOptions.RemovedRunnerNotification.Value = true;
         }
     }
 }

@@ -142,21 +142,11 @@ namespace FenleVio.Options
                 base.OnDropDownShow(e);
             }
 
-            private class SaveSchemeTextBox : ToolStripTextBox
+            private class SaveSchemeTextBox : FenleVio.Controls.MenuTextBox
             {
                 public SaveSchemeTextBox()
                 {
                     ToolTipText = TranslationManager.Translate("Colour Scheme Manager", "Save Colour Scheme");
-                }
-
-                /// <summary>
-                /// Mono's menus take Enter as a dialog key before the box sees it: it saves too.
-                /// </summary>
-                protected override bool ProcessDialogKey(Keys keyData)
-                {
-                    if (keyData != Keys.Enter) return base.ProcessDialogKey(keyData);
-                    OnKeyPress(new KeyPressEventArgs('\r'));
-                    return true;
                 }
 
                 protected override void OnKeyPress(KeyPressEventArgs e)

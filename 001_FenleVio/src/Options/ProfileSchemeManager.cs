@@ -202,21 +202,11 @@ namespace FenleVio.Options
                 SaveScheme(scheme);
             }
 
-            private class NewProfileTextBox : ToolStripTextBox
+            private class NewProfileTextBox : FenleVio.Controls.MenuTextBox
             {
                 public NewProfileTextBox()
                 {
                     ToolTipText = TranslationManager.Translate("Main Info Bar Menu", "New Profile");
-                }
-
-                /// <summary>
-                /// Mono's menus take Enter as a dialog key before the box sees it: it saves too.
-                /// </summary>
-                protected override bool ProcessDialogKey(Keys keyData)
-                {
-                    if (keyData != Keys.Enter) return base.ProcessDialogKey(keyData);
-                    OnKeyPress(new KeyPressEventArgs('\r'));
-                    return true;
                 }
 
                 /// <summary>

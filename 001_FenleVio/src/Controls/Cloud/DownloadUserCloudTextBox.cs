@@ -6,21 +6,11 @@ using FenleVio.CoreDataTypes.Managers;
 
 namespace FenleVio.Controls.Cloud
 {
-    public class DownloadUserCloudTextBox : ToolStripTextBox
+    public class DownloadUserCloudTextBox : MenuTextBox
     {
         public DownloadUserCloudTextBox(string text)
         {
             Text = text;
-        }
-
-        /// <summary>
-        /// Mono's menus take Enter as a dialog key before the box sees it: it starts the download too.
-        /// </summary>
-        protected override bool ProcessDialogKey(Keys keyData)
-        {
-            if (keyData != Keys.Enter) return base.ProcessDialogKey(keyData);
-            OnKeyPress(new KeyPressEventArgs('\r'));
-            return true;
         }
 
         /// <summary>

@@ -6,6 +6,7 @@ using FenleVio.Controls;
 using FenleVio.Controls.InRunning;
 using FenleVio.Controls.InRunning.Strategy;
 using FenleVio.CoreDataTypes;
+using FenleVio.Forms.Floating_Controls;
 using Xunit;
 using ZedGraph;
 using Market = FenleVio.CoreDataTypes.Market;
@@ -110,9 +111,40 @@ namespace FenleVio.Tests
         public void HeadToHeadWindowShowsNoPlayersWithoutData()
         {
             MainInfoPanel panel = ControlsTests.MainPanel();
+            // As MainInfoPanel makes the window: the control's sample players are gone.
             FenleVio.Controls.HeadToHead.TennisHeadToHeadControl control = panel.FloatingHeadToHead.Controls.OfType<Control>().SelectMany(c => new[] { c }.Concat(c.Controls.OfType<Control>())).OfType<FenleVio.Controls.HeadToHead.TennisHeadToHeadControl>().Single();
-            control.doLayout();
             Assert.All(control.Controls.OfType<System.Windows.Forms.Label>().Where(l => l.Name.StartsWith("home") || l.Name.StartsWith("away")), l => Assert.Equal("", l.Text));
+        }
+
+        [Fact]
+        public void FloatingChartsReopenFromASavedLayout()
+        {
+            ControlsTests.OpenMarket(240000001);
+            // Opened as a runner's chart icon opens it, saved in a layout, hidden as its header's close
+            // button hides it, then the layout loaded again.
+            FloatingGraphForm.OpenFloatingGraphForm(0, true, Graphs.MultiGraphSplitContainer.ChartTypeEnum.Floating1);
+            FloatingGraphForm form = Application.OpenForms.OfType<FloatingGraphForm>().Single();
+            FloatingMarketOverviewForm overview = MainInfoPanel.Instance.FloatingMarketOverviewForm;
+            overview.DisplayOptions.HideMe.Value = false;
+            try
+            {
+                FenleVio.Options.ProfileSchemeManager.SaveScheme("PanelsTestsCharts");
+                form.DisplayOptions.HideMe.Value = true;
+                form.Visible = false;
+                overview.DisplayOptions.HideMe.Value = true;
+                FenleVio.Options.ProfileSchemeManager.LoadScheme("PanelsTestsCharts");
+                Assert.True(form.Visible);
+                Assert.True(overview.Visible);
+            }
+            finally
+            {
+                // Closed again, and the charts' timer stopped as the main window stops it on closing.
+                FenleVio.Options.ProfileSchemeManager.DeleteScheme("PanelsTestsCharts");
+                form.DisplayOptions.HideMe.Value = true;
+                form.Visible = false;
+                overview.DisplayOptions.HideMe.Value = true;
+                Graphs.MarketGraph.GraphRefresher.Stop();
+            }
         }
 
         [Fact]

@@ -173,7 +173,11 @@ namespace FenleVio.Controls.HeadToHead
 	/// </summary>
 	public class FloatingHeadToHead : HidingFloatingForm
 	{
-		public FloatingHeadToHead(FloatingHeadToHeadOptions options) : base(options, new TennisHeadToHeadControl(), "Head To Head") { }
+		public FloatingHeadToHead(FloatingHeadToHeadOptions options) : base(options, new TennisHeadToHeadControl(), "Head To Head")
+		{
+			// No head-to-head data is fetched anywhere, so the control's sample texts give way to its no-data layout.
+			((TennisHeadToHeadControl)bm).doLayout();
+		}
 
 		public class FloatingHeadToHeadOptions : FloatingControlOptions
 		{

@@ -98,6 +98,33 @@ namespace FenleVio.Tests
         }
 
         [Fact]
+        public void WeightOfMoneyWeighsTheBestThreeLevelsOfEachSide()
+        {
+            Market market = ControlsTests.OpenMarket(240000002);
+            Selection series = SeriesRunner(market);
+            void Levels(double[] back, double[] lay)
+            {
+                // Back money at 1.99 down to 1.96 (the fourth level is not counted), lay money at 2.0 and 2.02.
+                MarketPricesInfo.SelectionPricesInfo prices = new MarketPricesInfo.SelectionPricesInfo { SelectionKey = series.SelectionKey, LastPriceMatched = 2.0 };
+                double[] backOdds = { 1.99, 1.98, 1.97, 1.96 }, layOdds = { 2.0, 2.02 };
+                for (int i = 0; i < back.Length; i++) prices.Prices.Add(backOdds[i], new MarketPricesInfo.SelectionPricesInfo.OddsAvailablePriceInfo { Odds = backOdds[i], BackAmountAvailable = back[i] });
+                for (int i = 0; i < lay.Length; i++) prices.Prices.Add(layOdds[i], new MarketPricesInfo.SelectionPricesInfo.OddsAvailablePriceInfo { Odds = layOdds[i], LayAmountAvailable = lay[i] });
+                series.SetPrices(prices, market.PriceUpdateType == MarketPricesInfo.UpdateTypeEnum.Complete ? MarketPricesInfo.UpdateTypeEnum.Complete : MarketPricesInfo.UpdateTypeEnum.Updated);
+            }
+
+            Levels(new double[] { 100, 200, 300, 400 }, new double[] { 150, 50 });
+            Assert.Equal(600, series.TotalAvailableToBack);
+            Assert.Equal(200, series.TotalAvailableToLay);
+            Assert.Equal(3, series.WeightOfMoney);
+            // More lay money: the same ratio the other way, signed negative.
+            Levels(new double[] { 10, 20, 30, 400 }, new double[] { 120, 60 });
+            Assert.Equal(-3, series.WeightOfMoney);
+            // No lay money: no weight.
+            Levels(new double[] { 10, 20, 30 }, new double[0]);
+            Assert.Equal(0, series.WeightOfMoney);
+        }
+
+        [Fact]
         public void LiveScoresComeFromTheStandInForATennisMarket()
         {
             Market market = ControlsTests.OpenMarket(250000001);

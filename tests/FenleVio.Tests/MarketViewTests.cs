@@ -118,6 +118,27 @@ namespace FenleVio.Tests
         }
 
         [Fact]
+        public void MatchesTreeSorterPutsPriorityMarketTypesFirstThenSortsByText()
+        {
+            SoccerMatchesTreeview tree = new SoccerMatchesTreeview(null);
+            // Priority (the node menu) moves a type to the top: Over/Under, then Match Odds.
+            tree.DisplayOptions.MarketSort.Add("OVER_UNDER_25");
+            tree.DisplayOptions.MarketSort.Add("MATCH_ODDS");
+            tree.DisplayOptions.MarketSort.Add("OVER_UNDER_25");
+            Assert.Equal(new[] { "OVER_UNDER_25:1", "MATCH_ODDS:2" }, tree.DisplayOptions.MarketSort.MarketTypes.Select(t => t.Type + ":" + t.Order));
+
+            TreeNode Market(string name, string type) => new MarketSummaryNode(new MarketSummary { marketName = name, marketTypeNg = type });
+            string[] Sorted(params TreeNode[] nodes) { Array.Sort(nodes, tree.TreeViewNodeSorter); return nodes.Select(n => n.Text).ToArray(); }
+            // Listed types by their order, unlisted ones after them by name; event nodes by name.
+            Assert.Equal(new[] { "Over/Under 2.5 Goals", "Match Odds", "Asian Handicap", "Correct Score" }, Sorted(Market("Correct Score", "CORRECT_SCORE"),
+                Market("Match Odds", "MATCH_ODDS"), Market("Asian Handicap", "ASIAN_HANDICAP"), Market("Over/Under 2.5 Goals", "OVER_UNDER_25")));
+            Assert.Equal(new[] { "Northbridge v Eastham", "Westford v Southvale" }, Sorted(new TreeNode("Westford v Southvale"), new TreeNode("Northbridge v Eastham")));
+            // A pair it cannot read counts as equal.
+            Assert.Equal(0, tree.TreeViewNodeSorter.Compare(null, new TreeNode("Westford v Southvale")));
+            System.GC.SuppressFinalize(tree);
+        }
+
+        [Fact]
         public void MarketHierarchyGroupsTheMatchesAndFiltersThem()
         {
             LogIn();

@@ -100,6 +100,28 @@ namespace FenleVio.Tests
         }
 
         [Fact]
+        public void GridModeMovesAnOpenGridIntoTheStackThenTheTabs()
+        {
+            MarketControl grid = MarketControlManager.GetGridControl(ControlsTests.OpenMarket(240000001));
+            FenleVio.Options.ApplicationOptions options = FenleVio.Options.ApplicationOptionsManager.ApplicationOptions;
+            try
+            {
+                // A loaded profile changes the mode as here; every open grid follows it.
+                options.GridOperationMode.Value = FenleVio.Options.ApplicationOptions.GridOperationModeEnum.Stacked;
+                Assert.True(MainInfoPanel.Instance.StackedGridForm.MyControl.HasControl(grid));
+                Assert.True(MainInfoPanel.Instance.StackedGridForm.Visible);
+                options.GridOperationMode.Value = FenleVio.Options.ApplicationOptions.GridOperationModeEnum.Tabbed;
+                Assert.False(MainInfoPanel.Instance.StackedGridForm.MyControl.HasControl(grid));
+                Assert.True(MainInfoPanel.Instance.TabbedGridForm.MyControl.HasGrid(grid));
+                Assert.True(MainInfoPanel.Instance.TabbedGridForm.Visible && grid.Visible);
+            }
+            finally
+            {
+                options.GridOperationMode.Value = FenleVio.Options.ApplicationOptions.GridOperationModeEnum.Floating;
+            }
+        }
+
+        [Fact]
         public void MyMarketsAddsAndRemovesAMarket()
         {
             Market market = ControlsTests.OpenMarket(240000001);

@@ -62,14 +62,15 @@ namespace FenleVio.Tests
             LogIn();
             // The coupon a new user has (a saved settings folder may hold others).
             FenleVio.Options.ApplicationOptionsManager.CouponOptions.CouponFilters.RemoveAll(f => f.CouponName == "Soccer Matches");
-            FenleVio.Options.ApplicationOptionsManager.CouponOptions.CouponFilters.Add(new CouponFilter { CouponId = 1, CouponName = "Soccer Matches", ukExchange = true, EventTypeIds = new List<string> { "1" } });
+            FenleVio.Options.ApplicationOptionsManager.CouponOptions.CouponFilters.Add(FenleVio.Options.CouponOptions.Load().CouponFilters.Single(f => f.CouponName == "Soccer Matches"));
             new GetEventTypes(BetfairAPI.SportsGolbalTasks.GetEventTypesTask.EventTypesEnum.AllSports, null).ExecuteTask();
             EventTypeNode soccer = new EventTypeNode(GetEventTypes.LastCall.First(t => t.name == "Soccer"));
             TreeNode coupons = Expand(soccer, "Coupons");
             CouponNode node = (CouponNode)Expand((EventsTreeNode)coupons, "Soccer Matches", FenleVio.Options.ApplicationOptionsManager.CouponOptions.GetFilters(1, true));
 
             Coupon coupon = Coupon.LoadCoupon((CouponLinkX)node.Tag);
-            Assert.Equal(new[] { "Northbridge v Eastham", "Westford v Southvale" }, coupon.CouponMarkets.Select(m => m.Name).Distinct());
+            // Its match odds only: the coupon's rows are drawn with the draw between the teams.
+            Assert.Equal(new[] { "Northbridge v Eastham", "Westford v Southvale" }, coupon.CouponMarkets.Select(m => m.Name));
             Assert.Equal(new[] { "Northbridge", "The Draw", "Eastham" }, coupon.CouponMarkets.First(m => m.ID == 240000001).CouponSelections.Select(r => r.Name));
         }
 

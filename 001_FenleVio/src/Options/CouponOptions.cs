@@ -25,12 +25,13 @@ namespace FenleVio.Options
         }
 
         /// <summary>
-        /// The saved coupons, or where none are saved yet, the plainest one: soccer's matches.
+        /// The saved coupons, or where none are saved yet, the plainest one: soccer's matches, their
+        /// match odds (the coupon's rows are drawn with the draw between the two teams).
         /// </summary>
         public static CouponOptions Load()
         {
             CouponOptions defaults = new CouponOptions();
-            defaults.CouponFilters.Add(new CouponFilter { CouponId = 1, CouponName = "Soccer Matches", ukExchange = true, EventTypeIds = new List<string> { "1" } });
+            defaults.CouponFilters.Add(new CouponFilter { CouponId = 1, CouponName = "Soccer Matches", ukExchange = true, EventTypeIds = new List<string> { "1" }, MarketTypeCodes = new List<string> { "MATCH_ODDS" } });
             return LoadCoreOptions(defaults);
         }
 

@@ -21,6 +21,9 @@ namespace BetfairAPI.ApiNg_Proxy
         [JsonProperty(PropertyName = "marketIds", NullValueHandling = NullValueHandling.Ignore)]
         public List<string> MarketIds { get; set; }
 
+        [JsonProperty(PropertyName = "marketTypeCodes", NullValueHandling = NullValueHandling.Ignore)]
+        public List<string> MarketTypeCodes { get; set; }
+
         [JsonProperty(PropertyName = "inPlayOnly", NullValueHandling = NullValueHandling.Ignore)]
         public bool? InPlayOnly { get; set; }
 

@@ -111,6 +111,9 @@ namespace FenleVio.Tests
                 options.GridOperationMode.Value = FenleVio.Options.ApplicationOptions.GridOperationModeEnum.Stacked;
                 Assert.True(MainInfoPanel.Instance.StackedGridForm.MyControl.HasControl(grid));
                 Assert.True(MainInfoPanel.Instance.StackedGridForm.Visible);
+                // The column takes the width of the grid as laid out in it: the whole grid shows.
+                Control column = MainInfoPanel.Instance.StackedGridForm.MyControl.Controls[0];
+                Assert.Equal(new[] { 0, grid.Width + 2 }, new[] { column.Left, column.Width });
                 options.GridOperationMode.Value = FenleVio.Options.ApplicationOptions.GridOperationModeEnum.Tabbed;
                 Assert.False(MainInfoPanel.Instance.StackedGridForm.MyControl.HasControl(grid));
                 Assert.True(MainInfoPanel.Instance.TabbedGridForm.MyControl.HasGrid(grid));

@@ -84,11 +84,11 @@ namespace FenleVio.Controls
         }
         public void DoLayout()
         {
-            Width = (this.Parent as GridStackControl).RequiredWidth;
             foreach (GridStackItem c in Controls)
             {
                 c.DoLayout();
             }
+            Width = (this.Parent as GridStackControl).RequiredWidth;
         }
         public void SetColours()
         {

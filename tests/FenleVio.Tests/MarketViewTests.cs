@@ -62,14 +62,15 @@ namespace FenleVio.Tests
             LogIn();
             // The coupon a new user has (a saved settings folder may hold others).
             FenleVio.Options.ApplicationOptionsManager.CouponOptions.CouponFilters.RemoveAll(f => f.CouponName == "Soccer Matches");
-            FenleVio.Options.ApplicationOptionsManager.CouponOptions.CouponFilters.Add(new CouponFilter { CouponId = 1, CouponName = "Soccer Matches", ukExchange = true, EventTypeIds = new List<string> { "1" } });
+            FenleVio.Options.ApplicationOptionsManager.CouponOptions.CouponFilters.Add(FenleVio.Options.CouponOptions.Load().CouponFilters.Single(f => f.CouponName == "Soccer Matches"));
             new GetEventTypes(BetfairAPI.SportsGolbalTasks.GetEventTypesTask.EventTypesEnum.AllSports, null).ExecuteTask();
             EventTypeNode soccer = new EventTypeNode(GetEventTypes.LastCall.First(t => t.name == "Soccer"));
             TreeNode coupons = Expand(soccer, "Coupons");
             CouponNode node = (CouponNode)Expand((EventsTreeNode)coupons, "Soccer Matches", FenleVio.Options.ApplicationOptionsManager.CouponOptions.GetFilters(1, true));
 
             Coupon coupon = Coupon.LoadCoupon((CouponLinkX)node.Tag);
-            Assert.Equal(new[] { "Northbridge v Eastham", "Westford v Southvale" }, coupon.CouponMarkets.Select(m => m.Name).Distinct());
+            // Its match odds only: the coupon's rows are drawn with the draw between the teams.
+            Assert.Equal(new[] { "Northbridge v Eastham", "Westford v Southvale" }, coupon.CouponMarkets.Select(m => m.Name));
             Assert.Equal(new[] { "Northbridge", "The Draw", "Eastham" }, coupon.CouponMarkets.First(m => m.ID == 240000001).CouponSelections.Select(r => r.Name));
         }
 
@@ -100,6 +101,31 @@ namespace FenleVio.Tests
         }
 
         [Fact]
+        public void GridModeMovesAnOpenGridIntoTheStackThenTheTabs()
+        {
+            MarketControl grid = MarketControlManager.GetGridControl(ControlsTests.OpenMarket(240000001));
+            FenleVio.Options.ApplicationOptions options = FenleVio.Options.ApplicationOptionsManager.ApplicationOptions;
+            try
+            {
+                // A loaded profile changes the mode as here; every open grid follows it.
+                options.GridOperationMode.Value = FenleVio.Options.ApplicationOptions.GridOperationModeEnum.Stacked;
+                Assert.True(MainInfoPanel.Instance.StackedGridForm.MyControl.HasControl(grid));
+                Assert.True(MainInfoPanel.Instance.StackedGridForm.Visible);
+                // The column takes the width of the grid as laid out in it: the whole grid shows.
+                Control column = MainInfoPanel.Instance.StackedGridForm.MyControl.Controls[0];
+                Assert.Equal(new[] { 0, grid.Width + 2 }, new[] { column.Left, column.Width });
+                options.GridOperationMode.Value = FenleVio.Options.ApplicationOptions.GridOperationModeEnum.Tabbed;
+                Assert.False(MainInfoPanel.Instance.StackedGridForm.MyControl.HasControl(grid));
+                Assert.True(MainInfoPanel.Instance.TabbedGridForm.MyControl.HasGrid(grid));
+                Assert.True(MainInfoPanel.Instance.TabbedGridForm.Visible && grid.Visible);
+            }
+            finally
+            {
+                options.GridOperationMode.Value = FenleVio.Options.ApplicationOptions.GridOperationModeEnum.Floating;
+            }
+        }
+
+        [Fact]
         public void MyMarketsAddsAndRemovesAMarket()
         {
             Market market = ControlsTests.OpenMarket(240000001);
@@ -114,6 +140,27 @@ namespace FenleVio.Tests
             tree.ContextMenuStrip.Items.OfType<RemoveMyMarketMenu>().Single().PerformClick();
             Assert.DoesNotContain(FenleVio.Options.ApplicationOptionsManager.ApplicationOptions.MyMarkets, m => m.MarketId == 240000001);
             Assert.DoesNotContain(tree.Nodes.Cast<TreeNode>(), n => n.Text == "Soccer");
+            System.GC.SuppressFinalize(tree);
+        }
+
+        [Fact]
+        public void MatchesTreeSorterPutsPriorityMarketTypesFirstThenSortsByText()
+        {
+            SoccerMatchesTreeview tree = new SoccerMatchesTreeview(null);
+            // Priority (the node menu) moves a type to the top: Over/Under, then Match Odds.
+            tree.DisplayOptions.MarketSort.Add("OVER_UNDER_25");
+            tree.DisplayOptions.MarketSort.Add("MATCH_ODDS");
+            tree.DisplayOptions.MarketSort.Add("OVER_UNDER_25");
+            Assert.Equal(new[] { "OVER_UNDER_25:1", "MATCH_ODDS:2" }, tree.DisplayOptions.MarketSort.MarketTypes.Select(t => t.Type + ":" + t.Order));
+
+            TreeNode Market(string name, string type) => new MarketSummaryNode(new MarketSummary { marketName = name, marketTypeNg = type });
+            string[] Sorted(params TreeNode[] nodes) { Array.Sort(nodes, tree.TreeViewNodeSorter); return nodes.Select(n => n.Text).ToArray(); }
+            // Listed types by their order, unlisted ones after them by name; event nodes by name.
+            Assert.Equal(new[] { "Over/Under 2.5 Goals", "Match Odds", "Asian Handicap", "Correct Score" }, Sorted(Market("Correct Score", "CORRECT_SCORE"),
+                Market("Match Odds", "MATCH_ODDS"), Market("Asian Handicap", "ASIAN_HANDICAP"), Market("Over/Under 2.5 Goals", "OVER_UNDER_25")));
+            Assert.Equal(new[] { "Northbridge v Eastham", "Westford v Southvale" }, Sorted(new TreeNode("Westford v Southvale"), new TreeNode("Northbridge v Eastham")));
+            // A pair it cannot read counts as equal.
+            Assert.Equal(0, tree.TreeViewNodeSorter.Compare(null, new TreeNode("Westford v Southvale")));
             System.GC.SuppressFinalize(tree);
         }
 

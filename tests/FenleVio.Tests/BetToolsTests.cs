@@ -72,6 +72,37 @@ namespace FenleVio.Tests
         }
 
         [Fact]
+        public void StopLossLaysOffABackedPositionWhenThePriceDriftsPastIt()
+        {
+            Market market = ControlsTests.OpenMarket(250000001);
+            Selection kestrel = market.Selections.First(s => s.Name == "B Kestrel");
+            BetToolsOptions tools = ApplicationOptionsManager.BetToolsOptions;
+            StopLossOptions stopLoss = tools.StopLossOptions;
+            try
+            {
+                // As ticked in the Staking & Tools panel: only a stop loss, 2 ticks from the matched price (the saved settings may hold others).
+                tools.TickOffsetOptions.Active.Value = false;
+                tools.FillOrKillOptions.Active.Value = false;
+                stopLoss.Active.Value = true;
+                stopLoss.StopLossTicks.Value = 2;
+                // Backed at 3.15, the best offer, so the stop stands 2 ticks out at 3.25, where the payout 31.5 is hedged: 31.5 / 3.25.
+                Ladder.SubmitBet(3.15, 10, BetTypeEnum.B, true, false, false, kestrel, false, PlaceBetSource.LADDER_BET_COLUMN_CLICK);
+                WaitForOrders(250000001, o => o.Any(b => (string)b["side"] == "BACK" && (double)b["sizeMatched"] == 10));
+                ControlsTests.WaitFor(() => kestrel.BetManager.MatchedStopLossBets.Count == 1);
+                Assert.DoesNotContain(WaitForOrders(250000001, o => true), b => (string)b["side"] == "LAY");
+
+                // Another punter lays 200 at 3.25: the last traded price drifts to the stop.
+                string other = (string)Fixture.Server.Exchange.Login("eurotester", "euro-pass", "app-key")["token"];
+                Fixture.Server.Exchange.Call("betting", "SportsAPING/v1.0/placeOrders", JObject.Parse("{ marketId: '1.250000001', instructions: [ { selectionId: " + kestrel.SelectionKey.SelectionId + ", side: 'LAY', orderType: 'LIMIT', limitOrder: { price: 3.25, size: 200, persistenceType: 'LAPSE' } } ] }"), other);
+                WaitForOrders(250000001, o => o.Any(b => (string)b["side"] == "LAY" && (double)b["priceSize"]["price"] == 3.25 && (double)b["priceSize"]["size"] == System.Math.Round(31.5 / 3.25, 2)));
+            }
+            finally
+            {
+                stopLoss.Active.Value = false;
+            }
+        }
+
+        [Fact]
         public void PendingBetsFireOnTheirTimeOrConditionAndNotOnceCancelled()
         {
             Market market = ControlsTests.OpenMarket(240000001);
@@ -108,6 +139,37 @@ namespace FenleVio.Tests
             Assert.Equal(market.OddsManager.HighestOdds, Controls.Dutching.MultiBetCalculator.calculateNextOdds(market.OddsManager.HighestOdds, 2, market));
             Assert.Equal(market.OddsManager.LowestOdds, Controls.Dutching.MultiBetCalculator.calculateNextOdds(1.02, -3, market));
         }
+        [Fact]
+        public void MultiBetToolPlacesTheDutchStakesAtTheStandIn()
+        {
+            Market market = ControlsTests.OpenMarket(240000002);
+            Controls.Dutching.FloatingDutchingForm.FloatingDutchingOptions options = ApplicationOptionsManager.FloatingDutchingOptions;
+            // Shown from the main menu's Show / Hide: a dutch book of 10 backed now on Westford and the draw.
+            options.Stake.Value = 10;
+            options.HideMe.Value = false;
+            Controls.Dutching.DutchingPanel panel = MainInfoPanel.Instance.FloatingDutchingForm.ControlContainer.Controls.OfType<Controls.Dutching.DutchingPanel>().Single();
+            Assert.Same(market, panel.Market);
+            Controls.Dutching.DutchingControl[] rows = panel.Controls.OfType<Controls.Dutching.DutchingControl>().ToArray();
+            foreach (string name in new[] { "Westford", "The Draw" })
+            {
+                ((System.Windows.Forms.CheckBox)rows.Single(r => r.Selection.Name == name).Controls["backBox"]).Checked = true;
+            }
+            // 100 / 1.84 and 100 / 3.85 of a book of both, each share of the 10.
+            double book = 100 / 1.84 + 100 / 3.85;
+            ApplicationOptionsManager.ApplicationOptions.Confirm_Bets.Value = ApplicationOptions.ConfirmBetsEnum.Off;
+            try
+            {
+                panel.placeBets();
+            }
+            finally
+            {
+                ApplicationOptionsManager.ApplicationOptions.Confirm_Bets.Value = ApplicationOptions.ConfirmBetsEnum.On;
+                options.HideMe.Value = true;
+            }
+            WaitForOrders(240000002, o => o.Any(b => (string)b["side"] == "BACK" && (double)b["priceSize"]["price"] == 1.84 && (double)b["priceSize"]["size"] == System.Math.Round(10 * 100 / 1.84 / book, 2))
+                && o.Any(b => (string)b["side"] == "BACK" && (double)b["priceSize"]["price"] == 3.85 && (double)b["priceSize"]["size"] == System.Math.Round(10 * 100 / 3.85 / book, 2)));
+        }
+
             /// <summary>The main panel's Matched Betting control for the clicked runner, shown in a form as the panel shows it, with a bookmaker back bet of 10 at 3.0 and no commission.</summary>
         private MatchedBettingControl ShowMatchedBetting(Selection selection, System.Windows.Forms.Form form)
         {

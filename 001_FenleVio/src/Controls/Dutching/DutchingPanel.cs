@@ -862,9 +862,9 @@ namespace FenleVio.Controls.Dutching
                 MultiPlaceBetsTask.Instance.BeginMulti();
                 // The plain submit is used only when tick offset and fill-or-kill are both off;
                 // otherwise each bet carries its bet tool options.
-                if (ApplicationOptionsManager.FloatingDutchingOptions.TickOffsetOptions.Equals(BetToolsOptionsEnum.OFF)
+                if (ApplicationOptionsManager.FloatingDutchingOptions.TickOffsetOptions.Value.Equals(BetToolsOptionsEnum.OFF)
                     &&
-                    ApplicationOptionsManager.FloatingDutchingOptions.FillKillOptions.Equals(BetToolsOptionsEnum.OFF))
+                    ApplicationOptionsManager.FloatingDutchingOptions.FillKillOptions.Value.Equals(BetToolsOptionsEnum.OFF))
                 {
                     foreach (DutchingControl dutchingControl in dutchingControls.FindAll(selectedSelection))
                     {

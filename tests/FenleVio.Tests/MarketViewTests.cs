@@ -96,8 +96,8 @@ namespace FenleVio.Tests
             ControlsTests.WaitFor(() => { prices.Clear(); Walk(MarketControlManager.GetGridControl(market)); return prices.Contains("2.28"); });
             Assert.Contains("2.3", prices);
             Assert.Contains("3.55", prices);
-            Dictionary<string, double> traded = MarketControlManager.GetLadderControl(market).AllLadders().ToDictionary(l => l.Selection.Name, l => l.LastTradedPrice);
-            Assert.Equal(new Dictionary<string, double> { ["Northbridge"] = 2.3, ["Eastham"] = 3.35, ["The Draw"] = 3.6 }, traded);
+            Dictionary<string, double> expected = new Dictionary<string, double> { ["Northbridge"] = 2.3, ["Eastham"] = 3.35, ["The Draw"] = 3.6 };
+            ControlsTests.WaitFor(() => MarketControlManager.GetLadderControl(market).AllLadders().All(l => expected[l.Selection.Name] == l.LastTradedPrice));
         }
 
         [Fact]

@@ -24,6 +24,8 @@ namespace FenleVio.Tests
             Assert.True(loadedTools.CancelOnMarketHedge);
             Assert.True(loadedTools.TickOffsetOptions.Active);
             Assert.Equal(LadderOptions.ChartDirectionEnum.Right_To_Left, loadedLadder.ChartDirection.Value);
+            tools.CancelOnMarketHedge.Value = tools.TickOffsetOptions.Active.Value = false;
+            tools.SaveCoreOptions();
         }
 
         [Fact]

@@ -535,8 +535,8 @@ namespace FenleVio.Controls
         }
 
         /// <summary>
-        /// Updates are ignored for other markets. They are also skipped while the status is
-        /// unchanged, unless the market is CLOSED or INACTIVE. The primary ladders are updated
+        /// Updates are ignored for other markets, and for a CLOSED or INACTIVE market whose status
+        /// is unchanged. The primary ladders are updated
         /// before the secondary ones, and the status is recorded only after both.
         /// </summary>
         public void OnMarketDataChanged(Market market)
@@ -545,7 +545,7 @@ namespace FenleVio.Controls
             {
                 return;
             }
-            if (Market.MarketStatus != MarketStatusEnum.CLOSED && market.MarketStatus != MarketStatusEnum.INACTIVE
+            if ((Market.MarketStatus == MarketStatusEnum.CLOSED || market.MarketStatus == MarketStatusEnum.INACTIVE)
                 && LastMarketStatus == Market.MarketStatus)
             {
                 return;

@@ -125,7 +125,7 @@ namespace FenleVio.Controls
                                 Selection,
                                 ApplicationOptionsManager.BetSubmissionOptions.GetBetType(MouseEventArgs, buttonLabel.m_betType),
                                 Selection.GetPrice(buttonLabel.m_position, buttonLabel.m_betType),
-                                BetCategoryTypeEnum.NONE));
+                                BetCategoryTypeEnum.E));
                             // With in-grid staking the row's default stake is reapplied after the
                             // popup opens.
                             if (ApplicationOptionsManager.BetSubmissionOptions.UseInGridStaking == true)
@@ -151,7 +151,7 @@ namespace FenleVio.Controls
                                 ApplicationOptionsManager.BetSubmissionOptions.GetBetType(MouseEventArgs,
                                 updownLabel.m_betType),
                                 Selection.GetPrice(updownLabel.m_position, updownLabel.m_betType),
-                                BetCategoryTypeEnum.NONE));
+                                BetCategoryTypeEnum.E));
 
                             if (ApplicationOptionsManager.BetSubmissionOptions.UseInGridStaking == true)
                             {

@@ -10,7 +10,7 @@ namespace FenleVio.Controls
 {
 	/// <summary>
 	/// A text box for an amount, read through its staking type (stake, liability, payout ...).
-	/// Enter submits, the box may hold "NET" for the runner's net stake.
+	/// Enter applies the amount (the owner submits on its key up); the box may hold "NET" for the runner's net stake.
 	/// </summary>
 	public class StakeControl : TextBox
 	{
@@ -87,7 +87,6 @@ namespace FenleVio.Controls
 			{
 				e.SuppressKeyPress = true;
 				ApplyChanges.TriggerEvent();
-				SubmitBet.TriggerEvent();
 			}
 			base.OnKeyDown(e);
 		}

@@ -99,6 +99,26 @@ namespace FenleVio.Tests
         }
 
         [Fact]
+        public void AGridPriceClickOpensItsRowInTheBetSlip()
+        {
+            Market market = Open(240000002);
+            Selection first = market.Selections[0];
+            using (SelectionControl row = new SelectionControl())
+            {
+                row.SetSelection(market.selectionDisplayManager, first);
+                // The best back box sits at the right of the back boxes (the default Price Click: Bet Control).
+                System.Drawing.Rectangle boxes = ((System.Windows.Forms.Control)typeof(SelectionControl).GetField("BackPriceBoxes", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(row)).Bounds;
+                typeof(System.Windows.Forms.Control).GetMethod("OnClick", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                    .Invoke(row, new object[] { new System.Windows.Forms.MouseEventArgs(System.Windows.Forms.MouseButtons.Left, 1, boxes.Right - 10, boxes.Top + 5, 0) });
+            }
+
+            System.Collections.Generic.IEnumerable<System.Windows.Forms.Control> All(System.Windows.Forms.Control c) => c.Controls.Cast<System.Windows.Forms.Control>().SelectMany(k => All(k).Prepend(k));
+            PlaceBetControl slip = All(MainInfoPanel.Instance.PlaceBetsControl).OfType<PlaceBetControl>().Single(b => b.Enabled && b.Selection == first);
+            Assert.Equal(BetTypeEnum.B, slip.BetType);
+            Assert.Equal(first.BestBackPrice, slip.Price);
+        }
+
+        [Fact]
         public void ALadderClickPlacesTheBetAtTheExchange()
         {
             Market market = Open(240000002);
@@ -134,6 +154,33 @@ namespace FenleVio.Tests
 
             Until(() => Orders(market).Count == before + 1);
             Assert.Equal(5, (double)Orders(market).Last()["sizeMatched"]);
+        }
+
+        [Fact]
+        public void TheSPSlipSendsAMarketOnCloseBetAndKeepsTheSPStakeRule()
+        {
+            Market market = Open(230000002);
+            Selection selection = market.Selections[2];
+            using PlaceSPBetControl slip = new PlaceSPBetControl(MainInfoPanel.Instance.LayoutManager, ((PlaceSPBetsControl)MainInfoPanel.Instance.PlaceSPBetsControl).DisplayOptions);
+            System.Reflection.MethodInfo placeBets = typeof(BetAmendmentControl).GetMethod("SubmitBet", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+            int before = Orders(market).Count;
+
+            // A lay at SP takes a liability of at least 10: 5 never leaves the slip.
+            slip.SetData(selection, BetTypeEnum.L);
+            slip.Price = selection.BestLayPrice;
+            slip.Stake = 5;
+            placeBets.Invoke(slip, null);
+            slip.SetData(selection, BetTypeEnum.B);
+            slip.Price = selection.BestBackPrice;
+            slip.Stake = 2;
+            placeBets.Invoke(slip, null);
+
+            Until(() => Orders(market).Count == before + 1);
+            JToken order = Orders(market).Last();
+            Assert.Equal(before + 1, Orders(market).Count);
+            Assert.Equal("MARKET_ON_CLOSE", (string)order["orderType"]);
+            Assert.Equal("BACK", (string)order["side"]);
+            Assert.Equal(2, (double)order["bspLiability"]);
         }
 
         [Fact]
@@ -192,6 +239,33 @@ namespace FenleVio.Tests
             // Backed 20 at 3.45 and laid 10 at 7.2; the hedge lays 19.71 at 3.5 and backs 10.29 at 7: about -0.56 whoever wins.
             Until(() => Orders(market).Count == before + 2 && market.Selections.All(s => Math.Abs(s.IfWin - market.Selections[3].IfWin) < 0.05));
             Assert.InRange(market.Selections[3].IfWin, -0.6, -0.5);
+        }
+
+        [Fact]
+        public void TheLadderFollowsTheTradeAndItsHKeyHedgesTheRunner()
+        {
+            Market market = Open(231000001);
+            Selection runner = market.Selections[0];
+            Ladder ladder = MarketControlManager.GetLadderControl(market).AllLadders().Single(l => l.Selection == runner);
+            Place(runner, runner.BestBackPrice, 10, BetTypeEnum.B);
+            Until(() => runner.BetManager.IfWinTotalPayout != 0);
+            ladder.Options.KeyboardShortcuts.Value = true;
+            try
+            {
+                // The key as the ladder's stake box hands it on while the mouse is over the ladder.
+                typeof(System.Windows.Forms.Control).GetMethod("OnKeyPress", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                    .Invoke(ladder.Header.StakeBox, new object[] { new System.Windows.Forms.KeyPressEventArgs('h') });
+            }
+            finally
+            {
+                ladder.Options.KeyboardShortcuts.Value = false;
+            }
+
+            // Backed 10 at 2.5; the hedge lays 9.62 at 2.6: about -0.38 whoever wins. The ladder
+            // redraws with the market's prices: the last trade is the hedge's.
+            Until(() => Orders(market).Count == 2 && market.Selections.All(s => Math.Abs(s.IfWin - runner.IfWin) < 0.02) && ladder.LastTradedPrice == 2.6);
+            Assert.Equal("LAY", (string)Orders(market).Last()["side"]);
+            Assert.InRange(runner.IfWin, -0.4, -0.36);
         }
 
         [Fact]

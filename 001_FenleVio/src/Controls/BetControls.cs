@@ -358,8 +358,9 @@ namespace FenleVio.Controls
         protected override void OnVisibleChanged(EventArgs e)
         {
             // Every visibility change resets the persistence type to the market default and
-            // overwrites the stake with the default stake, so earlier entries are lost.
-            betPersistenceType = LayoutManager.Market.DefaultBetPersistenceType();
+            // overwrites the stake with the default stake, so earlier entries are lost. A row
+            // hidden as its market closes (Mono raises this for hidden parents too) has no market.
+            if (LayoutManager.Market != null) betPersistenceType = LayoutManager.Market.DefaultBetPersistenceType();
             base.OnVisibleChanged(e);
             SetDefaultStake();
         }

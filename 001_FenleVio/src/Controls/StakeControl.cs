@@ -81,6 +81,16 @@ namespace FenleVio.Controls
 			OnStakeChange.TriggerEvent();
 		}
 
+		/// <summary>
+		/// Only digits, the decimal separator and editing keys go into the box; the letters are
+		/// the ladder's shortcut keys, which its owner reads from this event.
+		/// </summary>
+		protected override void OnKeyPress(KeyPressEventArgs e)
+		{
+			e.Handled = !char.IsDigit(e.KeyChar) && !char.IsControl(e.KeyChar) && e.KeyChar.ToString() != TranslationManager.DecimalSeparator;
+			base.OnKeyPress(e);
+		}
+
 		protected override void OnKeyDown(KeyEventArgs e)
 		{
 			if (e.KeyCode == Keys.Enter)

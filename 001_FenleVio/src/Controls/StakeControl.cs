@@ -10,7 +10,7 @@ namespace FenleVio.Controls
 {
 	/// <summary>
 	/// A text box for an amount, read through its staking type (stake, liability, payout ...).
-	/// Enter submits, the box may hold "NET" for the runner's net stake.
+	/// Enter applies the amount (the owner submits on its key up); the box may hold "NET" for the runner's net stake.
 	/// </summary>
 	public class StakeControl : TextBox
 	{
@@ -81,13 +81,22 @@ namespace FenleVio.Controls
 			OnStakeChange.TriggerEvent();
 		}
 
+		/// <summary>
+		/// Only digits, the decimal separator and editing keys go into the box; the letters are
+		/// the ladder's shortcut keys, which its owner reads from this event.
+		/// </summary>
+		protected override void OnKeyPress(KeyPressEventArgs e)
+		{
+			e.Handled = !char.IsDigit(e.KeyChar) && !char.IsControl(e.KeyChar) && e.KeyChar.ToString() != TranslationManager.DecimalSeparator;
+			base.OnKeyPress(e);
+		}
+
 		protected override void OnKeyDown(KeyEventArgs e)
 		{
 			if (e.KeyCode == Keys.Enter)
 			{
 				e.SuppressKeyPress = true;
 				ApplyChanges.TriggerEvent();
-				SubmitBet.TriggerEvent();
 			}
 			base.OnKeyDown(e);
 		}

@@ -247,6 +247,12 @@ namespace FenleVio.Tests
             Market market = Open(231000001);
             Selection runner = market.Selections[0];
             Ladder ladder = MarketControlManager.GetLadderControl(market).AllLadders().Single(l => l.Selection == runner);
+            // A click on the stake box drops down the stake presets; the one chosen is every ladder's stake.
+            System.Windows.Forms.ContextMenuStrip presets = ladder.Header.StakeBox.ContextMenuStrip;
+            typeof(System.Windows.Forms.ToolStripDropDown).GetMethod("OnOpening", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                .Invoke(presets, new object[] { new System.ComponentModel.CancelEventArgs() });
+            presets.Items.Cast<System.Windows.Forms.ToolStripItem>().Single(i => i.Text == "10").PerformClick();
+            Assert.All(MarketControlManager.GetLadderControl(market).AllLadders(), l => Assert.Equal(10, l.Header.StakeBox.Stake));
             Place(runner, runner.BestBackPrice, 10, BetTypeEnum.B);
             Until(() => runner.BetManager.IfWinTotalPayout != 0);
             ladder.Options.KeyboardShortcuts.Value = true;

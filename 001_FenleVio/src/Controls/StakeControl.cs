@@ -30,6 +30,17 @@ namespace FenleVio.Controls
 		{
 			TextAlign = HorizontalAlignment.Right;
 			Stake = 2;
+			// The drop-down presets of the box's staking type; choosing one applies it as Enter does.
+			ContextMenuStrip = new ContextMenuStrip();
+			ContextMenuStrip.Opening += (sender, e) =>
+			{
+				ContextMenuStrip.Items.Clear();
+				foreach (double amount in DefaultStakes.StakeList(StakingType.Value))
+				{
+					ContextMenuStrip.Items.Add(amount.ToString(), null, (o, a) => { Stake = amount; ApplyChanges.TriggerEvent(); });
+				}
+				e.Cancel = ContextMenuStrip.Items.Count == 0;
+			};
 		}
 
 		/// <summary>

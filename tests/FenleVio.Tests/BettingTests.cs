@@ -43,6 +43,7 @@ namespace FenleVio.Tests
         /// <summary>Opens the market as the navigator does and waits for it and its first prices.</summary>
         private Market Open(long marketId)
         {
+            ControlsTests.MainPanel();
             MarketKey key = new MarketKey(BettingExchangeType.UK, marketId);
             Market opened = null;
             VoidEventWithParam<Market>.DataChangedDelegate<Market> handler = m => { if (m.MarketKey.Equals(key)) opened = m; };

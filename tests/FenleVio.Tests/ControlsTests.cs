@@ -111,6 +111,14 @@ namespace FenleVio.Tests
         /// </summary>
         public static MainInfoPanel MainPanel()
         {
+            // The test's thread takes the window thread's context, as the program's has from its first window: the
+            // tasks it queues end on it (see WaitFor), not on the task threads beside it.
+            if (!(System.Threading.SynchronizationContext.Current is WindowsFormsSynchronizationContext))
+            {
+                System.Threading.SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+            }
+            // Without the removed-runner message box (its menu option), which would wait on this thread for a click.
+            FenleVio.Options.ApplicationOptionsManager.ApplicationOptions.RemovedRunnerNotification.Value = false;
             foreach (System.Reflection.FieldInfo field in typeof(frmMain).GetFields(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static))
             {
                 if (field.FieldType == typeof(string) && field.Name.EndsWith("Dir") && ((string)field.GetValue(null)).StartsWith(Application.StartupPath))

@@ -208,9 +208,6 @@ namespace FenleVio.Tests
         [Fact]
         public void NonRunnersPanelNamesTheRemovedRunner()
         {
-            // Without the removed-runner message box (its menu option), which waits for a click; it stays
-            // off for the tests after, as the market's last price rounds may still bring it.
-            FenleVio.Options.ApplicationOptionsManager.ApplicationOptions.RemovedRunnerNotification.Value = false;
             // Opened as ControlsTests.OpenMarket opens it; the removed runner gets no prices.
             ControlsTests.MainPanel();
             new BetfairAPI.ApiNg_Proxy.LoginTask("app-key").execute(new BetfairAPI.Betfair.Sports.Global.LoginReq { username = "tester", password = "tester-pass" });

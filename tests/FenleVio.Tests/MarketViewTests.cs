@@ -169,12 +169,10 @@ namespace FenleVio.Tests
         {
             LogIn();
             MarketHierarchy all = new MarketHierarchy();
-            using (ManualResetEvent loaded = new ManualResetEvent(false))
-            {
-                all.DataLoaded.EventHandlers += () => loaded.Set();
-                all.LoadAllMarketsData(DateTime.Now, 1);
-                Assert.True(loaded.WaitOne(20000));
-            }
+            bool loaded = false;
+            all.DataLoaded.EventHandlers += () => loaded = true;
+            all.LoadAllMarketsData(DateTime.Now, 1);
+            ControlsTests.WaitFor(() => loaded);
             string[] Matches(MarketHierarchy.MatchTypeEnum type, string text) =>
                 all.SoccerFixtures(DateTime.Now, type, 1, text).GetTreeNodes().Single(n => n.Text == "Stand-in Premier League").Nodes.Cast<TreeNode>()
                     .Select(n => n.Text.Substring(7) + ": " + string.Join(",", n.Nodes.Cast<TreeNode>().Select(m => m.Text).Take(1))).OrderBy(t => t).ToArray();

@@ -171,15 +171,18 @@ namespace BetfairAPI.TaskBase
         public void ExecuteTaskAsync()
         {
             Executing = true;
-            if (caller == null) caller = SynchronizationContext.Current;
+            if (caller == null) caller = SynchronizationContext.Current ?? windowContext;
+            if (caller is System.Windows.Forms.WindowsFormsSynchronizationContext) windowContext = caller;
             API_Thread_Manager.Queue(this);
         }
 
         /// <summary>
         /// A task queued from a window's thread ends there: OnSuccess and the notifications run
         /// through the SynchronizationContext that thread had, as the windows handling them expect.
+        /// One queued from a thread with none (a timer's, a task's) ends on the window thread too.
         /// </summary>
         private SynchronizationContext caller;
+        private static SynchronizationContext windowContext;
 
         private void Report(Action report)
         {

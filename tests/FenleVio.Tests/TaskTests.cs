@@ -52,6 +52,25 @@ namespace FenleVio.Tests
         }
 
         [Fact]
+        public void ATaskEndsOnTheWindowThreadAlsoWhereATimerQueuedIt()
+        {
+            // The test's thread as the program's window thread is.
+            SynchronizationContext.SetSynchronizationContext(new System.Windows.Forms.WindowsFormsSynchronizationContext());
+            int window = Thread.CurrentThread.ManagedThreadId;
+            FundsCall fromWindow = new FundsCall(), fromTimer = new FundsCall();
+            int? windowTaskEndedOn = null, timerTaskEndedOn = null;
+            fromWindow.NotifySuccess.EventHandlers += task => windowTaskEndedOn = Thread.CurrentThread.ManagedThreadId;
+            fromTimer.NotifySuccess.EventHandlers += task => timerTaskEndedOn = Thread.CurrentThread.ManagedThreadId;
+            fromWindow.ExecuteTaskAsync();
+            using (new Timer(state => fromTimer.ExecuteTaskAsync(), null, 0, Timeout.Infinite))
+            {
+                ControlsTests.WaitFor(() => windowTaskEndedOn != null && timerTaskEndedOn != null);
+            }
+            Assert.Equal(window, windowTaskEndedOn);
+            Assert.Equal(window, timerTaskEndedOn);
+        }
+
+        [Fact]
         public void TrainingModeTakesTheSimulatorCall()
         {
             FundsCall call = new FundsCall();

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using System.Threading.Tasks;
 using System.Xml.Linq;
@@ -37,10 +36,7 @@ namespace FenleVio.Tests
 
             public Wire(params string[] answers)
             {
-                TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-                probe.Start();
-                Url = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/";
-                probe.Stop();
+                Url = "http://127.0.0.1:" + StandInFixture.FreePort() + "/";
                 listener.Prefixes.Add(Url);
                 listener.Start();
                 Task.Run(() =>

@@ -5,7 +5,6 @@ using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
@@ -39,10 +38,7 @@ namespace FenleVio.Tests
                 // no sound card: the sounds go to ALSA's null device (stubs/alsa), as start.sh and .ci/run set it
                 if (!Directory.Exists("/dev/snd") && Environment.GetEnvironmentVariable("ALSA_CONFIG_PATH") == null)
                     Environment.SetEnvironmentVariable("ALSA_CONFIG_PATH", "/usr/share/alsa/alsa.conf:" + Path.GetFullPath(Path.Combine(StandInFixture.TestFolder, "../../../../../stubs/alsa/null.conf")));
-                TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-                probe.Start();
-                Url = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/";
-                probe.Stop();
+                Url = "http://127.0.0.1:" + StandInFixture.FreePort() + "/";
                 listener.Prefixes.Add(Url);
                 listener.Start();
                 byte[] wav = File.ReadAllBytes(Path.Combine(StandInFixture.TestFolder, "Sounds", "Default", "Match.wav"));

@@ -24,12 +24,19 @@ namespace FenleVio.Tests
         /// <summary>The tests' build folder, with the program's resources and the stand-in's data (the tests run in the test host's own domain).</summary>
         public static readonly string TestFolder = System.IO.Path.GetDirectoryName(typeof(StandInFixture).Assembly.Location) + System.IO.Path.DirectorySeparatorChar;
 
-        public StandInFixture()
+        /// <summary>A loopback port free at the time of asking.</summary>
+        public static int FreePort()
         {
             TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();
             int port = ((IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
+            return port;
+        }
+
+        public StandInFixture()
+        {
+            int port = FreePort();
             // The update server's files: a release level above this build's (309).
             string files = System.IO.Path.Combine(System.IO.Path.GetTempPath(), System.IO.Path.GetRandomFileName()) + System.IO.Path.DirectorySeparatorChar;
             System.IO.Directory.CreateDirectory(files);

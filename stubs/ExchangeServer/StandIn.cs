@@ -164,10 +164,10 @@ namespace ExchangeServer
                     return Text("<html><body><p>Client " + HttpUtility.HtmlEncode(who) + ": " + (until == null ? "no active subscription" : "subscribed until "
                         + until.Value.ToString("yyyy-MM-dd HH:mm") + " UTC") + ". Payments are not taken here.</p></body></html>");
             }
-            if (path.StartsWith("/feeds_images/"))   // the content host's silk images: a blank placeholder of a silk's size
+            if (path.StartsWith("/feeds_images/") || path.StartsWith("/LoadRunnerInfoChartAction/"))   // silks and runner charts: blank placeholders of their size
             {
                 type = "image/png";
-                using (var silk = new System.Drawing.Bitmap(34, 25))
+                using (var silk = path.StartsWith("/feeds_images/") ? new System.Drawing.Bitmap(34, 25) : new System.Drawing.Bitmap(270, 160))
                 using (var png = new MemoryStream())
                 {
                     using (var g = System.Drawing.Graphics.FromImage(silk)) g.Clear(System.Drawing.Color.White);

@@ -242,6 +242,16 @@ namespace FenleVio.Controls
 		public SelectionGraphControl(LayoutManager layout_manager, MainInfoPanel mainPanel) : base(layout_manager, mainPanel)
 		{
 			DisplayOptions.Inverse.OnChanged.EventHandlers += Refresh;
+			Selection.ChartLoaded.EventHandlers += OnChartLoaded;
+		}
+
+		/// <summary>
+		/// Charts arrive on a worker thread; the repaint is passed to the window's thread.
+		/// </summary>
+		private void OnChartLoaded(Selection selection)
+		{
+			if (selection != LayoutManager.Selection || IsDisposed || !IsHandleCreated) return;
+			BeginInvoke((MethodInvoker)Refresh);
 		}
 
 		protected override InfoControlDisplayOptions NewOptions { get { return new SelectionGraphDisplayOptions(); } }
@@ -262,6 +272,7 @@ namespace FenleVio.Controls
 		{
 			Selection selection = LayoutManager.Selection;
 			chart = selection == null ? BlankGraph : selection.GetCurrentGraph(DisplayOptions.Inverse.Value, "").Chart ?? BlankGraph;
+			if (selection != null) selection.GetInitialGraph(DisplayOptions.Inverse.Value, "");
 			Header.ItemCount = 1;
 		}
 

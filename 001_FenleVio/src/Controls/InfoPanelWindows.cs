@@ -197,8 +197,8 @@ namespace FenleVio.Controls.HeadToHead
 namespace FenleVio.Controls.OCO
 {
 	/// <summary>
-	/// One-cancels-other: the selected runner's unmatched bets, the orders one of which cancels
-	/// the others when matched.
+	/// The OCO (one-cancels-other) panel lists the selected runner's unmatched bets, one line each
+	/// with its side and price; it cancels none of them itself.
 	/// </summary>
 	public class OcoInfoControl : TextLinesInfoControl
 	{

@@ -196,9 +196,14 @@ namespace FenleVio.Tests
         [Fact]
         public void TheUpdateReadsTheReleaseLevelThatStopsTheStart()
         {
+            // The settings folder frmMain.Main makes before the update, which downloads into it.
+            ControlsTests.MainPanel();
             using (FenleVio.Forms.UpdatingData update = new FenleVio.Forms.UpdatingData())
             {
-                update.ShowDialog();
+                // Waits for the dialog's update thread itself, not for the dialog's 30-second timer.
+                System.Threading.Thread thread = (System.Threading.Thread)typeof(FenleVio.Forms.UpdatingData).GetField("updateThread", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(update);
+                update.Show();
+                ControlsTests.WaitFor(() => !thread.IsAlive);
             }
             // frmMain.Main stops the start for a Betfair level above 309.
             Assert.Equal(310, frmMain.BetfairCompatabiliityLevel);

@@ -86,6 +86,7 @@ namespace FenleVio
         public static void Main()
         {
             BetfairAPI.DataTypes.ServerAddress.Use(System.Configuration.ConfigurationManager.AppSettings["ServerAddress"]);
+            BetfairAPI.Esa.Client.Client.Use(System.Configuration.ConfigurationManager.AppSettings["StreamAddress"]);
             // Check for Webview2 runtime
             if (WebView2Version() == null)
             {

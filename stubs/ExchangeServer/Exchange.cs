@@ -115,7 +115,7 @@ namespace ExchangeServer
         public double? AvgPrice => Matched > 0 ? Math.Round(Fills.Sum(f => f.Price * f.Size) / Matched, 2) : (double?)null;
     }
 
-    public class Exchange
+    public partial class Exchange
     {
         readonly object sync = new object();
         readonly Data data;

@@ -1,7 +1,8 @@
 // Stands in, on 127.0.0.1 only, for the web servers the program calls: the exchange (identity, API-NG JSON-RPC,
 // navigation menu; see Exchange.cs) and the maker's services: the update server's Download/ files, the
 // forum's sign-in (LoginNg/LinkNg/LogoutNg), the settings and cloud upload/download and the subscription
-// portal. URLs keep their paths; only scheme and host become http://127.0.0.1:PORT.
+// portal. URLs keep their paths; only scheme and host become http://127.0.0.1:PORT. With a stream port it also
+// serves the exchange's stream there (Stream.cs).
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Specialized;
@@ -23,6 +24,7 @@ namespace ExchangeServer
         static readonly Encoding Latin1 = Encoding.GetEncoding(28591);
         readonly HttpListener listener = new HttpListener();
         readonly string filesFolder;
+        readonly StreamServer stream;
         readonly ConcurrentDictionary<string, string> forumLinked = new ConcurrentDictionary<string, string>();   // forum id -> name
         readonly ConcurrentDictionary<string, string> forumSessions = new ConcurrentDictionary<string, string>(); // session id -> forum id
         readonly ConcurrentDictionary<string, byte[]> supportUploads = new ConcurrentDictionary<string, byte[]>(); // clientId -> zip
@@ -33,10 +35,12 @@ namespace ExchangeServer
 
         /// <param name="filesFolder">the update server's files (Versions.xml, Bulk.xml.gz, Icon.xml.gz, xl.dat); null serves none</param>
         /// <param name="dataFile">markets and accounts; null takes exchange.json beside this assembly</param>
-        public StandIn(int port, string filesFolder = null, string dataFile = null)
+        /// <param name="streamPort">the stream's port on 127.0.0.1; 0 serves no stream</param>
+        public StandIn(int port, string filesFolder = null, string dataFile = null, int streamPort = 0)
         {
             this.filesFolder = filesFolder;
             Exchange = new Exchange(dataFile ?? Path.Combine(Path.GetDirectoryName(typeof(StandIn).Assembly.Location), "exchange.json"));
+            if (streamPort != 0) stream = new StreamServer(streamPort, Exchange);
             listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
         }
 
@@ -46,6 +50,7 @@ namespace ExchangeServer
         public void Start()
         {
             listener.Start();
+            stream?.Start();
             new Thread(() =>
             {
                 while (listener.IsListening)
@@ -60,6 +65,7 @@ namespace ExchangeServer
         public void Stop()
         {
             try { listener.Stop(); listener.Close(); } catch (ObjectDisposedException) { }
+            stream?.Stop();
         }
 
         public static void Main(string[] args)
@@ -67,11 +73,12 @@ namespace ExchangeServer
             int port = 0;
             if (args.Length < 1 || !int.TryParse(args[0], out port))
             {
-                Console.Error.WriteLine("usage: ExchangeServer.exe <port> [<files folder>]");
+                Console.Error.WriteLine("usage: ExchangeServer.exe <port> [<files folder> [<stream port>]]");
                 Environment.Exit(2);
             }
-            new StandIn(port, args.Length > 1 ? args[1] : null).Start();
-            Console.WriteLine("Exchange stand-in listening on http://127.0.0.1:" + port + "/");
+            int streamPort = args.Length > 2 ? int.Parse(args[2]) : 0;
+            new StandIn(port, args.Length > 1 ? args[1] : null, null, streamPort).Start();
+            Console.WriteLine("Exchange stand-in listening on http://127.0.0.1:" + port + "/" + (streamPort != 0 ? ", its stream on tcp://127.0.0.1:" + streamPort + "/" : ""));
             Thread.Sleep(Timeout.Infinite);
         }
 

@@ -5,6 +5,7 @@ using System.Threading;
 using System.Windows.Forms;
 using BetfairAPI;
 using BetfairAPI.ApiNg_Proxy;
+using BetfairAPI.Betfair.Sports.Exchange;
 using BetfairAPI.Betfair.Sports.Global;
 using BetfairAPI.DataTypes;
 using BetfairAPIImplementations;
@@ -72,6 +73,41 @@ namespace FenleVio.Tests
             // Its match odds only: the coupon's rows are drawn with the draw between the teams.
             Assert.Equal(new[] { "Northbridge v Eastham", "Westford v Southvale" }, coupon.CouponMarkets.Select(m => m.Name));
             Assert.Equal(new[] { "Northbridge", "The Draw", "Eastham" }, coupon.CouponMarkets.First(m => m.ID == 240000001).CouponSelections.Select(r => r.Name));
+        }
+
+        [Fact]
+        public void CouponPricesComeByTheStreamAndFollowABetThatTakesAnOffer()
+        {
+            LogIn();
+            FenleVio.Options.ApplicationOptionsManager.CouponOptions.CouponFilters.RemoveAll(f => f.CouponName == "Soccer Matches");
+            FenleVio.Options.ApplicationOptionsManager.CouponOptions.CouponFilters.Add(FenleVio.Options.CouponOptions.Load().CouponFilters.Single(f => f.CouponName == "Soccer Matches"));
+            // The soccer node made here, not loaded: the event types' load starts the racing trees' loads, whose
+            // ends (on this thread, as WaitFor runs them) need the main window, which the tests' panel lacks.
+            TreeNode coupons = Expand(new EventTypeNode(new EventType { id = 1, name = "Soccer" }), "Coupons");
+            CouponLinkX link = (CouponLinkX)Expand((EventsTreeNode)coupons, "Soccer Matches", FenleVio.Options.ApplicationOptionsManager.CouponOptions.GetFilters(1, true)).Tag;
+            Coupon coupon = Coupon.LoadCoupon(link);
+            try
+            {
+                // Southvale's best offer to back, in the coupon (from the stream) and at the stand-in (polled).
+                double Streamed() { coupon.Update(); return coupon.CouponMarkets.First(m => m.ID == 240000002).CouponSelections.First(r => r.ID == 46000012).BackPriceData.Max(p => p.Price); }
+                MarketPricesInfo.SelectionPricesInfo.OddsAvailablePriceInfo Polled()
+                {
+                    GetMarketPricesCompressedResp answer = new BetfairAPI.ApiNg_Proxy.GetMarketPricesCompressedTask(BettingExchangeType.UK, false).Execute(new GetMarketPricesCompressedReq { marketId = 240000002 });
+                    return new MarketPricesInfo(new MarketKey(BettingExchangeType.UK, 240000002), answer.marketPrices, MarketPricesInfo.UpdateTypeEnum.Updated, answer.header.timestamp, false)
+                        .SelectionPrices.First(r => r.SelectionKey.SelectionId == 46000012).BestPricesToBack(1, false)[0];
+                }
+                MarketPricesInfo.SelectionPricesInfo.OddsAvailablePriceInfo before = Polled();
+                ControlsTests.WaitFor(() => Streamed() == before.Odds);
+
+                ControlsTests.PlaceBet(240000002, 46000012, BetTypeEnum.B, before.Odds, before.BackAmountAvailable);
+                double after = Polled().Odds;
+                Assert.True(after < before.Odds);
+                ControlsTests.WaitFor(() => Streamed() == after);
+            }
+            finally
+            {
+                Coupon.Unsubscribe(link.CouponData);
+            }
         }
 
         [Fact]

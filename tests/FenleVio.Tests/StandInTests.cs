@@ -14,8 +14,8 @@ using Xunit;
 namespace FenleVio.Tests
 {
     /// <summary>
-    /// The exchange stand-in, started for the tests, with the program's https calls pointed at it
-    /// as its setting does it.
+    /// The exchange stand-in, started for the tests, with the program's https calls and its stream
+    /// pointed at it as their settings do it.
     /// </summary>
     public class StandInFixture : IDisposable
     {
@@ -43,9 +43,11 @@ namespace FenleVio.Tests
             DB_To_XML_Converter.VersionsFile versions = new DB_To_XML_Converter.VersionsFile();
             versions.versionsTable.Rows.Add(new DB_To_XML_Converter.VersionsData("BetfairCompatabilityLevel", 310));
             versions.Save(files);
-            Server = new ExchangeServer.StandIn(port, files, System.IO.Path.Combine(StandInFixture.TestFolder, "exchange.json"));
+            int streamPort = FreePort();
+            Server = new ExchangeServer.StandIn(port, files, System.IO.Path.Combine(StandInFixture.TestFolder, "exchange.json"), streamPort);
             Server.Start();
             ServerAddress.Use("http://127.0.0.1:" + port + "/");
+            BetfairAPI.Esa.Client.Client.Use("tcp://127.0.0.1:" + streamPort + "/");
         }
 
         public void Dispose()
@@ -165,6 +167,24 @@ namespace FenleVio.Tests
             Assert.Equal(60, first.BestPricesToBack(1, false)[0].BackAmountAvailable);
             Assert.Equal(2.52, first.BestPricesToLay(1, false)[0].Odds);
             Assert.Equal(2.5, first.LastPriceMatched);
+        }
+
+        [Fact]
+        public void TheStreamRefusesASessionNoLoginGave()
+        {
+            LogIn();
+            string session = WebClientDelegate.SSOID;
+            try
+            {
+                WebClientDelegate.SSOID = "no-such-session";
+                BetfairAPI.Esa.Client.ClientCache stream = new BetfairAPI.Esa.Client.ClientCache(new BetfairAPI.Esa.Client.Client(BetfairAPI.Esa.Client.Client.Host, 443));
+                BetfairAPI.Esa.Protocal.StatusException refused = Assert.Throws<BetfairAPI.Esa.Protocal.StatusException>(() => stream.SubscribeMarkets(new BetfairAPI.Esa.MarketFilter { MarketIds = new System.Collections.Generic.List<string> { "1.240000001" } }));
+                Assert.Equal(BetfairAPI.Esa.types.StatusMessage.ErrorCodeEnum.INVALIDSESSIONINFORMATION, refused.ErrorCode);
+            }
+            finally
+            {
+                WebClientDelegate.SSOID = session;
+            }
         }
 
         [Fact]

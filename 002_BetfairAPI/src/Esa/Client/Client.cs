@@ -16,7 +16,7 @@ using Newtonsoft.Json;
 namespace BetfairAPI.Esa.Client
 {
     /// <summary>
-    /// One TLS connection to the stream: one JSON message a line each way. Requests wait for the
+    /// One TLS connection to the stream (a plain one to the server of the StreamAddress setting): one JSON message a line each way. Requests wait for the
     /// status reply with their id; market changes go to ChangeHandler on the reader thread. It
     /// does not reconnect by itself: a lost connection leaves it DISCONNECTED until Start.
     /// </summary>
@@ -27,13 +27,26 @@ namespace BetfairAPI.Esa.Client
         private readonly object startLock = new object();
         private readonly object streamLock = new object();
         private TcpClient tcpClient;
-        private SslStream sslStream;
+        private System.IO.Stream stream;
         private int lastRequestId;
         private readonly ConcurrentDictionary<int, RequestResponse> requests = new ConcurrentDictionary<int, RequestResponse>();
         private volatile ConnectionStatus status = ConnectionStatus.STOPPED;
 
+        /// <summary>
+        /// A stream server used in place of the exchange's (the StreamAddress setting, e.g.
+        /// tcp://127.0.0.1:5180/), reached without TLS as a stand-in has no certificate this
+        /// machine trusts. Null: the exchange's host over TLS.
+        /// </summary>
+        public static Uri Address { get; private set; }
+
+        /// <summary>Sets Address; an empty setting leaves the exchange's host.</summary>
+        public static void Use(string address)
+        {
+            Address = string.IsNullOrEmpty(address) ? null : new Uri(address);
+        }
+
         /// <summary>The stream's host for the exchange's endpoint.</summary>
-        internal static string Host
+        public static string Host
         {
             get
             {
@@ -125,13 +138,13 @@ namespace BetfairAPI.Esa.Client
         /// </summary>
         public void Disconnect()
         {
-            SslStream stream;
+            System.IO.Stream stream;
             TcpClient client;
             lock (streamLock)
             {
-                stream = sslStream;
+                stream = this.stream;
                 client = tcpClient;
-                sslStream = null;
+                this.stream = null;
                 tcpClient = null;
             }
             if (stream == null)
@@ -192,7 +205,8 @@ namespace BetfairAPI.Esa.Client
 
         private void Connect()
         {
-            TcpClient client = new TcpClient(host, port);
+            Uri address = Address;
+            TcpClient client = address == null ? new TcpClient(host, port) : new TcpClient(address.Host, address.Port);
             try
             {
                 client.ReceiveBufferSize = 2048 * 1000;
@@ -200,12 +214,17 @@ namespace BetfairAPI.Esa.Client
                 // subscription keeps a healthy one well within it.
                 client.ReceiveTimeout = (int)Timeout.TotalMilliseconds;
                 client.SendTimeout = (int)Timeout.TotalMilliseconds;
-                SslStream stream = new SslStream(client.GetStream(), false, ValidateServerCertificate, null);
-                stream.AuthenticateAsClient(host);
+                System.IO.Stream stream = client.GetStream();
+                if (address == null)
+                {
+                    SslStream sslStream = new SslStream(stream, false, ValidateServerCertificate, null);
+                    sslStream.AuthenticateAsClient(host);
+                    stream = sslStream;
+                }
                 lock (streamLock)
                 {
                     tcpClient = client;
-                    sslStream = stream;
+                    this.stream = stream;
                 }
             }
             catch (Exception)
@@ -218,7 +237,7 @@ namespace BetfairAPI.Esa.Client
             SetStatus(ConnectionStatus.CONNECTED);
             Thread reader = new Thread(Read);
             reader.IsBackground = true;
-            reader.Start(sslStream);
+            reader.Start(stream);
         }
 
         /// <summary>
@@ -234,12 +253,12 @@ namespace BetfairAPI.Esa.Client
             byte[] bytes = Encoding.UTF8.GetBytes(json + "\r\n");
             lock (streamLock)
             {
-                if (sslStream == null)
+                if (stream == null)
                 {
                     throw new IOException("The stream is not connected");
                 }
-                sslStream.Write(bytes, 0, bytes.Length);
-                sslStream.Flush();
+                stream.Write(bytes, 0, bytes.Length);
+                stream.Flush();
             }
         }
 
@@ -249,7 +268,7 @@ namespace BetfairAPI.Esa.Client
         /// </summary>
         private void Read(object state)
         {
-            SslStream stream = (SslStream)state;
+            System.IO.Stream stream = (System.IO.Stream)state;
             try
             {
                 StreamReader reader = new StreamReader(stream, Encoding.UTF8);
@@ -261,12 +280,12 @@ namespace BetfairAPI.Esa.Client
             }
             catch (Exception ex)
             {
-                if (stream == sslStream)
+                if (stream == this.stream)
                 {
                     ErrorManager.LogException("Client", "Read():" + ConnectionId, ex);
                 }
             }
-            if (stream == sslStream)
+            if (stream == this.stream)
             {
                 Disconnect();
             }

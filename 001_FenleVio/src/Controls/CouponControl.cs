@@ -612,6 +612,9 @@ namespace FenleVio.Controls
 						IsRenderingBitmap = (IsUpdatingData = true);
 						DrawToBitmap(Bitmap, new Rectangle(0, 0, Width, Height));
 						IsRenderingBitmap = (IsUpdatingData = false);
+						// The coupon's Refresh repaints its rows on Windows, but under Mono it
+						// reaches only its own children, not these rows within them.
+						Invalidate();
 					}
 				}
 

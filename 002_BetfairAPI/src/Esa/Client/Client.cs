@@ -16,9 +16,10 @@ using Newtonsoft.Json;
 namespace BetfairAPI.Esa.Client
 {
     /// <summary>
-    /// One TLS connection to the stream (a plain one to the server of the StreamAddress setting): one JSON message a line each way. Requests wait for the
-    /// status reply with their id; market changes go to ChangeHandler on the reader thread. It
-    /// does not reconnect by itself: a lost connection leaves it DISCONNECTED until Start.
+    /// One TLS connection to the stream (a plain one to the server of the StreamAddress setting):
+    /// one JSON message a line each way. Requests wait for the status reply with their id; market
+    /// changes go to ChangeHandler on the reader thread. It does not reconnect by itself: a lost
+    /// connection leaves it DISCONNECTED until Start.
     /// </summary>
     public class Client
     {

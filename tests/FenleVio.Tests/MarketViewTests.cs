@@ -125,22 +125,117 @@ namespace FenleVio.Tests
             }
         }
 
+        /// <summary>
+        /// The main panel shown in a form as frmMain shows it, away from the screen's corner, its navigator
+        /// shown on All Markets; then the tree of type T chosen in the navigator's selector, as a click chooses it.
+        /// </summary>
+        private static T ChooseNavigatorTree<T>(Form form) where T : EventsTreeview
+        {
+            MainInfoPanel panel = ControlsTests.MainPanel();
+            NavigatorSelector.NavigatorSelectorComboBox selector = null;
+            void Find(Control c) { selector = selector ?? c as NavigatorSelector.NavigatorSelectorComboBox; foreach (Control k in c.Controls) Find(k); }
+            Find(panel.NavigatorControl);
+            selector.SelectedIndex = 0;
+            if (!form.Visible)
+            {
+                form.StartPosition = FormStartPosition.Manual;
+                form.Bounds = new System.Drawing.Rectangle(400, 200, 300, 700);
+                form.Controls.Add(panel);
+                // Its height as frmMain gives it, which the docked navigator fills.
+                panel.Height = FenleVio.Options.ApplicationOptionsManager.ApplicationOptions.FloatingMaxHeight;
+                form.Show();
+                panel.NavigatorControl.ControlContainer.Visible = panel.NavigatorControl.Visible = true;
+            }
+            selector.SelectedIndex = Array.FindIndex(selector.Items, t => t is T);
+            return (T)selector.SelectedItem;
+        }
+
+        /// <summary>
+        /// The tree shows in the navigator: its window lies where the navigator places it, not in Mono's hidden
+        /// parking window at the screen's corner. The navigator is shown as the panel's refresh shows it to a
+        /// logged-in user (InfoControl.Refresh; the test sets no frmMain.LoggedIn, whose loads need frmMain).
+        /// </summary>
+        private static void AssertShownInNavigator(EventsTreeview tree)
+        {
+            MainInfoPanel.Instance.NavigatorControl.ControlContainer.Visible = true;
+            Assert.True(tree.Visible);
+            ControlsTests.WaitFor(() => tree.Parent.RectangleToScreen(tree.Bounds).Contains(tree.PointToScreen(System.Drawing.Point.Empty)));
+        }
+
+        /// <summary>Puts the navigator back on All Markets (a saved option) and takes the main panel out of the test's form.</summary>
+        private static void CloseNavigatorForm(Form form)
+        {
+            ChooseNavigatorTree<AllMarketsTreeView>(form);
+            form.Controls.Remove(MainInfoPanel.Instance);
+        }
+
         [Fact]
-        public void MyMarketsAddsAndRemovesAMarket()
+        public void SoccerMatchesTreeListsTheMatchesInTheNavigator()
+        {
+            LogIn();
+            using (Form form = new Form())
+            {
+                try
+                {
+                    SoccerMatchesTreeview tree = ChooseNavigatorTree<SoccerMatchesTreeview>(form);
+                    ControlsTests.WaitFor(() => tree.Nodes.Cast<TreeNode>().Any(n => n.Text == "Stand-in Premier League"));
+                    Assert.Contains(tree.Nodes.Cast<TreeNode>().Single(n => n.Text == "Stand-in Premier League").Nodes.Cast<TreeNode>(), n => n.Text.EndsWith("Northbridge v Eastham"));
+                    AssertShownInNavigator(tree);
+                }
+                finally
+                {
+                    CloseNavigatorForm(form);
+                }
+            }
+        }
+
+        [Fact]
+        public void MyMarketsTreeInTheNavigatorListsAndRemovesAMarket()
         {
             Market market = ControlsTests.OpenMarket(240000001);
-            new GetEventTypes(BetfairAPI.SportsGolbalTasks.GetEventTypesTask.EventTypesEnum.AllSports, null).ExecuteTask();
-            MyMarketsTreeView tree = new MyMarketsTreeView(null);
-            tree.PopulateLoadedData(GetEventTypes.LastCall.Select(t => new EventTypeNode(t)).ToArray());
             new MyMarketsTreeView.AddMarketMenu(MarketControlManager.GetGridControl(market)).PerformClick();
-            TreeNode saved = tree.Nodes.Cast<TreeNode>().Single(n => n.Text == "Soccer").Nodes.Cast<TreeNode>().Single();
-            Assert.Equal(240000001, ((MarketSummary)saved.Tag).marketId);
+            // Closed before the panel is shown: the panel's refresh at a market change needs frmMain.
+            ControlsTests.CloseMarkets();
+            using (Form form = new Form())
+            {
+                try
+                {
+                    MyMarketsTreeView tree = ChooseNavigatorTree<MyMarketsTreeView>(form);
+                    // The sports it groups them under come as the navigator's event types load.
+                    new GetEventTypes(BetfairAPI.SportsGolbalTasks.GetEventTypesTask.EventTypesEnum.AllSports, null).ExecuteTask();
+                    ControlsTests.WaitFor(() => tree.Nodes.Cast<TreeNode>().Any(n => n.Text == "Soccer"));
+                    TreeNode saved = tree.Nodes.Cast<TreeNode>().Single(n => n.Text == "Soccer").Nodes.Cast<TreeNode>().Single();
+                    Assert.Equal(240000001, ((MarketSummary)saved.Tag).marketId);
+                    AssertShownInNavigator(tree);
 
-            ((EventsContextMenu)tree.ContextMenuStrip).SetMenu(saved);
-            tree.ContextMenuStrip.Items.OfType<RemoveMyMarketMenu>().Single().PerformClick();
-            Assert.DoesNotContain(FenleVio.Options.ApplicationOptionsManager.ApplicationOptions.MyMarkets, m => m.MarketId == 240000001);
-            Assert.DoesNotContain(tree.Nodes.Cast<TreeNode>(), n => n.Text == "Soccer");
-            System.GC.SuppressFinalize(tree);
+                    ((EventsContextMenu)tree.ContextMenuStrip).SetMenu(saved);
+                    tree.ContextMenuStrip.Items.OfType<RemoveMyMarketMenu>().Single().PerformClick();
+                    Assert.DoesNotContain(FenleVio.Options.ApplicationOptionsManager.ApplicationOptions.MyMarkets, m => m.MarketId == 240000001);
+                    Assert.DoesNotContain(tree.Nodes.Cast<TreeNode>(), n => n.Text == "Soccer");
+                }
+                finally
+                {
+                    CloseNavigatorForm(form);
+                }
+            }
+        }
+
+        [Fact]
+        public void GridSelectionsMenuListsTheRunnersAndHidesOne()
+        {
+            Market market = ControlsTests.OpenMarket(240000001);
+            MarketControl grid = MarketControlManager.GetGridControl(market);
+            // The grid's menu entry, whose drop-down its toolbar copy shares.
+            ToolStripMenuItem selections = grid.ParentMenu.Items.OfType<ToolStripMenuItem>().Single(i => i.Text == "Selections");
+            selections.ShowDropDown();
+            ToolStripItem eastham = selections.DropDownItems.Cast<ToolStripItem>().Single(i => i.Text.Trim() == "Eastham");
+            Assert.Contains(selections.DropDownItems.Cast<ToolStripItem>(), i => i.Text.Trim() == "Northbridge");
+            eastham.PerformClick();
+            selections.HideDropDown();
+            List<string> rows = new List<string>();
+            void Walk(Control c) { if (c is SelectionControl && ((SelectionControl)c).Selection != null) rows.Add(((SelectionControl)c).Selection.Name); foreach (Control k in c.Controls) Walk(k); }
+            Walk(grid);
+            Assert.Equal(new[] { "Northbridge", "The Draw" }, rows.OrderBy(r => r));
         }
 
         [Fact]

@@ -32,7 +32,9 @@ namespace FenleVio.Controls
             {
                 ContextMenuStrip.Items.Add(new SortMarketMenu(this));
             }
-            CreateHandle();
+            // The handle is made with its parent's: made before the tree has a parent, it stays in Mono's
+            // hidden parking window while the tree is hidden, and the tree paints blank when shown.
+            ParentChanged += delegate { if (Parent != null) Parent.HandleCreated += delegate { if (!IsHandleCreated) CreateHandle(); }; };
         }
 
         protected override EventsTreeOptions NewOptions

@@ -18,7 +18,9 @@ namespace FenleVio.Controls
             Instance = this;
             frmMain.LoggedIn.OnChanged.EventHandlers += LoadData;
             iconID = 138;
-            CreateHandle();
+            // The handle is made with its parent's: made before the tree has a parent, it stays in Mono's
+            // hidden parking window while the tree is hidden, and the tree paints blank when shown.
+            ParentChanged += delegate { if (Parent != null) Parent.HandleCreated += delegate { if (!IsHandleCreated) CreateHandle(); }; };
             // Anyone who changes MyMarkets raises UpdateMyMarkets so that this tree rebuilds.
             UpdateMyMarkets.EventHandlers += PopulateMyMarkets;
         }

@@ -19,9 +19,13 @@ namespace FenleVio.CoreDataTypes
             this.DropDownItems.Add(new ToolStripSeparator());
 
             this.ImageKey = "160";
+
+            // Filled as its drop-down opens, whichever item shows it: the toolbar's copy takes the drop-down,
+            // and Mono then tells only that copy it opened.
+            this.DropDown.Opening += DropDown_Opening;
         }
 
-        protected override void OnDropDownOpened(EventArgs e)
+        private void DropDown_Opening(object sender, System.ComponentModel.CancelEventArgs e)
         {
             this.DropDownItems.Clear();
 

@@ -88,8 +88,8 @@ namespace FenleVio.Tests
             Coupon coupon = Coupon.LoadCoupon(link);
             try
             {
-                // Southvale's best offer to back, in the coupon (from the stream) and at the stand-in (polled).
-                double Streamed() { coupon.Update(); return coupon.CouponMarkets.First(m => m.ID == 240000002).CouponSelections.First(r => r.ID == 46000012).BackPriceData.Max(p => p.Price); }
+                // Southvale's best offer to back (two levels), in the coupon's first back box (from the stream) and at the stand-in (polled).
+                double Streamed() { coupon.Update(); return coupon.CouponMarkets.First(m => m.ID == 240000002).CouponSelections.First(r => r.ID == 46000012).BackPriceData[0].Price; }
                 MarketPricesInfo.SelectionPricesInfo.OddsAvailablePriceInfo Polled()
                 {
                     GetMarketPricesCompressedResp answer = new BetfairAPI.ApiNg_Proxy.GetMarketPricesCompressedTask(BettingExchangeType.UK, false).Execute(new GetMarketPricesCompressedReq { marketId = 240000002 });

@@ -174,7 +174,7 @@ namespace BetfairAPI.ApiNg_Proxy
                     stringBuilder2.Append(",");
                     // Each Prices call adds exactly six comma-terminated fields when there are at
                     // most three levels, so "oM);" always lands after the back and lay blocks.
-                    stringBuilder2.Append(Prices(marketRunnerSnap.Prices.BestDisplayAvailableToBack));
+                    stringBuilder2.Append(Prices(marketRunnerSnap.Prices.BestDisplayAvailableToBack, true));
                     stringBuilder2.Append(Prices(marketRunnerSnap.Prices.BestDisplayAvailableToLay));
                     stringBuilder2.Append("oM);");
                     stringBuilder.Append(stringBuilder2);
@@ -267,7 +267,7 @@ namespace BetfairAPI.ApiNg_Proxy
                     stringBuilder2.Append(",");
                     stringBuilder2.Append("false");
                     stringBuilder2.Append(",");
-                    stringBuilder2.Append(Prices(runnerChange.Bdatb));
+                    stringBuilder2.Append(Prices(runnerChange.Bdatb, true));
                     stringBuilder2.Append(Prices(runnerChange.Bdatl));
                     stringBuilder2.Append("oM);");
                     stringBuilder.Append(stringBuilder2);
@@ -359,10 +359,11 @@ namespace BetfairAPI.ApiNg_Proxy
 
         /// <summary>
         /// Writes price,size pairs in ascending price order and skips zero prices. When fewer than
-        /// three pairs remain, empty ",," pairs are added up to three. With two levels, for
-        /// example, it writes "1.5,10,2,5,,,".
+        /// three pairs remain, empty ",," pairs are added up to three: after the lay prices, whose best
+        /// is the first pair, and before the back prices, whose best is the last pair
+        /// (CouponSelection.BackPriceData). Two lay levels, for example, give "1.5,10,2,5,,,".
         /// </summary>
-        private string Prices(IList<LevelPriceSize> bdPrices)
+        private string Prices(IList<LevelPriceSize> bdPrices, bool back = false)
         {
             int num = 0;
             StringBuilder stringBuilder = new StringBuilder();
@@ -390,7 +391,7 @@ namespace BetfairAPI.ApiNg_Proxy
             {
                 for (int j = 0; j < 3 - num; j++)
                 {
-                    stringBuilder.Append(",,");
+                    stringBuilder.Insert(back ? 0 : stringBuilder.Length, ",,");
                 }
             }
             return stringBuilder.ToString();
@@ -400,7 +401,7 @@ namespace BetfairAPI.ApiNg_Proxy
         /// Stream form of the ladder, where each entry is [level, price, size]; index 1 is the
         /// price and index 2 is the size.
         /// </summary>
-        private string Prices(List<List<double?>> bdPrices)
+        private string Prices(List<List<double?>> bdPrices, bool back = false)
         {
             int num = 0;
             StringBuilder stringBuilder = new StringBuilder();
@@ -426,7 +427,7 @@ namespace BetfairAPI.ApiNg_Proxy
             {
                 for (int j = 0; j < 3 - num; j++)
                 {
-                    stringBuilder.Append(",,");
+                    stringBuilder.Insert(back ? 0 : stringBuilder.Length, ",,");
                 }
             }
             return stringBuilder.ToString();

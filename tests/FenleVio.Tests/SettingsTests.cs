@@ -228,6 +228,44 @@ namespace FenleVio.Tests
         }
 
         [Fact]
+        public void AProfileBringsBackEachTextPanelsOwnPlace()
+        {
+            MainInfoPanel panel = ControlsTests.MainPanel();
+            BOOL oco = panel.OcoInfoControl.DisplayOptions.HideMe, status = panel.MarketStauusControl.DisplayOptions.HideMe;
+            bool ocoBefore = oco.Value, statusBefore = status.Value;
+            oco.Value = true;
+            status.Value = false;
+            ProfileSchemeManager.SaveScheme("Panels Layout");
+            oco.Value = false;
+            status.Value = true;
+
+            ProfileSchemeManager.LoadScheme("Panels Layout");
+            ProfileSchemeManager.DeleteScheme("Panels Layout");
+
+            Assert.Equal(new[] { true, false }, new[] { oco.Value, status.Value });
+            oco.Value = ocoBefore;
+            status.Value = statusBefore;
+        }
+
+        [Fact]
+        public void TheNavigatorsFreeTextEntryStillShowsTheBoxOnceAProfileIsLoaded()
+        {
+            NavigatorControl navigator = ControlsTests.MainPanel().NavigatorControl;
+            ProfileSchemeManager.SaveScheme("Navigator Layout");
+            ProfileSchemeManager.LoadScheme("Navigator Layout");
+            ProfileSchemeManager.DeleteScheme("Navigator Layout");
+            bool before = navigator.DisplayOptions.FreeTextSearchVisible.Value;
+            ToolStripMenuItem entry = navigator.ContextMenuStrip.Items.OfType<ToolStripMenuItem>().Single(i => i.Text == "Show Free Text Search");
+
+            entry.PerformClick();
+
+            // the option the navigator's layout reads for the box
+            bool after = navigator.DisplayOptions.FreeTextSearchVisible.Value;
+            entry.PerformClick();
+            Assert.Equal(!before, after);
+        }
+
+        [Fact]
         public void TheAPISettingsRowSetsThePollingIntervalAndTellsTheMarketsTasks()
         {
             APICallOption bets = ApplicationOptionsManager.APICallOptions.Bets;

@@ -17,17 +17,12 @@ namespace FenleVio.Controls
 		protected readonly List<KeyValuePair<string, string>> Lines = new List<KeyValuePair<string, string>>();
 		private const int RowHeight = 16;
 
-		public class TextLinesDisplayOptions : InfoControlDisplayOptions
-		{
-			protected override FloatingControlOptions NewObjectOptions()
-			{
-				return new TextLinesDisplayOptions();
-			}
-		}
+		/// <summary>
+		/// Each panel derives its own options class: the options file is named by the class.
+		/// </summary>
+		public abstract class TextLinesDisplayOptions : InfoControlDisplayOptions { }
 
-		protected TextLinesInfoControl(LayoutManager layout_manager, MainInfoPanel mainPanel) : base(layout_manager, mainPanel) { }
-
-		protected override InfoControlDisplayOptions NewOptions { get { return new TextLinesDisplayOptions(); } }
+		protected TextLinesInfoControl(LayoutManager layout_manager, MainInfoPanel mainPanel) : base(layout_manager, mainPanel) { Name = HeaderMainText; }
 
 		protected abstract void GetLines();
 
@@ -78,6 +73,9 @@ namespace FenleVio.Controls
 	{
 		public MarketInformationControl(LayoutManager layout_manager, MainInfoPanel mainPanel) : base(layout_manager, mainPanel) { }
 
+		public class MarketInformationDisplayOptions : TextLinesDisplayOptions { protected override FloatingControlOptions NewObjectOptions() { return new MarketInformationDisplayOptions(); } }
+		protected override InfoControlDisplayOptions NewOptions { get { return new MarketInformationDisplayOptions(); } }
+
 		public override string HeaderMainText { get { return "Market Information"; } }
 		public override string HelpFile { get { return "Market Information"; } }
 		public override bool IsSelectionControl { get { return false; } }
@@ -113,6 +111,9 @@ namespace FenleVio.Controls
 			ClockTimer.Tick += (s, e) => { if (Visible) Invalidate(); };
 		}
 
+		public class MarketStatusDisplayOptions : TextLinesDisplayOptions { protected override FloatingControlOptions NewObjectOptions() { return new MarketStatusDisplayOptions(); } }
+		protected override InfoControlDisplayOptions NewOptions { get { return new MarketStatusDisplayOptions(); } }
+
 		public override string HeaderMainText { get { return "Market Status"; } }
 		public override string HelpFile { get { return "Market Status"; } }
 		public override bool IsSelectionControl { get { return false; } }
@@ -138,6 +139,9 @@ namespace FenleVio.Controls
 	public class HorseInfoControl : TextLinesInfoControl
 	{
 		public HorseInfoControl(LayoutManager layout_manager, MainInfoPanel mainPanel) : base(layout_manager, mainPanel) { }
+
+		public class HorseInfoDisplayOptions : TextLinesDisplayOptions { protected override FloatingControlOptions NewObjectOptions() { return new HorseInfoDisplayOptions(); } }
+		protected override InfoControlDisplayOptions NewOptions { get { return new HorseInfoDisplayOptions(); } }
 
 		public override string HeaderMainText { get { return "Horse Information"; } }
 		public override string HelpFile { get { return "Horse Information"; } }
@@ -166,6 +170,9 @@ namespace FenleVio.Controls
 	{
 		public HorseRacingLiveInfoControl(LayoutManager layout_manager, MainInfoPanel mainPanel) : base(layout_manager, mainPanel) { }
 
+		public class HorseRacingLiveInfoDisplayOptions : TextLinesDisplayOptions { protected override FloatingControlOptions NewObjectOptions() { return new HorseRacingLiveInfoDisplayOptions(); } }
+		protected override InfoControlDisplayOptions NewOptions { get { return new HorseRacingLiveInfoDisplayOptions(); } }
+
 		public override string HeaderMainText { get { return "Horse Racing Live Info"; } }
 		public override string HelpFile { get { return "Horse Racing Live Info"; } }
 		public override bool IsSelectionControl { get { return false; } }
@@ -186,6 +193,9 @@ namespace FenleVio.Controls
 	public class HorseRacingQuickResultsControl : TextLinesInfoControl
 	{
 		public HorseRacingQuickResultsControl(LayoutManager layout_manager, MainInfoPanel mainPanel) : base(layout_manager, mainPanel) { }
+
+		public class HorseRacingQuickResultsDisplayOptions : TextLinesDisplayOptions { protected override FloatingControlOptions NewObjectOptions() { return new HorseRacingQuickResultsDisplayOptions(); } }
+		protected override InfoControlDisplayOptions NewOptions { get { return new HorseRacingQuickResultsDisplayOptions(); } }
 
 		public override string HeaderMainText { get { return "Horse Racing Quick Results"; } }
 		public override string HelpFile { get { return "Horse Racing Quick Results"; } }
@@ -241,6 +251,7 @@ namespace FenleVio.Controls
 
 		public SelectionGraphControl(LayoutManager layout_manager, MainInfoPanel mainPanel) : base(layout_manager, mainPanel)
 		{
+			Name = HeaderMainText;
 			DisplayOptions.Inverse.OnChanged.EventHandlers += Refresh;
 		}
 

@@ -204,6 +204,9 @@ namespace FenleVio.Controls.OCO
 	{
 		public OcoInfoControl(LayoutManager layout_manager, MainInfoPanel mainPanel) : base(layout_manager, mainPanel) { }
 
+		public class OcoDisplayOptions : TextLinesDisplayOptions { protected override FloatingControlOptions NewObjectOptions() { return new OcoDisplayOptions(); } }
+		protected override InfoControlDisplayOptions NewOptions { get { return new OcoDisplayOptions(); } }
+
 		public override string HeaderMainText { get { return "OCO"; } }
 		public override string HelpFile { get { return "OCO"; } }
 
@@ -226,6 +229,9 @@ namespace FenleVio.Controls.psycho
 	public class PsychoInfoControl : TextLinesInfoControl
 	{
 		public PsychoInfoControl(LayoutManager layout_manager, MainInfoPanel mainPanel) : base(layout_manager, mainPanel) { }
+
+		public class PsychoDisplayOptions : TextLinesDisplayOptions { protected override FloatingControlOptions NewObjectOptions() { return new PsychoDisplayOptions(); } }
+		protected override InfoControlDisplayOptions NewOptions { get { return new PsychoDisplayOptions(); } }
 
 		public override string HeaderMainText { get { return "Psycho Tools"; } }
 		public override string HelpFile { get { return "Psycho Tools"; } }

@@ -242,8 +242,7 @@ namespace FenleVio.Controls
 
             /// <summary>
             /// Copies every option from another NavigatorDisplayOptions. The cast gives null for
-            /// any other type, which fails on the first field read. FreeTextSearchVisible is given
-            /// the other object's BOOL itself, while the other options only copy values.
+            /// any other type, which fails on the first field read.
             /// </summary>
             protected override void SetObject(object obj)
             {
@@ -254,7 +253,7 @@ namespace FenleVio.Controls
                 EventTypesInTree.Value = disp.EventTypesInTree.Value;
                 SwitchComboIndex = disp.SwitchComboIndex;
                 AllMarketsEventType = disp.AllMarketsEventType;
-                FreeTextSearchVisible = disp.FreeTextSearchVisible;
+                FreeTextSearchVisible.Value = disp.FreeTextSearchVisible.Value;
             }
 
             protected override FloatingForm.FloatingControlOptions NewObjectOptions()

@@ -170,6 +170,37 @@ namespace FenleVio.Tests
                 && o.Any(b => (string)b["side"] == "BACK" && (double)b["priceSize"]["price"] == 3.85 && (double)b["priceSize"]["size"] == System.Math.Round(10 * 100 / 3.85 / book, 2)));
         }
 
+        [Fact]
+        public void MultiBetToolsProfitTargetStakeAllowsForTheCommissionThePLPanelTakes()
+        {
+            ControlsTests.OpenMarket(240000001);
+            Controls.Dutching.FloatingDutchingForm.FloatingDutchingOptions options = ApplicationOptionsManager.FloatingDutchingOptions;
+            options.Odds.Value = 2.28;
+            options.Profit.Value = 2;
+            options.HideMe.Value = false;
+            Controls.Dutching.DutchingPanel panel = MainInfoPanel.Instance.FloatingDutchingForm.ControlContainer.Controls.OfType<Controls.Dutching.DutchingPanel>().Single();
+            // Multi Bet by Total Liability (a profit target): 2 backing Northbridge at 2.28 on its manual box, with the default P&L display.
+            System.Windows.Forms.ComboBox[] modeAndStaking = panel.DutchStakingMethodControl.Controls.OfType<System.Windows.Forms.ComboBox>().Take(2).ToArray();
+            modeAndStaking[0].SelectedIndex = (int)Controls.Dutching.MultiBetModeEnum.MULTI_BET;
+            modeAndStaking[1].SelectedIndex = (int)Controls.Dutching.MultiBetStakingEnum.TOTAL_LIABILITY;
+            ApplicationOptionsManager.ApplicationOptions.Confirm_Bets.Value = ApplicationOptions.ConfirmBetsEnum.Off;
+            try
+            {
+                ((System.Windows.Forms.CheckBox)panel.Controls.OfType<Controls.Dutching.DutchingControl>().Single(r => r.Selection.Name == "Northbridge").Controls["manualBox"]).Checked = true;
+                panel.placeBets();
+            }
+            finally
+            {
+                ApplicationOptionsManager.ApplicationOptions.Confirm_Bets.Value = ApplicationOptions.ConfirmBetsEnum.On;
+                modeAndStaking[0].SelectedIndex = (int)Controls.Dutching.MultiBetModeEnum.DUTCH_BOOK;
+                modeAndStaking[1].SelectedIndex = (int)Controls.Dutching.MultiBetStakingEnum.TOTAL_STAKE;
+                options.HideMe.Value = true;
+                options.Odds.Value = 2;
+            }
+            // 2 before the stand-in's 5 % commission is 2 / 0.95, from 1.28 a unit: 1.64 (1.56 would leave commission out).
+            WaitForOrders(240000001, o => o.Any(b => (string)b["side"] == "BACK" && (double)b["priceSize"]["price"] == 2.28 && (double)b["priceSize"]["size"] == 1.64));
+        }
+
             /// <summary>The main panel's Matched Betting control for the clicked runner, shown in a form as the panel shows it, with a bookmaker back bet of 10 at 3.0 and no commission.</summary>
         private MatchedBettingControl ShowMatchedBetting(Selection selection, System.Windows.Forms.Form form)
         {

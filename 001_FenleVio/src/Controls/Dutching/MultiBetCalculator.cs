@@ -96,7 +96,7 @@ namespace FenleVio.Controls.Dutching
         public static double GetCommission(double profit, Market Market)
         {
             // Below half a penny, or when P&L is shown gross, no commission applies.
-            if (profit < 0.005 || ApplicationOptionsManager.ApplicationOptions.ProfitAndLossDisplayType.Value == ApplicationOptions.ProfitLossDisplayEnum.Excluding_Commission) //turning off the commission             
+            if (profit < 0.005 || ApplicationOptionsManager.ApplicationOptions.ProfitAndLossDisplayType.Value == ApplicationOptions.ProfitLossDisplayEnum.Including_Commission) //turning off the commission             
             {
                 return 1;
             }

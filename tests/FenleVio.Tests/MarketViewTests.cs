@@ -126,6 +126,29 @@ namespace FenleVio.Tests
         }
 
         [Fact]
+        public void ALoadedProfilesGridModeMovesTheOpenGridsIntoItsWindow()
+        {
+            MarketControl grid = MarketControlManager.GetGridControl(ControlsTests.OpenMarket(240000001));
+            // A profile saved with the grid floating, its grid mode then made Stacked by hand.
+            FenleVio.Options.ProfileSchemeManager.SaveScheme("Stacked Layout");
+            string file = frmMain.SettingsDir + "Stacked Layout\\ApplicationOptions.xml";
+            System.IO.File.WriteAllText(file, System.Text.RegularExpressions.Regex.Replace(System.IO.File.ReadAllText(file), @"(<GridOperationMode>\s*<Value>)Floating", "${1}Stacked"));
+            try
+            {
+                FenleVio.Options.ProfileSchemeManager.LoadScheme("Stacked Layout");
+
+                Assert.Equal(FenleVio.Options.ApplicationOptions.GridOperationModeEnum.Stacked, FenleVio.Options.ApplicationOptionsManager.ApplicationOptions.GridOperationMode.Value);
+                Assert.True(MainInfoPanel.Instance.StackedGridForm.MyControl.HasControl(grid));
+                Assert.True(MainInfoPanel.Instance.StackedGridForm.Visible);
+            }
+            finally
+            {
+                FenleVio.Options.ProfileSchemeManager.DeleteScheme("Stacked Layout");
+                FenleVio.Options.ApplicationOptionsManager.ApplicationOptions.GridOperationMode.Value = FenleVio.Options.ApplicationOptions.GridOperationModeEnum.Floating;
+            }
+        }
+
+        [Fact]
         public void MyMarketsAddsAndRemovesAMarket()
         {
             Market market = ControlsTests.OpenMarket(240000001);

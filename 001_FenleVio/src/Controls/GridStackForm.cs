@@ -85,6 +85,7 @@ namespace FenleVio.Controls
         public void OnSchemeLoaded()
         {
             Location = DisplayOptions.FloatingLocation;
+            OnGridOperationModeChanged();
         }
 
 

@@ -85,6 +85,8 @@ namespace FenleVio.Controls
     public void OnSchemeLoaded()
     {
       Location = DisplayOptions.FloatingLocation;
+      // The loaded profile's grid mode takes the open grids, as a change of the mode does.
+      OnGridOperationModeChanged();
     }
   }
 }

@@ -240,6 +240,12 @@ namespace FenleVio.Tests
                 Assert.Equal(FenleVio.Options.ApplicationOptions.GridOperationModeEnum.Stacked, FenleVio.Options.ApplicationOptionsManager.ApplicationOptions.GridOperationMode.Value);
                 Assert.True(MainInfoPanel.Instance.StackedGridForm.MyControl.HasControl(grid));
                 Assert.True(MainInfoPanel.Instance.StackedGridForm.Visible);
+                // The same profile made Tabbed moves the grid into a tab, its window in the tab's, not in Mono's
+                // hidden parking window at the screen's corner (a blank tab).
+                System.IO.File.WriteAllText(file, System.IO.File.ReadAllText(file).Replace("Stacked<", "Tabbed<"));
+                FenleVio.Options.ProfileSchemeManager.LoadScheme("Stacked Layout");
+                Assert.True(MainInfoPanel.Instance.TabbedGridForm.MyControl.HasGrid(grid));
+                ControlsTests.WaitFor(() => grid.Parent.RectangleToScreen(grid.Bounds).Contains(grid.PointToScreen(System.Drawing.Point.Empty)));
             }
             finally
             {

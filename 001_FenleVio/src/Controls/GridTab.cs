@@ -41,6 +41,9 @@ namespace FenleVio.Controls
 
       Controls.Add(MarketControl);
       Controls.Add(RaceTimer);
+      // A grid moved in from its floating window brings its window, which Mono keeps in its hidden parking
+      // window while this tab has none (a blank tab): it is added again once the tab's window is made.
+      HandleCreated += delegate { Controls.Remove(MarketControl); Controls.Add(MarketControl); Controls.SetChildIndex(MarketControl, 0); };
 
       RaceTimer.ContextMenuStrip = MarketControl.ParentMenu;
     }

@@ -379,7 +379,7 @@ namespace BetfairAPIImplementations
             }
             // Renames fixture events to the post-conversion prefix plus a display date, so later
             // calls with test_post_conversion false skip them.
-            foreach (BFEvent bfEvent in Response.eventItems)
+            foreach (BFEvent bfEvent in Response.eventItems ?? new BFEvent[0])
             {
                 if (BFEventComparer.IsFixture(bfEvent.eventName, false))
                 {

@@ -41,7 +41,7 @@ namespace BetfairAPIImplementations
             Market = task.Market;
 
             //Always to make sure all the data is there
-            if (Request.matchedSince > Market.LastMUBetResponse.ToLocalTime())
+            if (Market != null && Request.matchedSince > Market.LastMUBetResponse.ToLocalTime())
             {
                 Request.matchedSince = Market.LastMUBetResponse.AddMinutes(-5).ToLocalTime();
             }

@@ -169,7 +169,7 @@ namespace BetfairAPIImplementations
                     {
                         // The two exchanges report failure in different fields: an enum result
                         // code or an NG result code string.
-                        if (ProductExchange.Betdaq != BetfairAPITask.BetdaqFlag)
+                        if (ProductExchange.Betdaq == BetfairAPITask.BetdaqFlag)
                         {
                             LogResponseDataError(betsResult.resultCode.ToString());
                         }
@@ -208,9 +208,11 @@ namespace BetfairAPIImplementations
             {
                 foreach (Bet bet in Bets)
                 {
-                    // Returns before BetsChanged and MarkFinished, so neither runs on this path.
+                    // Re-read each bet, then raise BetsChanged and MarkFinished before returning.
                     bet.GetBet();
                 }
+                FenleVio.CoreDataTypes.Market.BetsChanged.TriggerEvent((FenleVio.CoreDataTypes.Market)Bets[0].Selection.Market);
+                MarkFinished();
                 return;
             }
             else

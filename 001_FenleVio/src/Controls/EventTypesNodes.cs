@@ -62,11 +62,10 @@ namespace FenleVio.Controls
 
                 int max_node_depth = 0;
 
-                // Casts every child to EventsTreeNode, so a plain TreeNode child (such as the
-                // blank placeholder) throws InvalidCastException here.
-                foreach (EventsTreeNode node in Nodes)
+                // A plain TreeNode child (such as the blank placeholder) counts as a leaf.
+                foreach (TreeNode node in Nodes)
                 {
-                    int node_depth = node.Depth;
+                    int node_depth = node is EventsTreeNode ? ((EventsTreeNode)node).Depth : 1;
 
                     if (node_depth > max_node_depth)
                         max_node_depth = node_depth;
@@ -239,11 +238,11 @@ namespace FenleVio.Controls
                 this.Text = this.Text; // force redraw
             }
 
-            // If Nodes is empty, the Count == 0 branch still indexes Nodes[0]. That works only
-            // while the placeholder is present.
+            // If Nodes is empty, there is no placeholder to relabel, so only Populate runs.
             if (Nodes.Count == 0 || (Nodes.Count == 1 && Nodes[0].Text == ""))
             {
-                Nodes[0].Text =TranslationManager.Translate("Navigator Selection", "Loading");
+                if (Nodes.Count == 1)
+                    Nodes[0].Text =TranslationManager.Translate("Navigator Selection", "Loading");
                 // Populate is skipped only once the owning TreeView has been disposed. A node not
                 // yet in a tree still populates.
                 if (TreeView == null || TreeView.IsDisposed == false)

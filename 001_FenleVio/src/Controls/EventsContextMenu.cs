@@ -119,6 +119,7 @@ namespace FenleVio.Controls
                     if (!((tag is EventNode) || (tag is EventTypeNode) || (tag is MarketSummaryNode)))
                     {
                         e.Cancel = true;
+                        ResumeLayout();
                         return;
                     }
                 }

@@ -564,7 +564,7 @@ namespace FenleVio.Controls
 			// that owns the handle. The options are saved before this check, so a marshalled call
 			// saves them twice.
 			if(InvokeRequired) {
-				Invoke(new VoidEvent.VoidDelegate(Dispose), new object[1] { disposing });
+				Invoke((MethodInvoker)delegate { Dispose(disposing); });
 				return;
 			}
 

@@ -160,6 +160,7 @@ namespace FenleVio.Controls
                 }
             }
             ResumeLayout();
+            SynchRowOptions();
 
         }
         public void RemoveGridStackItem(GridStackItem GridStackItem, bool dispose, bool RemoveToolBar)

@@ -372,7 +372,7 @@ namespace FenleVio.Controls.HeadToHead
             this.infoLabel1.Name = "infoLabel1";
             this.infoLabel1.Size = new System.Drawing.Size(142, 30);
             this.infoLabel1.TabIndex = 0;
-            this.infoLabel1.Text = "1 : 2";
+            this.infoLabel1.Text = "";
             this.infoLabel1.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
             // 
             // panel2

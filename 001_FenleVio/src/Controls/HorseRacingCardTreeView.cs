@@ -603,20 +603,24 @@ namespace FenleVio.Controls
                     if (Filters.Contains(filter))
                         Filters.Remove(filter);
                 }
+                private string Category()
+                {
+                    return this is RacingCardRaceTypeFilter ? "Market Type" : "Country";
+                }
                 public bool ShowItem(string filter)
                 {
                     // Filters hold untranslated names, so the menu text is reverse-translated
-                    // before lookup. Market types also go through the "Country" category here.
-                    return !Filters.Contains(TranslationManager.ReverseTranslate("Country", filter));
+                    // before lookup, using the category that matches this list.
+                    return !Filters.Contains(TranslationManager.ReverseTranslate(Category(), filter));
                 }
 
 
                 public void ToggleFilter(string filter)
                 {
                     if (ShowItem(filter))
-                        AddFilter(TranslationManager.ReverseTranslate("Country", filter));
+                        AddFilter(TranslationManager.ReverseTranslate(Category(), filter));
                     else
-                        RemoveFilter(TranslationManager.ReverseTranslate("Country", filter));
+                        RemoveFilter(TranslationManager.ReverseTranslate(Category(), filter));
                 }
             }
 

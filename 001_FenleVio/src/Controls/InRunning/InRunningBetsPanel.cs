@@ -49,7 +49,7 @@ namespace FenleVio.Controls.InRunning
             DoLayout();
 
             // Subscribes to bets changes for every market; OnMarketBetsChanged keeps only those
-            // for this selection's market. Nothing shown removes the handler.
+            // for this selection's market. Dispose removes the handler.
             Market.BetsChanged.EventHandlers += OnMarketBetsChanged;
         }
 
@@ -87,11 +87,9 @@ namespace FenleVio.Controls.InRunning
         public void DoLayoutTopBottom()
         {
             InRunningUnmatchedBetsPanel.Location = new Point(0, 0);
-            // The matched panel goes below the unmatched panel's required height even when the
-            // unmatched panel is hidden, so hiding it leaves a gap above. For example, an
-            // unmatched height of 40 puts matched at y=40 while Height counts only the matched
-            // height.
-            InRunningMatchedBetsPanel.Location = new Point(0, InRunningUnmatchedBetsPanel.RequiredHeight);
+            // The matched panel goes below the unmatched panel's required height only when the
+            // unmatched panel is shown; otherwise it starts at the top.
+            InRunningMatchedBetsPanel.Location = new Point(0, options.FooterUnmatchedBets.Value ? InRunningUnmatchedBetsPanel.RequiredHeight : 0);
             // Height is the sum of the visible panels only; with both turned off it stays 0.
             Height = 0;
             if (options.FooterMatchedBets.Value)
@@ -119,7 +117,7 @@ namespace FenleVio.Controls.InRunning
         {
             InRunningUnmatchedBetsPanel.Location = new Point(0, 0);
             // Same as the top-bottom layout, but along the width.
-            InRunningMatchedBetsPanel.Location = new Point(InRunningUnmatchedBetsPanel.RequiredWidth, 0);
+            InRunningMatchedBetsPanel.Location = new Point(options.FooterUnmatchedBets.Value ? InRunningUnmatchedBetsPanel.RequiredWidth : 0, 0);
             Width = 0;
             if (options.FooterMatchedBets.Value)
             {
@@ -156,6 +154,15 @@ namespace FenleVio.Controls.InRunning
         {
             InRunningMatchedBetsPanel.SetData();
             InRunningUnmatchedBetsPanel.SetData();
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                Market.BetsChanged.EventHandlers -= OnMarketBetsChanged;
+            }
+            base.Dispose(disposing);
         }
     }
 }

@@ -854,7 +854,7 @@ namespace FenleVio.Controls
 
             // Bets the lay on the highest unless backing the lowest at its price is better:
             // 100/(100-100/back) is the equivalent lay price, e.g. back 3.0 gives 1.5.
-            if (selection.BestBackPrice == 0 || @from.BestLayPrice < (100 / (100 - 100 / selection.BestBackPrice)))
+            if (selection.BestBackPrice == 0 || (@from.BestLayPrice != 0 && @from.BestLayPrice < (100 / (100 - 100 / selection.BestBackPrice))))
             {
                 selection_to_bet = @from;
             }

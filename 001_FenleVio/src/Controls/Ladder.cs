@@ -577,28 +577,30 @@ namespace FenleVio.Controls
                 // The Price Being Set Must Correspond to the Stop Loss Price
                 if (StopLossBet.Bet.StopLossActualPrice() == CurrentPrice)
                 {
+                    var TargetPrice = NewPrice;
+
                     // Back stop loss must sit above the bet price and lay below; out-of-range
                     // targets are pushed one tick past the bet price.
-                    if (StopLossBet.Bet.BetType == Exchange.BetTypeEnum.B && NewPrice <= StopLossBet.Bet.Price)
+                    if (StopLossBet.Bet.BetType == Exchange.BetTypeEnum.B && TargetPrice <= StopLossBet.Bet.Price)
                     {
-                        NewPrice = selection.Market.OddsManager.NextIncrement(StopLossBet.Bet.Price);
+                        TargetPrice = selection.Market.OddsManager.NextIncrement(StopLossBet.Bet.Price);
                     }
-                    else if (StopLossBet.Bet.BetType == Exchange.BetTypeEnum.L && NewPrice >= StopLossBet.Bet.Price)
+                    else if (StopLossBet.Bet.BetType == Exchange.BetTypeEnum.L && TargetPrice >= StopLossBet.Bet.Price)
                     {
-                        NewPrice = selection.Market.OddsManager.PreviousIncrement(StopLossBet.Bet.Price);
+                        TargetPrice = selection.Market.OddsManager.PreviousIncrement(StopLossBet.Bet.Price);
                     }
 
                     // Offset = configured ticks minus distance from the base stop price to the new
                     // price; the sign is then flipped when the target is on the far side of the
                     // bet price.
-                    StopLossBet.Bet.CustomStopLossTicks = selection.SelectionToolsSettings.StopLossTicks - StopLossBet.Bet.Selection.Market.OddsManager.SpreadTicks(StopLossBet.Bet.Selection.Market.OddsManager.StopLossNearestPrice(StopLossBet.Bet.Price, StopLossBet.Bet.BetType, true), NewPrice);
+                    StopLossBet.Bet.CustomStopLossTicks = selection.SelectionToolsSettings.StopLossTicks - StopLossBet.Bet.Selection.Market.OddsManager.SpreadTicks(StopLossBet.Bet.Selection.Market.OddsManager.StopLossNearestPrice(StopLossBet.Bet.Price, StopLossBet.Bet.BetType, true), TargetPrice);
 
-                    if (StopLossBet.Bet.BetType == Exchange.BetTypeEnum.B && StopLossBet.Bet.Price < NewPrice)
+                    if (StopLossBet.Bet.BetType == Exchange.BetTypeEnum.B && StopLossBet.Bet.Price < TargetPrice)
                     {
                         StopLossBet.Bet.CustomStopLossTicks = -StopLossBet.Bet.CustomStopLossTicks;
                     }
 
-                    if (StopLossBet.Bet.BetType == Exchange.BetTypeEnum.L && StopLossBet.Bet.Price > NewPrice)
+                    if (StopLossBet.Bet.BetType == Exchange.BetTypeEnum.L && StopLossBet.Bet.Price > TargetPrice)
                     {
                         StopLossBet.Bet.CustomStopLossTicks = -StopLossBet.Bet.CustomStopLossTicks;
                     }

@@ -37,8 +37,8 @@ namespace FenleVio.Controls
             Size = new Size(100, 50);
             Dock = DockStyle.Left;
             BackColor = Color.Green;
-            // The handler is attached to a static event and is never detached in this class, so
-            // that event keeps a reference to this panel.
+            // The handler is attached to a static event and is detached when the panel is disposed;
+            // until then that event keeps a reference to this panel.
             Market.BetsChanged.EventHandlers += OnMarketBetsChanged;
             // Mouse entry and exit on either child are reported as this panel's own, so listeners
             // on the panel see the pointer over the lists.
@@ -56,6 +56,15 @@ namespace FenleVio.Controls
         private void OnMouseLeave(object sender, System.EventArgs e)
         {
             OnMouseLeave(e);
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                Market.BetsChanged.EventHandlers -= OnMarketBetsChanged;
+            }
+            base.Dispose(disposing);
         }
 
         public void OnMarketBetsChanged(Market market)

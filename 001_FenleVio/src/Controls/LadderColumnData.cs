@@ -338,7 +338,7 @@ namespace FenleVio.Controls
         /// </summary>
         public virtual void DoLayout()
         {
-            int HeaderHeight = Ladder.RowHeight;
+            int HeaderHeight = LadderColumnHeader.HeaderHeight;
             int MaxRows = (Wrapper.Height - HeaderHeight) / Ladder.RowHeight;
 
             Header.Height = Wrapper.Height - MaxRows * Ladder.RowHeight;

@@ -467,7 +467,7 @@ namespace FenleVio.Controls
                 // both labels, so jockey and trainer always share one size. With AutoSize on, both
                 // widths are re-measured after each change, and the loop ends once their sum fits
                 // the line's width.
-                while (TrainerLabel.Width + JockeyLabel.Width > HorseInfoLine.Width)
+                while (TrainerLabel.Width + JockeyLabel.Width > HorseInfoLine.Width && TrainerLabel.Font.Size > 0.5f)
                 {
                     TrainerLabel.Font = JockeyLabel.Font = new Font(TrainerLabel.Font.FontFamily, TrainerLabel.Font.Size - 0.5f, FontStyle.Regular);
                 }
@@ -839,9 +839,9 @@ namespace FenleVio.Controls
                 // The pre-switch event must fire while Ladder.Selection is still the old runner,
                 // so its stake and type are saved against it. After Swap, Ladder.Selection is the
                 // chosen runner, and the post-switch event restores that runner's saved values.
-                PreSelectionSwitch.TriggerEvent(Ladder.Selection.Market);
+                PreSelectionSwitch.TriggerEvent(Ladder.LadderRow.Ladders.Market);
                 Ladder.LadderRow.Ladders.Market.selectionDisplayManager.Swap(Ladder.Selection, MenuObject.Selection);
-                PostSelectionSwitch.TriggerEvent(Ladder.Selection.Market);
+                PostSelectionSwitch.TriggerEvent(Ladder.LadderRow.Ladders.Market);
                 base.OnClick(e);
             }
         }

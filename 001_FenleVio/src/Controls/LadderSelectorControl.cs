@@ -180,11 +180,13 @@ namespace FenleVio.Controls
             {
                 // Rows are hit-tested by dividing the offset below the header by the row height,
                 // with no scroll offset. A click below the last row is clamped to the last runner
-                // rather than ignored. In single-selection mode only one row is drawn, but the
-                // index still reads from the full list.
+                // rather than ignored. In single-selection mode only one row is drawn, so the
+                // runner shown in that row is used.
                 int index = (int)(mea.Y - ColumnNameHeight) / RowHeight;
                 if (index > Selections.Count - 1) index = Selections.Count - 1;
                 Selection selection = Selections[index] ;
+                if (LayoutManager.SingleSelectionOnly && Selections.Contains(LayoutManager.Selection))
+                    selection = LayoutManager.Selection;
                 int idx = 0;
                 int max = 0;
                 // The menu size is the highest ladder slot already in use by any runner of the

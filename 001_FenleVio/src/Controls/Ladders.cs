@@ -239,16 +239,27 @@ namespace FenleVio.Controls
         }
 
         /// <summary>
-        /// The static sizing bitmap and graphics are disposed here, so any other Ladders instance
-        /// that measures text afterwards would use disposed objects. SetMarket(null) clears the
+        /// The static sizing bitmap and graphics are shared by every Ladders instance, so they are
+        /// not disposed here. SetMarket(null) clears the
         /// selection on every ladder.
         /// </summary>
         protected override void Dispose(bool disposing)
         {
             if (disposing)
             {
-                SizingGraphics.Dispose();
-                SizingBitmap.Dispose();
+                FenleVio.CoreDataTypes.Market.TradedVolumeChanged.EventHandlers -= OnMarketDataChanged;
+                FenleVio.CoreDataTypes.Market.PricesChanged.EventHandlers -= OnMarketDataChanged;
+                FenleVio.CoreDataTypes.Market.BetsChanged.EventHandlers -= OnMarketDataChanged;
+                LadderOptions.CentreAllLadders.OnChanged.EventHandlers -= AutoCentreAll.TriggerEvent;
+                LadderOptions.PriceDisplay.OnChanged.EventHandlers -= OnPriceDisplayTypeChange;
+                FenleVio.Options.ApplicationOptionsManager.ColumnOrdering.ColumnOrderChanged.EventHandlers -= ColumnOrderChanged;
+                FenleVio.CoreDataTypes.SelectionDisplayManager.DisplayChanged.EventHandlers -= OnDisplayChange;
+                FenleVio.CoreDataTypes.SelectionDisplayManager.LadderDisplayChanged.EventHandlers -= OnDisplayChange;
+                HedgeMarketTrigger.OnChanged.EventHandlers -= HedgeMarket;
+                FenleVio.CoreDataTypes.Market.TurnedInplay.EventHandlers -= AtMarketTurnedInPlay;
+                GetSelectionPositions.EventHandlers -= OnGetSelectionPositions;
+                SelectionLadderRequest.EventHandlers -= OnSelectionLadderRequest;
+                FenleVio.Options.ApplicationOptionsManager.LadderOptions.GlobalOrdering.OnChanged.EventHandlers -= OnGlobalOrderingChange;
                 SetMarket(null);
             }
             base.Dispose(disposing);

@@ -70,21 +70,28 @@ public class MainInfoPanelBalanceControl : System.Windows.Forms.UserControl
 	}
 
 	/// <summary>
-	/// Each call adds the tick and change handlers again, so this should run once per login.
+	/// Each call replaces the tick and change handlers, so they are attached only once.
 	/// </summary>
 	public void OnLoggedIn ()
 	{
+		AccountFundsTimer.Tick -= new EventHandler(GetAccountFunds);
 		AccountFundsTimer.Tick += new EventHandler(GetAccountFunds);
 		AccountFundsTimer.Start();
 
 		// Subscribe before the first fetch so its result reaches the label.
+		BetfairAPIImplementations.AccountFunds.AvailableBalanceChanged.EventHandlers -= OnAccountFundsChanged;
 		BetfairAPIImplementations.AccountFunds.AvailableBalanceChanged.EventHandlers += OnAccountFundsChanged;
 		GetAccountFunds(null, null);
 
+		ApplicationOptionsManager.ApplicationOptions.ShowAccountBalance.OnChanged.EventHandlers -= DoLayout;
 		ApplicationOptionsManager.ApplicationOptions.ShowAccountBalance.OnChanged.EventHandlers += DoLayout;
 
+		KeepAliveTimer.Tick -= new EventHandler(KeepAlive);
 		KeepAliveTimer.Tick += new EventHandler(KeepAlive);
-		KeepAliveTimer.Start();
+		if (frmMain.LoggedIn)
+			KeepAliveTimer.Start();
+		else
+			KeepAliveTimer.Stop();
 	}
 
 	private void GetAccountFunds (object sender, EventArgs e)

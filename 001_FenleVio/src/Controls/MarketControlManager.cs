@@ -99,15 +99,15 @@ namespace FenleVio.Controls
         {
             // Market close can be raised off the UI thread; the call is marshalled back before
             // touching controls.
-            if (GridControl.InvokeRequired)
+            if (gridControl != null && gridControl.InvokeRequired)
             {
-                GridControl.Invoke(OCMD, new object[] { mkt });
+                gridControl.Invoke(OCMD, new object[] { mkt });
                 return;
             }
             
             if (market == mkt)
             {
-                if (GridControl != null)
+                if (gridControl != null)
                 {
                     MainInfoPanel.Instance.TabbedGridForm.MyControl.RemoveMarketControl(GridControl, true);
                     MainInfoPanel.Instance.StackedGridForm.MyControl.RemoveMarketControl(GridControl, true);

@@ -124,6 +124,8 @@ namespace FenleVio.Controls.MatchedBetting
                 bookmakerLabel.Text = "";
                 backLabel.Text = "";
                 exchangeLabel.Text = "";
+                bookmaker = null;
+                exchange = null;
                 layLabel.Text = "";
                 availableLabel.Text = "";
 

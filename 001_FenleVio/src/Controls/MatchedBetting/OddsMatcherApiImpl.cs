@@ -451,11 +451,11 @@ namespace FenleVio.Controls.MatchedBetting
 
                         foreach (RunnerPrices rp in mp.RunnerPrices)
                         {
-                            // An empty price list ends the scan of the whole market. Runners
-                            // listed after it are not considered, and their items keep Lay 0.
+                            // A runner with an empty price list is skipped. Scanning goes on
+                            // with the runners listed after it.
                             if (rp.Prices.Count == 0)
                             {
-                                break;
+                                continue;
                             }
 
                             if (rp.RunnerID != mi.RunnerID)

@@ -161,7 +161,7 @@ namespace FenleVio.Controls {
             }
             // When event types are not shown in the tree, tv_All shows only the children of the
             // event type picked in this combo.
-            if (!DisplayOptions.EventTypesInTree.Value) {
+            if (!DisplayOptions.EventTypesInTree.Value && EventTypesCombo.SelectedItem != null) {
                 // Subscribe before OnExpand so a load that completes later still reaches
                 // OnEventTypeNodeLoaded. When OnExpand returns true the children are already
                 // there, so the handler is removed and the nodes are copied now.
@@ -178,7 +178,7 @@ namespace FenleVio.Controls {
         }
         private void OnEventTypeNodeLoaded(EventTypeNode node) {
             // The handler removes itself first, so each subscription fires at most once.
-            EventTypesCombo.SelectedItem.Loaded.EventHandlers -= OnEventTypeNodeLoaded;
+            node.Loaded.EventHandlers -= OnEventTypeNodeLoaded;
             // Ignores a load that finishes after the user has picked another event type or
             // switched the tree mode.
             if (!DisplayOptions.EventTypesInTree.Value && node == EventTypesCombo.SelectedItem) {

@@ -53,7 +53,7 @@ namespace FenleVio.Controls
                 // odds nor MinOdds is already in the list.
                 if (!selected_odds.Contains(m_control.LayoutManager.Market.OddsManager.LowestOdds) && !selected_odds.Contains(m_control.MinOdds))
                 {
-                    if (m_control.LayoutManager.Market.OddsManager.LowestOdds != m_control.MinOdds)
+                    if (m_control.LayoutManager.Market.OddsManager.LowestOdds > m_control.MinOdds)
                         Items.Add(new OddsControlOddsMenuItem(m_control, m_control.LayoutManager.Market.OddsManager.LowestOdds));
                     else
                         Items.Add(new OddsControlOddsMenuItem(m_control, m_control.MinOdds));
@@ -70,7 +70,7 @@ namespace FenleVio.Controls
                 if (!selected_odds.Contains(m_control.LayoutManager.Market.OddsManager.HighestOdds) && !selected_odds.Contains(m_control.MaxOdds))
                 {
                     Items.Add(new ToolStripSeparator());
-                    if (m_control.LayoutManager.Market.OddsManager.HighestOdds != m_control.MaxOdds)
+                    if (m_control.LayoutManager.Market.OddsManager.HighestOdds < m_control.MaxOdds)
                         Items.Add(new OddsControlOddsMenuItem(m_control, m_control.LayoutManager.Market.OddsManager.HighestOdds));
                     else
                         Items.Add(new OddsControlOddsMenuItem(m_control, m_control.MaxOdds));

@@ -360,7 +360,11 @@ namespace FenleVio.Controls.PendingBets
 
                 // Trickling is already false here, so the success check can run over all chunks.
                 OnSubmitBetSuccess(null);
-                RemoveEventHandlers();
+                // Handlers stay subscribed while chunk responses are still outstanding.
+                if (placedBets.Count == 0)
+                {
+                    RemoveEventHandlers();
+                }
 
                 ExpiredBet();
             }

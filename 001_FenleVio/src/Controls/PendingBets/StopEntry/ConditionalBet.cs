@@ -211,11 +211,11 @@ namespace FenleVio.Controls.PendingBets.StopEntry
             {
                 if (BetType == BetTypeEnum.B)
                 {
-                    p = (bb <= WhenLtpOdds) ? bb : ltp;
+                    p = (bb > 0 && bb <= WhenLtpOdds) ? bb : ltp;
                 }
                 else
                 {
-                    p = (bl <= WhenLtpOdds) ? bl : ltp;
+                    p = (bl > 0 && bl <= WhenLtpOdds) ? bl : ltp;
                 }
             }
             else

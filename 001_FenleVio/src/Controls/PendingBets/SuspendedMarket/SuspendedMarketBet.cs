@@ -117,8 +117,7 @@ namespace FenleVio.Controls.PendingBets.SuspendedMarket
         private void OnSubmitBetError(BetfairAPITask task)
         {
             // The error is checked through this bet's own stored request rather than the task that
-            // raised the event. Any failed PlaceBet task therefore causes a resend while the
-            // stored response reports an error.
+            // raised the event.
             if (task.GetType() == typeof(PlaceBet))
             {
                 PlaceBet pb = (PlaceBet)task;
@@ -127,10 +126,10 @@ namespace FenleVio.Controls.PendingBets.SuspendedMarket
                     if (placeBet.Response.errorCode != PlaceBetsErrorEnum.OK)
                     {
                         string e = pb.Error;
-                        // Dropping the request first lets PlaceBet submit again, which repeats the
-                        // bet until it succeeds or is cleared.
-                        placeBet = null;
-                        PlaceBet();
+                        // A rejected bet is not sent again; it is cleared and the pending bets
+                        // list is told to refresh.
+                        ClearBet();
+                        FenleVio.Controls.PendingBets.PendingBetsControlObjects.PendingBetsControl.PendingBetsChanged.TriggerEvent();
                     }
                 }
             }

@@ -34,7 +34,7 @@ namespace FenleVio.Controls.PendingBets.TickOffset
         {
             get
             {
-                if (bet.BetType != BetTypeEnum.B)
+                if (bet != null && bet.BetType != BetTypeEnum.B)
                     return BetTypeEnum.B;
                 else
                     return BetTypeEnum.L;
@@ -112,7 +112,7 @@ namespace FenleVio.Controls.PendingBets.TickOffset
                 if (bet != null &&
                    bet.Cancelled == false &&
                    bet.FullyMatched == false &&
-                   bet.BetToolsOptions != null && bet.BetToolsOptions.TickOffsetOptions.Active.Value == true)
+                   bet.BetToolsOptions != null && bet.BetToolsOptions.TickOffsetOptions != null && bet.BetToolsOptions.TickOffsetOptions.Active.Value == true)
                     return false;
 
                 return true;

@@ -28,13 +28,19 @@ namespace FenleVio.Controls.PendingBets.TimedBets
         #region events
 
         /// <summary>
-        /// Each assignment subscribes OnTimedEvent to the new timer. Any earlier timer is not
-        /// stopped, so setting two times arms two timers.
+        /// Each assignment subscribes OnTimedEvent to the new timer. Any earlier timer is
+        /// stopped and released first, so only the latest timer stays armed.
         /// </summary>
         public System.Timers.Timer Timer
         {
             set
             {
+                if (timer != null)
+                {
+                    timer.Stop();
+                    timer.Elapsed -= OnTimedEvent;
+                    timer.Dispose();
+                }
                 timer = value;
                 timer.Elapsed += OnTimedEvent;
             }

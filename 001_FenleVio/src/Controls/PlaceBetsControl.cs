@@ -161,6 +161,7 @@ namespace FenleVio.Controls
             // Notifies with the layout's market, not the control itself, so listeners can act per
             // market.
             VisibilityChanged.TriggerEvent(LayoutManager.Market);
+            base.OnVisibleChanged(e);
         }
 
         /// <summary>

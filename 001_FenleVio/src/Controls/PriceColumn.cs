@@ -29,7 +29,7 @@ namespace FenleVio.Controls
 				if (cell.Price == Ladder.LastTradedPrice && Ladder.ShowLTPFlash) cell.MyValue = Ladder.lastTradedAmountDisplay;
 
 			if (Ladder.Selection != null)
-				if (Ladder.Options.PIQColumnDisplay == Options.LadderOptions.PIQColumnDisplayEnum.In_Price_Column)
+				if (Ladder.Options.PIQColumnDisplay.Value == Options.LadderOptions.PIQColumnDisplayEnum.In_Price_Column)
 					SetPositionInQueueCellAttributes(price, cell);
 		}
 

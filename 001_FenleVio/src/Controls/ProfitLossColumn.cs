@@ -77,7 +77,13 @@ namespace FenleVio.Controls
 		/// </summary>
 		protected override void OnClick(EventArgs e)
 		{
-			double price = TextCells[CellIndex((e as MouseEventArgs).Location)].Price;
+			int cellIndex = CellIndex((e as MouseEventArgs).Location);
+			if (cellIndex < 0)
+			{
+				base.OnClick(e);
+				return;
+			}
+			double price = TextCells[cellIndex].Price;
             if ((e as MouseEventArgs).Button == MouseButtons.Left)
             {
                 if (Ladder.Options.PLTypeDisplay.Value == FenleVio.Options.LadderOptions.PLTypeDisplayEnum.Hedged_Profit)

@@ -142,6 +142,12 @@ namespace FenleVio.Controls
 		{
 			if( disposing )
 			{
+				Palette.PaletteChanged.EventHandlers -= new VoidEvent.VoidDelegate(this.Refresh);
+				Market.SilksRetrieved.EventHandlers -= new VoidEventWithParam<Market>.DataChangedDelegate<Market>(this.OnMarketDataChange);
+				Market.BetsChanged.EventHandlers -= new VoidEventWithParam<Market>.DataChangedDelegate<Market>(this.OnMarketDataChange);
+				ApplicationOptionsManager.ApplicationOptions.ShowSilks.OnChanged.EventHandlers -= new VoidEvent.VoidDelegate(this.DoLayout);
+				ApplicationOptionsManager.ApplicationOptions.ShowSaddleColth.OnChanged.EventHandlers -= new VoidEvent.VoidDelegate(this.DoLayout);
+				ApplicationOptionsManager.ApplicationOptions.ShowStallDraw.OnChanged.EventHandlers -= new VoidEvent.VoidDelegate(this.DoLayout);
 				if(components != null)
 					components.Dispose();
 			}

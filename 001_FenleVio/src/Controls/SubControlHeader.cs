@@ -305,11 +305,12 @@ namespace FenleVio.Controls
         /// </summary>
         protected override void OnQueryContinueDrag(QueryContinueDragEventArgs qcdevent)
         {
-            Rectangle bounds = new Rectangle(this.Parent.Parent.Bounds.Left,this.Parent.Parent.Bounds.Top,this.Parent.Parent.Bounds.Width,this.Parent.Parent.Parent.Bounds.Height);
+            Rectangle bounds = new Rectangle(0,0,this.Parent.Parent.Width,this.Parent.Parent.Parent.Height);
             // A grid stack item is measured against the control three levels up, and any other
-            // panel against the one two levels up.
+            // panel against the one two levels up, as tall as the container around it, so a release
+            // below the last panel is still a drop inside.
             Rectangle screenBounds =  Panel is GridStackItem ? 
-                this.Parent.Parent.Parent.RectangleToScreen(this.Parent.Parent.Parent.Bounds) :
+                this.Parent.Parent.Parent.RectangleToScreen(this.Parent.Parent.Parent.ClientRectangle) :
                 this.Parent.Parent.RectangleToScreen(bounds);  
             Cursor.Current = Cursors.Hand;
             DragDropForm.Left = Control.MousePosition.X-mouse_move_offset;

@@ -108,11 +108,11 @@ namespace FenleVio.Controls.Video {
 
         /// <summary>
         /// Expects text such as "05 Mar 2021 14:30:00 GMT". The GMT suffix is matched as literal
-        /// text and not converted, so the value is compared against local time as it stands.
+        /// text and not converted, so the value is compared against UTC as it stands.
         /// </summary>
         DateTime parseDateTime(string rawRecord) {
             try {
-                string presentaionFormat = "dd MMM yyyy HH:mm:ss GMT";
+                string presentaionFormat = "dd MMM yyyy HH:mm:ss 'GMT'";
                 return DateTime.ParseExact(rawRecord.Substring(0, rawRecord.IndexOf(',')).Replace("'", ""), presentaionFormat, System.Globalization.CultureInfo.InvariantCulture);
             }
             catch (Exception) { }
@@ -158,7 +158,7 @@ namespace FenleVio.Controls.Video {
         public bool isLiveNow() {
             bool b = false;
             try {
-                DateTime clipNow = DateTime.Now;
+                DateTime clipNow = DateTime.UtcNow;
 
                 DateTime clipStart = clipStartTime;
                 clipStart = clipStart.AddMinutes(-leadInMinutes); //clip leadin
@@ -187,7 +187,7 @@ namespace FenleVio.Controls.Video {
         public bool isArchiveClip() {
             bool b = false;
             try {
-                DateTime clipCurrent = DateTime.Now;
+                DateTime clipCurrent = DateTime.UtcNow;
 
                 DateTime clipEnd = clipStartTime;
                 clipEnd = clipEnd.AddMinutes(durationMinutes);

@@ -644,12 +644,15 @@ namespace FenleVio.CoreDataTypes
 				else
 				{
 					// A persistence change leaves the sizes alone. Otherwise the cancelled amount
-					// is taken off the remaining size, and the requested size is set to the same
-					// figure.
+					// is taken off the remaining size, and the requested size is rebuilt from the
+					// remaining size plus the matched amounts.
 					if (this.PersistenceType != NewBetPersistenceType)
 						this.m_betPersistenceType = NewBetPersistenceType;
 					else
-						this.m_requestedSize = (this.m_remainingSize -= result.sizeCancelled.Value);
+					{
+						this.m_remainingSize -= result.sizeCancelled.Value;
+						RecalculateRequestedSize();
+					}
 
 				}
 			}

@@ -655,12 +655,17 @@ namespace FenleVio.CoreDataTypes
             if ((this.EventTypeId != 2 && this.EventTypeId != 1) || UpdatingScores) return;
 			UpdatingScores = true;
 
+			try
+			{
 			foreach (MatchStatus status in MatchStatus.GetMatchStatus(this))
 			foreach(CouponMarket market in CouponMarkets)
 				if(market.ID == status.MarketId)
 					market.UpdateScores(status);
-
-			UpdatingScores = false;
+			}
+			finally
+			{
+				UpdatingScores = false;
+			}
 		}
 
 		public static Coupon LoadCoupon(CouponLinkX CouponLink)

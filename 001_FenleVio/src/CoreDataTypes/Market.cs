@@ -984,9 +984,9 @@ namespace FenleVio.CoreDataTypes
                 if (MarketPricesInfo.SelectionPrices.Count > 0)
                     if (MarketPricesInfo.SelectionPrices.Count < Selections.Count - RemovedRunnersSinceLoaded && MarketStatus == MarketStatusEnum.ACTIVE)
                     {
-                        // The count of priced runners is stored here, and later checks measure
+                        // The count of removed runners is stored here, and later checks measure
                         // against Selections.Count minus this value.
-                        RemovedRunnersSinceLoaded = MarketPricesInfo.SelectionPrices.Count;
+                        RemovedRunnersSinceLoaded = Selections.Count - MarketPricesInfo.SelectionPrices.Count;
                         RunnersChanged.TriggerEvent(this);
 
                         if (ApplicationOptionsManager.ApplicationOptions.OnRunnersRemoved.Value == ApplicationOptions.OnRunnersRemovedEnum.Close_and_Open_Market)

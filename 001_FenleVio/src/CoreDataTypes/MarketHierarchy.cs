@@ -269,9 +269,9 @@ namespace FenleVio.CoreDataTypes
                        market.marketName.ToLower() == "handicap" || market.marketName.ToLower().Contains(TranslationManager.Translate("Market Type", "handicap").ToLower()) ||
                        market.marketName.ToLower() == "moneyline" || market.marketName.ToLower().Contains(TranslationManager.Translate("Market Type", "moneyline").ToLower()) ||
                        market.marketName.ToLower() == "match odds"|| market.marketName.ToLower().Contains(TranslationManager.Translate("Market Type","Match Odds").ToLower()) 
-                   ) ||
+                   ||
                       (market.marketName.ToLower() == "match betting" || market.marketName.ToLower().Contains(TranslationManager.Translate("Market Type","Match Betting").ToLower()))
-                   )
+                   ))
                     {
                         // FreeTextFilter is used as a regular expression against the fixture path,
                         // case-insensitive; null lets every market through.

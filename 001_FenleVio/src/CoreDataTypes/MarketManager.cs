@@ -245,9 +245,10 @@ namespace FenleVio.CoreDataTypes
                     if (Markets[Market.MarketKey] != null)
                         Markets[Market.MarketKey].Market = Market;
 
-                // This indexes Markets without checking that the key is present, so it assumes
-                // OpenMarket registered the key before the fetch completed.
-                ProcessMarketOpenInfo(Markets[Market.MarketKey].Market);
+                // A market whose key is no longer registered was closed before the fetch
+                // completed, so there is no view to show.
+                if (Markets.ContainsKey(Market.MarketKey) && Markets[Market.MarketKey] != null)
+                    ProcessMarketOpenInfo(Markets[Market.MarketKey].Market);
             }
         }
 

@@ -28,7 +28,10 @@ namespace FenleVio.Forms.Floating_Controls
     }
 
     protected override void Dispose(bool disposing)
-    { System.GC.Collect();
+    { if (disposing)
+      { ProfileSchemeManager.SchemeLoaded1.EventHandlers -= new VoidEvent.VoidDelegate(OnSchemeLoaded);
+      }
+      System.GC.Collect();
       base.Dispose(disposing);
     }
 

@@ -190,6 +190,10 @@ namespace FenleVio.Forms.Floating_Controls
 		protected override void Dispose(bool disposing)
 		{
 			Palette.PaletteChanged.EventHandlers -= Refresh;
+			MinRestoreAll.EventHandlers -= OnMinRestoreAll;
+			SaveCoreOptions.EventHandlers -= OnSaveCoreOptions;
+			SubControlHeader.OpenHelpFile.EventHandlers -= OnHelpClicked;
+			FloatingFormHeader.OpenHelpFile.EventHandlers -= OnHelpClicked;
 			DisplayOptions.SaveCoreOptions();
 			if (disposing && components != null)
 			{

@@ -323,6 +323,8 @@ namespace FenleVio.Forms.Floating_Controls
 
         protected override void Dispose(bool disposing)
         {
+            if (disposing)
+                Palette.PaletteChanged.EventHandlers -= new VoidEvent.VoidDelegate(this.Refresh);
             if (disposing && (components != null))
             {
                 components.Dispose();

@@ -51,6 +51,7 @@ namespace FenleVio.Forms.Floating_Controls
                         {
                             this.InPlay.Value = true;
                             this.raceTimerValue = raceTimerValue;
+                            this.timer.Stop();
                             this.RaceTimerProgressBar.Percent = 0;
                             // A matching market with a non-zero Delay keeps its entry but has the
                             // timer stopped and InPlay cleared.
@@ -89,6 +90,7 @@ namespace FenleVio.Forms.Floating_Controls
 
             this.timer.Enabled = false;
             this.timer.AutoReset = true;
+            this.timer.SynchronizingObject = this;
             // Ticks every 100 ms until the bar is full.
             this.timer.Interval = 100f;
             this.timer.Elapsed += new ElapsedEventHandler(timer_Elapsed);

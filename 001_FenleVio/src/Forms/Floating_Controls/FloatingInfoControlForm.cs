@@ -73,6 +73,7 @@ namespace FenleVio.Forms.Floating_Controls
         /// </summary>
         protected override void Dispose(bool disposing)
         {
+            InfoControlsList.ListChanged.EventHandlers -= UpdateControlOrdering;
             UpdateControlOrdering();
 
             base.Dispose(disposing);
@@ -84,11 +85,15 @@ namespace FenleVio.Forms.Floating_Controls
             {
                 // The key under which this control sits in the layout manager list is saved as its
                 // view order.
-                MyControl.DisplayOptions.MarketViewOrder = MyControl.LayoutManager.MarketControls.Keys[MyControl.LayoutManager.MarketControls.IndexOfValue(MyControl)];
+                int marketIndex = MyControl.LayoutManager.MarketControls.IndexOfValue(MyControl);
+                if (marketIndex >= 0)
+                    MyControl.DisplayOptions.MarketViewOrder = MyControl.LayoutManager.MarketControls.Keys[marketIndex];
             }
             if (MyControl.IsSelectionControl)
             {
-                MyControl.DisplayOptions.SelectionViewOrder = MyControl.LayoutManager.SelectionControls.Keys[MyControl.LayoutManager.SelectionControls.IndexOfValue(MyControl)];
+                int selectionIndex = MyControl.LayoutManager.SelectionControls.IndexOfValue(MyControl);
+                if (selectionIndex >= 0)
+                    MyControl.DisplayOptions.SelectionViewOrder = MyControl.LayoutManager.SelectionControls.Keys[selectionIndex];
             }
         }
 

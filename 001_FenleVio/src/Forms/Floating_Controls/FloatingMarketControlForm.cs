@@ -54,12 +54,13 @@ namespace FenleVio.Forms.Floating_Controls
         protected MarketControl MyControl { get { return bm as MarketControl; } }
 
         /// <summary>
-        /// The title is refreshed on every show or hide, so it follows the market the control
-        /// currently holds.
+        /// The title is refreshed on every show or hide while the control holds a market, so it
+        /// follows the market the control currently holds.
         /// </summary>
         protected override void OnVisibleChanged(EventArgs e)
         {
-            Text = MyControl.Market.DisplayMarketName;
+            if (MyControl.Market != null)
+                Text = MyControl.Market.DisplayMarketName;
 
             base.OnVisibleChanged(e);
         }

@@ -51,6 +51,10 @@ namespace FenleVio.Forms.Floating_Controls
                 this.Position = (TaskbarPosition)data.uEdge;
                 // The shell gives the edges, so they are turned into a rectangle.
                 this.Bounds = Rectangle.FromLTRB(data.rc.left, data.rc.top, data.rc.right, data.rc.bottom);
+                // GetState returns the Autohide and AlwaysOnTop flags.
+                long state = SHAppBarMessage(ABM.GetState, ref data).ToInt64();
+                this.AutoHide = (state & ABS.Autohide) != 0;
+                this.AlwaysOnTop = (state & ABS.AlwaysOnTop) != 0;
             }
             catch (Exception)
             {

@@ -61,16 +61,16 @@ namespace FenleVio.Forms.Shortcuts
 		}
 
 		/// <summary>
-		/// Modifiers must be exactly Shift or exactly Control, so Shift+Control sets neither flag;
-		/// alt is not checked here.
+		/// Shift, control and alt pressed must each equal the stored flags.
 		/// </summary>
 		public bool compareShortCuts(KeyEventArgs e)
 		{
-			bool key_shift = (e.Modifiers == Keys.Shift);
-			bool key_control = (e.Modifiers == Keys.Control);
+			bool key_shift = e.Shift;
+			bool key_control = e.Control;
+			bool key_alt = e.Alt;
             
             if (e.KeyCode.Equals(this.commandBinding) &&
-				key_shift == this.shift && key_control == this.control)
+				key_shift == this.shift && key_control == this.control && key_alt == this.alt)
             {
 				return true;
 			}

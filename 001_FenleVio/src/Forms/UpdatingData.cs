@@ -20,8 +20,8 @@ namespace FenleVio.Forms
         private readonly System.Windows.Forms.Timer Timer = new System.Windows.Forms.Timer();
         static char[] separator = new char[] { '|' };
         /// <summary>
-        /// Static, so every open instance's Close is subscribed to one shared event and stays
-        /// subscribed after the dialog closes.
+        /// Static, so every open instance's close handler is subscribed to one shared event until
+        /// the dialog closes.
         /// </summary>
         static VoidEvent DataUpdateFinished = new VoidEvent();
 
@@ -34,7 +34,8 @@ namespace FenleVio.Forms
 
         public UpdatingData()
 		{
-			DataUpdateFinished.EventHandlers += new VoidEvent.VoidDelegate(this.Close);
+			Aborted = false;
+			DataUpdateFinished.EventHandlers += new VoidEvent.VoidDelegate(this.CloseOnUiThread);
 			//
 			// Required for Windows Form Designer support
 			//            
@@ -108,11 +109,11 @@ namespace FenleVio.Forms
         }
 
         /// <summary>
-        /// Timeout path: stops the update thread and closes the dialog.
+        /// Timeout path: closes the dialog and lets the update thread finish in the background.
         /// </summary>
         void Timer_Tick(object sender, EventArgs e)
         {
-            updateThread.Abort();
+            Timer.Stop();
             Close();
         }
         
@@ -123,8 +124,21 @@ namespace FenleVio.Forms
         protected override void OnClosing(CancelEventArgs e)
         {
             Aborted = true;
+            DataUpdateFinished.EventHandlers -= new VoidEvent.VoidDelegate(this.CloseOnUiThread);
             Timer.Stop();
             base.OnClosing(e);
+        }
+
+        private void CloseOnUiThread()
+        {
+            if (InvokeRequired)
+            {
+                BeginInvoke(new MethodInvoker(Close));
+            }
+            else
+            {
+                Close();
+            }
         }
         
         private static void UpdateDB()

@@ -30,6 +30,8 @@ namespace FenleVio.Graphs {
 
             this.Controls.Clear();
 
+            if (this.ParentContainer != null) this.ParentContainer.SplitterNode.Changed.EventHandlers -= SetChart;
+
             if (this.ParentContainer != null && this.ParentContainer.ParentContainer != null) {
                 this.ParentContainer.ParentContainer.SplitterNode.Changed.EventHandlers    -= SetChart;
             }
@@ -273,6 +275,8 @@ namespace FenleVio.Graphs {
 
 
         protected override void Dispose(bool disposing) {
+            this.SplitterNode.Changed.EventHandlers -= DoLayout;
+
             if (this.ParentContainer == null) {
                 ProfileSchemeManager.SchemeLoaded1.EventHandlers    -= OnSchemeLoaded;
             } else {

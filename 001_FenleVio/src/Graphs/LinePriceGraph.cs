@@ -500,6 +500,8 @@ namespace FenleVio.Graphs
             PointPairListLTP.Clear();
             PointPairListMA1.Clear();
             PointPairListMA2.Clear();
+            PointPairListBBL.Clear();
+            PointPairListBBH.Clear();
             base.ClearData();
         }
         //-------------------------------------------------------

@@ -43,8 +43,8 @@ namespace FenleVio.Graphs
     {
       get
       {
-        // Returns the sum of the last X and the last Y of every visible line with points, not a
-        // single point; it keeps its initial value when no line qualifies.
+        // Returns the sum of the last X and the last Y of every visible line with points, so the
+        // result changes when any of them moves; it keeps its initial value when no line qualifies.
         PointPair iterationLast = new PointPair();
 
         if (BFMarket != null)
@@ -76,6 +76,19 @@ namespace FenleVio.Graphs
 
       // SortDirection is application-wide, so every open overview graph re-sorts when it changes.
       ApplicationOptionsManager.GraphOptions.SortDirection.OnChanged.EventHandlers += new VoidEvent.VoidDelegate(ChangeSortDirection);
+
+      Disposed += new EventHandler(MarketOverviewGraph_Disposed);
+    }
+
+    /// <summary>
+    /// Removes the subscriptions made to events that outlive this graph.
+    /// </summary>
+    private void MarketOverviewGraph_Disposed(object sender, EventArgs e)
+    {
+      ApplicationOptionsManager.GraphOptions.SortDirection.OnChanged.EventHandlers -= new VoidEvent.VoidDelegate(ChangeSortDirection);
+      MainInfoPanel.RemovedRunner.EventHandlers -= new VoidEventWithParam<Market>.DataChangedDelegate<Market>(OnMarketChanged);
+      Market.FirstPricesRetrieved.EventHandlers -= new VoidEventWithParam<Market>.DataChangedDelegate<Market>(OnMarketChanged);
+      Options.OnChanged.EventHandlers -= new VoidEvent.VoidDelegate(SetOptions);
     }
 
     /// <summary>
@@ -122,7 +135,7 @@ namespace FenleVio.Graphs
         ContextMenuStrip.Items.Remove(ContextMenuStrip.Items[ContextMenuStrip.Items.Count - 3]);
       }
 
-      if (ApplicationOptionsManager.GraphOptions.MarketOverviewLegendDisplay.Value == MarketOverviewLegendDisplayEnum.Graph)
+      if (BFMarket != null && ApplicationOptionsManager.GraphOptions.MarketOverviewLegendDisplay.Value == MarketOverviewLegendDisplayEnum.Graph)
       {
         ContextMenuStrip.Items.Insert(ContextMenuStrip.Items.Count - 2, new ToolStripSeparator());
 
@@ -291,8 +304,8 @@ namespace FenleVio.Graphs
           LastPrice = BFMarket.OddsManager.AllOdds().Count - 4;
         }
 
-        GraphPane.YAxis.Scale.Min = GraphPane.Y2Axis.Scale.Min = LastPrice - 3;
-        GraphPane.YAxis.Scale.Max = GraphPane.Y2Axis.Scale.Max = LastPrice + 3;
+        GraphPane.YAxis.Scale.Min = GraphPane.Y2Axis.Scale.Min = min = LastPrice - 3;
+        GraphPane.YAxis.Scale.Max = GraphPane.Y2Axis.Scale.Max = max = LastPrice + 3;
       }
 
       // The + 1 keeps the step above zero when the span is shorter than MaxPriceLabels; with int

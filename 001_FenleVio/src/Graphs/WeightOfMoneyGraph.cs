@@ -58,10 +58,10 @@ namespace FenleVio.Graphs
             ContextMenuStrip.Items.Add(new ColourChooserSubMenu(Options.lineColour, TranslationManager.Translate("Line Chart", "Line Colour"), true));
             ContextMenuStrip.Items.Add(new EnhancedTypeFloatSubMenu(Options.lineThickness, TranslationManager.Translate("Graphs", "Line Thickness"),
                 1f, 6f, 1f, null, "262"));
-            // The menu labelled Back Fill edits LayFillOptions, and the one labelled Lay Fill
-            // edits BackFillOptions.
-            ContextMenuStrip.Items.Add(new MarketGraphOptionsBase.FillOptions.FillOptionsSubMenu(Options.LayFillOptions, TranslationManager.Translate("Line Chart", "Back Fill"), "268"));
-            ContextMenuStrip.Items.Add(new MarketGraphOptionsBase.FillOptions.FillOptionsSubMenu(Options.BackFillOptions, TranslationManager.Translate("Line Chart", "Lay Fill"), "268"));
+            // The menu labelled Back Fill edits BackFillOptions, and the one labelled Lay Fill
+            // edits LayFillOptions.
+            ContextMenuStrip.Items.Add(new MarketGraphOptionsBase.FillOptions.FillOptionsSubMenu(Options.BackFillOptions, TranslationManager.Translate("Line Chart", "Back Fill"), "268"));
+            ContextMenuStrip.Items.Add(new MarketGraphOptionsBase.FillOptions.FillOptionsSubMenu(Options.LayFillOptions, TranslationManager.Translate("Line Chart", "Lay Fill"), "268"));
         }
 
         /// <summary>
@@ -231,10 +231,11 @@ namespace FenleVio.Graphs
             protected override void SetObject(object obj)
             {
                 WeightOfMoneyGraphOptions wom_options = obj as WeightOfMoneyGraphOptions;
-                // Only grid lines, line colour and the two fills are copied here; every other
-                // setting comes through the base call.
+                // Only grid lines, line colour, line thickness and the two fills are copied here;
+                // every other setting comes through the base call.
                 GridLines = wom_options.GridLines;
                 LineColour = wom_options.LineColour;
+                LineThickness = wom_options.LineThickness;
                 // The fill values are copied into this instance's own FillOptions objects rather
                 // than swapping the references, so the OnChanged handlers wired up in the
                 // constructor stay attached.

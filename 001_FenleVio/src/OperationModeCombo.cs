@@ -46,7 +46,10 @@ namespace FenleVio
             {
                 // Underscores in the enum name become spaces before translation, so Betfair_Live
                 // is looked up as "Betfair Live".
-                e.Graphics.DrawString(TranslationManager.Translate("Login Form", base.Items[e.Index].ToString().Replace('_', ' ')), this.Font, brush, new Rectangle(e.Bounds.Left, e.Bounds.Top, e.Bounds.Width, e.Bounds.Height), format);
+                if (e.Index >= 0)
+                {
+                    e.Graphics.DrawString(TranslationManager.Translate("Login Form", base.Items[e.Index].ToString().Replace('_', ' ')), this.Font, brush, new Rectangle(e.Bounds.Left, e.Bounds.Top, e.Bounds.Width, e.Bounds.Height), format);
+                }
             }
             base.OnDrawItem(e);
         }

@@ -202,7 +202,7 @@ namespace FenleVio.Options
 			foreach (UserMarket um in UserMarkets)
 			{
 				//Add to the Matchbook cache of Market Data, with the event ids negated.
-				if (! MatchbookAPI.UserCahce.UserMarketCache.ContainsKey(um.MarketId))
+				if (um != null && ! MatchbookAPI.UserCahce.UserMarketCache.ContainsKey(um.MarketId))
 					MatchbookAPI.UserCahce.UserMarketCache.Add(um.MarketId, new MatchbookAPI.UserCahce.UserMarketCacheData(-um.EventTypeId, -um.EventId, um.EventHierarchy, um.MenuPath, um.SportID));
 			}
 		}
@@ -260,7 +260,7 @@ namespace FenleVio.Options
 
 			NextRacesInclusion.Value					= ao.NextRacesInclusion.Value;
 			
-			Confirm_Bets								= ao.Confirm_Bets;
+			Confirm_Bets.Value							= ao.Confirm_Bets.Value;
 
 			// Version must be copied before UpgradeConfirmBets runs, or loaded "1.0" settings
 			// would be checked against this object's own version and never converted.

@@ -275,10 +275,10 @@ namespace FenleVio.Options
 			{
 				InRunningFormOptions.StakeButtonValues.Clear();
 			}
-			// The 20 defaults are appended to whatever the list already holds. They do not replace
-			// it.
+			// The 20 defaults replace whatever the list already holds.
 			if (InRunningFormOptions.StakeButtonValues.Count < 20)
 			{
+				InRunningFormOptions.StakeButtonValues.Clear();
 				InRunningFormOptions.StakeButtonValues.Add(new StakeButtonValue(1000, StakingTypeEnum.Stake));
 				InRunningFormOptions.StakeButtonValues.Add(new StakeButtonValue(500, StakingTypeEnum.Stake));
 				InRunningFormOptions.StakeButtonValues.Add(new StakeButtonValue(100, StakingTypeEnum.Stake));
@@ -343,6 +343,7 @@ namespace FenleVio.Options
 			BetToolsOptions.SaveCoreOptions();
 			BetToolsDropListOptions.SaveCoreOptions();
 			Palette.GetCurrentScheme().SaveCoreOptions();
+			CouponDrawOptions.SaveCoreOptions();
 			DefaultStakes.SaveCoreOptions();
 			FloatingChartFormOptions.SaveCoreOptions();
 			GraphOptions.SaveCoreOptions();
@@ -354,6 +355,7 @@ namespace FenleVio.Options
 			RaceTimeManagerFormOptions.SaveCoreOptions();
 			OcoInfoControlOptions.SaveCoreOptions();
 			PsychoRandomOptions.SaveCoreOptions();
+			AllBetsControlControlOptions.SaveCoreOptions();
 			FloatingHeadToHeadOptions.SaveCoreOptions();
 			CouponOptions.SaveCoreOptions();
 		}

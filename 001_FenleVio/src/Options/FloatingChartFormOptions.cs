@@ -51,9 +51,8 @@ namespace FenleVio.Options {
 					formOptions1.Add(fcfOptions.formOptions1[i]);
 					FloatingGraphForm.OpenFloatingGraphForm(i, !fcfOptions.formOptions1[i].HideMe.Value, MultiGraphSplitContainer.ChartTypeEnum.Floating1);
 				}//for
-			// Max height follows the loaded items, which at this point are the same objects as the
-			// newly adopted entries.
-			foreach(FloatingGraphForm.FloatingGraphFormOptions fgfo in fcfOptions.formOptions1)
+			// Max height follows every local entry, including the newly adopted ones.
+			foreach(FloatingGraphForm.FloatingGraphFormOptions fgfo in formOptions1)
 				fgfo.FloatingMaxHeight = Height.Value;
 
 			for(int i = 0; (i < formOptions2.Count) && (i < fcfOptions.formOptions2.Count); ++i)
@@ -66,7 +65,7 @@ namespace FenleVio.Options {
 					formOptions2.Add(fcfOptions.formOptions2[i]);
 					FloatingGraphForm.OpenFloatingGraphForm(i, !fcfOptions.formOptions2[i].HideMe.Value, MultiGraphSplitContainer.ChartTypeEnum.Floating2);
 				}//for
-			foreach(FloatingGraphForm.FloatingGraphFormOptions fgfo in fcfOptions.formOptions2)
+			foreach(FloatingGraphForm.FloatingGraphFormOptions fgfo in formOptions2)
 				fgfo.FloatingMaxHeight = Height2.Value;
 		}//func
 

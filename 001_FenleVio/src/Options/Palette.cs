@@ -336,6 +336,8 @@ namespace FenleVio.Options
 			PaletteMembers["Ladder P && L Background"].Color = Color.White;          //White
 			PaletteMembers["Ladder Traded Background"].Color = Color.White;          //White
 			PaletteMembers["Ladder Parallel K"].Color = Color.White;                  //White
+			PaletteMembers["Ladder Parallel One"].Color = Color.White;                //White
+			PaletteMembers["Ladder Parallel Two"].Color = Color.White;                //White
 
 			PaletteMembers["Market Status - Suspended"].Color = Color.Tomato;       //Light Red
 			PaletteMembers["Market Status - Suspended Text"].Color = Color.Black;     //Black

@@ -167,7 +167,7 @@ namespace FenleVio.Options
 
             protected override void OnClick(EventArgs e)
             {
-                if (MenuControl != null)
+                if (MenuControl is IMarketSuscriber)
                     MenuObject = (MenuControl as IMarketSuscriber).Market.selectionDisplayManager.SelectionSortOptions;
 
                 MenuObject.SortType.Value = SelectionSortType;

@@ -437,7 +437,10 @@ namespace FenleVio
                     if (Link.StartupDefault) forumTable = Link;
                 }
 
-                frmLogin.OpenHelpFile.TriggerEvent(new frmLogin.HelpLocater(forumTable.Category, forumTable.Name)); // click forum on login screen
+                if (forumTable != null)
+                {
+                    frmLogin.OpenHelpFile.TriggerEvent(new frmLogin.HelpLocater(forumTable.Category, forumTable.Name)); // click forum on login screen
+                }
             }
 
             ProfileSchemeManager.SchemeLoaded1.EventHandlers += new VoidEvent.VoidDelegate(this.OnSchemeLoaded);

@@ -65,11 +65,10 @@ namespace BetfairAPI.ApiNg_Proxy
             }
 
 
-            // errorCode here is always OK, even when an error was detected above; callers have to
-            // check ngErrorCode instead.
+            // errorCode here carries the error detected above; ngErrorCode holds the error text.
             GetAccountFundsResp accountFundsRes = new GetAccountFundsResp
             {
-                errorCode = GetAccountFundsErrorEnum.OK,
+                errorCode = errorCode,
                 ngErrorCode = ngErrorCode,
                 header = ExchangeHeader(accountFundsResult),
                 availBalance = availBalance,

@@ -206,7 +206,7 @@ namespace BetfairAPI.ApiNg_Proxy
             // A delta without traded volume renders 0 rather than keeping an earlier value.
             stringBuilder.Append(Math.Round(mc.Tv.GetValueOrDefault(0)).ToString());
             stringBuilder.Append("',");
-            stringBuilder.Append(mc.MarketDefinition.BetDelay.GetValueOrDefault(0).ToString());
+            stringBuilder.Append((mc.MarketDefinition?.BetDelay).GetValueOrDefault(0).ToString());
             stringBuilder.Append(",");
             stringBuilder.Append(((long)(this.MarketStartTime.ToUniversalTime() - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalMilliseconds).ToString());
 
@@ -215,7 +215,7 @@ namespace BetfairAPI.ApiNg_Proxy
             stringBuilder.Append(",");
             stringBuilder.Append("'Odds'");
             stringBuilder.Append(",");
-            stringBuilder.Append((mc.MarketDefinition.Status != MarketDefinition.StatusEnum.SUSPENDED) ? "false" : "true");
+            stringBuilder.Append((mc.MarketDefinition?.Status != MarketDefinition.StatusEnum.SUSPENDED) ? "false" : "true");
             stringBuilder.Append(",");
             stringBuilder.Append("false");
             stringBuilder.Append(",");
@@ -225,7 +225,7 @@ namespace BetfairAPI.ApiNg_Proxy
             stringBuilder.Append(",");
             stringBuilder.Append("1");
             stringBuilder.Append(",");
-            stringBuilder.Append((!mc.MarketDefinition.InPlay.GetValueOrDefault(false)) ? "0" : "1");
+            stringBuilder.Append((!(mc.MarketDefinition?.InPlay).GetValueOrDefault(false)) ? "0" : "1");
             stringBuilder.Append(",");
             stringBuilder.Append("'Standard'");
             stringBuilder.Append(",");
@@ -247,7 +247,7 @@ namespace BetfairAPI.ApiNg_Proxy
 
             // Only runners present in this change are written, so a delta can give fewer runner
             // calls than the catalogue has.
-            foreach (RunnerChange runnerChange in mc.Rc)
+            foreach (RunnerChange runnerChange in mc.Rc ?? Enumerable.Empty<RunnerChange>())
             {
                 if (this.Runners.ContainsKey(runnerChange.Id.Value))
                 {

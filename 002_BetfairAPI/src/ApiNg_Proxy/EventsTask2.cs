@@ -233,8 +233,8 @@ namespace BetfairAPI.ApiNg_Proxy
                 ms.orderIndex = 0;
                 ms.startTime = mc.MarketStartTime.Value;
                 // A missing bet delay defaults to 0 and a missing winner count to 1.
-                ms.betDelay = mb.BetDelay.HasValue ? mb.BetDelay.Value : 0;
-                ms.numberOfWinners = mb.NumberOfWinners.HasValue ? mb.NumberOfWinners.Value : 1;
+                ms.betDelay = (mb != null && mb.BetDelay.HasValue) ? mb.BetDelay.Value : 0;
+                ms.numberOfWinners = (mb != null && mb.NumberOfWinners.HasValue) ? mb.NumberOfWinners.Value : 1;
                 // Empty string, not null, when no description was returned.
                 ms.marketTypeNg = mc.Description == null ? "" : mc.Description.MarketType;
 

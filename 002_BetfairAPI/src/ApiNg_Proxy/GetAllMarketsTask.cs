@@ -41,7 +41,7 @@ namespace BetfairAPI.ApiNg_Proxy
             {
                 if (LeftHandMarketTask.Instance.MarketDataByExchangeEventTypeDate[Exch][eventType].ContainsKey(fromDate))
                 {
-                    marketDataList = LeftHandMarketTask.Instance.MarketDataByExchangeEventTypeDate[Exch][eventType][fromDate];
+                    marketDataList.AddRange(LeftHandMarketTask.Instance.MarketDataByExchangeEventTypeDate[Exch][eventType][fromDate]);
                 }
                 fromDate = fromDate.AddDays(1);
             }

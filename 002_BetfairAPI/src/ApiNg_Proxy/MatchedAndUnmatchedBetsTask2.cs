@@ -86,7 +86,7 @@ namespace BetfairAPI.ApiNg_Proxy
                 MarketBook book = listMarketBookResult.Result[0];
                 long marketId = IdConverter.ToBetfairMarketID(book.marketId);
                 bool inplay2 = book.Inplay.GetValueOrDefault(false);
-                foreach (Runner runner in book.Runners)
+                foreach (Runner runner in book.Runners ?? new List<Runner>())
                 {
                     if (runner.Orders != null)
                     {
@@ -129,6 +129,8 @@ namespace BetfairAPI.ApiNg_Proxy
                                         {
                                             this.debugOutput(listMarketBookResult);
                                         }
+                                        // Older fills are not dropped: Bet.UpdateBet counts every fill of a
+                                        // listed bet and clears its matches when the count differs.
                                         if (this.matchedSince.HasValue)
                                         {
                                             DateTime? matchDate = match.MatchDate;

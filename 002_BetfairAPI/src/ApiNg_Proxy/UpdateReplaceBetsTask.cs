@@ -81,13 +81,13 @@ namespace BetfairAPI.ApiNg_Proxy
                     new UpdateBetsResult()
                     {
                         betId = IdConverter.ToBetfairBetId(replaceInstructionReport.CancelInstructionReport.Instruction.BetId),
-                        newBetId = IdConverter.ToBetfairBetId(replaceInstructionReport.PlaceInstructionReport.BetId),
+                        newBetId = replaceInstructionReport.PlaceInstructionReport == null ? 0 : IdConverter.ToBetfairBetId(replaceInstructionReport.PlaceInstructionReport.BetId),
                         success = updateBetsResultEnum == UpdateBetsResultEnum.OK,
                         resultCode = updateBetsResultEnum,
                         ngResultCode = replaceInstructionReport.ErrorCode == null ? null : replaceInstructionReport.ErrorCode.ToString(),
                         sizeCancelled = replaceInstructionReport.CancelInstructionReport.SizeCancelled ?? 0,
-                        newSize = getNewSize(replaceInstructionReport.PlaceInstructionReport),
-                        newPrice = getNewPrice(replaceInstructionReport.PlaceInstructionReport),
+                        newSize = replaceInstructionReport.PlaceInstructionReport == null ? 0 : getNewSize(replaceInstructionReport.PlaceInstructionReport),
+                        newPrice = replaceInstructionReport.PlaceInstructionReport == null ? 0 : getNewPrice(replaceInstructionReport.PlaceInstructionReport),
                     });
             }
 

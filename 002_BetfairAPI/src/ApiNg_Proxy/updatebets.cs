@@ -35,7 +35,7 @@ namespace BetfairAPI.ApiNg_Proxy
             // several bets.
             var bet = Request.bets[0];
             this.newSize = bet.newSize;
-            this.newPrice = bet.newPrice.Value;
+            this.newPrice = bet.newPrice == null ? bet.oldPrice.Value : bet.newPrice.Value;
             this.oldBetId = bet.betId;
 
             try
@@ -177,6 +177,7 @@ namespace BetfairAPI.ApiNg_Proxy
             string ngErrorCode = getNgErrorCode(placeOrdersResult);
             List<UpdateBetsResult> betResults = new List<UpdateBetsResult>();
 
+            if (placeOrdersResult.Result != null && placeOrdersResult.Result.InstructionReports != null)
             foreach (var instruction in placeOrdersResult.Result.InstructionReports)
             {
                 var resultCode = getUpdateBetsResultEnum(instruction.ErrorCode);
@@ -405,7 +406,7 @@ namespace BetfairAPI.ApiNg_Proxy
             this.exchange = Exchange;
             // Market ids with a UK or AUS prefix are rewritten into numeric exchange market ids.
             this.marketId = marketId.Replace("UK", "1.");
-            this.marketId = marketId.Replace("AUS", "2.");
+            this.marketId = this.marketId.Replace("AUS", "2.");
             this.betType = betType;
             this.selectionId = selectionKey.SelectionId;
             this.handicap = selectionKey.Handicap;
@@ -417,7 +418,7 @@ namespace BetfairAPI.ApiNg_Proxy
             UpdateBetsResp resp = null;
 
             var bet = Request.bets[0];
-            double newPrice = bet.newPrice.Value;
+            double? newPrice = bet.newPrice;
             if (bet.newPrice != bet.oldPrice)
                 state++;
             if (bet.newBetPersistenceType != bet.oldBetPersistenceType)

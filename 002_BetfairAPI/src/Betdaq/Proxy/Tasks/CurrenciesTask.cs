@@ -19,12 +19,12 @@ namespace BetfairAPI.Betdaq.Proxy.Tasks
                 minimumRangeStake = 0.01,
                 minimumBSPLayLiability = 0.01
             };
-            // rateGBP is taken here as units of this currency per pound, so 100 EUR ≈ 100 /
-            // 0.87976 ≈ 113.67 GBP.
+            // rateGBP is taken here as units of this currency per pound, so 100 EUR ≈ 100 *
+            // 0.87976 ≈ 87.98 GBP.
             CurrencyV2 EUR = new CurrencyV2()
             {
                 currencyCode = "EUR",
-                rateGBP = 0.87976,
+                rateGBP = 1.0 / 0.87976,
                 minimumStake = 0.01,
                 minimumRangeStake = 0.01,
                 minimumBSPLayLiability = 0.01
@@ -32,7 +32,7 @@ namespace BetfairAPI.Betdaq.Proxy.Tasks
             CurrencyV2 USD = new CurrencyV2()
             {
                 currencyCode = "USD",
-                rateGBP = 0.62,
+                rateGBP = 1.0 / 0.62,
                 minimumStake = 0.01,
                 minimumRangeStake = 0.01,
                 minimumBSPLayLiability = 0.01

@@ -23,6 +23,7 @@ namespace BetfairAPI.Betdaq.Proxy.Tasks
         private static MarketTradedVolumeTask instance;
         private Timer ThreadTimer;
         private bool processing;
+        private readonly object syncRoot = new object();
         private const int MIN_INTERVAL = 1000;
 
         /// <summary>
@@ -65,7 +66,11 @@ namespace BetfairAPI.Betdaq.Proxy.Tasks
             try
             {
                 ListSelectionTradesResponse listSelectionTradesResponse = null;
-                ListSelectionTradesRequest listSelectionTradesRequest = getListSelectionTradesRequest();
+                ListSelectionTradesRequest listSelectionTradesRequest;
+                lock (syncRoot)
+                {
+                    listSelectionTradesRequest = getListSelectionTradesRequest();
+                }
 
                 // With no request, LastApiCall stays unchanged, so the next tick tries again after
                 // 25 ms.
@@ -161,6 +166,7 @@ namespace BetfairAPI.Betdaq.Proxy.Tasks
                 this.LastTimestamp = listSelectionTradesResponse.Timestamp;
             }
             List<long> updatedMarkets = new List<long>();
+            lock (syncRoot)
             if (listSelectionTradesResponse != null && listSelectionTradesResponse.SelectionTrades != null)
             {
                 foreach (ListSelectionTradesResponseItem selectionTradesResponseItem in listSelectionTradesResponse.SelectionTrades)
@@ -234,6 +240,7 @@ namespace BetfairAPI.Betdaq.Proxy.Tasks
         {
             // A market has a volume string only after it has received trade items and before it is
             // closed. Otherwise API_ERROR is returned.
+            lock (syncRoot)
             if (MarketTradedVolumes != null && MarketTradedVolumes.ContainsKey(marketId))
             {
                 APIResponseHeader header = new APIResponseHeader();
@@ -254,17 +261,20 @@ namespace BetfairAPI.Betdaq.Proxy.Tasks
 
         public void CloseMarket(long marketId)
         {
-            if (MarketSelectionTradedPrices.ContainsKey(marketId))
+            lock (syncRoot)
             {
-                MarketSelectionTradedPrices.Remove(marketId);
+                if (MarketSelectionTradedPrices.ContainsKey(marketId))
+                {
+                    MarketSelectionTradedPrices.Remove(marketId);
+                }
+                if (MarketTradedVolumes.ContainsKey(marketId))
+                {
+                    MarketTradedVolumes.Remove(marketId);
+                }
+                // Clears the watched selections of every market, not only this one. Polling stops
+                // until Selections is assigned again.
+                Selections = null;
             }
-            if (MarketTradedVolumes.ContainsKey(marketId))
-            {
-                MarketTradedVolumes.Remove(marketId);
-            }
-            // Clears the watched selections of every market, not only this one. Polling stops
-            // until Selections is assigned again.
-            Selections = null;
         }
     }
 

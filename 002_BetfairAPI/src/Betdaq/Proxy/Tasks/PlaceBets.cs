@@ -210,13 +210,17 @@ namespace BetfairAPI.Betdaq.Proxy.Tasks
 
             lock (requests)
             {
+                if (!multi)
+                    return () => ExecuteNonMulti(request);
                 requests.Add(req);
             }
             return () =>
             {
                 // WaitOne has no timeout, so this returns only after Execute(RequestHelper[]) has
-                // set this helper's Response.
+                // finished with this helper. Response stays null if the batch failed.
                 req.ManualResetEvent.WaitOne();
+                if (req.Response == null)
+                    throw new InvalidOperationException("The batched request failed before a response was received.");
                 return new PlaceBetsTask(req.Request).Execute(req.Response);
             };
         }
@@ -268,30 +272,38 @@ namespace BetfairAPI.Betdaq.Proxy.Tasks
                 _bets.AddRange(helper.Request.bets);
             }
 
-            PlaceOrdersWithReceiptRequest request = Request(new Betfair.Sports.Exchange.PlaceBetsReq()
+            try
             {
-                 bets = _bets.ToArray()
-            });
-            // If this call throws, the exception propagates to the caller of EndMulti or
-            // ExecuteNonMulti.
-            PlaceOrdersWithReceiptResponse betdaq = Betdaq.MakeWeightedCall<PlaceOrdersWithReceiptResponse>(() => Betdaq.Secure.PlaceOrdersWithReceipt(request));
-            int i = 0;
-            foreach (RequestHelper helper in requests)
-            {
-                helper.Response = new PlaceOrdersWithReceiptResponse();
-                // All helpers share the batch's status, so a failed batch fails every request.
-                helper.Response.ReturnStatus = betdaq.ReturnStatus;
-                helper.Response.Timestamp = betdaq.Timestamp;
-                // Returned orders are handed out one per helper, in sequence. A helper beyond the
-                // end of Orders gets none, and with Code 0 IsError then reports "Orders is null".
-                if (betdaq.Orders != null && i < betdaq.Orders.Length)
+                PlaceOrdersWithReceiptRequest request = Request(new Betfair.Sports.Exchange.PlaceBetsReq()
                 {
-                    helper.Response.Orders = new PlaceOrdersWithReceiptResponseItem[1];
-                    helper.Response.Orders[0] = betdaq.Orders[i++];
+                     bets = _bets.ToArray()
+                });
+                // If this call throws, the exception propagates to the caller of EndMulti or
+                // ExecuteNonMulti.
+                PlaceOrdersWithReceiptResponse betdaq = Betdaq.MakeWeightedCall<PlaceOrdersWithReceiptResponse>(() => Betdaq.Secure.PlaceOrdersWithReceipt(request));
+                int i = 0;
+                foreach (RequestHelper helper in requests)
+                {
+                    helper.Response = new PlaceOrdersWithReceiptResponse();
+                    // All helpers share the batch's status, so a failed batch fails every request.
+                    helper.Response.ReturnStatus = betdaq.ReturnStatus;
+                    helper.Response.Timestamp = betdaq.Timestamp;
+                    // Returned orders are handed out in sequence, as many per helper as it has bets. A
+                    // helper beyond the end of Orders gets none, and with Code 0 IsError then reports "Orders is null".
+                    if (betdaq.Orders != null && i < betdaq.Orders.Length)
+                    {
+                        helper.Response.Orders = betdaq.Orders.Skip(i).Take(helper.Request.bets.Length).ToArray();
+                        i += helper.Request.bets.Length;
+                    }
+                    // Set only after Response is filled, so the waiting function reads a complete
+                    // response.
+                    helper.ManualResetEvent.Set();
                 }
-                // Set only after Response is filled, so the waiting function reads a complete
-                // response.
-                helper.ManualResetEvent.Set();
+            }
+            finally
+            {
+                foreach (RequestHelper helper in requests)
+                    helper.ManualResetEvent.Set();
             }
         }
 

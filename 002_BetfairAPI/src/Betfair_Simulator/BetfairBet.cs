@@ -366,7 +366,7 @@ namespace BetfairAPI.Betfair_Simulator
             // The bet waits before it is placed: 70 ms when InPlayDelay is 0, otherwise
             // InPlayDelay seconds (5 gives 5000 ms). The balance is checked again afterwards
             // because it may change during the wait.
-            System.Threading.Thread.Sleep( ExchangeMarket.InPlayDelay == 0 ? 70 : ExchangeMarket.InPlayDelay * 1000 );
+            ExchangeMarket.BetfairExchange.Delay( ExchangeMarket.InPlayDelay == 0 ? 70 : ExchangeMarket.InPlayDelay * 1000 );
             if ( !CanPlaceBet(UpdateBet.newPrice.Value, Size) )
             {
                UpdateBetsResult.resultCode = UpdateBetsResultEnum.EXCEEDED_EXPOSURE_OR_AVAILABLE_TO_BET_BALANCE;
@@ -396,7 +396,7 @@ namespace BetfairAPI.Betfair_Simulator
                UpdateBetsResult.success = false;
                return null;
             }
-            System.Threading.Thread.Sleep( ExchangeMarket.InPlayDelay == 0 ? 70 : ExchangeMarket.InPlayDelay * 1000 );
+            ExchangeMarket.BetfairExchange.Delay( ExchangeMarket.InPlayDelay == 0 ? 70 : ExchangeMarket.InPlayDelay * 1000 );
             if ( !CanPlaceBet(Price, UpdateBet.newSize - Size) )
             {
                UpdateBetsResult.resultCode = UpdateBetsResultEnum.EXCEEDED_EXPOSURE_OR_AVAILABLE_TO_BET_BALANCE;

@@ -79,6 +79,8 @@ namespace BetfairAPI.Betfair_Simulator
             response.header = APIResponseHeader(request.header);
             try
             {
+                lock (Lock)
+                {
                 // Only the first bet's market status is checked. A closed, suspended or inactive
                 // market rejects the whole batch with an error code and no betResults. An empty
                 // bets array or an unknown marketId throws; it is logged, and the response carries
@@ -104,6 +106,7 @@ namespace BetfairAPI.Betfair_Simulator
                     responseBets.Add(Markets[bet.marketId].PlaceBet(bet));
                 }
                 response.betResults = responseBets.ToArray();
+                }
             }
             catch (Exception Exception)
             {
@@ -118,6 +121,8 @@ namespace BetfairAPI.Betfair_Simulator
             response.header = APIResponseHeader(request.header);
             try
             {
+                lock (Lock)
+                {
                 // The status check uses the market of the first bet only, and all three blocked
                 // statuses give the same error code.
                 BetfairMarket market = ExchangeBets[request.bets[0].betId].ExchangeMarket;
@@ -153,6 +158,7 @@ namespace BetfairAPI.Betfair_Simulator
                     BetfairBet newBet = ExchangeBets[inputItem.betId].UpdateBet(inputItem, response.betResults[ii]);
                     // A null from UpdateBet is reported as newBetId 0.
                     response.betResults[ii].newBetId = newBet == null ? 0 : newBet.BetId;
+                }
                 }
             }
             catch (Exception Exception)
@@ -256,9 +262,27 @@ namespace BetfairAPI.Betfair_Simulator
             return response;
         }
 
+        /// <summary>
+        /// Waits out a bet delay with Lock released, so prices and bets can move meanwhile and
+        /// other threads are not held up; Lock is taken again before returning.
+        /// </summary>
+        internal void Delay(int milliseconds)
+        {
+            bool held = System.Threading.Monitor.IsEntered(Lock);
+            if (held) System.Threading.Monitor.Exit(Lock);
+            try
+            {
+                System.Threading.Thread.Sleep(milliseconds);
+            }
+            finally
+            {
+                if (held) System.Threading.Monitor.Enter(Lock);
+            }
+        }
+
         internal void AddBet(BetfairBet Bet)
         {
-            lock (ExchangeBets)
+            lock (Lock)
             {
                 // SortedList.Add throws on a duplicate BetId, so every bet must carry a fresh id.
                 ExchangeBets.Add(Bet.BetId, Bet);

@@ -143,7 +143,7 @@ namespace BetfairAPI.Betfair_Simulator
 
             // Prices and balance can move during the delay, so whether the bet will match and its
             // exposure are worked out again. A rejection here leaves ngResultCode unset.
-            Thread.Sleep(InPlayDelay == 0 ? 70 : InPlayDelay * 1000);
+            BetfairExchange.Delay(InPlayDelay == 0 ? 70 : InPlayDelay * 1000);
             willMatch = BetfairExchange.Markets[PlaceBet.marketId].WillMatch(selection_key, PlaceBet.price, PlaceBet.betType);
             bet_line = new BetfairMarketExposureCalculator.PlaceBetLine(PlaceBet, selection_key, willMatch);
             double exposure_after = Math.Round(BetfairExchange.Markets[PlaceBet.marketId].BetfairMarketExposureCalculator.AdditionalExposure(bet_line), 2);

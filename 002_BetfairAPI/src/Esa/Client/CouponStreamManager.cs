@@ -46,11 +46,14 @@ namespace BetfairAPI.Esa.Client
         /// </summary>
         public void AddMarkets(List<string> marketIds)
         {
-            foreach (string marketId in marketIds)
+            lock (markets)
             {
-                if (!markets.Contains(marketId))
+                foreach (string marketId in marketIds)
                 {
-                    markets.Add(marketId);
+                    if (!markets.Contains(marketId))
+                    {
+                        markets.Add(marketId);
+                    }
                 }
             }
             SubscribeToMarketsEvent.Set();
@@ -61,9 +64,12 @@ namespace BetfairAPI.Esa.Client
         /// </summary>
         public void RemoveMarkets(List<string> marketIds)
         {
-            foreach (string marketId in marketIds)
+            lock (markets)
             {
-                markets.Remove(marketId);
+                foreach (string marketId in marketIds)
+                {
+                    markets.Remove(marketId);
+                }
             }
             SubscribeToMarketsEvent.Set();
         }
@@ -112,15 +118,18 @@ namespace BetfairAPI.Esa.Client
                 {
                     MarketFilter marketFilter = new MarketFilter() { MarketIds = new List<string>() };
                     int count = 0;
-                    foreach (string marketId in markets)
+                    lock (markets)
                     {
-                        // At most 200 ids are subscribed: with 250 markets, only the first 200 in
-                        // list order are sent.
-                        if (count++ >= 200)
+                        foreach (string marketId in markets)
                         {
-                            break;
+                            // At most 200 ids are subscribed: with 250 markets, only the first 200 in
+                            // list order are sent.
+                            if (count++ >= 200)
+                            {
+                                break;
+                            }
+                            marketFilter.MarketIds.Add(marketId);
                         }
-                        marketFilter.MarketIds.Add(marketId);
                     }
                     try
                     {

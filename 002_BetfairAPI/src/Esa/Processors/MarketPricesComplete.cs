@@ -95,6 +95,13 @@ namespace BetfairAPI.Esa.Processors
                 return task.Execute(Request);
             }
             GetCompleteMarketPricesErrorEnum errorCode = this.getGetCompleteMarketPricesErrorEnum(marketSnap.MarketDefinition);
+            if (marketSnap.MarketDefinition == null)
+            {
+                GetCompleteMarketPricesCompressedResp errorResp = new GetCompleteMarketPricesCompressedResp();
+                errorResp.errorCode = errorCode;
+                errorResp.header = EsaTaskBase.ExchangeHeader();
+                return errorResp;
+            }
             // The header is "marketId~betDelay~removedRunners"; a missing bet delay prints 0. Each
             // active runner then appends its own ":"-prefixed segment.
             StringBuilder completeMarketPrices = new StringBuilder(Request.marketId.ToString());

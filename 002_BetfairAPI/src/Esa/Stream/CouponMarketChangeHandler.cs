@@ -108,9 +108,8 @@ namespace BetfairAPI.Esa.Stream
                 cachedMarketChange.InitialClk = updatedMarketChange.InitialClk;
             }
 
-            // The cached definition is filled in only when it is missing; a delta's definition
-            // never replaces an existing one.
-            if (cachedMarketChange.MarketDefinition == null)
+            // A delta that carries a market definition replaces the cached one.
+            if (updatedMarketChange.MarketDefinition != null)
             {
                 cachedMarketChange.MarketDefinition = updatedMarketChange.MarketDefinition;
             }
@@ -118,6 +117,10 @@ namespace BetfairAPI.Esa.Stream
             //Update RunnerChanges
             if (updatedMarketChange.Rc != null)
             {
+                if (cachedMarketChange.Rc == null)
+                {
+                    cachedMarketChange.Rc = new List<RunnerChange>();
+                }
 
                 foreach (var updatedRunnerChange in updatedMarketChange.Rc)
                 {

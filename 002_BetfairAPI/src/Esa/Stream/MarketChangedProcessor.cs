@@ -183,6 +183,7 @@ public class MarketChangedProcessor : IopProcessor
 
         if (updatedMarketChange.Rc != null)
         {
+            cachedPrices.Rc ??= new List<RunnerChange>();
             foreach (RunnerChange updatedRunnerChange in updatedMarketChange.Rc)
             {
                 // Runners are matched on both Id and handicap, so the same selection at two
@@ -491,9 +492,9 @@ public class MarketChangedProcessor : IopProcessor
                 foreach (List<double?> newPriceSize in updatedRunnerChange.Batb)
                 {
                     bool update = false;
-                    // In these ladders index 1 is the price, so the zero check and the removal
-                    // compare a price against the level in index 0.
-                    if (newPriceSize[1].Value == 0)
+                    // In these ladders index 2 is the size; a zero size removes the entry at the
+                    // level in index 0.
+                    if (newPriceSize[2].Value == 0)
                     {
                         cachedRunnerChange.Batb.RemoveAll(p => p[0].Value == newPriceSize[0].Value);
                     }
@@ -534,7 +535,7 @@ public class MarketChangedProcessor : IopProcessor
                 foreach (List<double?> newPriceSize in updatedRunnerChange.Batl)
                 {
                     bool update = false;
-                    if (newPriceSize[1].Value == 0)
+                    if (newPriceSize[2].Value == 0)
                     {
                         cachedRunnerChange.Batl.RemoveAll(p => p[0].Value == newPriceSize[0].Value);
                     }
@@ -574,7 +575,7 @@ public class MarketChangedProcessor : IopProcessor
                 foreach (List<double?> newPriceSize in updatedRunnerChange.Bdatb)
                 {
                     bool update = false;
-                    if (newPriceSize[1].Value == 0)
+                    if (newPriceSize[2].Value == 0)
                     {
                         cachedRunnerChange.Bdatb.RemoveAll(p => p[0].Value == newPriceSize[0].Value);
                     }
@@ -614,7 +615,7 @@ public class MarketChangedProcessor : IopProcessor
                 foreach (List<double?> newPriceSize in updatedRunnerChange.Bdatl)
                 {
                     bool update = false;
-                    if (newPriceSize[1].Value == 0)
+                    if (newPriceSize[2].Value == 0)
                     {
                         cachedRunnerChange.Bdatl.RemoveAll(p => p[0].Value == newPriceSize[0].Value);
                     }

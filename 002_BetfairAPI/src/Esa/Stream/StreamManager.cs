@@ -70,6 +70,7 @@ namespace BetfairAPI.Esa.Stream
         }
         private long lastMessage;
         private Timer statusTimer;
+        private int timerCallbackBusy = 0;
         private CancellationTokenSource cts = new CancellationTokenSource();
 
         public long LastMessage
@@ -150,6 +151,15 @@ namespace BetfairAPI.Esa.Stream
                 return;
             }
 
+            // Only one check runs at a time; ticks that arrive while a reconnect is in progress
+            // are skipped.
+            if (Interlocked.CompareExchange(ref timerCallbackBusy, 1, 0) != 0)
+            {
+                return;
+            }
+
+            try
+            {
             // LastMessage holds local DateTime.Now ticks, which matches DateTime.Now here.
             TimeSpan ts = DateTime.Now.Subtract(new DateTime(LastMessage));
 
@@ -163,6 +173,11 @@ namespace BetfairAPI.Esa.Stream
                 running = false;
                 CloseEsaStream();
                 OpenEsaStream();
+            }
+            }
+            finally
+            {
+                Interlocked.Exchange(ref timerCallbackBusy, 0);
             }
         }
 

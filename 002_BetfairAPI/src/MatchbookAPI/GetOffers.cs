@@ -64,7 +64,8 @@ namespace MatchbookAPI
             {
                 return Result;
             }
-            // Keeps requesting pages until the collected count reaches the reported total. Each
+            // Keeps requesting pages until the collected count reaches the reported total or a page
+            // comes back empty. Each
             // page's offset is the number already gathered, so with 500 per page and a total of
             // 1200 the calls start at 0, 500 and 1000.
             while (Result.Total > Result.OfferList.Count)
@@ -79,6 +80,10 @@ namespace MatchbookAPI
                     Result.OfferList = null; 
                     Result.PerPage = 0;
                     return Result;
+                }
+                if (NextResult.OfferList == null || NextResult.OfferList.Count == 0)
+                {
+                    break;
                 }
                 // update the offers on the previous result and repeat.
                 Result.OfferList.AddRange(NextResult.OfferList);

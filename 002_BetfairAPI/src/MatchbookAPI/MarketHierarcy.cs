@@ -184,14 +184,14 @@ namespace MatchbookAPI
                 List<long> EventHierarchy = new List<long>();
                 foreach (long?item in UserCahce.UserMarketCache[GetMarketReq.marketId].EventHierarchy)
                 {
-                    EventHierarchy.Add(item.Value);
+                    EventHierarchy.Add(-item.Value);
                 }
                 Cache.MarketCache.Add(GetMarketReq.marketId, new Cache.MarketCacheData(
                     UserCahce.UserMarketCache[GetMarketReq.marketId].SportID,
                     Market.GradingType,
                     GetMarketResp.market.menuPath,
-                    GetMarketResp.market.eventTypeId,
-                    GetMarketResp.market.parentEventId,
+                    UserCahce.UserMarketCache[GetMarketReq.marketId].EventTypeID,
+                    UserCahce.UserMarketCache[GetMarketReq.marketId].EventID,
                     EventHierarchy));
 
             }
@@ -317,8 +317,6 @@ namespace MatchbookAPI
             // Uses a new instance so loading events does not change the shared NavigationTree.
             MarketHierarcy marketHierarcy = new MarketHierarcy();
 
-            marketHierarcy.LoadAllEvents(-GetAllMarketsReq.eventTypeIds[0].Value, GetAllMarketsReq.fromDate.Value, GetAllMarketsReq.toDate.Value);
-
             //We are getting ALL markets!!
             if (GetAllMarketsReq.eventTypeIds == null || GetAllMarketsReq.eventTypeIds.Length == 0)
             {
@@ -329,11 +327,12 @@ namespace MatchbookAPI
             {
                 foreach (long Type in GetAllMarketsReq.eventTypeIds)
                 {
+                    marketHierarcy.LoadAllEvents(-Type, GetAllMarketsReq.fromDate.GetValueOrDefault(System.DateTime.MinValue), GetAllMarketsReq.toDate.GetValueOrDefault(System.DateTime.MaxValue));
                     // The requested type ids are negated back to source ids.
                     marketHierarcy.NavigationRoot.GetAllMarkets(
                         -Type,
                         GetAllMarketsReq.fromDate.HasValue ? GetAllMarketsReq.fromDate.Value.ToUniversalTime() : System.DateTime.MinValue,
-                        GetAllMarketsReq.toDate.Value, Events);
+                        GetAllMarketsReq.toDate.HasValue ? GetAllMarketsReq.toDate.Value : System.DateTime.MaxValue, Events);
                 }
             }
 

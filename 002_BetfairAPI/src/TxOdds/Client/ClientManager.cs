@@ -79,8 +79,11 @@ namespace BetfairAPI.TxOdds.Client
             System.Threading.Thread.Sleep(retryCount * 600000);
 
 
-            TxOddsEngine.Notify.TriggerEvent(new TxOddsEngineNotification("ERROR", "restarting failed thread"));
-            Start();
+            if (_stopRequested == false)
+            {
+              TxOddsEngine.Notify.TriggerEvent(new TxOddsEngineNotification("ERROR", "restarting failed thread"));
+              Start();
+            }
           }
           else
           {
@@ -96,6 +99,11 @@ namespace BetfairAPI.TxOdds.Client
 
     public bool Stop()
     {
+      if (task == null || task.Status != TaskStatus.Running)
+      {
+        // A stop while no task runs also holds back a pending retry.
+        _stopRequested = true;
+      }
       if (task != null)
       {
         if (task.Status == TaskStatus.Running)

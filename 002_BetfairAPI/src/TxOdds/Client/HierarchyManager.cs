@@ -98,12 +98,13 @@ namespace BetfairAPI.TxOdds.Client
                     }
 
                     // Set only when the loop finishes. Any exception leaves eventTypeItems unset
-                    // while the header still reports OK.
+                    // and the header reports an internal error.
                     resp.eventTypeItems = eventTypes.ToArray();
                 }
             }
             catch (Exception ex)
             {
+                resp.header.errorCode = Betfair.Sports.Global.APIErrorEnum.INTERNAL_ERROR;
             }
 
             return resp;
@@ -615,7 +616,7 @@ namespace BetfairAPI.TxOdds.Client
             List<Betfair.Sports.Exchange.Runner> runners = new List<Betfair.Sports.Exchange.Runner>();
             // Runner names here are fixed labels, not team names.
             runners.Add(new Betfair.Sports.Exchange.Runner() { name = "Home", selectionId = 1 });
-            runners.Add(new Betfair.Sports.Exchange.Runner() { name = "Away", selectionId = 3 });
+            runners.Add(new Betfair.Sports.Exchange.Runner() { name = "Away", selectionId = 2 });
             bfMarket.runners = runners.ToArray();
 
             return bfMarket;

@@ -360,10 +360,9 @@ namespace DB_To_XML_Converter.Utils
             GZipStream zip = new GZipStream( memory, CompressionMode.Decompress );
             memory.Position = 0;
 
-            // FileMode.Create truncates the source file, which is safe only because its compressed
-            // bytes were copied into memory above. Opening the destination before that copy would
-            // lose the input.
-            FileStream destination = new FileStream(filename, FileMode.Create, FileAccess.Write, FileShare.Write);
+            // The output is collected in memory, and the source file is overwritten only once the
+            // whole input has been decompressed.
+            MemoryStream destination = new MemoryStream();
             
             int TotalSize = 0;
             int CurrentSize = 0;
@@ -387,6 +386,7 @@ namespace DB_To_XML_Converter.Utils
             }
             memory.Close();
             zip.Close();
+            File.WriteAllBytes(filename, destination.ToArray());
             destination.Close();
         }
 

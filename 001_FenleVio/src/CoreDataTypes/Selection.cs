@@ -1199,10 +1199,10 @@ namespace FenleVio.CoreDataTypes
 				double tradesharkHedgeDifference = Market.TradesharkHedgeDifference;
 				Selection genie = lowest;
 				// Uses the highest selection's lay when the lowest has no back price, or when that
-				// lay is below 100/(100 - 100/back). Example: a lowest back of 2.0 gives a
+				// lay is offered and below 100/(100 - 100/back). Example: a lowest back of 2.0 gives a
 				// threshold of 2.0. A hedge on the lowest selection is returned as a negative
 				// stake.
-				if (lowest.BestBackPrice == 0.0 || tradeSharkHedgeHighest.BestLayPrice < 100.0 / (100.0 - 100.0 / lowest.BestBackPrice))
+				if (lowest.BestBackPrice == 0.0 || (tradeSharkHedgeHighest.BestLayPrice != 0.0 && tradeSharkHedgeHighest.BestLayPrice < 100.0 / (100.0 - 100.0 / lowest.BestBackPrice)))
 				{
 					genie = tradeSharkHedgeHighest;
 				}

@@ -2056,7 +2056,7 @@ namespace FenleVio.CoreDataTypes
             Selection SelectionLowest = TradeSharkHedgeLowest(SelectionHighest);
 
             // Handle 0.0 as Lay 0.0
-            if (SelectionLowest.BestBackPrice == 0.0 || SelectionHighest.BestLayPrice < 100.0 / (100 - 100.0 / SelectionLowest.BestBackPrice))
+            if (SelectionLowest.BestBackPrice == 0.0 || (SelectionHighest.BestLayPrice != 0.0 && SelectionHighest.BestLayPrice < 100.0 / (100 - 100.0 / SelectionLowest.BestBackPrice)))
             {
                 return SelectionHighest;
             }

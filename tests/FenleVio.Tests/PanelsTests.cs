@@ -206,6 +206,26 @@ namespace FenleVio.Tests
         }
 
         [Fact]
+        public void InPlayMatchedBetsStartAtTheTopWhenUnmatchedBetsAreOff()
+        {
+            Market market = ControlsTests.OpenMarket(240000002);
+            InRunningForm.InRunningFormOptions options = new InRunningForm.InRunningFormOptions();
+            options.FooterUnmatchedBets.Value = false;
+            using (InRunningSelection row = new InRunningSelection(options, market.Selections[0], null))
+            {
+                InRunningBetsPanel bets = row.Controls.OfType<InRunningBetsPanel>().Single();
+                InRunningMatchedBetsPanel matched = bets.Controls.OfType<InRunningMatchedBetsPanel>().Single();
+                // Stacked, then side by side: the matched list fills the panel, with no gap left for the hidden one.
+                foreach (FinishLineOptionsEnum finish in new[] { FinishLineOptionsEnum.Top, FinishLineOptionsEnum.Right })
+                {
+                    options.FinishLineOptions.Value = finish;
+                    bets.DoLayout();
+                    Assert.Equal(System.Drawing.Point.Empty, matched.Location);
+                }
+            }
+        }
+
+        [Fact]
         public void NonRunnersPanelNamesTheRemovedRunner()
         {
             // Opened as ControlsTests.OpenMarket opens it; the removed runner gets no prices.

@@ -226,6 +226,16 @@ namespace FenleVio.Tests
         }
 
         [Fact]
+        public void AClosedInPlayRowNoLongerHearsBetsChanges()
+        {
+            Market market = ControlsTests.OpenMarket(240000002);
+            InRunningSelection row = new InRunningSelection(new InRunningForm.InRunningFormOptions(), market.Selections[0], null);
+            InRunningBetsPanel bets = row.Controls.OfType<InRunningBetsPanel>().Single();
+            row.Dispose();
+            Assert.DoesNotContain(bets, Market.BetsChanged.EventHandlers.GetInvocationList().Select(d => d.Target));
+        }
+
+        [Fact]
         public void NonRunnersPanelNamesTheRemovedRunner()
         {
             // Opened as ControlsTests.OpenMarket opens it; the removed runner gets no prices.

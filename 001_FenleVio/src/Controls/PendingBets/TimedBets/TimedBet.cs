@@ -175,8 +175,6 @@ namespace FenleVio.Controls.PendingBets.TimedBets
             try
             {
                 Expired = true;
-                
-                RemoveEventHandlers();
 
                 Market.TurnedInplay.EventHandlers -= AtMarketTurnedInPlay;
 

@@ -122,6 +122,27 @@ namespace FenleVio.Tests
         }
 
         [Fact]
+        public void ATimedBetSetTwiceWaitsForTheLaterTime()
+        {
+            Market market = ControlsTests.OpenMarket(240000001);
+            Selection draw = market.Selections.First(s => s.Name == "The Draw");
+            // Set for a second from now, then moved a minute on: the first time passes with the bet still waiting.
+            Controls.PendingBets.TimedBets.TimedBet timed = new Controls.PendingBets.TimedBets.TimedBet(1, 0, Controls.PendingBets.PendingBetTypeEnum.TODAY_TIME, 1.45, 2, BetTypeEnum.L, false, false, draw);
+            timed.Today = System.DateTime.Now.AddSeconds(1);
+            timed.Today = System.DateTime.Now.AddMinutes(1);
+            System.DateTime passed = System.DateTime.Now.AddSeconds(2);
+            ControlsTests.WaitFor(() => System.DateTime.Now > passed);
+            try
+            {
+                Assert.False(timed.Expired);
+            }
+            finally
+            {
+                timed.CancelBet();
+            }
+        }
+
+        [Fact]
         public void MultiBetStakesProfitsAndTicksAcrossBands()
         {
             Market market = ControlsTests.OpenMarket(240000001);

@@ -226,6 +226,24 @@ namespace FenleVio.Tests
         }
 
         [Fact]
+        public void ReducingAPartMatchedBetKeepsItsMatchedPartInTheRequestedSize()
+        {
+            Selection first = Open(240000002).Selections[0];
+            // 4 of 10 matched and 6 waiting; the exchange then cancels 2 of the 6.
+            FenleVio.CoreDataTypes.Bet bet = new FenleVio.CoreDataTypes.Bet(new BetfairAPI.Betfair.Sports.Exchange.Bet
+            {
+                marketId = first.Market.MarketKey.MarketId, selectionId = first.SelectionKey.SelectionId, handicap = first.SelectionKey.Handicap,
+                asianLineId = first.SelectionKey.AsianLineId, betType = BetTypeEnum.B, price = 3, remainingSize = 6, matchedSize = 4, bspLiability = 0,
+                matches = new[] { new BetfairAPI.Betfair.Sports.Exchange.Match { transactionId = 1, priceMatched = 3, sizeMatched = 4 } }
+            }, first, false);
+            Assert.Equal(10, bet.RequestedSize);
+
+            bet.OnUpdateBet(new BetfairAPI.Betfair.Sports.Exchange.UpdateBetsResult { success = true, newPrice = 3, sizeCancelled = 2 }, bet.PersistenceType);
+            Assert.Equal(4, bet.RemainingSize);
+            Assert.Equal(8, bet.RequestedSize);
+        }
+
+        [Fact]
         public void HedgingTheMarketLeavesTheSameProfitOnEveryOutcome()
         {
             Market market = Open(230000001);

@@ -30,18 +30,19 @@ namespace FenleVio.Forms.Shortcuts
 		}
 
 		/// <summary>
-		/// Matches only exact Shift or exact Control modifiers; alt is ignored and a missing
-		/// command never matches.
+		/// Shift, control and alt pressed must each equal the stored flags; a missing command
+		/// never matches.
 		/// </summary>
 		public static bool compareShortCuts(String windowName, String commandName, KeyEventArgs e)
 		{
 			ShortCutCommand c = shortCutCommandFor(windowName, commandName);
 
-			bool key_shift = (e.Modifiers == Keys.Shift);
-			bool key_control = (e.Modifiers == Keys.Control);
+			bool key_shift = e.Shift;
+			bool key_control = e.Control;
+			bool key_alt = e.Alt;
 
 			if (c != null && e.KeyCode.Equals(c.commandBinding) &&
-				key_shift == c.shift && key_control == c.control)
+				key_shift == c.shift && key_control == c.control && key_alt == c.alt)
 			{
 				return true;
 			}

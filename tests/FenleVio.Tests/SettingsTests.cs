@@ -206,6 +206,25 @@ namespace FenleVio.Tests
         }
 
         [Fact]
+        public void AKeyBoundWithShiftAndCtrlDrivesItsCommandWhenBothAreHeld()
+        {
+            ShortCutCommand revert = Command("OddsControl", "Revert");
+            try
+            {
+                revert.commandBinding = Keys.F2;
+                revert.shift = revert.control = true;
+
+                Assert.True(Obeys("OddsControl", "Revert", new KeyEventArgs(Keys.F2 | Keys.Shift | Keys.Control)));
+                Assert.False(Obeys("OddsControl", "Revert", new KeyEventArgs(Keys.F2 | Keys.Shift | Keys.Control | Keys.Alt)));
+            }
+            finally
+            {
+                revert.commandBinding = Keys.Escape;
+                revert.shift = revert.control = false;
+            }
+        }
+
+        [Fact]
         public void AProfileSavedFromTheMenuBringsBackItsShortcutKeys()
         {
             ShortCutCommand hedge = Command("LadderAndStakes", "Hedge");

@@ -267,6 +267,26 @@ namespace FenleVio.Tests
         }
 
         [Fact]
+        public void AProfileBringsBackConfirmBetsIntoTheSettingTheMenuHolds()
+        {
+            ControlsTests.MainPanel();
+            ApplicationOptions options = ApplicationOptionsManager.ApplicationOptions;
+            EnhancedType<ApplicationOptions.ConfirmBetsEnum> confirm = options.Confirm_Bets;   // the Confirm Bets menu's
+            ApplicationOptions.ConfirmBetsEnum before = confirm.Value;
+            ProfileSchemeManager.SaveScheme("Confirm Layout");
+            confirm.Value = before == ApplicationOptions.ConfirmBetsEnum.Off ? ApplicationOptions.ConfirmBetsEnum.On : ApplicationOptions.ConfirmBetsEnum.Off;
+
+            ProfileSchemeManager.LoadScheme("Confirm Layout");
+            ProfileSchemeManager.DeleteScheme("Confirm Layout");
+
+            ApplicationOptions.ConfirmBetsEnum after = confirm.Value;
+            bool same = ReferenceEquals(confirm, options.Confirm_Bets);   // the one PlaceBet reads
+            confirm.Value = options.Confirm_Bets.Value = before;
+            Assert.Equal(before, after);
+            Assert.True(same);
+        }
+
+        [Fact]
         public void TheNavigatorsFreeTextEntryStillShowsTheBoxOnceAProfileIsLoaded()
         {
             NavigatorControl navigator = ControlsTests.MainPanel().NavigatorControl;

@@ -51,6 +51,25 @@ namespace FenleVio.Tests
             Assert.Equal(2, failed);
         }
 
+        /// <summary>The API-NG funds call with the exchange's reply chosen by the test.</summary>
+        private class FundsReply : BetfairAPI.ApiNg_Proxy.AccountFundsTask
+        {
+            public FundsReply() : base(BettingExchangeType.UK) { }
+
+            public GetAccountFundsResp Convert(BetfairAPI.ApiNg_Proxy.AccountFundsResult reply) { return convertResponse(reply); }
+        }
+
+        [Fact]
+        public void AFundsReplyWithAnErrorIsAnErrorNotAZeroBalance()
+        {
+            GetAccountFundsResp answer = new FundsReply().Convert(new BetfairAPI.ApiNg_Proxy.AccountFundsResult
+            {
+                Error = new BetfairAPI.ApiNg_Proxy.BetFairError { Code = "-32099", Message = "INVALID_SESSION_INFORMATION" }
+            });
+            Assert.Equal(GetAccountFundsErrorEnum.API_ERROR, answer.errorCode);
+            Assert.Equal("INVALID_SESSION_INFORMATION", answer.ngErrorCode);
+        }
+
         [Fact]
         public void ATaskEndsOnTheWindowThreadAlsoWhereATimerQueuedIt()
         {

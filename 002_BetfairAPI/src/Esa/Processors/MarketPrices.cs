@@ -32,6 +32,14 @@ namespace BetfairAPI.Esa.Processors
                 // setting.
                 return new ApiNg_Proxy.GetMarketPricesCompressedTask(Exchange,showVirtual).Execute(Request);
             }
+            else if (snap.MarketDefinition == null)
+            {
+                return new Betfair.Sports.Exchange.GetMarketPricesCompressedResp
+                {
+                    errorCode = Betfair.Sports.Exchange.GetMarketPricesErrorEnum.API_ERROR,
+                    header = ExchangeHeader()
+                };
+            }
             else
             {
                 StringBuilder ret = new StringBuilder(Request.marketId.ToString());

@@ -170,6 +170,18 @@ namespace FenleVio.Tests
         }
 
         [Fact]
+        public void AStreamedMarketWithoutDefinitionGivesAnApiError()
+        {
+            LogIn();
+            string image = "{\"op\":\"mcm\",\"id\":2,\"clk\":\"A\",\"pt\":1700000000000,\"ct\":\"SUB_IMAGE\",\"mc\":[{\"id\":\"1.501\",\"img\":true,\"rc\":[{\"id\":11,\"batb\":[[0,2.5,100]]}]}]}";
+            BetfairAPI.Esa.types.MarketChangeMessage message = Newtonsoft.Json.JsonConvert.DeserializeObject<BetfairAPI.Esa.types.MarketChangeMessage>(image);
+            BetfairAPI.Esa.Client.StreamManager.Instance.MarketCache.OnMarketChange(BetfairAPI.Esa.Protocal.ChangeMessageFactory.ToChangeMessage(message));
+
+            GetCompleteMarketPricesCompressedResp answer = new BetfairAPI.Esa.Processors.MarketPricesComplete(BettingExchangeType.UK, false).Execute(new GetCompleteMarketPricesCompressedReq { marketId = 501 });
+            Assert.Equal(GetCompleteMarketPricesErrorEnum.API_ERROR, answer.errorCode);
+        }
+
+        [Fact]
         public void TheStreamRefusesASessionNoLoginGave()
         {
             LogIn();

@@ -83,5 +83,16 @@ namespace FenleVio.Tests
 
             Assert.Equal("<IconFile>data</IconFile>", File.ReadAllText(file + ".gz"));
         }
+
+        [Fact]
+        public void GZipDecompressOfABadFileKeepsItsBytes()
+        {
+            string file = NewFolder() + "Icon.bak.gz";
+            File.WriteAllText(file, "<IconFile>not gzip</IconFile>");
+
+            Assert.ThrowsAny<System.Exception>(() => FileUtil.GZipDecompress(file));
+
+            Assert.Equal("<IconFile>not gzip</IconFile>", File.ReadAllText(file));
+        }
     }
 }

@@ -206,6 +206,25 @@ namespace FenleVio.Tests
         }
 
         [Fact]
+        public void AKeyBoundWithShiftAndCtrlDrivesItsCommandWhenBothAreHeld()
+        {
+            ShortCutCommand revert = Command("OddsControl", "Revert");
+            try
+            {
+                revert.commandBinding = Keys.F2;
+                revert.shift = revert.control = true;
+
+                Assert.True(Obeys("OddsControl", "Revert", new KeyEventArgs(Keys.F2 | Keys.Shift | Keys.Control)));
+                Assert.False(Obeys("OddsControl", "Revert", new KeyEventArgs(Keys.F2 | Keys.Shift | Keys.Control | Keys.Alt)));
+            }
+            finally
+            {
+                revert.commandBinding = Keys.Escape;
+                revert.shift = revert.control = false;
+            }
+        }
+
+        [Fact]
         public void AProfileSavedFromTheMenuBringsBackItsShortcutKeys()
         {
             ShortCutCommand hedge = Command("LadderAndStakes", "Hedge");
@@ -245,6 +264,26 @@ namespace FenleVio.Tests
             Assert.Equal(new[] { true, false }, new[] { oco.Value, status.Value });
             oco.Value = ocoBefore;
             status.Value = statusBefore;
+        }
+
+        [Fact]
+        public void AProfileBringsBackConfirmBetsIntoTheSettingTheMenuHolds()
+        {
+            ControlsTests.MainPanel();
+            ApplicationOptions options = ApplicationOptionsManager.ApplicationOptions;
+            EnhancedType<ApplicationOptions.ConfirmBetsEnum> confirm = options.Confirm_Bets;   // the Confirm Bets menu's
+            ApplicationOptions.ConfirmBetsEnum before = confirm.Value;
+            ProfileSchemeManager.SaveScheme("Confirm Layout");
+            confirm.Value = before == ApplicationOptions.ConfirmBetsEnum.Off ? ApplicationOptions.ConfirmBetsEnum.On : ApplicationOptions.ConfirmBetsEnum.Off;
+
+            ProfileSchemeManager.LoadScheme("Confirm Layout");
+            ProfileSchemeManager.DeleteScheme("Confirm Layout");
+
+            ApplicationOptions.ConfirmBetsEnum after = confirm.Value;
+            bool same = ReferenceEquals(confirm, options.Confirm_Bets);   // the one PlaceBet reads
+            confirm.Value = options.Confirm_Bets.Value = before;
+            Assert.Equal(before, after);
+            Assert.True(same);
         }
 
         [Fact]

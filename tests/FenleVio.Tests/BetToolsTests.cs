@@ -12,8 +12,8 @@ using PlaceBetSource = BetfairAPIImplementations.PlaceBetSource;
 namespace FenleVio.Tests
 {
     /// <summary>
-    /// The bet tools (J14), pending bets (J15), the Multi Bet Tool (J16) and the matched-betting
-    /// calculator (J17) against the stand-in, and the rules they rest on.
+    /// The bet tools, pending bets, the Multi Bet Tool and the matched-betting calculator
+    /// against the stand-in, and the rules they rest on.
     /// </summary>
     public class BetToolsTests : IClassFixture<StandInFixture>, System.IDisposable
     {

@@ -14,7 +14,7 @@ using Market = FenleVio.CoreDataTypes.Market;
 namespace FenleVio.Tests
 {
     /// <summary>
-    /// The main window's parts and charts (issue 9).
+    /// The main window's parts and charts.
     /// </summary>
     public class ControlsTests : IClassFixture<StandInFixture>, System.IDisposable
     {

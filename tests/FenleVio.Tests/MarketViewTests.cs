@@ -18,7 +18,7 @@ using Market = FenleVio.CoreDataTypes.Market;
 namespace FenleVio.Tests
 {
     /// <summary>
-    /// Jobs J4, J5, J6, J23 and J26 against the exchange stand-in: the navigator, opening a market,
+    /// Against the exchange stand-in: the navigator, opening a market,
     /// the grid and ladder, coupons and My Markets; then the market hierarchy the match trees rest on.
     /// </summary>
     public class MarketViewTests : IClassFixture<StandInFixture>, IDisposable

@@ -15,7 +15,7 @@ using Selection = FenleVio.CoreDataTypes.Selection;
 namespace FenleVio.Tests
 {
     /// <summary>
-    /// Jobs J13, J19, J21, J22 and J24 (issue 15): the information panels, charts, live scores,
+    /// The information panels, charts, live scores,
     /// head to head and the in-play window, then the rules they rest on.
     /// </summary>
     public class PanelsTests : IClassFixture<StandInFixture>, System.IDisposable

@@ -84,32 +84,32 @@ namespace FenleVio.CoreDataTypes
 		{
 			get
 			{
-				string text = Name;
+				string displayName = Name;
 				if (Market.EventTypeId == 7 || Market.EventTypeId == 100004)
 				{
 					if (RacingSilks != null && ApplicationOptionsManager.ApplicationOptions.ShowStallDraw.Value && RacingSilks.stallDraw != 0)
 					{
-						text = " (" + RacingSilks.stallDraw + ") " + text;
+						displayName = " (" + RacingSilks.stallDraw + ") " + displayName;
 					}
 				}
 				if (Market.EventTypeId == 100004 || Market.EventTypeId == 7)
 				{
 					if (RacingSilks != null && (bool)ApplicationOptionsManager.ApplicationOptions.ShowSaddleColth)
 					{
-						text = RacingSilks.SaddleClothDisplay + " " + text;
+						displayName = RacingSilks.SaddleClothDisplay + " " + displayName;
 					}
 				}
 				// Drops the first two characters, and then one leading ".". The name must be at
 				// least two characters long here.
 				if (Market.EventTypeId == 4339 && SilkImage != null && ApplicationOptionsManager.ApplicationOptions.ShowSilks.Value)
 				{
-					text = text.Substring(2, text.Length - 2);
-					if (text.Substring(0, 1) == ".")
+					displayName = displayName.Substring(2, displayName.Length - 2);
+					if (displayName.Substring(0, 1) == ".")
 					{
-						text = text.Substring(1, text.Length - 1);
+						displayName = displayName.Substring(1, displayName.Length - 1);
 					}
 				}
-				return text + " " + DisplayAsianHandicap;
+				return displayName + " " + DisplayAsianHandicap;
 			}
 		}
 
@@ -322,8 +322,8 @@ namespace FenleVio.CoreDataTypes
 				{
 					return;
 				}
-				List<Price> list = new List<Price>();
-				List<Price> list2 = new List<Price>();
+				List<Price> crossingLays = new List<Price>();
+				List<Price> crossingBacks = new List<Price>();
 				if (bestPricesToBack != null && bestPricesToBack.Count > 0 && bestPricesToLay != null && bestPricesToLay.Count > 0)
 				{
 					if (bestPricesToLay[0].OddsAvailable > bestPricesToBack[0].OddsAvailable)
@@ -334,23 +334,23 @@ namespace FenleVio.CoreDataTypes
 					{
 						return;
 					}
-					foreach (Price item in bestPricesToLay)
+					foreach (Price layPrice in bestPricesToLay)
 					{
-						if (item.OddsAvailable <= 0.0 || item.OddsAvailable > bestPricesToBack[0].OddsAvailable)
+						if (layPrice.OddsAvailable <= 0.0 || layPrice.OddsAvailable > bestPricesToBack[0].OddsAvailable)
 						{
 							break;
 						}
-						list.Add(item);
+						crossingLays.Add(layPrice);
 					}
-					if (list.Count > 0)
+					if (crossingLays.Count > 0)
 					{
-						foreach (Price item2 in bestPricesToBack)
+						foreach (Price backPrice in bestPricesToBack)
 						{
-							if (item2.OddsAvailable <= 0.0 || item2.OddsAvailable < list[0].OddsAvailable)
+							if (backPrice.OddsAvailable <= 0.0 || backPrice.OddsAvailable < crossingLays[0].OddsAvailable)
 							{
 								break;
 							}
-							list2.Add(item2);
+							crossingBacks.Add(backPrice);
 						}
 					}
 					StringBuilder stringBuilder = new StringBuilder(StreamManager.Instance.ConnectionId);
@@ -359,14 +359,14 @@ namespace FenleVio.CoreDataTypes
 					stringBuilder.Append(":");
 					stringBuilder.Append(SelectionKey.SelectionId);
 					stringBuilder.Append(":Overlapping prices:BACK:");
-					foreach (Price item3 in list)
+					foreach (Price layPrice in crossingLays)
 					{
-						stringBuilder.Append(item3.OddsAvailable + "," + item3.AmountAvailable + ":");
+						stringBuilder.Append(layPrice.OddsAvailable + "," + layPrice.AmountAvailable + ":");
 					}
 					stringBuilder.Append("LAY:");
-					foreach (Price item4 in list2)
+					foreach (Price backPrice in crossingBacks)
 					{
-						stringBuilder.Append(item4.OddsAvailable + "," + item4.AmountAvailable + ":");
+						stringBuilder.Append(backPrice.OddsAvailable + "," + backPrice.AmountAvailable + ":");
 					}
 					Exception ex = new Exception(stringBuilder.ToString());
 					ErrorManager.LogException("Selection", "checkOverlapPrices()", ex);
@@ -384,16 +384,16 @@ namespace FenleVio.CoreDataTypes
 		/// </summary>
 		public void SetCorePrices(SortedList<double, MarketPricesInfo.SelectionPricesInfo.OddsAvailablePriceInfo> list)
 		{
-			int value = ApplicationOptionsManager.ApplicationOptions.GridPrices.Value;
-			List<MarketPricesInfo.SelectionPricesInfo.OddsAvailablePriceInfo> list2 = Prices.BestPricesToBack(value, true);
-			for (int i = 0; i < value; i++)
+			int gridPrices = ApplicationOptionsManager.ApplicationOptions.GridPrices.Value;
+			List<MarketPricesInfo.SelectionPricesInfo.OddsAvailablePriceInfo> bestPrices = Prices.BestPricesToBack(gridPrices, true);
+			for (int i = 0; i < gridPrices; i++)
 			{
-				corePriceChange += bestPricesToBack[i].SetPrice(list2[i].Odds, list2[i].BackAmountAvailable);
+				corePriceChange += bestPricesToBack[i].SetPrice(bestPrices[i].Odds, bestPrices[i].BackAmountAvailable);
 			}
-			list2 = Prices.BestPricesToLay(value, true);
-			for (int j = 0; j < value; j++)
+			bestPrices = Prices.BestPricesToLay(gridPrices, true);
+			for (int j = 0; j < gridPrices; j++)
 			{
-				corePriceChange += bestPricesToLay[j].SetPrice(list2[j].Odds, list2[j].LayAmountAvailable);
+				corePriceChange += bestPricesToLay[j].SetPrice(bestPrices[j].Odds, bestPrices[j].LayAmountAvailable);
 			}
 		}
 
@@ -531,33 +531,33 @@ namespace FenleVio.CoreDataTypes
 		/// </summary>
 		public static int SortOrderPrice(Selection x, Selection y)
 		{
-			double num = x.lastPriceMatched;
-			double num2 = y.lastPriceMatched;
-			if (num == 0.0)
+			double xPrice = x.lastPriceMatched;
+			double yPrice = y.lastPriceMatched;
+			if (xPrice == 0.0)
 			{
-				num = x.BestBackPrice;
+				xPrice = x.BestBackPrice;
 			}
-			if (num == 0.0)
+			if (xPrice == 0.0)
 			{
-				num = x.BestLayPrice;
+				xPrice = x.BestLayPrice;
 			}
-			if (num == 0.0)
+			if (xPrice == 0.0)
 			{
-				num = 9999.0;
+				xPrice = 9999.0;
 			}
-			if (num2 == 0.0)
+			if (yPrice == 0.0)
 			{
-				num2 = y.BestBackPrice;
+				yPrice = y.BestBackPrice;
 			}
-			if (num2 == 0.0)
+			if (yPrice == 0.0)
 			{
-				num2 = y.BestLayPrice;
+				yPrice = y.BestLayPrice;
 			}
-			if (num2 == 0.0)
+			if (yPrice == 0.0)
 			{
-				num2 = 9999.0;
+				yPrice = 9999.0;
 			}
-			return num.CompareTo(num2);
+			return xPrice.CompareTo(yPrice);
 		}
 
 		/// <summary>
@@ -569,11 +569,9 @@ namespace FenleVio.CoreDataTypes
 			{
 				return SortOrderBetfair(x, y);
 			}
-			int num;
 			if (x.RacingSilks.saddleCloth != y.RacingSilks.saddleCloth)
 			{
-				num = x.RacingSilks.saddleCloth;
-				return num.CompareTo(y.RacingSilks.saddleCloth);
+				return x.RacingSilks.saddleCloth.CompareTo(y.RacingSilks.saddleCloth);
 			}
 			try
 			{
@@ -631,27 +629,26 @@ namespace FenleVio.CoreDataTypes
 			if ((Market.EventTypeId == 7 && (Market.CountryISO3 == "USA" || Market.CountryISO3 == "AUS" || Market.CountryISO3 == "NZL" || Market.CountryISO3 == "ZAF")) || Market.EventTypeId == 100004)
 			{
 				RacingSilks = new RacingSilkV2();
-				int num = 0;
-				string text = "";
-				num = 0;
-				while (Name[num] >= '0' && Name[num] <= '9')
+				int index = 0;
+				string digits = "";
+				while (Name[index] >= '0' && Name[index] <= '9')
 				{
-					text += Name[num];
-					num++;
+					digits += Name[index];
+					index++;
 				}
-				if (!(text == ""))
+				if (!(digits == ""))
 				{
-					RacingSilks.saddleCloth = Convert.ToInt32(text);
-					if (Name[num] != '.' && Name[num] != ' ')
+					RacingSilks.saddleCloth = Convert.ToInt32(digits);
+					if (Name[index] != '.' && Name[index] != ' ')
 					{
-						RacingSilks.SaddleClothSuffix += Name[num];
-						num++;
+						RacingSilks.SaddleClothSuffix += Name[index];
+						index++;
 					}
-					while (Name[num] == '.' || Name[num] == ' ')
+					while (Name[index] == '.' || Name[index] == ' ')
 					{
-						num++;
+						index++;
 					}
-					Name = Name.Substring(num, Name.Length - num);
+					Name = Name.Substring(index, Name.Length - index);
 				}
 			}
 		}
@@ -701,23 +698,23 @@ namespace FenleVio.CoreDataTypes
 		/// </summary>
 		public double Traded(double price)
 		{
-			double num = 0.0;
-			SortedList<double, double> sortedList = Market.OddsManager.AllOdds();
+			double traded = 0.0;
+			SortedList<double, double> allOdds = Market.OddsManager.AllOdds();
 			foreach (double key in TradedVolumeInfo.Keys)
 			{
-				if (sortedList.ContainsKey(key))
+				if (allOdds.ContainsKey(key))
 				{
 					if (price == key)
 					{
-						num += TradedVolumeInfo[key].TotalMatchedAmount;
+						traded += TradedVolumeInfo[key].TotalMatchedAmount;
 					}
 				}
 				else if (Market.OddsManager.NearestPrice(key) == price)
 				{
-					num += TradedVolumeInfo[key].TotalMatchedAmount;
+					traded += TradedVolumeInfo[key].TotalMatchedAmount;
 				}
 			}
-			return num;
+			return traded;
 		}
 
 		public string DisplayPrice(int position, BetTypeEnum BetType)
@@ -792,16 +789,16 @@ namespace FenleVio.CoreDataTypes
 		{
 			get
 			{
-				int num = SpreadTicks - 1;
-				if (num <= 0)
+				int emptyTicks = SpreadTicks - 1;
+				if (emptyTicks <= 0)
 				{
 					return "";
 				}
-				if (num > 9)
+				if (emptyTicks > 9)
 				{
 					return "+";
 				}
-				return num.ToString();
+				return emptyTicks.ToString();
 			}
 		}
 
@@ -814,35 +811,35 @@ namespace FenleVio.CoreDataTypes
 		{
 			get
 			{
-				int num = SpreadTicks - 1;
-				double num2 = WeightOfMoney;
-				if (Math.Abs(num2) >= ApplicationOptionsManager.WeightOfMoneyOptions.WeightThreshold.Value && num < ApplicationOptionsManager.WeightOfMoneyOptions.SpreadThreshold.Value)
+				int emptyTicks = SpreadTicks - 1;
+				double weight = WeightOfMoney;
+				if (Math.Abs(weight) >= ApplicationOptionsManager.WeightOfMoneyOptions.WeightThreshold.Value && emptyTicks < ApplicationOptionsManager.WeightOfMoneyOptions.SpreadThreshold.Value)
 				{
-					string text = Math.Round(Math.Abs(num2), 1).ToString();
+					string weightText = Math.Round(Math.Abs(weight), 1).ToString();
 					if (ApplicationOptionsManager.WeightOfMoneyOptions.WeightOfMoneyDisplayFormat == WeightOfMoneyOptions.WeightOfMoneyDisplayFormatEnum.Multiple_Percentage)
 					{
-						text = ((int)Math.Round((Math.Abs(num2) - 1.0) * 100.0)).ToString() + "%";
+						weightText = ((int)Math.Round((Math.Abs(weight) - 1.0) * 100.0)).ToString() + "%";
 					}
-					if (num2 > 0.0)
+					if (weight > 0.0)
 					{
 						if (ApplicationOptionsManager.WeightOfMoneyOptions.WeightOfMoneyDisplayFormat == WeightOfMoneyOptions.WeightOfMoneyDisplayFormatEnum.Weight_Percentage)
 						{
-							text = (100.0 - Math.Round(100.0 / (Math.Abs(num2) + 1.0))).ToString() + "%";
+							weightText = (100.0 - Math.Round(100.0 / (Math.Abs(weight) + 1.0))).ToString() + "%";
 						}
-						if (text != "1")
+						if (weightText != "1")
 						{
-							return text + " >>";
+							return weightText + " >>";
 						}
 					}
-					else if (num2 < 0.0)
+					else if (weight < 0.0)
 					{
 						if (ApplicationOptionsManager.WeightOfMoneyOptions.WeightOfMoneyDisplayFormat == WeightOfMoneyOptions.WeightOfMoneyDisplayFormatEnum.Weight_Percentage)
 						{
-							text = (100.0 - Math.Round(100.0 / (Math.Abs(num2) + 1.0))).ToString() + "%";
+							weightText = (100.0 - Math.Round(100.0 / (Math.Abs(weight) + 1.0))).ToString() + "%";
 						}
-						if (text != "1")
+						if (weightText != "1")
 						{
-							return "<< " + text;
+							return "<< " + weightText;
 						}
 					}
 				}
@@ -962,11 +959,10 @@ namespace FenleVio.CoreDataTypes
 				price = Math.Round(price, BetfairAPITask.OddsRounding);
 				if (Prices.Prices.Keys.Contains(price))
 				{
-					double num = ((type != BetTypeEnum.B) ? Prices.Prices[price].LayAmountAvailable : Prices.Prices[price].BackAmountAvailable);
-					if (num != 0.0)
+					double amount = ((type != BetTypeEnum.B) ? Prices.Prices[price].LayAmountAvailable : Prices.Prices[price].BackAmountAvailable);
+					if (amount != 0.0)
 					{
-						double num2 = Math.Round(num);
-						return num2.ToString();
+						return Math.Round(amount).ToString();
 					}
 				}
 			}
@@ -984,10 +980,10 @@ namespace FenleVio.CoreDataTypes
 				price = Math.Round(price, 2);
 				if (Prices.Prices.Keys.Contains(price))
 				{
-					double num = ((type != BetTypeEnum.B) ? Prices.Prices[price].LayAmountAvailable : Prices.Prices[price].BackAmountAvailable);
-					if (num != 0.0)
+					double amount = ((type != BetTypeEnum.B) ? Prices.Prices[price].LayAmountAvailable : Prices.Prices[price].BackAmountAvailable);
+					if (amount != 0.0)
 					{
-						return Math.Round(num);
+						return Math.Round(amount);
 					}
 				}
 			}
@@ -1005,12 +1001,12 @@ namespace FenleVio.CoreDataTypes
 		public Bet BetPositionInQueue(double price, List<Bet> UnmatchedBets)
 		{
 			Bet result = null;
-			long num = long.MaxValue;
+			long lowestBetId = long.MaxValue;
 			foreach (Bet UnmatchedBet in UnmatchedBets)
 			{
-				if (Math.Round(UnmatchedBet.Price, 2) == Math.Round(price, 2) && UnmatchedBet.BetId < num)
+				if (Math.Round(UnmatchedBet.Price, 2) == Math.Round(price, 2) && UnmatchedBet.BetId < lowestBetId)
 				{
-					num = UnmatchedBet.BetId;
+					lowestBetId = UnmatchedBet.BetId;
 					result = UnmatchedBet;
 				}
 			}
@@ -1019,22 +1015,22 @@ namespace FenleVio.CoreDataTypes
 
 		public string DisplayLadderTraded(double price, ColumnDynamics ColumnDynamics)
 		{
-			double num = Traded(price);
-			if (num > 0.0)
+			double traded = Traded(price);
+			if (traded > 0.0)
 			{
-				if (ColumnDynamics.LadderColumnOptions.AbbrieviateThousands.Value && num >= 1000.0)
+				if (ColumnDynamics.LadderColumnOptions.AbbrieviateThousands.Value && traded >= 1000.0)
 				{
-					if (num < 10000.0)
+					if (traded < 10000.0)
 					{
-						return Math.Round(num / 1000.0, 1).ToString() + "K";
+						return Math.Round(traded / 1000.0, 1).ToString() + "K";
 					}
-					if (num < 1000000.0)
+					if (traded < 1000000.0)
 					{
-						return Math.Round(num / 1000.0).ToString() + "K";
+						return Math.Round(traded / 1000.0).ToString() + "K";
 					}
-					return Math.Round(num / 1000000.0, 1).ToString() + " M";
+					return Math.Round(traded / 1000000.0, 1).ToString() + " M";
 				}
-				return Math.Round(num).ToString();
+				return Math.Round(traded).ToString();
 			}
 			return "";
 		}
@@ -1051,15 +1047,15 @@ namespace FenleVio.CoreDataTypes
 		{
 			get
 			{
-				int num = 0;
+				int maxAmount = 0;
 				foreach (MarketTradedVolumeInfo.SelectionTradedVolumeInfo.OddsTradedVolumeInfo value in TradedVolumeInfo.Values)
 				{
-					if (value.TotalMatchedAmount > (double)num)
+					if (value.TotalMatchedAmount > maxAmount)
 					{
-						num = (int)Math.Round(value.TotalMatchedAmount);
+						maxAmount = (int)Math.Round(value.TotalMatchedAmount);
 					}
 				}
-				return num;
+				return maxAmount;
 			}
 		}
 
@@ -1067,16 +1063,16 @@ namespace FenleVio.CoreDataTypes
 		{
 			get
 			{
-				string text = "";
+				string longest = "";
 				foreach (MarketTradedVolumeInfo.SelectionTradedVolumeInfo.OddsTradedVolumeInfo value in TradedVolumeInfo.Values)
 				{
-					string text2 = Math.Round(value.TotalMatchedAmount).ToString();
-					if (text2.Length > text.Length)
+					string amountText = Math.Round(value.TotalMatchedAmount).ToString();
+					if (amountText.Length > longest.Length)
 					{
-						text = text2;
+						longest = amountText;
 					}
 				}
-				return text.Length;
+				return longest.Length;
 			}
 		}
 

@@ -1080,21 +1080,21 @@ namespace FenleVio.CoreDataTypes
 		{
 			get
 			{
-				string text = "";
+				string longest = "";
 				foreach (MarketPricesInfo.SelectionPricesInfo.OddsAvailablePriceInfo value in Prices.Prices.Values)
 				{
-					string text2 = Math.Round(value.BackAmountAvailable).ToString();
-					if (text2.Length > text.Length)
+					string amountText = Math.Round(value.BackAmountAvailable).ToString();
+					if (amountText.Length > longest.Length)
 					{
-						text = text2;
+						longest = amountText;
 					}
-					text2 = Math.Round(value.LayAmountAvailable).ToString();
-					if (text2.Length > text.Length)
+					amountText = Math.Round(value.LayAmountAvailable).ToString();
+					if (amountText.Length > longest.Length)
 					{
-						text = text2;
+						longest = amountText;
 					}
 				}
-				return text.Length;
+				return longest.Length;
 			}
 		}
 
@@ -1220,10 +1220,10 @@ namespace FenleVio.CoreDataTypes
 		{
 			if (!Market.TradesharkHedge)
 			{
-				double num = BetManager.IfWinTotalPayout / (BetManager.IfWinTotalPayout - BetManager.IfWin);
-				if (!double.IsNaN(num))
+				double breakEvenOdds = BetManager.IfWinTotalPayout / (BetManager.IfWinTotalPayout - BetManager.IfWin);
+				if (!double.IsNaN(breakEvenOdds))
 				{
-					return Market.OddsManager.NearestOdds(num);
+					return Market.OddsManager.NearestOdds(breakEvenOdds);
 				}
 				return 0.0;
 			}
@@ -1265,12 +1265,12 @@ namespace FenleVio.CoreDataTypes
 			{
 				return Market.PLDisplayInfo.GetIfWinSelection(tradeSharkHedgeHighest);
 			}
-			double num = tradesharkHedgeDifference / price * (price - 1.0);
+			double profitMoved = tradesharkHedgeDifference / price * (price - 1.0);
 			if (this != tradeSharkHedgeHighest)
 			{
-				return Market.PLDisplayInfo.GetIfWinSelection(selection) + num;
+				return Market.PLDisplayInfo.GetIfWinSelection(selection) + profitMoved;
 			}
-			return Market.PLDisplayInfo.GetIfWinSelection(this) - num;
+			return Market.PLDisplayInfo.GetIfWinSelection(this) - profitMoved;
 		}
 
 		/// <summary>
@@ -1330,14 +1330,13 @@ namespace FenleVio.CoreDataTypes
 		public async void GetGraph(bool inverseAxis, string period)
 		{
 			string address;
-			bool flag = inverseAxis;
-			Graph graph = GetCurrentGraph(flag, period);
+			Graph graph = GetCurrentGraph(inverseAxis, period);
 			graph.LastUpdated = DateTime.Now;
 			if (BetfairAPITask.BetdaqFlag.Value == BetfairAPITask.ProductExchange.Betdaq)
 			{
 				return;
 			}
-			if (flag)
+			if (inverseAxis)
 			{
 				switch (BetfairExchangeManager.EndPoint)
 				{
@@ -1367,19 +1366,19 @@ namespace FenleVio.CoreDataTypes
 					break;
 				}
 			}
-			string text = address.Replace("<MARKET_ID>", Market.MarketKey.MarketId.ToString()).Replace("<SELECTION_ID>", SelectionKey.SelectionId.ToString()).Replace("<ASIAN_LINE_ID>", SelectionKey.Handicap.ToString());
+			string url = address.Replace("<MARKET_ID>", Market.MarketKey.MarketId.ToString()).Replace("<SELECTION_ID>", SelectionKey.SelectionId.ToString()).Replace("<ASIAN_LINE_ID>", SelectionKey.Handicap.ToString());
 			if (BetfairAPITask.BetdaqFlag.Value == BetfairAPITask.ProductExchange.Betdaq)
 			{
-				text = betdaqGraphs.GetUrl(Market.MarketKey.MarketId, Name, flag, period);
+				url = betdaqGraphs.GetUrl(Market.MarketKey.MarketId, Name, inverseAxis, period);
 			}
 			try
 			{
 				Image image;
-				if (text != null)
+				if (url != null)
 				{
-					HttpWebRequest obj = (HttpWebRequest)WebRequest.Create(text);
-					obj.Timeout = 5000;
-					using (HttpWebResponse httpWebResponse = await obj.GetResponseAsync() as HttpWebResponse)
+					HttpWebRequest request = (HttpWebRequest)WebRequest.Create(url);
+					request.Timeout = 5000;
+					using (HttpWebResponse httpWebResponse = await request.GetResponseAsync() as HttpWebResponse)
 					{
 						image = Image.FromStream(httpWebResponse.GetResponseStream());
 					}
@@ -1450,7 +1449,7 @@ namespace FenleVio.CoreDataTypes
 					return;
 				}
 				List<StopLossBet> matchedStopLossBets = BetManager.MatchedStopLossBets;
-				SortedList<double, BetTypeEnum> sortedList = new SortedList<double, BetTypeEnum>();
+				SortedList<double, BetTypeEnum> triggeredPrices = new SortedList<double, BetTypeEnum>();
 				// Removes bets already covered by a pending stop from this pass, matched by
 				// transaction id, so a stop still in flight is not placed again.
 				foreach (StopLoss triggeredStop in TriggeredStops)
@@ -1464,26 +1463,26 @@ namespace FenleVio.CoreDataTypes
 				{
 					if (item.Bet.BetType == BetTypeEnum.B && item.Matched.StopLossActualPrice(item.Bet) <= LastPriceMatched)
 					{
-						if (!sortedList.Keys.Contains(item.Matched.StopLossActualPrice(item.Bet)))
+						if (!triggeredPrices.Keys.Contains(item.Matched.StopLossActualPrice(item.Bet)))
 						{
-							sortedList.Add(item.Matched.StopLossActualPrice(item.Bet), item.Bet.BetType);
+							triggeredPrices.Add(item.Matched.StopLossActualPrice(item.Bet), item.Bet.BetType);
 						}
 					}
-					else if (item.Bet.BetType == BetTypeEnum.L && item.Matched.StopLossActualPrice(item.Bet) >= LastPriceMatched && !sortedList.Keys.Contains(item.Matched.StopLossActualPrice(item.Bet)))
+					else if (item.Bet.BetType == BetTypeEnum.L && item.Matched.StopLossActualPrice(item.Bet) >= LastPriceMatched && !triggeredPrices.Keys.Contains(item.Matched.StopLossActualPrice(item.Bet)))
 					{
-						sortedList.Add(item.Matched.StopLossActualPrice(item.Bet), item.Bet.BetType);
+						triggeredPrices.Add(item.Matched.StopLossActualPrice(item.Bet), item.Bet.BetType);
 					}
 				}
 				// One StopLoss is built per triggered price, and it gathers every matched stop bet
 				// that shares that price, so their portions go out as a single bet.
-				foreach (double key in sortedList.Keys)
+				foreach (double key in triggeredPrices.Keys)
 				{
-					StopLoss stopLoss = new StopLoss(sortedList[key], key);
-					foreach (StopLossBet item2 in matchedStopLossBets)
+					StopLoss stopLoss = new StopLoss(triggeredPrices[key], key);
+					foreach (StopLossBet stopLossBet in matchedStopLossBets)
 					{
-						if (item2.Matched.StopLossActualPrice(item2.Bet) == key)
+						if (stopLossBet.Matched.StopLossActualPrice(stopLossBet.Bet) == key)
 						{
-							stopLoss.StopLossBets.Add(item2);
+							stopLoss.StopLossBets.Add(stopLossBet);
 						}
 					}
 					TriggeredStops.Add(stopLoss);
@@ -1491,20 +1490,20 @@ namespace FenleVio.CoreDataTypes
 				}
 				// Iterates over a copy because finished stops are removed from TriggeredStops
 				// inside the loop.
-				Selection.StopLoss[] array = TriggeredStops.ToArray();
-				foreach (Selection.StopLoss stopLoss2 in array)
+				Selection.StopLoss[] triggeredStops = TriggeredStops.ToArray();
+				foreach (Selection.StopLoss triggeredStop in triggeredStops)
 				{
-					Selection.StopLoss.DoneAndDustedResult doneAndDustedResult = stopLoss2.DoneAndDusted(BetManager);
+					Selection.StopLoss.DoneAndDustedResult doneAndDustedResult = triggeredStop.DoneAndDusted(BetManager);
 					// Only a fully matched stop records its bets in AlreadyTriggeredStops. A
 					// failed or cancelled stop is dropped from TriggeredStops without being
 					// recorded.
 					if (doneAndDustedResult == Selection.StopLoss.DoneAndDustedResult.Yes)
 					{
-						BetManager.AlreadyTriggeredStops.AddRange(stopLoss2.StopLossBets);
+						BetManager.AlreadyTriggeredStops.AddRange(triggeredStop.StopLossBets);
 					}
 					if (doneAndDustedResult != Selection.StopLoss.DoneAndDustedResult.No)
 					{
-						TriggeredStops.Remove(stopLoss2);
+						TriggeredStops.Remove(triggeredStop);
 					}
 				}
 			}
@@ -1783,18 +1782,18 @@ namespace FenleVio.CoreDataTypes
 			/// </summary>
 			public List<double> GetHistory(int count)
 			{
-				List<double> list = new List<double>();
-				double[] array;
+				List<double> prices = new List<double>();
+				double[] newestLast;
 				lock (history)
 				{
-					array = history.ToArray();
+					newestLast = history.ToArray();
 				}
-				int num = ((count < array.Length) ? count : array.Length);
-				for (int i = 1; i <= num; i++)
+				int taken = ((count < newestLast.Length) ? count : newestLast.Length);
+				for (int i = 1; i <= taken; i++)
 				{
-					list.Add(array[array.Length - i]);
+					prices.Add(newestLast[newestLast.Length - i]);
 				}
-				return list;
+				return prices;
 			}
 
 			public void Clear()

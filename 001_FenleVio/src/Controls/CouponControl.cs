@@ -92,7 +92,7 @@ namespace FenleVio.Controls
 			// every child sizes itself from DrawParameters.
 			DrawParameters.SetDrawOptions(Coupon);
 			SuspendLayout();
-			int num = 0;
+			int height = 0;
 			foreach (Control Control in Controls)
 			{
 				if (Control is IDoLayout)
@@ -101,9 +101,9 @@ namespace FenleVio.Controls
 				}
 				// The panel height is the sum of the header and all date groups, which are stacked
 				// with no gaps.
-				num += Control.Height;
+				height += Control.Height;
 			}
-			Size = new Size(DrawParameters.Width, num);
+			Size = new Size(DrawParameters.Width, height);
 			ResumeLayout();
 			Refresh();
 		}
@@ -166,54 +166,54 @@ namespace FenleVio.Controls
 			protected override void OnPaint(PaintEventArgs e)
 			{
 				Icon icon = IconManager.GetIcon(16);
-				int num = 0;
+				int x = 0;
 				if (DrawParameters.DrawOptions.ShowFlags)
 				{
 					e.Graphics.DrawIcon(icon, 4, (Height - icon.Height) / 2);
-					num += DrawParameters.FlagsColumnWidth;
+					x += DrawParameters.FlagsColumnWidth;
 				}
 				if (DrawParameters.DrawOptions.ShowStatus)
 				{
-					e.Graphics.DrawImage(GoingInPlayMatch, CouponDrawParameters.GetCenteredImageLocation(TimeIcon, num, DrawParameters.StatusColumnWidth, Height));
-					num += DrawParameters.StatusColumnWidth;
+					e.Graphics.DrawImage(GoingInPlayMatch, CouponDrawParameters.GetCenteredImageLocation(TimeIcon, x, DrawParameters.StatusColumnWidth, Height));
+					x += DrawParameters.StatusColumnWidth;
 				}
-				e.Graphics.DrawImage(TimeIcon, CouponDrawParameters.GetCenteredImageLocation(TimeIcon, num, DrawParameters.TimeColumnWidth, Height));
-				num += DrawParameters.TimeColumnWidth + DrawParameters.SelectionButtonSpacer;
+				e.Graphics.DrawImage(TimeIcon, CouponDrawParameters.GetCenteredImageLocation(TimeIcon, x, DrawParameters.TimeColumnWidth, Height));
+				x += DrawParameters.TimeColumnWidth + DrawParameters.SelectionButtonSpacer;
 				// When the buttons take no width or only one button's width, the name header spans
 				// the full selection column, left-aligned. Otherwise it is centred over the price
 				// buttons, and the rest of the selection column is skipped.
 				if (DrawParameters.ButtonsWidth == 0 || DrawParameters.ButtonsWidth == DrawParameters.ButtonWidth)
 				{
-					DrawTextColumn(e.Graphics, GetText(first: true), ref num, DrawParameters.FullSelectionWidth, MainInfoPanel.InfoControl.StringFormat_Left_Center, DrawParameters.BoldFont);
+					DrawTextColumn(e.Graphics, GetText(first: true), ref x, DrawParameters.FullSelectionWidth, MainInfoPanel.InfoControl.StringFormat_Left_Center, DrawParameters.BoldFont);
 				}
 				else
 				{
-					DrawTextColumn(e.Graphics, GetText(first: true), ref num, DrawParameters.ButtonsWidth, MainInfoPanel.InfoControl.StringFormat_Center_Center, DrawParameters.BoldFont);
-					num += DrawParameters.FullSelectionWidth - DrawParameters.ButtonsWidth;
+					DrawTextColumn(e.Graphics, GetText(first: true), ref x, DrawParameters.ButtonsWidth, MainInfoPanel.InfoControl.StringFormat_Center_Center, DrawParameters.BoldFont);
+					x += DrawParameters.FullSelectionWidth - DrawParameters.ButtonsWidth;
 				}
 				// These score columns carry no header text, but their width is still skipped so
 				// the headings stay aligned with the rows.
-				num += DrawParameters.ScoreWidth;
+				x += DrawParameters.ScoreWidth;
 				if (DrawParameters.ShowDraw)
 				{
-					DrawTextColumn(e.Graphics, TranslationManager.Translate("Coupon Menus", "Draw"), ref num, DrawParameters.CenterWidth, MainInfoPanel.InfoControl.StringFormat_Center_Center, DrawParameters.BoldFont);
+					DrawTextColumn(e.Graphics, TranslationManager.Translate("Coupon Menus", "Draw"), ref x, DrawParameters.CenterWidth, MainInfoPanel.InfoControl.StringFormat_Center_Center, DrawParameters.BoldFont);
 				}
-				num += DrawParameters.ScoreWidth;
+				x += DrawParameters.ScoreWidth;
 				if (DrawParameters.ButtonsWidth == 0 || DrawParameters.ButtonsWidth == DrawParameters.ButtonWidth)
 				{
-					DrawTextColumn(e.Graphics, GetText(first: false), ref num, DrawParameters.FullSelectionWidth, MainInfoPanel.InfoControl.StringFormat_Right_Center, DrawParameters.BoldFont);
+					DrawTextColumn(e.Graphics, GetText(first: false), ref x, DrawParameters.FullSelectionWidth, MainInfoPanel.InfoControl.StringFormat_Right_Center, DrawParameters.BoldFont);
 				}
 				else
 				{
 					// This mirrors the first side: the gap comes first, so the header lines up
 					// over the second selection's buttons, which sit at the far right.
-					num += DrawParameters.FullSelectionWidth - DrawParameters.ButtonsWidth;
-					DrawTextColumn(e.Graphics, GetText(first: false), ref num, DrawParameters.ButtonsWidth, MainInfoPanel.InfoControl.StringFormat_Center_Center, DrawParameters.BoldFont);
+					x += DrawParameters.FullSelectionWidth - DrawParameters.ButtonsWidth;
+					DrawTextColumn(e.Graphics, GetText(first: false), ref x, DrawParameters.ButtonsWidth, MainInfoPanel.InfoControl.StringFormat_Center_Center, DrawParameters.BoldFont);
 				}
 				if (DrawParameters.DrawOptions.ShowMatched)
 				{
-					e.Graphics.DrawImage(TradedIcon, CouponDrawParameters.GetRightImageLocation(TradedIcon, num, DrawParameters.TradedWidth, Height));
-					num += DrawParameters.TradedWidth;
+					e.Graphics.DrawImage(TradedIcon, CouponDrawParameters.GetRightImageLocation(TradedIcon, x, DrawParameters.TradedWidth, Height));
+					x += DrawParameters.TradedWidth;
 				}
 				base.OnPaint(e);
 			}
@@ -275,8 +275,8 @@ namespace FenleVio.Controls
 			public void DoLayout()
 			{
 				SuspendLayout();
-				int num = 0;
-				string a = "";
+				int height = 0;
+				string previousTime = "";
 				Color color = Options.Palette.Colour("Coupon Line Shade 1");
 				foreach (Control Control in Controls)
 				{
@@ -288,20 +288,20 @@ namespace FenleVio.Controls
 						// sharing a start time share a shade. Example: times 14:00, 14:00, 15:30
 						// give shades 2, 2, 1, because the starting value is shade 1 and the first
 						// row always differs from "".
-						if (!((EnhancedType<bool>)DrawParameters.DrawOptions.ShadeByMarketTime).Value || (((EnhancedType<bool>)DrawParameters.DrawOptions.ShadeByMarketTime).Value && marketTime != a))
+						if (!DrawParameters.DrawOptions.ShadeByMarketTime.Value || (DrawParameters.DrawOptions.ShadeByMarketTime.Value && marketTime != previousTime))
 						{
 							color = ((color == Options.Palette.Colour("Coupon Line Shade 1")) ? Options.Palette.Colour("Coupon Line Shade 2") : Options.Palette.Colour("Coupon Line Shade 1"));
 						}
 						Control.BackColor = color;
-						a = marketTime;
+						previousTime = marketTime;
 					}
 					if (Control is IDoLayout)
 					{
 						((IDoLayout)Control).DoLayout();
 					}
-					num += Control.Height;
+					height += Control.Height;
 				}
-				Size = new Size(DrawParameters.Width, num);
+				Size = new Size(DrawParameters.Width, height);
 				// Each child is repainted after the shading and sizes are set, so a row's new back
 				// colour shows at once.
 				foreach (Control item in Controls)
@@ -475,7 +475,7 @@ namespace FenleVio.Controls
 						{
 							using (Pen pen = new Pen(Color.Black))
 							{
-								int num = 0;
+								int x = 0;
 								if (DrawParameters.DrawOptions.ShowFlags)
 								{
 									Icon icon = couponMarket.Icon;
@@ -486,11 +486,11 @@ namespace FenleVio.Controls
 									{
 										if (icon != null)
 										{
-											e.Graphics.DrawIcon(icon, num + 4, (Height - icon.Height) / 2);
+											e.Graphics.DrawIcon(icon, x + 4, (Height - icon.Height) / 2);
 										}
 										LastIcon = icon;
 									}
-									num += DrawParameters.FlagsColumnWidth;
+									x += DrawParameters.FlagsColumnWidth;
 								}
 								if (DrawParameters.DrawOptions.ShowStatus)
 								{
@@ -502,15 +502,15 @@ namespace FenleVio.Controls
 									{
 										if (matchIcon != null)
 										{
-											e.Graphics.DrawIcon(matchIcon, num + 4, (Height - matchIcon.Height) / 2);
+											e.Graphics.DrawIcon(matchIcon, x + 4, (Height - matchIcon.Height) / 2);
 										}
 										else
 										{
-											e.Graphics.FillRectangle(brush, new Rectangle(num + 4, (Height - 16) / 2, 16, 16));
+											e.Graphics.FillRectangle(brush, new Rectangle(x + 4, (Height - 16) / 2, 16, 16));
 										}
 										LastMatchIcon = matchIcon;
 									}
-									num += DrawParameters.StatusColumnWidth;
+									x += DrawParameters.StatusColumnWidth;
 								}
 								if (couponMarket.IsOnNow)
 								{
@@ -522,49 +522,49 @@ namespace FenleVio.Controls
 								}
 								// A market time ending in "m" is shown bold. MarketTime must be
 								// non-empty here, because Length - 1 is the start index.
-								bool flag = couponMarket.MarketTime.Substring(couponMarket.MarketTime.Length - 1, 1) == "m";
-								num += MarketTimeLabel.DrawMe(e.Graphics, couponMarket.MarketTime, num, DrawParameters.TimeColumnWidth, flag ? DrawParameters.BoldFont : DrawParameters.StandardFont, solidBrush, couponMarket.IsSuspended, IsUpdatingData, brush);
-								num += DrawParameters.SelectionButtonSpacer;
+								bool boldTime = couponMarket.MarketTime.Substring(couponMarket.MarketTime.Length - 1, 1) == "m";
+								x += MarketTimeLabel.DrawMe(e.Graphics, couponMarket.MarketTime, x, DrawParameters.TimeColumnWidth, boldTime ? DrawParameters.BoldFont : DrawParameters.StandardFont, solidBrush, couponMarket.IsSuspended, IsUpdatingData, brush);
+								x += DrawParameters.SelectionButtonSpacer;
 								// With no back or lay prices shown, the price columns have no
 								// width. Vertical rules mark where they would sit, one before the
 								// first name and one after the last.
 								if (DrawParameters.DrawOptions.BackPrices.Value + DrawParameters.DrawOptions.LayPrices.Value == 0)
 								{
-									e.Graphics.DrawLine(pen, num, 0, num, Height);
+									e.Graphics.DrawLine(pen, x, 0, x, Height);
 								}
-								num += PriceButtons[0].DrawMe(e.Graphics, couponMarket.Player1.BackPriceData, new Point(num, DrawParameters.DrawOptions.HorizontalMargin.Value), couponMarket.IsSuspended, IsUpdatingData, brush);
-								num += PriceButtons[1].DrawMe(e.Graphics, couponMarket.Player1.LayPriceData, new Point(num, DrawParameters.DrawOptions.HorizontalMargin.Value), couponMarket.IsSuspended, IsUpdatingData, brush);
-								num += DrawParameters.SelectionButtonSpacer;
-								num += Player1Label.DrawMe(e.Graphics, couponMarket.Player1.Name, num, DrawParameters.SelectionWidth, DrawParameters.StandardFont, solidBrush, couponMarket.IsSuspended, IsUpdatingData, brush);
-								num += Player1ScoreLabel.DrawMe(e.Graphics, couponMarket.Player1Score, num, DrawParameters.ScoreWidth, DrawParameters.BoldFont, solidBrush, couponMarket.IsSuspended, IsUpdatingData, brush);
-								num += DrawParameters.SelectionButtonSpacer;
+								x += PriceButtons[0].DrawMe(e.Graphics, couponMarket.Player1.BackPriceData, new Point(x, DrawParameters.DrawOptions.HorizontalMargin.Value), couponMarket.IsSuspended, IsUpdatingData, brush);
+								x += PriceButtons[1].DrawMe(e.Graphics, couponMarket.Player1.LayPriceData, new Point(x, DrawParameters.DrawOptions.HorizontalMargin.Value), couponMarket.IsSuspended, IsUpdatingData, brush);
+								x += DrawParameters.SelectionButtonSpacer;
+								x += Player1Label.DrawMe(e.Graphics, couponMarket.Player1.Name, x, DrawParameters.SelectionWidth, DrawParameters.StandardFont, solidBrush, couponMarket.IsSuspended, IsUpdatingData, brush);
+								x += Player1ScoreLabel.DrawMe(e.Graphics, couponMarket.Player1Score, x, DrawParameters.ScoreWidth, DrawParameters.BoldFont, solidBrush, couponMarket.IsSuspended, IsUpdatingData, brush);
+								x += DrawParameters.SelectionButtonSpacer;
 								// PriceButtons[2] and [3] exist only for three-runner markets.
 								// ShowDraw must therefore be false for any row without a draw.
 								if (DrawParameters.ShowDraw)
 								{
-									num += PriceButtons[2].DrawMe(e.Graphics, couponMarket.Draw.BackPriceData, new Point(num, DrawParameters.DrawOptions.HorizontalMargin.Value), couponMarket.IsSuspended, IsUpdatingData, brush);
-									num += PriceButtons[3].DrawMe(e.Graphics, couponMarket.Draw.LayPriceData, new Point(num, DrawParameters.DrawOptions.HorizontalMargin.Value), couponMarket.IsSuspended, IsUpdatingData, brush);
+									x += PriceButtons[2].DrawMe(e.Graphics, couponMarket.Draw.BackPriceData, new Point(x, DrawParameters.DrawOptions.HorizontalMargin.Value), couponMarket.IsSuspended, IsUpdatingData, brush);
+									x += PriceButtons[3].DrawMe(e.Graphics, couponMarket.Draw.LayPriceData, new Point(x, DrawParameters.DrawOptions.HorizontalMargin.Value), couponMarket.IsSuspended, IsUpdatingData, brush);
 								}
 								else
 								{
 									// Without a draw column a single rule separates the two halves
 									// of the row.
-									e.Graphics.DrawLine(pen, num, 0, num, Height);
+									e.Graphics.DrawLine(pen, x, 0, x, Height);
 								}
-								num += DrawParameters.SelectionButtonSpacer;
-								num += Player2ScoreLabel.DrawMe(e.Graphics, couponMarket.Player2Score, num, DrawParameters.ScoreWidth, DrawParameters.BoldFont, solidBrush, couponMarket.IsSuspended, IsUpdatingData, brush);
-								num += Player2Label.DrawMe(e.Graphics, couponMarket.Player2.Name, num, DrawParameters.SelectionWidth, DrawParameters.StandardFont, solidBrush, couponMarket.IsSuspended, IsUpdatingData, brush);
-								num += DrawParameters.SelectionButtonSpacer;
-								num += PriceButtons[4].DrawMe(e.Graphics, couponMarket.Player2.BackPriceData, new Point(num, DrawParameters.DrawOptions.HorizontalMargin.Value), couponMarket.IsSuspended, IsUpdatingData, brush);
-								num += PriceButtons[5].DrawMe(e.Graphics, couponMarket.Player2.LayPriceData, new Point(num, DrawParameters.DrawOptions.HorizontalMargin.Value), couponMarket.IsSuspended, IsUpdatingData, brush);
+								x += DrawParameters.SelectionButtonSpacer;
+								x += Player2ScoreLabel.DrawMe(e.Graphics, couponMarket.Player2Score, x, DrawParameters.ScoreWidth, DrawParameters.BoldFont, solidBrush, couponMarket.IsSuspended, IsUpdatingData, brush);
+								x += Player2Label.DrawMe(e.Graphics, couponMarket.Player2.Name, x, DrawParameters.SelectionWidth, DrawParameters.StandardFont, solidBrush, couponMarket.IsSuspended, IsUpdatingData, brush);
+								x += DrawParameters.SelectionButtonSpacer;
+								x += PriceButtons[4].DrawMe(e.Graphics, couponMarket.Player2.BackPriceData, new Point(x, DrawParameters.DrawOptions.HorizontalMargin.Value), couponMarket.IsSuspended, IsUpdatingData, brush);
+								x += PriceButtons[5].DrawMe(e.Graphics, couponMarket.Player2.LayPriceData, new Point(x, DrawParameters.DrawOptions.HorizontalMargin.Value), couponMarket.IsSuspended, IsUpdatingData, brush);
 								if (DrawParameters.DrawOptions.BackPrices.Value + DrawParameters.DrawOptions.LayPrices.Value == 0)
 								{
-									e.Graphics.DrawLine(pen, num, 0, num, Height);
+									e.Graphics.DrawLine(pen, x, 0, x, Height);
 								}
-								num += DrawParameters.SelectionButtonSpacer;
+								x += DrawParameters.SelectionButtonSpacer;
 								if (DrawParameters.DrawOptions.ShowMatched)
 								{
-									num += TradedLabel.DrawMe(e.Graphics, couponMarket.Traded, num, DrawParameters.TradedWidth, DrawParameters.StandardFont, solidBrush, couponMarket.IsSuspended, IsUpdatingData, brush);
+									x += TradedLabel.DrawMe(e.Graphics, couponMarket.Traded, x, DrawParameters.TradedWidth, DrawParameters.StandardFont, solidBrush, couponMarket.IsSuspended, IsUpdatingData, brush);
 								}
 								// The separator is drawn on every row except the last control in
 								// the date group.

@@ -170,7 +170,7 @@ namespace Cashout
             // Lay stake 4.98333 is the cash-out proposed earlier for runner 1001, so together with
             // the runner 1003 back below the position is already offset and no further bets are
             // expected.
-            bets.Add(new CashoutBet(BetTypeEnum.Lay, (double)4.983333333333333, 3, runnerId1001, 1)); // Lay 4.98333333 = cashout 4.98333333 on runner1 3.00
+            bets.Add(new CashoutBet(BetTypeEnum.Lay, 4.983333333333333, 3, runnerId1001, 1)); // Lay 4.98333333 = cashout 4.98333333 on runner1 3.00
             bets.Add(new CashoutBet(BetTypeEnum.Back, 5, 3, runnerId1003, 1)); // Back 5 on runner 3 3.00
 
             MarketPosition position2BackWithCashout = new MarketPosition(runnerIds, bets, 1, (1 + 1));
@@ -263,7 +263,7 @@ namespace Cashout
             bets.Clear();
 
             // check for no cashout
-            bets.Add(new CashoutBet(BetTypeEnum.Lay, (double)10, 3, runnerId1001, 1));
+            bets.Add(new CashoutBet(BetTypeEnum.Lay, 10, 3, runnerId1001, 1));
             // Laying runner 1001 for 10 at 3 risks 20, which matches the expected -20.1 when no
             // cash-out is possible.
             MarketPosition position2 = new MarketPosition(runnerIds, bets, 1, (1 + 1));
@@ -288,7 +288,7 @@ namespace Cashout
 
 
             //cashed out - with bets
-            bets.Add(new CashoutBet(BetTypeEnum.Back, (double)10, 3, runnerId1001, 1)); // back 10 on runner 1 @ 3.00
+            bets.Add(new CashoutBet(BetTypeEnum.Back, 10, 3, runnerId1001, 1)); // back 10 on runner 1 @ 3.00
 
             // Back stake 19.9333 on runner 1002 is the cash-out bet proposed at the start of this
             // test, so the position reports as cashed out.

@@ -28,7 +28,7 @@ namespace FenleVio.Controls
             {
                 // Bar length scales traded volume against the column's largest; e.g. 500 of 1000
                 // in a 102-pixel column with spacing gives round(0.5 * 100) = 50.
-                cell.BarPixels = (int)(Math.Round(Ladder.Selection.Traded(cell.Price) / (double)MaxTraded * (double)(Width - (ApplicationOptionsManager.LadderOptions.VerticalCellSpacing.Value ? 2 : 0))));
+                cell.BarPixels = (int)(Math.Round(Ladder.Selection.Traded(cell.Price) / MaxTraded * (Width - (ApplicationOptionsManager.LadderOptions.VerticalCellSpacing.Value ? 2 : 0))));
                 cell.MiniBarPixels = 0;
                 // A failure reading recent-trade history leaves the cell with no mini bar, and the
                 // main bar still draws.
@@ -39,7 +39,7 @@ namespace FenleVio.Controls
                     {
                         // The mini bar uses the same scale as the main bar, so recent volume reads
                         // as a share of the same maximum.
-                        cell.MiniBarPixels = (int)(Math.Round((double)t / (double)MaxTraded * (double)(Width - (ApplicationOptionsManager.LadderOptions.VerticalCellSpacing.Value ? 2 : 0))));
+                        cell.MiniBarPixels = (int)(Math.Round(t / MaxTraded * (Width - (ApplicationOptionsManager.LadderOptions.VerticalCellSpacing.Value ? 2 : 0))));
                     }
                     else
                     {
@@ -81,7 +81,7 @@ namespace FenleVio.Controls
             {
                 // Shade runs from 240 for no volume down to 175 at the maximum; e.g. half the
                 // maximum gives 240 - 32 = 208.
-                var value = 240 - (int)((Ladder.Selection.Traded(cell.Price) / (double)MaxTraded) * (double)65);
+                var value = 240 - (int)((Ladder.Selection.Traded(cell.Price) / MaxTraded) * 65);
                 if (value < 0 || value > 240)
                 {
                     value = 240;

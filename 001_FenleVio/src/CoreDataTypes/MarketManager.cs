@@ -135,7 +135,7 @@ namespace FenleVio.CoreDataTypes
             bool OpenPosition = false;
 
             foreach (Selection selection in market.Selections)
-                if ((selection.QuickHedgeStake <= (double)-.05) || (selection.QuickHedgeStake >= (double).05))
+                if ((selection.QuickHedgeStake <= -.05) || (selection.QuickHedgeStake >= .05))
                     OpenPosition = true;
 
             // With the Both setting, exactly one of the three prompts applies: unmatched only,

@@ -288,7 +288,7 @@ namespace BetfairAPI.Esa.Stream
                 // If you requested the system to use the default values, the buffer size is set by processing of the socket API layer.
                 // If you use Internet applications that transfer large amounts of data over high-speed or long-distance, non-local networks, 
                 // you may need to use a larger default buffer size (for at least the client application) for optimal performance. 
-                tcpClient.ReceiveBufferSize = (int)2048 * 1000;
+                tcpClient.ReceiveBufferSize = 2048 * 1000;
 
                 // To change the receive/send time out of tcpClient, set the ReceiveTimeout and SendTimeout properties.
                 tcpClient.ReceiveTimeout = (int)TimeSpan.FromSeconds(30).TotalMilliseconds;

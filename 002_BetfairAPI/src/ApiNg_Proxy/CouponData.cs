@@ -157,27 +157,27 @@ namespace BetfairAPI.ApiNg_Proxy
                 // that have a stored name.
                 if (this.Runners.ContainsKey(marketRunnerSnap.RunnerId.SelectionId))
                 {
-                    StringBuilder stringBuilder2 = new StringBuilder("\np.m_R");
-                    stringBuilder2.Append("(");
-                    stringBuilder2.Append("0");
-                    stringBuilder2.Append(",");
-                    stringBuilder2.Append(marketRunnerSnap.RunnerId.SelectionId);
-                    stringBuilder2.Append(",");
-                    stringBuilder2.Append("0");
-                    stringBuilder2.Append(",");
+                    StringBuilder runnerLine = new StringBuilder("\np.m_R");
+                    runnerLine.Append("(");
+                    runnerLine.Append("0");
+                    runnerLine.Append(",");
+                    runnerLine.Append(marketRunnerSnap.RunnerId.SelectionId);
+                    runnerLine.Append(",");
+                    runnerLine.Append("0");
+                    runnerLine.Append(",");
                     // The name is written without quotes, unlike the market name.
-                    stringBuilder2.Append(Runners[marketRunnerSnap.RunnerId.SelectionId]);
-                    stringBuilder2.Append(",");
-                    stringBuilder2.Append("0");
-                    stringBuilder2.Append(",");
-                    stringBuilder2.Append("false");
-                    stringBuilder2.Append(",");
+                    runnerLine.Append(Runners[marketRunnerSnap.RunnerId.SelectionId]);
+                    runnerLine.Append(",");
+                    runnerLine.Append("0");
+                    runnerLine.Append(",");
+                    runnerLine.Append("false");
+                    runnerLine.Append(",");
                     // Each Prices call adds exactly six comma-terminated fields when there are at
                     // most three levels, so "oM);" always lands after the back and lay blocks.
-                    stringBuilder2.Append(Prices(marketRunnerSnap.Prices.BestDisplayAvailableToBack, true));
-                    stringBuilder2.Append(Prices(marketRunnerSnap.Prices.BestDisplayAvailableToLay));
-                    stringBuilder2.Append("oM);");
-                    stringBuilder.Append(stringBuilder2);
+                    runnerLine.Append(Prices(marketRunnerSnap.Prices.BestDisplayAvailableToBack, true));
+                    runnerLine.Append(Prices(marketRunnerSnap.Prices.BestDisplayAvailableToLay));
+                    runnerLine.Append("oM);");
+                    stringBuilder.Append(runnerLine);
                 }
             }
 
@@ -251,26 +251,26 @@ namespace BetfairAPI.ApiNg_Proxy
             {
                 if (this.Runners.ContainsKey(runnerChange.Id.Value))
                 {
-                    StringBuilder stringBuilder2 = new StringBuilder("\np.m_R");
-                    stringBuilder2.Append("(");
-                    stringBuilder2.Append("0");
-                    stringBuilder2.Append(",");
+                    StringBuilder runnerLine = new StringBuilder("\np.m_R");
+                    runnerLine.Append("(");
+                    runnerLine.Append("0");
+                    runnerLine.Append(",");
                     // Id is a nullable long; ToString on it gives the number, and an empty string
                     // if it is null.
-                    stringBuilder2.Append(runnerChange.Id.ToString());
-                    stringBuilder2.Append(",");
-                    stringBuilder2.Append("0");
-                    stringBuilder2.Append(",");
-                    stringBuilder2.Append(Runners[runnerChange.Id.Value]);
-                    stringBuilder2.Append(",");
-                    stringBuilder2.Append("0");
-                    stringBuilder2.Append(",");
-                    stringBuilder2.Append("false");
-                    stringBuilder2.Append(",");
-                    stringBuilder2.Append(Prices(runnerChange.Bdatb, true));
-                    stringBuilder2.Append(Prices(runnerChange.Bdatl));
-                    stringBuilder2.Append("oM);");
-                    stringBuilder.Append(stringBuilder2);
+                    runnerLine.Append(runnerChange.Id.ToString());
+                    runnerLine.Append(",");
+                    runnerLine.Append("0");
+                    runnerLine.Append(",");
+                    runnerLine.Append(Runners[runnerChange.Id.Value]);
+                    runnerLine.Append(",");
+                    runnerLine.Append("0");
+                    runnerLine.Append(",");
+                    runnerLine.Append("false");
+                    runnerLine.Append(",");
+                    runnerLine.Append(Prices(runnerChange.Bdatb, true));
+                    runnerLine.Append(Prices(runnerChange.Bdatl));
+                    runnerLine.Append("oM);");
+                    stringBuilder.Append(runnerLine);
                 }
             }
 
@@ -330,28 +330,28 @@ namespace BetfairAPI.ApiNg_Proxy
             stringBuilder.Append("null");
             stringBuilder.Append(");");
 
-            foreach (KeyValuePair<long, string> keyValuePair in this.Runners)
+            foreach (KeyValuePair<long, string> runner in this.Runners)
             {
-                StringBuilder stringBuilder2 = new StringBuilder("\np.m_R");
-                stringBuilder2.Append("(");
-                stringBuilder2.Append("0");
-                stringBuilder2.Append(",");
-                stringBuilder2.Append(keyValuePair.Key);
-                stringBuilder2.Append(",");
-                stringBuilder2.Append("0");
-                stringBuilder2.Append(",");
-                stringBuilder2.Append(keyValuePair.Value);
-                stringBuilder2.Append(",");
-                stringBuilder2.Append("0");
-                stringBuilder2.Append(",");
-                stringBuilder2.Append("false");
-                stringBuilder2.Append(",");
+                StringBuilder runnerLine = new StringBuilder("\np.m_R");
+                runnerLine.Append("(");
+                runnerLine.Append("0");
+                runnerLine.Append(",");
+                runnerLine.Append(runner.Key);
+                runnerLine.Append(",");
+                runnerLine.Append("0");
+                runnerLine.Append(",");
+                runnerLine.Append(runner.Value);
+                runnerLine.Append(",");
+                runnerLine.Append("0");
+                runnerLine.Append(",");
+                runnerLine.Append("false");
+                runnerLine.Append(",");
                 // Two groups of six commas stand in for the back and lay blocks that Prices would
                 // write.
-                stringBuilder2.Append(",,,,,,");
-                stringBuilder2.Append(",,,,,,");
-                stringBuilder2.Append("oM);");
-                stringBuilder.Append(stringBuilder2);
+                runnerLine.Append(",,,,,,");
+                runnerLine.Append(",,,,,,");
+                runnerLine.Append("oM);");
+                stringBuilder.Append(runnerLine);
             }
 
             return stringBuilder.ToString();
@@ -365,15 +365,15 @@ namespace BetfairAPI.ApiNg_Proxy
         /// </summary>
         private string Prices(IList<LevelPriceSize> bdPrices, bool back = false)
         {
-            int num = 0;
+            int levelsWritten = 0;
             StringBuilder stringBuilder = new StringBuilder();
             if (bdPrices != null && bdPrices.Count > 0)
             {
-                LevelPriceSize[] array = new LevelPriceSize[bdPrices.Count];
+                LevelPriceSize[] sorted = new LevelPriceSize[bdPrices.Count];
                 // A copy is sorted so the caller's list keeps its order.
-                bdPrices.CopyTo(array, 0);
-                Array.Sort<LevelPriceSize>(array, (LevelPriceSize xx, LevelPriceSize yy) => xx.Price.CompareTo(yy.Price));
-                foreach (LevelPriceSize levelPriceSize in array)
+                bdPrices.CopyTo(sorted, 0);
+                Array.Sort<LevelPriceSize>(sorted, (LevelPriceSize xx, LevelPriceSize yy) => xx.Price.CompareTo(yy.Price));
+                foreach (LevelPriceSize levelPriceSize in sorted)
                 {
                     if (levelPriceSize.Price != 0.0)
                     {
@@ -381,15 +381,15 @@ namespace BetfairAPI.ApiNg_Proxy
                         stringBuilder.Append(",");
                         stringBuilder.Append(levelPriceSize.Size.ToString(BetfairAPITask.DecompressionCulture));
                         stringBuilder.Append(",");
-                        num++;
+                        levelsWritten++;
                     }
                 }
             }
             // More than three levels are all written with no padding, which would change the field
             // count per runner.
-            if (num < 3)
+            if (levelsWritten < 3)
             {
-                for (int j = 0; j < 3 - num; j++)
+                for (int j = 0; j < 3 - levelsWritten; j++)
                 {
                     stringBuilder.Insert(back ? 0 : stringBuilder.Length, ",,");
                 }
@@ -403,7 +403,7 @@ namespace BetfairAPI.ApiNg_Proxy
         /// </summary>
         private string Prices(List<List<double?>> bdPrices, bool back = false)
         {
-            int num = 0;
+            int levelsWritten = 0;
             StringBuilder stringBuilder = new StringBuilder();
 
             if (bdPrices != null && bdPrices.Count > 0)
@@ -419,13 +419,13 @@ namespace BetfairAPI.ApiNg_Proxy
                         stringBuilder.Append(",");
                         stringBuilder.Append((lp[2]).Value.ToString(BetfairAPITask.DecompressionCulture));
                         stringBuilder.Append(",");
-                        num++;
+                        levelsWritten++;
                     }
                 }
             }
-            if (num < 3)
+            if (levelsWritten < 3)
             {
-                for (int j = 0; j < 3 - num; j++)
+                for (int j = 0; j < 3 - levelsWritten; j++)
                 {
                     stringBuilder.Insert(back ? 0 : stringBuilder.Length, ",,");
                 }

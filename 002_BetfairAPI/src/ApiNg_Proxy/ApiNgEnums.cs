@@ -4,7 +4,7 @@ using Newtonsoft.Json.Converters;
 namespace BetfairAPI.ApiNg_Proxy
 {
     /// <summary>
-    /// The API-NG enums that BetfairError.2.cs does not hold. Each is read and written as its member
+    /// The API-NG enums that ApiNgErrorAndStatusEnums.cs does not hold. Each is read and written as its member
     /// name, so the names must match the service's strings exactly. MarketBettingType and MarketSort
     /// live in BetfairAPI.SportsBook.
     /// </summary>

@@ -205,10 +205,19 @@ namespace FenleVio.Controls
         {
             OddsControl.OnOddsChange.EventHandlers += new VoidEvent.VoidDelegate(ValidatePartnerControl);
             StakeControl.TextChanged += new EventHandler(StakeControl_TextChanged);
-            // Subscribing to static events holds a reference to this control for as long as those
-            // events live.
+            // The static events hold a reference to this control until Dispose removes it.
             SetDefaultStakes.EventHandlers += OnSetDefaultStakes;
             SelectionControl.SetDefautltStake.EventHandlers += OnSetDefaultStakes;
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                SetDefaultStakes.EventHandlers -= OnSetDefaultStakes;
+                SelectionControl.SetDefautltStake.EventHandlers -= OnSetDefaultStakes;
+            }
+            base.Dispose(disposing);
         }
 
         public void SetData(FenleVio.CoreDataTypes.Selection selection, BetTypeEnum betType)
@@ -378,7 +387,7 @@ namespace FenleVio.Controls
             {
                 return;
             }
-            StakeControl.Stake = StakeControl.GetEnhancedStake(BetType, LayoutManager.Market, OddsControl.Odds, SelectionStaking.GetStake(BetType), SelectionStaking.GetStakeType(BetType));
+            StakeControl.Stake = StakeControl.GetEnhancedStake(BetType == BetTypeEnum.B ? BetTypeEnum.L : BetTypeEnum.B, LayoutManager.Market, OddsControl.Odds, SelectionStaking.GetStake(BetType), SelectionStaking.GetStakeType(BetType));
             Refresh();
         }
 

@@ -470,18 +470,17 @@ static readonly List<Reject> Rejects = new List<Reject>() {new Reject("resuelpma
 				StringFormat_Center_Center.LineAlignment = StringAlignment.Center;
 			}
 
-			protected InfoControl( LayoutManager layout_manager, MainInfoPanel mainPanel, InfoControlDisplayOptions displayOptions ) : this( layout_manager, mainPanel )
+			protected InfoControl( LayoutManager layout_manager, MainInfoPanel mainPanel ) : this( layout_manager, mainPanel, null )
 			{
-				DisplayOptions = displayOptions;
 			}
 
-			protected InfoControl( LayoutManager layout_manager, MainInfoPanel mainPanel )
+			protected InfoControl( LayoutManager layout_manager, MainInfoPanel mainPanel, InfoControlDisplayOptions displayOptions )
 			{
 				AllowDrop = true;
 				ApplicationOptionsManager.ApplicationOptions.Layout.OnChanged.EventHandlers += OnLayoutChanged;
 				MainInfoPanel = mainPanel;
 				LayoutManager = layout_manager;
-				DisplayOptions = ObjectOptions<FenleVio.Forms.Floating_Controls.FloatingForm.FloatingControlOptions>.LoadCoreOptions( NewOptions ) as InfoControlDisplayOptions;
+				DisplayOptions = displayOptions ?? ObjectOptions<FenleVio.Forms.Floating_Controls.FloatingForm.FloatingControlOptions>.LoadCoreOptions( NewOptions ) as InfoControlDisplayOptions;
 				FloatingForm = new FloatingInfoControlForm( this, DisplayOptions );
 				DoubleBuffered = true;
 				TabStop = false;
@@ -704,6 +703,7 @@ static readonly List<Reject> Rejects = new List<Reject>() {new Reject("resuelpma
 				}
 				catch( Exception ex )
 				{
+					isRefreshing = false;
 					ErrorManager.LogException( this, "Refresh()", ex );
 				}
 			}

@@ -263,12 +263,11 @@ namespace FenleVio.Controls
         /// </summary>
         public void OnScreenReLayout()
         {
-            MainInfoPanel.Instance.TabbedLadderForm.MyControl.OnBeginLadderScreenReLayout(MyControl);
-            
             ApplicationOptionsManager.LadderOptions.RedrawBackBuffers.Value = true;
             LadderBetsPanel.SetSizingParameters();
             if (!ApplicationOptionsManager.LadderOptions.SettingStandardLayout && Market != null)
             {
+                MainInfoPanel.Instance.TabbedLadderForm.MyControl.OnBeginLadderScreenReLayout(MyControl);
                 this.Visible = false;
 
                 // The race timer only shows for race-timer markets, between the toolbar and the

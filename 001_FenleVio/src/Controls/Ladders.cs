@@ -229,7 +229,7 @@ namespace FenleVio.Controls
             SelectionLadderRequest.EventHandlers += OnSelectionLadderRequest;
 
             // A new palette redraws this panel's backgrounds, then its cells and headers.
-            Palette.PaletteChanged.EventHandlers += delegate { FenleVio.Options.ApplicationOptionsManager.LadderOptions.RedrawBackBuffers.Value = true; ResetBackBuffers(); };
+            Palette.PaletteChanged.EventHandlers += OnPaletteChanged;
             FenleVio.Options.ApplicationOptionsManager.LadderOptions.GlobalOrdering.OnChanged.EventHandlers += OnGlobalOrderingChange;
 
             // Created last, after every option and event hookup is in place, because the form
@@ -260,9 +260,17 @@ namespace FenleVio.Controls
                 GetSelectionPositions.EventHandlers -= OnGetSelectionPositions;
                 SelectionLadderRequest.EventHandlers -= OnSelectionLadderRequest;
                 FenleVio.Options.ApplicationOptionsManager.LadderOptions.GlobalOrdering.OnChanged.EventHandlers -= OnGlobalOrderingChange;
+                Palette.PaletteChanged.EventHandlers -= OnPaletteChanged;
                 SetMarket(null);
+                FenleVio.CoreDataTypes.Market.Unsubscribe(this);
             }
             base.Dispose(disposing);
+        }
+
+        private void OnPaletteChanged()
+        {
+            FenleVio.Options.ApplicationOptionsManager.LadderOptions.RedrawBackBuffers.Value = true;
+            ResetBackBuffers();
         }
 
         /// <summary>

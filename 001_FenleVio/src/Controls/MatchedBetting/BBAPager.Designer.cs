@@ -44,6 +44,8 @@ namespace FenleVio.Controls.MatchedBetting
             this.Controls.Add(this.pnlLink);
             this.Name = "BBAPager";
             this.Size = new System.Drawing.Size(131, 28);
+            this.Load += new System.EventHandler(this.BBAPager_Load);
+            this.SizeChanged += new System.EventHandler(this.BBAPager_SizeChanged);
             this.ResumeLayout(false);
 
         }

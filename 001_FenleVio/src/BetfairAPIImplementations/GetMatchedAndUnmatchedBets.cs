@@ -148,7 +148,7 @@ namespace BetfairAPIImplementations
                     {
                         foreach (MUBet bet in Response.bets)
                         {
-                            // Only bets whose status is E go into the reconcile set, keyed by bet
+                            // Only open bets (status U) go into the reconcile set, keyed by bet
                             // id; a repeated id would make Add throw.
                             if (bet.betStatus == BetStatusEnum.U)
                                 unmatchedBets.Add(bet.betId, bet);

@@ -88,7 +88,7 @@ namespace FenleVio.Controls.InRunning
 			// The base call runs first so the image chosen below overrides anything the base sets.
 			base.SetMenu();
 
-			// Only the None and FinishArea finish-line modes get image "156"; every other mode,
+			// Only the Bottom and Top finish-line modes get image "156"; every other mode,
 			// including any added to the enum later, falls to "155".
 			switch (Options.FinishLineOptions.Value)
 			{

@@ -158,6 +158,63 @@ namespace FenleVio.Tests
         }
 
         [Fact]
+        public void ALiabilityOnABackSlipIsItsStakeFromTheDefaultsAndFromInGridStaking()
+        {
+            Market market = Open(240000002);
+            Selection first = market.Selections[0];
+            EnhancedType<StakingTypeEnum> type = ApplicationOptionsManager.DefaultStakingOptions.StakeType(BetTypeEnum.B);
+            EnhancedType<double> amount = ApplicationOptionsManager.DefaultStakingOptions.Stake(BetTypeEnum.B);
+            StakingTypeEnum oldType = type.Value;
+            double oldAmount = amount.Value;
+            type.Value = StakingTypeEnum.Liability;
+            amount.Value = 12;
+            try
+            {
+                using System.Windows.Forms.Form host = new System.Windows.Forms.Form();
+                using PlaceBetControl slip = new PlaceBetControl(MainInfoPanel.Instance.LayoutManager, MainInfoPanel.Instance.PlaceBetsControl.DisplayOptions);
+                slip.SetData(first, BetTypeEnum.B);
+                slip.Price = 4;
+                // Shown, the slip takes the default stake: a back bet risks its stake.
+                host.Controls.Add(slip);
+                host.Show();
+                Assert.Equal(12, slip.Stake);
+
+                slip.Stake = 1;
+                using SelectionStaking row = new SelectionStaking { Selection = first };
+                row.OnSetDefaultStakes(BetTypeEnum.B);
+                SelectionControl.SetDefautltStake.TriggerEvent(row);
+                Assert.Equal(12, slip.Stake);
+            }
+            finally
+            {
+                type.Value = oldType;
+                amount.Value = oldAmount;
+            }
+        }
+
+        [Fact]
+        public void AParallelLadderLayOfALiabilityStakesTheLiabilityOverThePrice()
+        {
+            Market market = Open(231000001);
+            Ladder ladder = MarketControlManager.GetLadderControl(market).AllLadders().First();
+            StakeControl box = ladder.Header.StakeBox;
+            StakingTypeEnum oldType = box.StakingType.Value;
+            double oldStake = box.Stake;
+            box.StakingType.Value = StakingTypeEnum.Liability;
+            box.Stake = 10;
+            try
+            {
+                ParallelMarketData data = new ParallelMarketData(0, 10, BetTypeEnum.L, false, false, false, null, 1, 1);
+                Assert.Equal(Math.Round(10 / (data.getPrice(ladder) - 1), 2), data.getAmount(ladder));
+            }
+            finally
+            {
+                box.StakingType.Value = oldType;
+                box.Stake = oldStake;
+            }
+        }
+
+        [Fact]
         public void TheSPSlipSendsAMarketOnCloseBetAndKeepsTheSPStakeRule()
         {
             Market market = Open(230000002);

@@ -76,6 +76,19 @@ namespace FenleVio.Tests
         }
 
         [Fact]
+        public void ThePagersLinksFollowTheWidthItsHostGivesIt()
+        {
+            using (FenleVio.Controls.MatchedBetting.BBAPager pager = new FenleVio.Controls.MatchedBetting.BBAPager())
+            {
+                pager.Size = new System.Drawing.Size(300, 19);
+                pager.RecordCount = 5;
+                pager.MaximumNumberofLinks = 3;
+                // Three page links, ">" and ">>" in 16 px slots, right-aligned: 300 - 6 * 16.
+                Assert.Equal(204, pager.Controls[0].Controls[0].Left);
+            }
+        }
+
+        [Fact]
         public void PriceChartDrawsThePricesAsLadderTicks()
         {
             Market market = OpenMarket(240000001);

@@ -235,6 +235,77 @@ namespace FenleVio.Tests
             Assert.DoesNotContain(bets, Market.BetsChanged.EventHandlers.GetInvocationList().Select(d => d.Target));
         }
 
+        private static System.Collections.Generic.IEnumerable<object> Hearers(System.Delegate handlers)
+        {
+            return (handlers?.GetInvocationList() ?? new System.Delegate[0]).Select(d => d.Target);
+        }
+
+        [Fact]
+        public void ADisposedLadderPanelAndBetSlipNoLongerHearTheProgramsEvents()
+        {
+            ControlsTests.MainPanel();
+            Ladders ladders = new Ladders(new Options.LadderFormOptions());
+            ladders.Dispose();
+            Assert.DoesNotContain((object)ladders, Hearers(Options.Palette.PaletteChanged.EventHandlers));
+            Assert.DoesNotContain((object)ladders, ((System.Collections.IEnumerable)typeof(Market).GetField("Subscribers", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null)).Cast<object>());
+
+            PlaceBetControl slip = new PlaceBetControl(MainInfoPanel.Instance.LayoutManager, MainInfoPanel.Instance.PlaceBetsControl.DisplayOptions);
+            slip.Dispose();
+            Assert.DoesNotContain((object)slip, Hearers(SelectionControl.SetDefautltStake.EventHandlers));
+            Assert.DoesNotContain((object)slip, Hearers(PlaceBetControl.SetDefaultStakes.EventHandlers));
+        }
+
+        /// <summary>An information panel whose header text fails once when asked to.</summary>
+        private class CountingPanel : MainInfoPanel.InfoControl
+        {
+            public class CountingOptions : InfoControlDisplayOptions
+            {
+                protected override FloatingForm.FloatingControlOptions NewObjectOptions() { return new CountingOptions(); }
+            }
+
+            public bool Fail;
+            public int Reads;
+
+            public CountingPanel(MainInfoPanel panel, InfoControlDisplayOptions options) : base(panel.LayoutManager, panel, options) { }
+
+            public override string HelpFile { get { return ""; } }
+            protected override InfoControlDisplayOptions NewOptions { get { return new CountingOptions(); } }
+            protected override void SetData() { }
+            protected override void SetColors() { }
+            protected override void DoLayout() { }
+
+            public override string HeaderMainText
+            {
+                get
+                {
+                    if (Fail)
+                    {
+                        Fail = false;
+                        throw new System.InvalidOperationException();
+                    }
+                    Reads++;
+                    return "Counting";
+                }
+            }
+        }
+
+        [Fact]
+        public void AnInfoPanelFollowsTheOptionsItIsGivenAndRefreshesAgainAfterAFailedRefresh()
+        {
+            CountingPanel.CountingOptions options = new CountingPanel.CountingOptions();
+            CountingPanel panel = new CountingPanel(ControlsTests.MainPanel(), options);
+            // Profiles save and load only the program's own panels.
+            Options.ProfileSchemeManager.SaveSettingsScheme.EventHandlers -= options.SaveCustomProfile;
+            Options.ProfileSchemeManager.LoadSettingsScheme.EventHandlers -= options.LoadCustomProfile;
+            Assert.Same(options, panel.DisplayOptions);
+            panel.Fail = true;
+            panel.Refresh();
+
+            int reads = panel.Reads;
+            options.FloatingLayout.Value = LayoutManager.BetLayoutTypeEnum.List;
+            Assert.True(panel.Reads > reads);
+        }
+
         [Fact]
         public void NonRunnersPanelNamesTheRemovedRunner()
         {

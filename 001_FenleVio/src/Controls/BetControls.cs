@@ -387,7 +387,7 @@ namespace FenleVio.Controls
             {
                 return;
             }
-            StakeControl.Stake = StakeControl.GetEnhancedStake(BetType == BetTypeEnum.B ? BetTypeEnum.L : BetTypeEnum.B, LayoutManager.Market, OddsControl.Odds, SelectionStaking.GetStake(BetType), SelectionStaking.GetStakeType(BetType));
+            StakeControl.Stake = StakeControl.GetEnhancedStake(LadderColumnData.InvertedBetType(BetType), LayoutManager.Market, OddsControl.Odds, SelectionStaking.GetStake(BetType), SelectionStaking.GetStakeType(BetType));
             Refresh();
         }
 

@@ -101,7 +101,7 @@ namespace FenleVio.Controls
                     return 0;
                 }
                 // The stake is worked out at the same tick-stepped price that getPrice returns.
-                return Controls.StakeControl.GetEnhancedStake(this.betType == BetTypeEnum.B ? BetTypeEnum.L : BetTypeEnum.B, ladder.Selection.Market, this.getPrice(ladder),
+                return Controls.StakeControl.GetEnhancedStake(LadderColumnData.InvertedBetType(this.betType), ladder.Selection.Market, this.getPrice(ladder),
                     ladder.Header.StakeBox.Stake, ladder.Header.StakeBox.StakingType.Value);
             }
             return this.amount;
